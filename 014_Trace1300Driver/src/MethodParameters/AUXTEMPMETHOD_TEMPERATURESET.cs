@@ -1,0 +1,23 @@
+using System;
+using CmHelpers.UnitConversion;
+using GcUtils;
+using GcUtils.GcLogs;
+using Trace1300.Driver.Utils;
+
+
+namespace Trace1300.Driver.MethodParameters
+{
+    [Serializable]
+    internal class AuxTempMethod_TemperatureSet : TemperatureParam
+    {
+        public AuxTempMethod_TemperatureSet(int module, int line, PhysUnitEnum unit)
+            : base(AuxTempMethodParam.GetGroupID(module), GetParamID(line), unit)
+        {
+        }
+
+        private static new ParamID GetParamID(int line)
+        {
+            return (ParamID)(1 + line * 16);
+        }
+    }
+}

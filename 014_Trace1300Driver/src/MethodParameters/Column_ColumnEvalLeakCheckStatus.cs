@@ -1,0 +1,21 @@
+using System;
+using GcUtils;
+using GcUtils.GcLogs;
+using Trace1300.Driver.Utils;
+using Trace1300Utils;
+
+namespace Trace1300.Driver.MethodParameters
+{
+    [Serializable]
+    internal class Column_ColumnEvalLeakCheckStatus : EnumerationParam<ColumnEvalLeakCheckStatus>
+	{
+		/// <summary>
+		/// Column evaluation and leak-check state as a ColumnEvalLeakCheckStatus, one slot per
+		/// column type.
+		/// </summary>
+		internal Column_ColumnEvalLeakCheckStatus(ColumnType colType)
+			: base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.FID_MSK_THRSH_LIM))
+        {
+        }
+    }
+}

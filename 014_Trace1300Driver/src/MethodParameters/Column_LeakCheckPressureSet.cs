@@ -1,0 +1,28 @@
+using System;
+using CmHelpers.UnitConversion;
+using GcUtils;
+using GcUtils.GcLogs;
+using Trace1300.Driver.Utils;
+using Trace1300Utils;
+
+namespace Trace1300.Driver.MethodParameters
+{
+    [Serializable]
+    internal class Column_LeakCheckPressureSet : PressureParam
+    {
+        /// <summary>
+        /// Pressure in the unit passed in. The group and parameter ID are picked from the column
+        /// type.
+        /// </summary>
+        public Column_LeakCheckPressureSet(ColumnType colType, PhysUnitEnum unit)
+			: base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.FID_ACT_TEMP_OFS), unit)
+        {
+        }
+
+		public Column_LeakCheckPressureSet(ColumnType colType, PhysUnitEnum unit, double value)
+			: this (colType, unit)
+		{
+			Value = value;
+		}
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace Trace1300.Driver.MethodParameters
+{
+    /// <summary>
+    /// PTV pressure setpoint; the unit is passed through to PressureParam.
+    /// </summary>
+    [Serializable]
+    internal class PTV_PressureSet : PressureParam
+    {
+        internal PTV_PressureSet(GcUtils.Defines.Location loc, CmHelpers.UnitConversion.PhysUnitEnum unit)
+            : base(loc, Trace1300.Driver.Utils.GroupID.PTV_1, Trace1300.Driver.Utils.GroupID.PTV_2, Trace1300.Driver.Utils.ParamID.PTV_PressureSet, unit)
+        {
+        }
+    }
+}

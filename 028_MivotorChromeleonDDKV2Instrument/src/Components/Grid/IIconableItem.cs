@@ -1,0 +1,18 @@
+namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
+{
+	using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.InstrumentMethodWizard;
+
+	using System.Drawing;
+
+	/// <summary>
+	/// Interface for iconable item.
+	/// </summary>
+	/// <see cref="InstrumentMethodWizardStep"/>
+	public interface IIconableItem
+	{
+		/// <summary>
+		/// Gets Icon.
+		/// </summary>
+		Icon Icon { get; }
+	}
+}

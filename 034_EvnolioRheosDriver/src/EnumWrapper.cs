@@ -1,0 +1,17 @@
+using System;
+using Evnolio.Rheos.Driver.Resources;
+
+namespace Evnolio.Rheos.Driver
+{
+	/// <summary>
+	/// The struct, IConvertible constraint also admits primitive types such as int, not only enums.
+	/// </summary>
+	[Serializable]
+	public class EnumWrapper<T> : CodeWrapper<T>
+		where T : struct, IConvertible
+	{
+		public EnumWrapper(T code) : base(code)
+		{
+		}
+	}
+}
