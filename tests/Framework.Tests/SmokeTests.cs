@@ -1,0 +1,3 @@
+using Framework;
+using Xunit;
+public class SmokeTests { [Fact] public void Builds() { Assert.NotNull(new RTSM(null)); } }
