@@ -1,0 +1,245 @@
+// Host command `driver <DriverID> [config-file]`: the instrument controller for one driver. Creates
+// the driver class, gives it its configuration (the file, else the driver's own default), calls
+// Init with the in-process IDDK and Connect, prints the symbol tree, then reads lines from standard
+// input and prints each result, audit message and error:
+//   <Device>.<Property> = <value>     set a property (manual)
+//   <Device>.<Command>                run a command (manual), e.g. UV_VIS.AcqOn / UV_VIS.AcqOff
+//   get <Device>[.<Property>]         print a value or a device
+//   tree | data                       print the symbol tree | the channels' data counts
+//   send <text>                       a configuration query through IDriverSendReceive
+//   broadcast <name>                  send a broadcast to every device
+//   wait <seconds>                    let time pass (status polling, data acquisition)
+//   program ... end                   lines "<minutes> <Device>.<Property> = <value>" or
+//                                     "<minutes> <Device>.<Command>": preflight, then run
+//   quit
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Mivotor.Chromeleon.DDK;
+using Mivotor.Chromeleon.DDK.InProcess;
+using Mivotor.Chromeleon.Symbols;
+
+namespace Host
+{
+    public static class DriverCommand
+    {
+        public static int Run(string[] args) => Execute(args, Console.In, Console.Out);
+
+        public static int Execute(string[] args, TextReader input, TextWriter output)
+        {
+            if (args.Length < 1)
+            {
+                output.WriteLine("Usage: Host.exe driver <DriverID> [config-file]");
+                return 2;
+            }
+            Type type = Program.FindStartClass(args[0], "IDriver");
+            if (type == null)
+            {
+                output.WriteLine("No driver with DriverID '{0}' in {1}.", args[0], Program.BinFolder);
+                return 2;
+            }
+            IDriver driver = (IDriver)Activator.CreateInstance(type);
+            if (args.Length > 1)
+                driver.Configuration = File.ReadAllText(args[1]);
+            else
+                driver.Configuration = driver.Configuration;
+
+            Ddk ddk = new Ddk { AuditWriter = output };
+            driver.Init(ddk);
+            try
+            {
+                driver.Connect();
+            }
+            catch (Exception ex)
+            {
+                output.WriteLine("Connect failed: " + ex.Message);
+                driver.Exit();
+                return 1;
+            }
+            output.WriteLine("Connected {0} ({1}).", args[0], type.FullName);
+            PrintTree(ddk, output);
+
+            string line;
+            while ((line = input.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0 || line.StartsWith("#"))
+                    continue;
+                if (line == "quit" || line == "exit")
+                    break;
+                output.WriteLine("> " + line);
+                try
+                {
+                    Handle(line, driver, ddk, input, output);
+                }
+                catch (Exception ex) when (ex is ArgumentException || ex is FormatException || ex is InvalidOperationException)
+                {
+                    output.WriteLine("error: " + ex.Message);
+                }
+                if (ddk.DisconnectRequested)
+                {
+                    output.WriteLine("The driver disconnected itself.");
+                    driver.Disconnect();
+                    driver.Exit();
+                    return 1;
+                }
+            }
+            driver.Disconnect();
+            driver.Exit();
+            output.WriteLine("Disconnected.");
+            return 0;
+        }
+
+        static void Handle(string line, IDriver driver, Ddk ddk, TextReader input, TextWriter output)
+        {
+            string word = line.Split(' ')[0];
+            string rest = line.Substring(word.Length).Trim();
+            switch (word)
+            {
+                case "tree":
+                    PrintTree(ddk, output);
+                    return;
+                case "data":
+                    foreach (Channel channel in ddk.Channels)
+                        PrintData(channel, output);
+                    return;
+                case "get":
+                    Symbol symbol = Lookup(ddk, rest);
+                    if (symbol is Device device)
+                        PrintDevice(device, output);
+                    else
+                        output.WriteLine(Describe(symbol));
+                    return;
+                case "send":
+                    IDriverSendReceive sendReceive = driver as IDriverSendReceive;
+                    if (sendReceive == null)
+                        throw new InvalidOperationException("The driver takes no configuration queries.");
+                    string reply;
+                    sendReceive.OnSendReceive(ddk, rest, out reply);
+                    output.WriteLine("reply: \"{0}\"", reply);
+                    return;
+                case "broadcast":
+                    ddk.SendBroadcast((Broadcast)Enum.Parse(typeof(Broadcast), rest, true));
+                    return;
+                case "wait":
+                    Thread.Sleep(TimeSpan.FromSeconds(double.Parse(rest, CultureInfo.InvariantCulture)));
+                    return;
+                case "program":
+                    RunProgram(ddk, input, output);
+                    return;
+            }
+
+            int equals = line.IndexOf('=');
+            if (equals > 0)
+            {
+                Property property = Lookup(ddk, line.Substring(0, equals)) as Property;
+                if (property == null)
+                    throw new ArgumentException(line.Substring(0, equals).Trim() + " is not a property.");
+                property.Set(property.Type.Parse(line.Substring(equals + 1)), RunContext.Manual());
+                output.WriteLine(Describe(property));
+                return;
+            }
+            Command command = Lookup(ddk, line) as Command;
+            if (command == null)
+                throw new ArgumentException("Unknown input: " + line);
+            command.Invoke(RunContext.Manual());
+            output.WriteLine("ok");
+        }
+
+        /// <summary>Reads program lines up to "end", runs the preflight and, when it passes, the program.</summary>
+        static void RunProgram(Ddk ddk, TextReader input, TextWriter output)
+        {
+            RunContext context = new RunContext { IsReadyCheck = true };
+            string line;
+            while ((line = input.ReadLine()) != null && line.Trim() != "end")
+            {
+                line = line.Trim();
+                if (line.Length == 0 || line.StartsWith("#"))
+                    continue;
+                string[] parts = line.Split(new[] { ' ' }, 2);
+                double minutes = double.Parse(parts[0], CultureInfo.InvariantCulture);
+                string step = parts.Length > 1 ? parts[1] : "";
+                int equals = step.IndexOf('=');
+                if (equals > 0)
+                {
+                    Property property = Lookup(ddk, step.Substring(0, equals)) as Property;
+                    if (property == null)
+                        throw new ArgumentException(step.Substring(0, equals).Trim() + " is not a property.");
+                    string text = step.Substring(equals + 1);
+                    object value;
+                    try { value = property.Type.Parse(text); }
+                    catch (ArgumentOutOfRangeException) { value = ParseUnchecked(property, text); }
+                    context.ProgramSteps.Add(new PropertyAssignmentStep(minutes, property, value));
+                }
+                else
+                {
+                    Command command = Lookup(ddk, step) as Command;
+                    if (command == null)
+                        throw new ArgumentException(step + " is not a command.");
+                    context.ProgramSteps.Add(new CommandStep(minutes, command));
+                }
+            }
+            output.WriteLine("Program of {0} step(s): preflight.", context.ProgramSteps.Count);
+            int errors = ddk.Preflight(context);
+            if (errors > 0)
+            {
+                output.WriteLine("Preflight found {0} error(s); the program does not run.", errors);
+                return;
+            }
+            context.IsReadyCheck = false;
+            output.WriteLine("Preflight passed; running.");
+            ddk.Run(context);
+            output.WriteLine("Program done.");
+            foreach (Channel channel in ddk.Channels)
+                PrintData(channel, output);
+        }
+
+        /// <summary>An out-of-range value still goes into the program, so that preflight reports it.</summary>
+        static object ParseUnchecked(Property property, string text)
+        {
+            if (property is IntProperty)
+                return int.Parse(text.Trim(), CultureInfo.InvariantCulture);
+            if (property is DoubleProperty)
+                return double.Parse(text.Trim(), CultureInfo.InvariantCulture);
+            return text;
+        }
+
+        static Symbol Lookup(Ddk ddk, string path)
+        {
+            Symbol symbol = ddk.Find(path);
+            if (symbol == null)
+                throw new ArgumentException("No symbol " + path.Trim() + ".");
+            return symbol;
+        }
+
+        static string Describe(Symbol symbol)
+        {
+            if (symbol is Property property)
+                return string.Format("{0} = {1}{2}", property.Path, property.Text, property.Writeable ? "" : "  (read-only)");
+            return symbol.Path + " (command)";
+        }
+
+        static void PrintTree(Ddk ddk, TextWriter output)
+        {
+            foreach (Device device in ddk.Devices.Where(d => !d.ExcludeFromSymbolTable))
+                PrintDevice(device, output);
+        }
+
+        static void PrintDevice(Device device, TextWriter output)
+        {
+            output.WriteLine("{0} ({1}{2})", device.Name, device is Channel ? "channel" : "device",
+                device.Owner == null ? "" : " of " + device.Owner.Name);
+            foreach (Symbol child in device.Children)
+                output.WriteLine("  " + Describe(child).Substring(device.Name.Length + 1));
+        }
+
+        static void PrintData(Channel channel, TextWriter output)
+        {
+            int[] data = channel.Data;
+            output.WriteLine("{0}: acquisition {1}, {2} data point(s){3}", channel.Name, channel.Acquiring ? "on" : "off", data.Length,
+                data.Length == 0 ? "" : string.Format(", min {0}, max {1}", data.Min(), data.Max()));
+        }
+    }
+}

@@ -1,0 +1,43 @@
+// Stand-in for the instrument controller's driver API (DDK V1), namespace Mivotor.Chromeleon.DDK:
+// the interfaces a driver implements and the IDDK the controller hands to it. Written from the
+// callers in the driver parts; the Host's implementation of IDDK is InProcess/Ddk.cs.
+using System;
+using Mivotor.Chromeleon.Symbols;
+
+namespace Mivotor.Chromeleon.DDK
+{
+    /// <summary>A driver class the instrument controller creates, configures, initializes and connects.</summary>
+    public interface IDriver
+    {
+        string Configuration { get; set; }
+        void Init(IDDK ddk);
+        void Connect();
+        void Disconnect();
+        void Exit();
+    }
+
+    /// <summary>A driver that answers text queries of the configuration side.</summary>
+    public interface IDriverSendReceive
+    {
+        void OnSendReceive(IDDK cmDDK, string inputString, out string outputString);
+    }
+
+    /// <summary>The id under which the controller finds a driver class.</summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public class DriverIDAttribute : Attribute
+    {
+        public DriverIDAttribute(string id) { ID = id; }
+        public string ID { get; }
+    }
+
+    /// <summary>The controller's side as a driver sees it: creates symbols and types, takes audit and disconnect requests.</summary>
+    public interface IDDK
+    {
+        IDevice CreateDevice(string name, string helpText);
+        IChannel CreateChannel(string name, string helpText, ITypeDouble dataType);
+        ITypeDouble CreateDouble(double min, double max, int precision);
+        ITypeInt CreateInt(int min, int max);
+        ITypeString CreateString(int maxLength);
+        void Disconnect();
+    }
+}

@@ -1,0 +1,268 @@
+// Stand-in for the instrument controller's symbol tree (DDK V1): the Host's in-process devices,
+// channels, commands and properties. Values are kept, typed input is range-checked, setting a
+// property or running a command raises the driver's handlers with real event args, a channel
+// collects the data a driver sends while its acquisition is on, and audit messages go to the Ddk.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Mivotor.Chromeleon.Symbols;
+
+namespace Mivotor.Chromeleon.DDK.InProcess
+{
+    public abstract class Symbol : ISymbol
+    {
+        protected Symbol(Ddk ddk, string name, IStruct owner) { Ddk = ddk; Name = name; Owner = owner; }
+        public Ddk Ddk { get; }
+        public string Name { get; }
+        public IStruct Owner { get; protected set; }
+        public bool ExcludeFromSymbolTable { get; set; }
+        public AuditLevel AuditLevel { get; set; } = AuditLevel.Normal;
+        public bool ImmediateNotReady { get; set; }
+        public string Path => Owner == null ? Name : Owner.Name + "." + Name;
+    }
+
+    public class Struct : Symbol, IStruct
+    {
+        public Struct(Ddk ddk, string name, IStruct owner) : base(ddk, name, owner) { }
+
+        /// <summary>Properties and commands, in the order the driver created them.</summary>
+        public List<Symbol> Children { get; } = new List<Symbol>();
+
+        public Symbol Find(string name) => Children.FirstOrDefault(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase));
+
+        protected T Add<T>(T child) where T : Symbol
+        {
+            if (Find(child.Name) != null)
+                throw new ArgumentException(string.Format("{0} already has a symbol named {1}.", Name, child.Name));
+            Children.Add(child);
+            return child;
+        }
+
+        static string NameOf(StandardPropertyID id)
+        {
+            switch (id)
+            {
+                case StandardPropertyID.DeviceModelNumber: return "ModelNo";
+                case StandardPropertyID.DeviceSerialNumber: return "SerialNo";
+                case StandardPropertyID.DeviceReady: return "Ready";
+                default: return id.ToString();
+            }
+        }
+
+        public IIntProperty CreateStandardProperty(StandardPropertyID id, ITypeInt dataType) => CreateProperty(NameOf(id), "", dataType);
+        public IDoubleProperty CreateStandardProperty(StandardPropertyID id, ITypeDouble dataType) => CreateProperty(NameOf(id), "", dataType);
+        public IStringProperty CreateStandardProperty(StandardPropertyID id, ITypeString dataType) => CreateProperty(NameOf(id), "", dataType);
+        public IIntProperty CreateProperty(string name, string helpText, ITypeInt dataType) => Add(new IntProperty(Ddk, name, this, helpText, (TypeInt)dataType));
+        public IDoubleProperty CreateProperty(string name, string helpText, ITypeDouble dataType) => Add(new DoubleProperty(Ddk, name, this, helpText, (TypeDouble)dataType));
+        public IStringProperty CreateProperty(string name, string helpText, ITypeString dataType) => Add(new StringProperty(Ddk, name, this, helpText, (TypeString)dataType));
+    }
+
+    public class Device : Struct, IDevice
+    {
+        public Device(Ddk ddk, string name, string helpText) : base(ddk, name, null) { HelpText = helpText; }
+        public string HelpText { get; }
+
+        public void AuditMessage(AuditLevel level, string text) => Ddk.Audit(level, Name, text);
+        public ICommand CreateCommand(string name, string helpText) => Add(new Command(Ddk, name, this, helpText));
+        public void SetOwner(IDevice owner) { Owner = owner; }
+
+        public event PreflightEventHandler OnPreflightEnd;
+        public event PreflightEventHandler OnTransferPreflightToRun;
+        public event BroadcastEventHandler OnBroadcast;
+
+        internal void RaisePreflightEnd(IRunContext context) => OnPreflightEnd?.Invoke(new PreflightEventArgs(context));
+        internal void RaiseTransferPreflightToRun(IRunContext context) => OnTransferPreflightToRun?.Invoke(new PreflightEventArgs(context));
+        internal void RaiseBroadcast(Broadcast broadcast) => OnBroadcast?.Invoke(new BroadcastEventArgs(broadcast));
+    }
+
+    public class Channel : Device, IChannel
+    {
+        readonly List<int> m_Data = new List<int>();
+
+        public Channel(Ddk ddk, string name, string helpText, TypeDouble signalType) : base(ddk, name, helpText)
+        {
+            SignalType = signalType;
+            AcquisitionOnCommand = CreateCommand("AcqOn", "Starts data acquisition.");
+            AcquisitionOffCommand = CreateCommand("AcqOff", "Stops data acquisition.");
+            TypeInt state = new TypeInt(0, 1);
+            state.AddNamedValue("Off", 0);
+            state.AddNamedValue("On", 1);
+            AcquisitionStateProperty = CreateProperty("AcquisitionState", "", state);
+            AcquisitionStateProperty.Writeable = false;
+            AcquisitionStateProperty.Update(0);
+            AverageProperty = CreateProperty("Average", "", new TypeInt(0, 1));
+            MaxAutoStepProperty = CreateProperty("MaxAutoStep", "", new TypeDouble(0, 100, 3));
+            SignalFactorProperty = CreateProperty("SignalFactor", "", new TypeDouble(0, 1e6, 6));
+            StepProperty = CreateProperty("Step", "", new TypeDouble(0, 100, 3));
+            TimeStepDivisorProperty = CreateProperty("TimeStepDivisor", "", new TypeInt(1, 10000));
+            TimeStepFactorProperty = CreateProperty("TimeStepFactor", "", new TypeInt(1, 10000));
+        }
+
+        public TypeDouble SignalType { get; }
+        public ICommand AcquisitionOnCommand { get; }
+        public ICommand AcquisitionOffCommand { get; }
+        public IIntProperty AcquisitionStateProperty { get; }
+        public IIntProperty AverageProperty { get; }
+        public IDoubleProperty MaxAutoStepProperty { get; }
+        public IDoubleProperty SignalFactorProperty { get; }
+        public IDoubleProperty StepProperty { get; }
+        public IIntProperty TimeStepDivisorProperty { get; }
+        public IIntProperty TimeStepFactorProperty { get; }
+        public string PhysicalQuantity { get; set; }
+        public List<IProperty> ChannelInfo { get; } = new List<IProperty>();
+        public event DataFinishedEventHandler OnDataFinished;
+
+        public bool Acquiring => AcquisitionStateProperty.Value == 1;
+
+        /// <summary>Data points received during the current (or last) acquisition.</summary>
+        public int[] Data { get { lock (m_Data) return m_Data.ToArray(); } }
+
+        public void AddPropertyToChannelInfo(IProperty property) { ChannelInfo.Add(property); }
+
+        /// <summary>Keeps the points while the acquisition is on; points outside it are dropped.</summary>
+        public void UpdateData(int index, int[] data)
+        {
+            if (!Acquiring || data == null)
+                return;
+            lock (m_Data)
+                m_Data.AddRange(data);
+        }
+
+        public void NoMoreData()
+        {
+            bool was = Acquiring;
+            AcquisitionStateProperty.Update(0);
+            if (was)
+                Ddk.Audit(AuditLevel.Normal, Name, string.Format("Acquisition finished, {0} data points.", Data.Length));
+        }
+
+        /// <summary>AcqOn clears the data and starts the acquisition before the driver's handler runs.</summary>
+        internal void StartAcquisition()
+        {
+            lock (m_Data)
+                m_Data.Clear();
+            AcquisitionStateProperty.Update(1);
+        }
+
+        /// <summary>AcqOff: after the driver's handler, the driver is told that the data is finished.</summary>
+        internal void FinishAcquisition()
+        {
+            if (Acquiring)
+                OnDataFinished?.Invoke(new DataFinishedEventArgs());
+        }
+    }
+
+    public class Command : Symbol, ICommand
+    {
+        public Command(Ddk ddk, string name, IStruct owner, string helpText) : base(ddk, name, owner) { HelpText = helpText; }
+        public string HelpText { get; }
+        public event CommandEventHandler OnCommand;
+
+        /// <summary>Runs the command as the controller does: audit, then the driver's handler.</summary>
+        public void Invoke(IRunContext context)
+        {
+            Ddk.Audit(AuditLevel, Owner.Name, Name);
+            Channel channel = Owner as Channel;
+            if (channel != null && this == channel.AcquisitionOnCommand)
+                channel.StartAcquisition();
+            OnCommand?.Invoke(new CommandEventArgs(this, context));
+            if (channel != null && this == channel.AcquisitionOffCommand)
+                channel.FinishAcquisition();
+        }
+    }
+
+    public abstract class Property : Symbol, IProperty
+    {
+        protected Property(Ddk ddk, string name, IStruct owner, string helpText, DataType type) : base(ddk, name, owner)
+        {
+            HelpText = helpText;
+            Type = type;
+        }
+
+        public DataType Type { get; }
+        public string HelpText { get; set; }
+        public bool Writeable { get; set; } = true;
+        public IDataType DataType => Type;
+        public IDataType ValueType => Type;
+        public event SetPropertyEventHandler OnSetProperty;
+        public event SetPropertyEventHandler OnPreflightSetProperty;
+
+        public abstract object BoxedValue { get; }
+        public string Text => Type.Format(BoxedValue) + (string.IsNullOrEmpty(Type.Unit) || BoxedValue == null ? "" : " " + Type.Unit);
+
+        public void LogValue() => Ddk.Audit(AuditLevel == AuditLevel.NeverAudit ? AuditLevel.Normal : AuditLevel, Owner.Name, Name + " = " + Text);
+
+        /// <summary>The event args carrying a new value, checked against the type.</summary>
+        protected abstract SetPropertyEventArgs ArgsFor(object value, IRunContext context);
+
+        /// <summary>A typed value as a program step holds it.</summary>
+        public abstract IPropertyValue ValueOf(object value);
+
+        /// <summary>Sets the property as the controller does: checks, audits, then the driver's handler (or keeps the value when no handler is attached).</summary>
+        public void Set(object value, IRunContext context)
+        {
+            if (!Writeable)
+                throw new InvalidOperationException(string.Format("{0}.{1} is read-only.", Owner.Name, Name));
+            SetPropertyEventArgs args = ArgsFor(value, context);
+            if (AuditLevel != AuditLevel.NeverAudit)
+                Ddk.Audit(AuditLevel, Owner.Name, Name + " = " + Type.Format(value));
+            if (OnSetProperty != null)
+                OnSetProperty(args);
+            else
+                Keep(value);
+        }
+
+        /// <summary>Preflight of a program step: checks the value and raises the driver's preflight handler.</summary>
+        public void Preflight(object value, IRunContext context)
+        {
+            SetPropertyEventArgs args = ArgsFor(value, context);
+            OnPreflightSetProperty?.Invoke(args);
+        }
+
+        protected abstract void Keep(object value);
+    }
+
+    public class IntProperty : Property, IIntProperty
+    {
+        public IntProperty(Ddk ddk, string name, IStruct owner, string helpText, TypeInt type) : base(ddk, name, owner, helpText, type) { }
+        public int? Value { get; private set; }
+        public override object BoxedValue => Value;
+        public void Update(int? value) { Value = value; }
+        protected override void Keep(object value) => Update((int?)value);
+        protected override SetPropertyEventArgs ArgsFor(object value, IRunContext context)
+        {
+            int? v = value == null ? (int?)null : ((TypeInt)Type).Check(Convert.ToInt32(value, CultureInfo.InvariantCulture));
+            return new SetIntPropertyEventArgs(this, context, v);
+        }
+        public override IPropertyValue ValueOf(object value) => new IntPropertyValue(this, value == null ? (int?)null : Convert.ToInt32(value, CultureInfo.InvariantCulture));
+    }
+
+    public class DoubleProperty : Property, IDoubleProperty
+    {
+        public DoubleProperty(Ddk ddk, string name, IStruct owner, string helpText, TypeDouble type) : base(ddk, name, owner, helpText, type) { }
+        public double? Value { get; private set; }
+        public override object BoxedValue => Value;
+        public new ITypeDouble DataType => (ITypeDouble)Type;
+        public void Update(double? value) { Value = value; }
+        protected override void Keep(object value) => Update((double?)value);
+        protected override SetPropertyEventArgs ArgsFor(object value, IRunContext context)
+        {
+            double? v = value == null ? (double?)null : ((TypeDouble)Type).Check(Convert.ToDouble(value, CultureInfo.InvariantCulture));
+            return new SetDoublePropertyEventArgs(this, context, v);
+        }
+        public override IPropertyValue ValueOf(object value) => new DoublePropertyValue(this, value == null ? (double?)null : Convert.ToDouble(value, CultureInfo.InvariantCulture));
+    }
+
+    public class StringProperty : Property, IStringProperty
+    {
+        public StringProperty(Ddk ddk, string name, IStruct owner, string helpText, TypeString type) : base(ddk, name, owner, helpText, type) { }
+        public string Value { get; private set; }
+        public override object BoxedValue => Value;
+        public void Update(string value) { Value = value; }
+        protected override void Keep(object value) => Update((string)value);
+        protected override SetPropertyEventArgs ArgsFor(object value, IRunContext context)
+            => new SetStringPropertyEventArgs(this, context, ((TypeString)Type).Check((string)value));
+        public override IPropertyValue ValueOf(object value) => new StringPropertyValue(this, (string)value);
+    }
+}

@@ -1,0 +1,98 @@
+// Stand-in for the instrument controller's data types (DDK V1): the Host's in-process ITypeInt,
+// ITypeDouble and ITypeString. They check ranges, lengths and named values and parse typed text.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Mivotor.Chromeleon.Symbols;
+
+namespace Mivotor.Chromeleon.DDK.InProcess
+{
+    public abstract class DataType : IDataType
+    {
+        public string Unit { get; set; }
+
+        /// <summary>Parses typed text into a value of this type; throws FormatException or ArgumentOutOfRangeException.</summary>
+        public abstract object Parse(string text);
+
+        /// <summary>The value as the user reads it.</summary>
+        public virtual string Format(object value) => value == null ? "(none)" : Convert.ToString(value, CultureInfo.InvariantCulture);
+    }
+
+    public class TypeInt : DataType, ITypeInt
+    {
+        readonly Dictionary<string, int> m_Named = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+
+        public TypeInt(int min, int max) { Minimum = min; Maximum = max; }
+        public int Minimum { get; }
+        public int Maximum { get; }
+
+        public void AddNamedValue(string name, int value) { m_Named[name] = value; }
+
+        public int Check(int value)
+        {
+            if (value < Minimum || value > Maximum)
+                throw new ArgumentOutOfRangeException(null, string.Format(CultureInfo.InvariantCulture, "{0} is out of range {1}..{2}.", value, Minimum, Maximum));
+            return value;
+        }
+
+        public override object Parse(string text)
+        {
+            int value;
+            if (m_Named.TryGetValue(text.Trim(), out value))
+                return Check(value);
+            if (!int.TryParse(text.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
+                throw new FormatException(string.Format("'{0}' is not a whole number{1}.", text.Trim(),
+                    m_Named.Count > 0 ? " nor one of " + string.Join(", ", m_Named.Keys) : ""));
+            return Check(value);
+        }
+
+        public override string Format(object value)
+        {
+            if (value == null) return "(none)";
+            string name = m_Named.Where(p => p.Value == (int)value).Select(p => p.Key).FirstOrDefault();
+            return name == null ? base.Format(value) : string.Format("{0} ({1})", value, name);
+        }
+    }
+
+    public class TypeDouble : DataType, ITypeDouble
+    {
+        public TypeDouble(double min, double max, int precision) { Minimum = min; Maximum = max; Precision = precision; }
+        public double Minimum { get; }
+        public double Maximum { get; }
+        public int Precision { get; }
+        public double[] LegalValues { get; set; }
+
+        /// <summary>Rounds to the type's precision and checks the range. Legal values are left to the driver to enforce.</summary>
+        public double Check(double value)
+        {
+            value = Math.Round(value, Precision);
+            if (value < Minimum || value > Maximum)
+                throw new ArgumentOutOfRangeException(null, string.Format(CultureInfo.InvariantCulture, "{0} is out of range {1}..{2}.", value, Minimum, Maximum));
+            return value;
+        }
+
+        public override object Parse(string text)
+        {
+            double value;
+            if (!double.TryParse(text.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+                throw new FormatException(string.Format("'{0}' is not a number.", text.Trim()));
+            return Check(value);
+        }
+    }
+
+    public class TypeString : DataType, ITypeString
+    {
+        public TypeString(int maxLength) { MaxLength = maxLength; }
+        public int MaxLength { get; }
+
+        public string Check(string value)
+        {
+            if (value != null && value.Length > MaxLength)
+                throw new ArgumentOutOfRangeException(null, string.Format("Text is longer than {0} characters.", MaxLength));
+            return value;
+        }
+
+        public override object Parse(string text) => Check(text);
+    }
+}
