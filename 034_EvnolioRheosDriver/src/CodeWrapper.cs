@@ -1,5 +1,4 @@
 using System;
-using Evnolio.Rheos.Driver.Resources;
 
 namespace Evnolio.Rheos.Driver
 {
@@ -29,7 +28,7 @@ namespace Evnolio.Rheos.Driver
 
 		public override string ToString()
 		{
-			return string.Format(Resources.Resources.CodeWrapper_DefaultStringFormat, Code);
+			return string.Format(Resources.CodeWrapper_DefaultStringFormat, Code);
 		}
 
 		#region overloaded operators

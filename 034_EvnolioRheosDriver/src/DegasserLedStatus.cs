@@ -1,5 +1,4 @@
 using System;
-using Evnolio.Rheos.Driver.Resources;
 
 namespace Evnolio.Rheos.Driver
 {
@@ -17,19 +16,19 @@ namespace Evnolio.Rheos.Driver
 			switch (Code)
 			{
 				case DegasserLedStatusCode.Startup:
-					return Resources.Resources.DegasserLedStatus_Startup;
+					return Resources.DegasserLedStatus_Startup;
 
 				case DegasserLedStatusCode.VacuumSensorFailed:
-					return Resources.Resources.DegasserLedStatus_VacuumSensorFailed;
+					return Resources.DegasserLedStatus_VacuumSensorFailed;
 
 				case DegasserLedStatusCode.PumpOnBadVacuum:
-					return Resources.Resources.DegasserLedStatus_PumpOnBadVacuum;
+					return Resources.DegasserLedStatus_PumpOnBadVacuum;
 
 				case DegasserLedStatusCode.PumpOffBadVacuum:
-					return Resources.Resources.DegasserLedStatus_PumpOffBadVacuum;
+					return Resources.DegasserLedStatus_PumpOffBadVacuum;
 
 				case DegasserLedStatusCode.PumpOnVacuumOk:
-					return Resources.Resources.DegasserLedStatus_PumpOnVacuumOk;
+					return Resources.DegasserLedStatus_PumpOnVacuumOk;
 
 				default:
 					return base.ToString();

@@ -1,5 +1,4 @@
 using System;
-using Evnolio.Rheos.Driver.Resources;
 
 namespace Evnolio.Rheos.Driver
 {
@@ -17,10 +16,10 @@ namespace Evnolio.Rheos.Driver
 			switch (Code)
 			{
 				case DegasserMotorStatusCode.Off:
-					return Resources.Resources.DegasserMotorStatus_Off;
+					return Resources.DegasserMotorStatus_Off;
 
 				case DegasserMotorStatusCode.On:
-					return Resources.Resources.DegasserMotorStatus_On;
+					return Resources.DegasserMotorStatus_On;
 
 				default:
 					return base.ToString();

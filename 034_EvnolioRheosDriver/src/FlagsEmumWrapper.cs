@@ -1,5 +1,4 @@
 using System;
-using Evnolio.Rheos.Driver.Resources;
 
 namespace Evnolio.Rheos.Driver
 {

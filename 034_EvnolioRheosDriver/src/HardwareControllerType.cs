@@ -1,5 +1,4 @@
 using System;
-using Evnolio.Rheos.Driver.Resources;
 
 namespace Evnolio.Rheos.Driver
 {
@@ -25,16 +24,16 @@ namespace Evnolio.Rheos.Driver
 			switch (Code)
 			{
 				case I:
-					return Resources.Resources.HardwareControllerType_I;
+					return Resources.HardwareControllerType_I;
 
 				case II:
-					return Resources.Resources.HardwareControllerType_II;
+					return Resources.HardwareControllerType_II;
 
 				case Npg:
-					return Resources.Resources.HardwareControllerType_Npg;
+					return Resources.HardwareControllerType_Npg;
 
 				case Xrs:
-					return Resources.Resources.HardwareControllerType_Xrs;
+					return Resources.HardwareControllerType_Xrs;
 
 				default:
 					return base.ToString();

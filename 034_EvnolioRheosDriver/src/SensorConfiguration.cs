@@ -1,5 +1,4 @@
 using System;
-using Evnolio.Rheos.Driver.Resources;
 
 namespace Evnolio.Rheos.Driver
 {
@@ -21,13 +20,13 @@ namespace Evnolio.Rheos.Driver
 			switch (Code)
 			{
 				case LowGain:
-					return Resources.Resources.SensorConfiguration_LowGain;
+					return Resources.SensorConfiguration_LowGain;
 
 				case Filter:
-					return Resources.Resources.SensorConfiguration_Filtered;
+					return Resources.SensorConfiguration_Filtered;
 
 				case Uhp:
-					return Resources.Resources.SensorConfiguration_Uhp;
+					return Resources.SensorConfiguration_Uhp;
 
 				default:
 					return base.ToString();

@@ -96,7 +96,7 @@ namespace Evnolio.Rheos.Driver
 
                 // The wait result is ignored here; the length check below decides whether a usable
                 // reply came.
-                _dataReceivedEvent.WaitOne(CommSettings.OrdinaryCommandTimeout, false);
+                WaitForData(CommSettings.OrdinaryCommandTimeout);
 
                 // Make a little bit of delay between first byte been received 
                 // and traffic buffer check being made
@@ -201,7 +201,7 @@ namespace Evnolio.Rheos.Driver
 
                 // If no byte arrives within the timeout, the call reports ConnectionLost rather
                 // than a serial TimeoutException.
-                if (!_dataReceivedEvent.WaitOne(timeout, false))
+                if (!WaitForData(timeout))
                 {
                     throw new CommWrapperException(CommWrapperException.ConnectionLost);
                 } 
@@ -230,6 +230,23 @@ namespace Evnolio.Rheos.Driver
         }
 
         #endregion
+
+        /// <summary>
+        /// Waits for DataReceived, or for bytes that came without it: Mono's SerialPort never
+        /// raises DataReceived.
+        /// </summary>
+        private bool WaitForData(int timeout)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(timeout);
+            while (!_dataReceivedEvent.WaitOne(1, false) && _device.BytesToRead == 0)
+            {
+                if (DateTime.Now >= end)
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
 
         /// <summary>
         /// Only signals. The ManualResetEvent stays set until it is reset before the next write.

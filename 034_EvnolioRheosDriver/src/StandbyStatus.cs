@@ -1,5 +1,4 @@
 using System;
-using Evnolio.Rheos.Driver.Resources;
 
 namespace Evnolio.Rheos.Driver
 {
@@ -17,16 +16,16 @@ namespace Evnolio.Rheos.Driver
 			switch (Code)
 			{
 				case StandbyStatusCode.NoStandby:
-					return Resources.Resources.StandbyStatus_NoStandby;
+					return Resources.StandbyStatus_NoStandby;
 
 				case StandbyStatusCode.Standby:
-					return Resources.Resources.StandbyStatus_Standby;
+					return Resources.StandbyStatus_Standby;
 
 				case StandbyStatusCode.WakingUp:
-					return Resources.Resources.StandbyStatus_WakingUp;
+					return Resources.StandbyStatus_WakingUp;
 
 				case StandbyStatusCode.EnteringStandby:
-					return Resources.Resources.StandbyStatus_EnteringStandby;
+					return Resources.StandbyStatus_EnteringStandby;
 
 				default:
 					return base.ToString();
