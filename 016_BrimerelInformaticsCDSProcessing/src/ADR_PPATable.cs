@@ -63,7 +63,7 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
 			MoveFirst();
 
 			// Arguments are positional, so their order must follow the cfs_ss_data constructor;
-			// body_id fills two positions, the tenth and the last.
+			// body_id fills two positions, the eleventh and the last.
 			cfs_ss_data ssData = new cfs_ss_data(
 				(StatsToCalculateFlags)current.stats_to_calc,
 				(double)current.max_fit_lo,

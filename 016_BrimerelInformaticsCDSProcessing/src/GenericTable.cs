@@ -15,6 +15,8 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders {
         protected int CurrentRow;
         protected int InjNo = -1;
         protected int SamNo = -1;
+        protected int TableId = -1;
+        protected DATAHELPLib.DataReader Reader;
         protected XmlNodeList RowNodes;
         protected ArrayList Rows;
 
@@ -43,9 +45,9 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders {
         /// <param name="tableId"></param>
         /// <returns></returns>
         public bool Open(DATAHELPLib.DataReader dataReader, int sam, int inj, int chan, int tableId) {
-            // A repeat call with the same sample, injection and channel keeps the rows already
-            // loaded. tableId is not compared.
-            if (sam == SamNo && inj == InjNo && chan == ChanNo) {
+            // A repeat call with the same reader, table, sample, injection and channel keeps the
+            // rows already loaded.
+            if (dataReader == Reader && tableId == TableId && sam == SamNo && inj == InjNo && chan == ChanNo) {
                 return true;
             }
 
@@ -69,6 +71,8 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders {
 
             // These are stored before parsing. If the XML fails to load, the next Open with the
             // same keys returns true without asking again.
+            Reader = dataReader;
+            TableId = tableId;
             SamNo = sam;
             InjNo = inj;
             ChanNo = chan;
