@@ -47,14 +47,16 @@ namespace Host
                 driver.Configuration = driver.Configuration;
 
             Ddk ddk = new Ddk { AuditWriter = output };
-            driver.Init(ddk);
+            string step = "Init";
             try
             {
+                driver.Init(ddk);
+                step = "Connect";
                 driver.Connect();
             }
             catch (Exception ex)
             {
-                output.WriteLine("Connect failed: " + ex.Message);
+                output.WriteLine("{0} failed: {1}: {2}", step, ex.GetType().Name, ex.Message);
                 driver.Exit();
                 return 1;
             }
@@ -137,7 +139,7 @@ namespace Host
                 Property property = Lookup(ddk, line.Substring(0, equals)) as Property;
                 if (property == null)
                     throw new ArgumentException(line.Substring(0, equals).Trim() + " is not a property.");
-                property.Set(property.Type.Parse(line.Substring(equals + 1)), RunContext.Manual());
+                property.Set(property.Type.Parse(line.Substring(equals + 1).Trim()), RunContext.Manual());
                 output.WriteLine(Describe(property));
                 return;
             }
@@ -167,7 +169,7 @@ namespace Host
                     Property property = Lookup(ddk, step.Substring(0, equals)) as Property;
                     if (property == null)
                         throw new ArgumentException(step.Substring(0, equals).Trim() + " is not a property.");
-                    string text = step.Substring(equals + 1);
+                    string text = step.Substring(equals + 1).Trim();
                     object value;
                     try { value = property.Type.Parse(text); }
                     catch (ArgumentOutOfRangeException) { value = ParseUnchecked(property, text); }

@@ -69,25 +69,23 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         /// <summary>
         /// Preflight of a program: every assignment is checked against its property's type and shown
         /// to the driver's preflight handler, then every device gets OnPreflightEnd. Returns the
-        /// number of errors (type errors plus Error/Abort audits raised meanwhile); 0 means it may run.
+        /// number of errors (Error/Abort audits raised meanwhile, type errors included); 0 means it may run.
         /// </summary>
         public int Preflight(RunContext context)
         {
             int before = AuditTrail.Length;
-            int errors = 0;
             foreach (PropertyAssignmentStep step in context.ProgramSteps.OfType<PropertyAssignmentStep>())
             {
                 Property property = (Property)step.Property;
                 try { property.Preflight(step.NewValue, context); }
                 catch (ArgumentException ex)
                 {
-                    errors++;
                     Audit(AuditLevel.Error, property.Owner.Name, property.Name + ": " + ex.Message);
                 }
             }
             foreach (Device device in Devices.ToArray())
                 device.RaisePreflightEnd(context);
-            return errors + AuditTrail.Skip(before).Count(l => l.StartsWith("[" + AuditLevel.Error + "]") || l.StartsWith("[" + AuditLevel.Abort + "]"));
+            return AuditTrail.Skip(before).Count(l => l.StartsWith("[" + AuditLevel.Error + "]") || l.StartsWith("[" + AuditLevel.Abort + "]"));
         }
 
         /// <summary>Hands the checked program to the devices (OnTransferPreflightToRun), then runs its steps at their times.</summary>
