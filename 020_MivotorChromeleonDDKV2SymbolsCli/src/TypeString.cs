@@ -7,7 +7,7 @@ namespace Mivotor.Chromeleon.DDK.V2.Symbols.Client.Implementation
     /// <summary>
     /// This is the Client implementation of the ITypeString interface. It wraps CDS ITypeString.
     /// </summary>
-    public struct TypeString : ITypeString
+    public struct TypeString : ITypeString, ITypeSymbolReference
     {
         /// <summary>
         /// One format instance is shared by all TypeString values and used by every overload that
@@ -39,12 +39,12 @@ namespace Mivotor.Chromeleon.DDK.V2.Symbols.Client.Implementation
         {
             if (discreteValues != null)
             {
-                DiscreteValueCollection<string> dvc = new DiscreteValueCollection<string>();
+                Common.DataTypes.DiscreteValueCollection<string> dvc = new Common.DataTypes.DiscreteValueCollection<string>();
                 foreach (var item in discreteValues)
                 {
                     // Arguments are passed as the pair's Value, then its Key. For example, ("lo",
                     // "Low") becomes DiscreteValue("Low", "lo").
-                    dvc.Add(new DiscreteValue<string>(item.Value, item.Key));
+                    dvc.Add(new Common.DataTypes.DiscreteValue<string>(item.Value, item.Key));
                 }
 
                 // Int32.MaxValue is passed as the maximum length, so MaxLength reports 2147483647

@@ -1,0 +1,174 @@
+// Host command `editor <DriverID> [symbols-file] [--mode=<EditMode>]`: the instrument method editor.
+// Reads the device's symbol tree from the symbols file (default bin/symbols/<DriverID>.symbols; format
+// at the top of stubs/Mivotor.Chromeleon.Common/SymbolFileLoader.cs), wraps it with part 020's
+// SymbolFactory, creates the editor plug-in carrying that DriverID, calls its Initialize, and shows
+// its wizard pages and editor views in a window. When standard input is redirected it reads lines:
+//   page <n>               show page n of the list (leaves the old page, enters the new one)
+//   <SymbolPath> = <text>  type <text> into the control bound to that symbol on the shown page
+//   show                   print every bound control of the shown page (text, enabled, error)
+//   method                 print the method as it stands
+//   quit                   close the window (also at the end of the input)
+// On close it validates the pages, ends the wizard and prints the method's steps.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Mivotor.Chromeleon.Common.Symbols.InMemory;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting;
+using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
+using Mivotor.Chromeleon.DDK.V2.Symbols.Client.Implementation;
+
+namespace Host
+{
+    public static class EditorCommand
+    {
+        public static int Run(string[] args)
+        {
+            string mode = args.Where(a => a.StartsWith("--mode=")).Select(a => a.Substring(7)).LastOrDefault() ?? "Method";
+            string[] plain = args.Where(a => !a.StartsWith("--")).ToArray();
+            if (plain.Length < 1 || !Enum.TryParse(mode, true, out EditMode editMode))
+            {
+                Console.Error.WriteLine("Usage: Host.exe editor <DriverID> [symbols-file] [--mode=" + string.Join("|", Enum.GetNames(typeof(EditMode))) + "]");
+                return 2;
+            }
+            string id = plain[0];
+            string file = plain.Length > 1 ? plain[1] : Path.Combine(Program.BinFolder, "symbols", id + ".symbols");
+            Type type = Program.FindStartClass(id, "IInitEditorPlugIn");
+            if (type == null)
+            {
+                Console.Error.WriteLine("No editor plug-in with DriverID '{0}' in {1}.", id, Program.BinFolder);
+                return 1;
+            }
+            if (!File.Exists(file))
+            {
+                Console.Error.WriteLine("No symbols file '{0}' for DriverID '{1}'.", file, id);
+                return 1;
+            }
+            SymbolTable coTable;
+            try { coTable = SymbolFileLoader.Load(file); }
+            catch (FormatException ex)
+            {
+                Console.Error.WriteLine("Symbols file error: " + ex.Message);
+                return 1;
+            }
+            using (var factory = new SymbolFactory())
+            {
+                var table = (ISymbolTable)factory.GetSymbol(coTable);
+                List<ISymbol> devices = table.Children.Where(s => s is IDevice).ToList();
+                ISymbol device = devices.FirstOrDefault(d => d.GetAttribute("DriverID") == id) ?? (devices.Count == 1 ? devices[0] : null);
+                if (device == null)
+                {
+                    Console.Error.WriteLine("'{0}' has no device with @DriverID={1}.", file, id);
+                    return 1;
+                }
+                Console.WriteLine("Editor plug-in {0} for device {1} ({2} mode)", type.FullName, device.Path, editMode);
+                var session = new EditorSession((IInitEditorPlugIn)Activator.CreateInstance(type), id, device, table, editMode);
+                session.Start();
+                foreach (string warning in session.Warnings)
+                    Console.WriteLine("Warning: " + warning);
+                Application.EnableVisualStyles();
+                using (var window = new EditorWindow(session, id))
+                {
+                    if (Console.IsInputRedirected)
+                        new Thread(() => ReadCommands(window, session)) { IsBackground = true }.Start();
+                    Application.Run(window);
+                }
+                foreach (string failure in session.Validate(PageEventContext.PressedOk))
+                    Console.WriteLine("Page not valid: " + failure);
+                session.Finish();
+                Console.Write(session.Describe());
+            }
+            return 0;
+        }
+
+        static void ReadCommands(EditorWindow window, EditorSession session)
+        {
+            window.Shown.WaitOne();
+            string line;
+            while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+            {
+                string command = line.Trim();
+                if (command.Length == 0 || command.StartsWith("#"))
+                    continue;
+                window.Invoke((Action)(() => Console.WriteLine(Execute(window, session, command))));
+            }
+            window.Invoke((Action)window.Close);
+        }
+
+        static string Execute(EditorWindow window, EditorSession session, string command)
+        {
+            if (command.StartsWith("page "))
+            {
+                if (!int.TryParse(command.Substring(5), out int n) || n < 1 || n > session.Pages.Count)
+                    return "No page '" + command.Substring(5) + "': 1.." + session.Pages.Count + ".";
+                window.ShowPage(n - 1);
+                return "Page " + n + ": " + session.Pages[n - 1].Key;
+            }
+            if (command == "method")
+                return session.Describe();
+            Page page = session.CurrentPage;
+            if (page == null)
+                return "No page shown (use: page <n>).";
+            List<ISymbolBoundControl> controls = EditorSession.BoundControls(page.Control).ToList();
+            if (command == "show")
+                return string.Join(Environment.NewLine, controls.Select(c => "  " + c.Describe()));
+            int eq = command.IndexOf('=');
+            if (eq < 0)
+                return "Unknown command '" + command + "' (page <n> | <SymbolPath> = <text> | show | method | quit).";
+            string path = command.Substring(0, eq).Trim();
+            ISymbolBoundControl control = controls.FirstOrDefault(c => string.Equals(c.SymbolPath, path, StringComparison.OrdinalIgnoreCase) && !(c is Label));
+            if (control == null)
+                return "No control for '" + path + "' on page '" + page.Caption + "'.";
+            if (!((Control)control).Enabled)
+                return "  " + control.Describe() + "  (the control is disabled: input ignored)";
+            control.EnterText(command.Substring(eq + 1).Trim());
+            return "  " + control.Describe();
+        }
+    }
+
+    /// <summary>The editor window: the page list on the left, the chosen page on the right.</summary>
+    public class EditorWindow : Form
+    {
+        readonly EditorSession m_Session;
+        readonly ListBox m_List = new ListBox { Dock = DockStyle.Left, Width = 260, IntegralHeight = false };
+        readonly Panel m_Host = new Panel { Dock = DockStyle.Fill, AutoScroll = true };
+        readonly Label m_Status = new Label { Dock = DockStyle.Bottom, Height = 22, TextAlign = System.Drawing.ContentAlignment.MiddleLeft };
+
+        public EditorWindow(EditorSession session, string driverId)
+        {
+            m_Session = session;
+            Text = "Instrument method editor - " + driverId + " (" + session.Method.Mode + " mode)";
+            Size = new System.Drawing.Size(940, 420);
+            foreach (var page in session.Pages)
+                m_List.Items.Add(page.Key);
+            m_List.SelectedIndexChanged += (s, e) => ShowPage(m_List.SelectedIndex);
+            Controls.Add(m_Host);
+            Controls.Add(m_List);
+            Controls.Add(m_Status);
+            Load += (s, e) => { if (m_List.Items.Count > 0) m_List.SelectedIndex = 0; };
+            base.Shown += (s, e) => Shown.Set();
+        }
+
+        public new ManualResetEvent Shown { get; } = new ManualResetEvent(false);
+
+        public void ShowPage(int index)
+        {
+            if (index < 0)
+                return;
+            if (m_List.SelectedIndex != index)
+            {
+                m_List.SelectedIndex = index;
+                return;
+            }
+            Page page = m_Session.Pages[index].Value;
+            m_Host.Controls.Clear();
+            page.Control.Location = new System.Drawing.Point(8, 8);
+            m_Host.Controls.Add(page.Control);
+            m_Session.Enter(page);
+            m_Status.Text = " " + page.Caption + (page.TopicId != 0 ? "   Help topic: " + page.TopicId : "") + (page.Description != null ? "   " + page.Description : "");
+        }
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for the data system's help topic ids (Mivotor.Chromeleon.Help). The editor stand-in
+// shows the topic id a page asks for; there is no help system behind it.
+namespace Mivotor.Chromeleon.Help
+{
+    public enum HelpTopicId
+    {
+        None = 0,
+        Vici_ValveUeaPageControl = 1001, ColumnCompartment_Options, ASE350RinsePage, TSP_FL_2000_ChannelPage,
+        TSP_FL_3000_ChannelPage, TSP_FL_TimeTableChannelPage, Detector_TimeTablePage, SybelorDetectorChannels,
+        SybelorDetectorTimeTable, System_WP_InjectorSelectionPage, ColumnPage, GeneralPage, ICS_ShowAuxPsPage_ID,
+        TRPPPmmmTRpgmpnl_Auxiliary, TRPPPmmmTRpgmpnl_ECD_1noColumn,
+    }
+
+    public enum HelpTopics
+    {
+        None = 0,
+        InstrumentInverseGradient = 2001, TFixedFlow_6_Valveswitching_03,
+    }
+}

@@ -1,0 +1,400 @@
+// Stand-in for the instrument method editor: creates a device's editor plug-in, gives it the
+// IEditorPlugIn it registers its device models and pages with, initialises the pages (binding the
+// symbol controls), raises page enter / leave / validation / wizard-finish, and keeps the method.
+// The Host's `editor` command shows an EditorSession's pages in a window.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Extensions;
+using Mivotor.Chromeleon.DDK.V2.Symbols;
+using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
+using Mivotor.Chromeleon.Help;
+
+namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
+{
+    /// <summary>A control the editor binds to a symbol below its page's symbol (the Components controls).</summary>
+    public interface ISymbolBoundControl
+    {
+        string SymbolPath { get; }
+        bool IsBound { get; }
+        void Bind(IEditorComponent pageComponent);
+        /// <summary>Enters a text as the user would type / pick it, and commits it.</summary>
+        void EnterText(string text);
+        /// <summary>What the control shows, with its validation error if any.</summary>
+        string Describe();
+    }
+
+    /// <summary>One editor run of one plug-in: its device models, pages and the method.</summary>
+    public class EditorSession
+    {
+        Page m_Current;
+
+        public EditorSession(IInitEditorPlugIn plugIn, string driverId, ISymbol deviceSymbol, ISymbolTable symbolTable, EditMode mode)
+        {
+            Method = new EditMethod(symbolTable, mode);
+            PlugIn = new EditorPlugIn(plugIn, driverId, deviceSymbol, Method);
+        }
+
+        public EditMethod Method { get; }
+        public EditorPlugIn PlugIn { get; }
+
+        /// <summary>Every page as the editor lists it: wizard pages in order, then the editor views' pages.</summary>
+        public IList<KeyValuePair<string, Page>> Pages { get; } = new List<KeyValuePair<string, Page>>();
+
+        /// <summary>Messages of the controls that could not be bound (symbol missing).</summary>
+        public IList<string> Warnings { get; } = new List<string>();
+
+        /// <summary>Calls the plug-in's Initialize, then binds and initialises every page once.</summary>
+        public void Start()
+        {
+            ((IInitEditorPlugIn)PlugIn.Instance).Initialize(PlugIn);
+            foreach (DeviceModel model in PlugIn.Models)
+            {
+                foreach (var entry in model.Wizard.OrderBy(e => (int)e.Value))
+                    Pages.Add(new KeyValuePair<string, Page>("Wizard: " + entry.Key.Caption, entry.Key));
+                foreach (EditorDeviceView view in model.Views.OrderBy(v => (int)v.Order))
+                    foreach (Page page in view.PageList)
+                        Pages.Add(new KeyValuePair<string, Page>("Editor view " + view.Order + ": " + page.Caption, page));
+            }
+            foreach (Page page in Pages.Select(p => p.Value).Distinct())
+            {
+                BindControls(page);
+                (page.Control as IInitPage)?.Initialize(page, Method);
+                BindControls(page);
+            }
+        }
+
+        void BindControls(Page page)
+        {
+            foreach (ISymbolBoundControl control in BoundControls(page.Control).Where(c => !c.IsBound && !string.IsNullOrEmpty(c.SymbolPath)))
+            {
+                control.Bind(page.Component);
+                if (!control.IsBound)
+                    Warnings.Add("Page '" + page.Caption + "': no symbol '" + control.SymbolPath + "' below '" + page.Component.Symbol?.Path + "'.");
+            }
+        }
+
+        public static IEnumerable<ISymbolBoundControl> BoundControls(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                if (child is ISymbolBoundControl bound)
+                    yield return bound;
+                foreach (ISymbolBoundControl inner in BoundControls(child))
+                    yield return inner;
+            }
+        }
+
+        public Page CurrentPage => m_Current;
+
+        /// <summary>Leaves the current page (PageLeaveEvent) and enters `page` (PageEnterEvent).</summary>
+        public void Enter(Page page)
+        {
+            if (m_Current != null && m_Current != page)
+                m_Current.Component.RaiseLeave(new PageLeaveArgs(m_Current));
+            m_Current = page;
+            page.Component.RaiseEnter(new PageEnterArgs(page));
+        }
+
+        /// <summary>Raises PageValidationEvent on every page; returns "caption: message" of each that failed.</summary>
+        public IList<string> Validate(PageEventContext context)
+        {
+            var failures = new List<string>();
+            foreach (Page page in Pages.Select(p => p.Value).Distinct())
+            {
+                var args = new PageValidationArgs(page, context);
+                page.Component.RaiseValidation(args);
+                if (args.Failed)
+                    failures.Add(page.Caption + ": " + args.ErrorMessage);
+            }
+            return failures;
+        }
+
+        /// <summary>Ends the wizard: leaves the current page and raises WizardFinishEvent.</summary>
+        public void Finish()
+        {
+            if (m_Current != null)
+                m_Current.Component.RaiseLeave(new PageLeaveArgs(m_Current));
+            m_Current = null;
+            foreach (DeviceModel model in PlugIn.Models)
+                model.Component.RaiseWizardFinish();
+            foreach (Page page in Pages.Select(p => p.Value).Distinct())
+                page.Component.RaiseWizardFinish();
+        }
+
+        /// <summary>The method and the system registrations, as printed when the editor closes.</summary>
+        public string Describe()
+        {
+            var text = new StringBuilder(Method.Describe());
+            SystemComponent system = PlugIn.SystemComponent;
+            if (system.ReadyDevices.Count > 0)
+                text.AppendLine("Ready-for-inject devices: " + string.Join(", ", system.ReadyDevices.Select(s => s.Path)));
+            if (system.Injectors.Count > 0)
+                text.AppendLine("Injector devices: " + string.Join(", ", system.Injectors.Select(s => s.Symbol.Path + (s.Selected ? " (selected)" : ""))));
+            return text.ToString();
+        }
+    }
+
+    public class EditorPlugIn : IEditorPlugIn, IDeviceModelCollection
+    {
+        internal EditorPlugIn(IInitEditorPlugIn instance, string driverId, ISymbol symbol, EditMethod method)
+        {
+            Instance = instance;
+            DriverID = driverId;
+            Symbol = symbol;
+            Method = method;
+        }
+
+        internal EditMethod Method { get; }
+        internal List<DeviceModel> Models { get; } = new List<DeviceModel>();
+        internal SystemComponent SystemComponent { get; } = new SystemComponent();
+        public object Instance { get; }
+        public string DriverID { get; }
+        public ISymbol Symbol { get; }
+        public IDeviceModelCollection DeviceModels => this;
+        public ISystemComponent System => SystemComponent;
+
+        public IDeviceModel Add(ISymbol deviceSymbol, DeviceIcon icon) => AddModel(deviceSymbol, icon.ToString());
+        public IDeviceModel Add(ISymbol deviceSymbol, Image image) => AddModel(deviceSymbol, "image");
+        public IDeviceModel Add(ISymbol deviceSymbol, Icon icon) => AddModel(deviceSymbol, "icon");
+
+        IDeviceModel AddModel(ISymbol deviceSymbol, string icon)
+        {
+            if (deviceSymbol == null)
+                throw new ArgumentNullException(nameof(deviceSymbol));
+            var model = new DeviceModel(this, deviceSymbol, icon);
+            Models.Add(model);
+            return model;
+        }
+
+        public IEnumerator<IDeviceModel> GetEnumerator() => Models.Cast<IDeviceModel>().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class DeviceModel : IDeviceModel, IWizardPageCollection, IEditorDeviceViewCollection
+    {
+        internal DeviceModel(EditorPlugIn plugIn, ISymbol symbol, string icon)
+        {
+            Owner = plugIn;
+            Icon = icon;
+            DeviceName = symbol.Name;
+            Component = new EditorComponent(symbol, plugIn.Method, plugIn.SystemComponent, null);
+        }
+
+        internal EditorPlugIn Owner { get; }
+        internal List<KeyValuePair<Page, WizardPageOrder>> Wizard { get; } = new List<KeyValuePair<Page, WizardPageOrder>>();
+        internal List<EditorDeviceView> Views { get; } = new List<EditorDeviceView>();
+        public string Icon { get; }
+        public EditorComponent Component { get; }
+        IEditorComponent IDeviceModel.Component => Component;
+        public string DeviceName { get; set; }
+        public string DeviceType { get; set; }
+        public IWizardPageCollection WizardPages => this;
+        public IEditorDeviceViewCollection EditorDeviceViews => this;
+        public IEditorPlugIn PlugIn => Owner;
+
+        public IPage CreatePage(Control control, string caption, ISymbol symbol)
+        {
+            if (control == null)
+                throw new ArgumentNullException(nameof(control));
+            return new Page(this, control, caption, (EditorComponent)Component.CreateComponent(symbol ?? Component.Symbol));
+        }
+
+        public void Add(IPage page, WizardPageOrder order) => Wizard.Add(new KeyValuePair<Page, WizardPageOrder>((Page)page, order));
+
+        public IEditorDeviceView Add(EditorViewOrder order)
+        {
+            var view = new EditorDeviceView(order);
+            Views.Add(view);
+            return view;
+        }
+
+        IEnumerator<IPage> IEnumerable<IPage>.GetEnumerator() => Wizard.Select(e => (IPage)e.Key).GetEnumerator();
+        IEnumerator<IEditorDeviceView> IEnumerable<IEditorDeviceView>.GetEnumerator() => Views.Cast<IEditorDeviceView>().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => Views.GetEnumerator();
+    }
+
+    public class EditorDeviceView : IEditorDeviceView, IPageCollection
+    {
+        internal EditorDeviceView(EditorViewOrder order) { Order = order; }
+        internal List<Page> PageList { get; } = new List<Page>();
+        public EditorViewOrder Order { get; }
+        public IPageCollection Pages => this;
+        public void Add(IPage page) => PageList.Add((Page)page);
+        public IEnumerator<IPage> GetEnumerator() => PageList.Cast<IPage>().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class Page : IPage, IPageHelpSupport
+    {
+        internal Page(DeviceModel model, Control control, string caption, EditorComponent component)
+        {
+            DeviceModel = model;
+            Control = control;
+            Caption = caption;
+            Component = component;
+        }
+
+        public EditorComponent Component { get; }
+        IEditorComponent IPage.Component => Component;
+        public Control Control { get; }
+        public string Caption { get; }
+        public bool Visible { get; set; } = true;
+        public string Description { get; set; }
+        public IDeviceModel DeviceModel { get; }
+        public HelpTopicId TopicId { get; set; }
+    }
+
+    public class EditorComponent : IEditorComponent, IEditorComponentCollection
+    {
+        readonly List<EditorComponent> m_Children = new List<EditorComponent>();
+        bool m_Enabled = true;
+
+        internal EditorComponent(ISymbol symbol, EditMethod method, SystemComponent system, EditorComponent parent)
+        {
+            Symbol = symbol;
+            Method = method;
+            System = system;
+            Parent = parent;
+        }
+
+        internal EditMethod Method { get; }
+        internal SystemComponent System { get; }
+        public ISymbol Symbol { get; }
+        public IEditMethod EditMethod => Method;
+        public ISystemComponent SystemComponent => System;
+        public IEditorComponent Parent { get; }
+        public IEditorComponentCollection Children => this;
+        public int Count => m_Children.Count;
+        public bool IsActive => IsEffectivelyEnabled(this);
+
+        /// <summary>A disabled component (or one below a disabled parent) keeps no steps in the method.</summary>
+        public bool Enabled
+        {
+            get => m_Enabled;
+            set
+            {
+                if (m_Enabled == value)
+                    return;
+                m_Enabled = value;
+                RaiseEnabledChanged();
+            }
+        }
+
+        public static bool IsEffectivelyEnabled(IEditorComponent component) =>
+            component.Enabled && (component.Parent == null || IsEffectivelyEnabled(component.Parent));
+
+        void RaiseEnabledChanged()
+        {
+            EnabledChanged?.Invoke(this, EventArgs.Empty);
+            foreach (EditorComponent child in m_Children.ToList())
+                child.RaiseEnabledChanged();
+        }
+
+        public IStep CreateStep(ISymbol symbol) => Method.CreateStep(symbol, this);
+
+        public IEditorComponent CreateComponent(ISymbol symbol)
+        {
+            var child = new EditorComponent(symbol, Method, System, this);
+            m_Children.Add(child);
+            return child;
+        }
+
+        public void Add(IEditorComponent component)
+        {
+            if (!(component is EditorComponent own) || own.Parent != this && own.Parent != null)
+                throw new ArgumentException("The component belongs to another parent.");
+            if (!m_Children.Contains(own))
+                m_Children.Add(own);
+        }
+
+        public event EventHandler<PageEnterArgs> PageEnterEvent;
+        public event EventHandler<PageLeaveArgs> PageLeaveEvent;
+        public event EventHandler<PageValidationArgs> PageValidationEvent;
+        public event EventHandler<EventArgs> WizardFinishEvent;
+        public event EventHandler EnabledChanged;
+
+        internal void RaiseEnter(PageEnterArgs args) { PageEnterEvent?.Invoke(this, args); foreach (var c in m_Children.ToList()) c.RaiseEnter(args); }
+        internal void RaiseLeave(PageLeaveArgs args) { PageLeaveEvent?.Invoke(this, args); foreach (var c in m_Children.ToList()) c.RaiseLeave(args); }
+        internal void RaiseValidation(PageValidationArgs args) { PageValidationEvent?.Invoke(this, args); foreach (var c in m_Children.ToList()) c.RaiseValidation(args); }
+        internal void RaiseWizardFinish() { WizardFinishEvent?.Invoke(this, EventArgs.Empty); foreach (var c in m_Children.ToList()) c.RaiseWizardFinish(); }
+
+        public IEnumerator<IEditorComponent> GetEnumerator() => m_Children.Cast<IEditorComponent>().ToList().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class SystemComponent : ISystemComponent, IInjectorSubsystem, IReadyForInjectDeviceCollection
+    {
+        internal List<ISymbol> ReadyDevices { get; } = new List<ISymbol>();
+        internal InjectorDeviceCollection Injectors { get; } = new InjectorDeviceCollection();
+        public IInjectorSubsystem InjectorSubsystem => this;
+        public IInjectorDeviceCollection InjectorDevices => Injectors;
+        public IReadyForInjectDeviceCollection ReadyForInjectDevices => this;
+        int IReadyForInjectDeviceCollection.Count => ReadyDevices.Count;
+
+        void IReadyForInjectDeviceCollection.Add(ISymbol device)
+        {
+            if (device == null)
+                throw new ArgumentNullException(nameof(device));
+            if (!ReadyDevices.Contains(device))
+                ReadyDevices.Add(device);
+        }
+
+        IEnumerator<ISymbol> IEnumerable<ISymbol>.GetEnumerator() => ReadyDevices.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => ReadyDevices.GetEnumerator();
+    }
+
+    public class InjectorDevice : IInjectorDevice
+    {
+        internal InjectorDevice(ISymbol symbol) { Symbol = symbol; }
+        public ISymbol Symbol { get; }
+        public bool Selected { get; internal set; }
+        public event EventHandler<DeviceSelectionChangeArgs> OnApplyDeviceSelection;
+        internal void Apply(DeviceSelectionChangeContext context) => OnApplyDeviceSelection?.Invoke(this, new DeviceSelectionChangeArgs(context));
+    }
+
+    /// <summary>Injectors of the instrument; the first one added is selected.</summary>
+    public class InjectorDeviceCollection : IInjectorDeviceCollection, IInjectorDeviceCollectionExtensions
+    {
+        readonly List<InjectorDevice> m_Devices = new List<InjectorDevice>();
+
+        public IInjectorDevice Add(ISymbol device)
+        {
+            var injector = new InjectorDevice(device) { Selected = m_Devices.Count == 0 };
+            m_Devices.Add(injector);
+            return injector;
+        }
+
+        public int Count => m_Devices.Count;
+        public IInjectorDevice this[int index] => m_Devices[index];
+        public event EventHandler InjectorSelectionChanged;
+        public event EventHandler<InjectorSelectionChangeArgs> OnApplyInjectorSelection;
+
+        public int SelectedInjectorIndex
+        {
+            get => m_Devices.FindIndex(d => d.Selected);
+            set
+            {
+                if (value < -1 || value >= m_Devices.Count)
+                    throw new ArgumentOutOfRangeException(nameof(value));
+                if (value == SelectedInjectorIndex)
+                    return;
+                for (int i = 0; i < m_Devices.Count; i++)
+                    m_Devices[i].Selected = i == value;
+                InjectorSelectionChanged?.Invoke(this, EventArgs.Empty);
+                OnApplyInjectorSelection?.Invoke(this, new InjectorSelectionChangeArgs(DeviceSelectionChangeContext.Wizard));
+                foreach (InjectorDevice device in m_Devices)
+                    device.Apply(DeviceSelectionChangeContext.Wizard);
+            }
+        }
+
+        public void SetSelectedInjector(IInjectorDevice device) => SelectedInjectorIndex = m_Devices.IndexOf(device as InjectorDevice);
+
+        public IEnumerator<IInjectorDevice> GetEnumerator() => m_Devices.Cast<IInjectorDevice>().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+}

@@ -1,0 +1,314 @@
+// Stand-in for the instrument method editor: the method being edited (stages, time steps, property
+// and command steps, step links), held in memory and printed by the Host's `editor` command.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using Mivotor.Chromeleon.DDK.V2.Symbols;
+using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
+
+namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
+{
+    public class EditMethod : IEditMethod
+    {
+        /// <summary>Stage that holds the method's initial property values (written by the bound controls).</summary>
+        public const SeparationMethodStage InitialStage = SeparationMethodStage.PreAcquisitionParameters;
+
+        public EditMethod(ISymbolTable symbolTable, EditMode mode)
+        {
+            SymbolTable = symbolTable;
+            Mode = mode;
+            Stages = new StageCollection(this);
+        }
+
+        public EditMode Mode { get; }
+        public IStageCollection Stages { get; }
+        public ISymbolTable SymbolTable { get; }
+        public bool Modified { get; private set; }
+        public void SetModified() => Modified = true;
+        public bool IsDeviceViewSessionOpen { get; set; }
+
+        public ISymbolStep CreateStep(ISymbol symbol, IEditorComponent component)
+        {
+            if (symbol == null)
+                throw new ArgumentNullException(nameof(symbol));
+            if (symbol is IProperty property)
+                return new PropertyStep(this, property, component);
+            if (symbol is ICommand command)
+                return new CommandStep(this, command, component);
+            throw new ArgumentException("A step needs a property or a command, not " + symbol.Type + " '" + symbol.Path + "'.");
+        }
+
+        public IStepLink CreateStepLink(ISymbol symbol, IEditorComponent component, SeparationMethodStage stage)
+        {
+            if (!(symbol is IProperty property))
+                throw new ArgumentException("A step link needs a property: '" + symbol?.Path + "'.");
+            return new StepLink(this, property, component, stage);
+        }
+
+        public ITimeStep GetOrCreateTimeStep(MethodTime? time) =>
+            Stages.GetStage(SeparationMethodStage.TimeTable, true).TimeSteps.GetOrCreateTimeStep(time ?? MethodTime.Zero);
+
+        /// <summary>The property step for a symbol in a time step, or null.</summary>
+        internal static IPropertyStep FindStep(ITimeStep timeStep, ISymbol symbol) =>
+            timeStep?.SymbolSteps.OfType<IPropertyStep>().FirstOrDefault(s => s.Symbol.Path == symbol.Path);
+
+        /// <summary>Keeps one property step for `symbol` in the first time step of `stage` holding `text`; no text removes it.</summary>
+        internal IPropertyStep WriteStep(IPropertyStep step, ISymbol symbol, IEditorComponent component, SeparationMethodStage stage, string text)
+        {
+            if (string.IsNullOrEmpty(text))
+            {
+                step?.Remove();
+                return null;
+            }
+            if (step == null || step.TimeStep == null)
+            {
+                ITimeStep timeStep = Stages.GetFirstTimeStepOfStage(stage, true);
+                step = FindStep(timeStep, symbol) ?? (IPropertyStep)CreateStep(symbol, component);
+                if (step.TimeStep == null)
+                    timeStep.SymbolSteps.Add(step);
+            }
+            if (step.SymbolValue.BindingValue != text)
+            {
+                step.SymbolValue.BindingValue = text;
+                SetModified();
+            }
+            return step;
+        }
+
+        /// <summary>The method as text: each stage, its time steps and their steps.</summary>
+        public string Describe()
+        {
+            var text = new StringBuilder();
+            text.AppendLine("Method (" + Mode + " mode" + (Modified ? ", modified" : "") + "):");
+            foreach (IStage stage in Stages)
+            {
+                text.AppendLine("  Stage " + stage.Stage);
+                foreach (ITimeStep timeStep in stage.TimeSteps)
+                    foreach (ISymbolStep step in timeStep.SymbolSteps)
+                        text.AppendLine("    " + timeStep.Time + " min  " + step);
+            }
+            return text.ToString();
+        }
+    }
+
+    public class StageCollection : IStageCollection
+    {
+        readonly EditMethod m_Method;
+        readonly SortedDictionary<SeparationMethodStage, MethodStage> m_Stages = new SortedDictionary<SeparationMethodStage, MethodStage>();
+
+        internal StageCollection(EditMethod method) { m_Method = method; }
+
+        public IStage GetStage(SeparationMethodStage stage) => GetStage(stage, false);
+
+        public IStage GetStage(SeparationMethodStage stage, bool create)
+        {
+            if (!m_Stages.TryGetValue(stage, out MethodStage found) && create)
+            {
+                m_Stages[stage] = found = new MethodStage(stage);
+                m_Method.SetModified();
+            }
+            return found;
+        }
+
+        public ITimeStep GetFirstTimeStepOfStage(SeparationMethodStage stage, bool create)
+        {
+            IStage found = GetStage(stage, create);
+            if (found == null)
+                return null;
+            if (found.TimeSteps.Count == 0)
+                return create ? found.TimeSteps.GetOrCreateTimeStep(found.Time) : null;
+            return found.TimeSteps[0];
+        }
+
+        public void RemoveStage(IStage stage)
+        {
+            if (stage != null && m_Stages.Remove(stage.Stage))
+                m_Method.SetModified();
+        }
+
+        public IEnumerator<IStage> GetEnumerator() => m_Stages.Values.Cast<IStage>().ToList().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class MethodStage : IStage, ITimeStepCollection
+    {
+        readonly List<TimeStep> m_TimeSteps = new List<TimeStep>();
+
+        internal MethodStage(SeparationMethodStage stage) { Stage = stage; }
+
+        public SeparationMethodStage Stage { get; }
+        public MethodTime Time => MethodTime.Zero;
+        public ITimeStepCollection TimeSteps => this;
+        ITimeStep ITimeStepCollection.this[int index] => m_TimeSteps[index];
+        int ITimeStepCollection.Count => m_TimeSteps.Count;
+
+        /// <summary>The time step at `time`, created in time order when missing.</summary>
+        public ITimeStep GetOrCreateTimeStep(MethodTime time)
+        {
+            TimeStep step = m_TimeSteps.FirstOrDefault(t => t.Time == time);
+            if (step == null)
+            {
+                step = new TimeStep(this, time);
+                int index = m_TimeSteps.FindIndex(t => t.Time > time);
+                m_TimeSteps.Insert(index < 0 ? m_TimeSteps.Count : index, step);
+            }
+            return step;
+        }
+
+        IEnumerator<ITimeStep> IEnumerable<ITimeStep>.GetEnumerator() => m_TimeSteps.Cast<ITimeStep>().ToList().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => m_TimeSteps.ToList().GetEnumerator();
+    }
+
+    public class TimeStep : ITimeStep, ISymbolStepCollection
+    {
+        readonly List<SymbolStep> m_Steps = new List<SymbolStep>();
+
+        internal TimeStep(MethodStage stage, MethodTime time) { Stage = stage; Time = time; }
+
+        public MethodTime Time { get; }
+        public IStage Stage { get; }
+        public ISymbolStepCollection SymbolSteps => this;
+        public int Count => m_Steps.Count;
+        public ISymbolStep this[int index] => m_Steps[index];
+
+        public void Add(ISymbolStep step) => Insert(m_Steps.Count, step);
+
+        public void Insert(int index, ISymbolStep step)
+        {
+            var own = step as SymbolStep ?? throw new ArgumentException("The step was not created by this editor.");
+            if (own.TimeStep != null)
+                throw new InvalidOperationException("Step '" + step.Symbol.Path + "' is already in a time step.");
+            m_Steps.Insert(index, own);
+            own.TimeStep = this;
+            own.Method.SetModified();
+        }
+
+        internal void Remove(SymbolStep step)
+        {
+            if (m_Steps.Remove(step))
+                step.Method.SetModified();
+        }
+
+        public IEnumerator<ISymbolStep> GetEnumerator() => m_Steps.Cast<ISymbolStep>().ToList().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public abstract class SymbolStep : ISymbolStep
+    {
+        protected SymbolStep(EditMethod method, ISymbol symbol, IEditorComponent component)
+        {
+            Method = method;
+            Symbol = symbol;
+            Component = component;
+        }
+
+        internal EditMethod Method { get; }
+        public ISymbol Symbol { get; }
+        public IEditorComponent Component { get; }
+        public ITimeStep TimeStep { get; internal set; }
+
+        public void Remove()
+        {
+            (TimeStep as TimeStep)?.Remove(this);
+            TimeStep = null;
+        }
+    }
+
+    public class PropertyStep : SymbolStep, IPropertyStep
+    {
+        internal PropertyStep(EditMethod method, IProperty property, IEditorComponent component) : base(method, property, component)
+        {
+            SymbolValue = property.CreateSymbolValue(true);
+            ValueExpression = new ValueExpression(SymbolValue);
+        }
+
+        public ISymbolValue SymbolValue { get; }
+        public IValueExpression ValueExpression { get; }
+        public override string ToString() => Symbol.Path + " = " + SymbolValue.BindingValue;
+    }
+
+    public class CommandStep : SymbolStep, ICommandStep
+    {
+        internal CommandStep(EditMethod method, ICommand command, IEditorComponent component) : base(method, command, component)
+        {
+            Parameters = command.Children.OfType<IParameter>().Select(p => (ICommandStepParameter)new CommandStepParameter(p)).ToList();
+        }
+
+        public IList<ICommandStepParameter> Parameters { get; }
+
+        public override string ToString() =>
+            Symbol.Path + string.Concat(Parameters.Where(p => !string.IsNullOrEmpty(p.BindingValue)).Select(p => " " + p.Symbol.Name + "=" + p.BindingValue));
+    }
+
+    public class CommandStepParameter : ICommandStepParameter
+    {
+        readonly ISymbolValue m_Value;
+
+        internal CommandStepParameter(IParameter parameter)
+        {
+            Symbol = parameter;
+            m_Value = parameter.CreateSymbolValue(true);
+            ValueExpression = new ValueExpression(m_Value);
+        }
+
+        public ISymbol Symbol { get; }
+        public string BindingValue { get => m_Value.BindingValue; set => m_Value.BindingValue = value; }
+        public IValueExpression ValueExpression { get; }
+    }
+
+    /// <summary>The text of a step's value; Parse checks it against the symbol's type.</summary>
+    public class ValueExpression : IValueExpression
+    {
+        readonly ISymbolValue m_Value;
+
+        internal ValueExpression(ISymbolValue value) { m_Value = value; }
+
+        public string Text => m_Value.BindingValue;
+
+        public void Parse(string text, ExpressionParseOptions options)
+        {
+            if (string.IsNullOrEmpty(text) && (options & ExpressionParseOptions.AllowEmpty) == 0 && (options & ExpressionParseOptions.ThrowException) != 0)
+                throw new ParseException("An empty value is not allowed.");
+            m_Value.BindingValue = text;
+            if (m_Value.ValidationState.Failed && (options & ExpressionParseOptions.ThrowException) != 0)
+                throw new ParseException(m_Value.ValidationState.ErrorMessage);
+        }
+    }
+
+    /// <summary>A property value the editor keeps as a step in one stage for as long as its component is enabled.</summary>
+    public class StepLink : IStepLink
+    {
+        readonly EditMethod m_Method;
+        readonly IEditorComponent m_Component;
+        IPropertyStep m_Step;
+
+        internal StepLink(EditMethod method, IProperty property, IEditorComponent component, SeparationMethodStage stage)
+        {
+            m_Method = method;
+            m_Component = component;
+            Symbol = property;
+            Stage = stage;
+            m_Step = EditMethod.FindStep(method.Stages.GetFirstTimeStepOfStage(stage, false), property);
+            PropertySymbolValue = property.CreateSymbolValue(true);
+            if (m_Step != null)
+                PropertySymbolValue.BindingValue = m_Step.SymbolValue.BindingValue;
+            PropertySymbolValue.PropertyChanged += (s, e) => Sync();
+            if (component != null)
+                component.EnabledChanged += (s, e) => Sync();
+        }
+
+        public ISymbol Symbol { get; }
+        public SeparationMethodStage Stage { get; }
+        public ISymbolValue PropertySymbolValue { get; }
+
+        void Sync()
+        {
+            bool enabled = m_Component == null || EditorComponent.IsEffectivelyEnabled(m_Component);
+            m_Step = m_Method.WriteStep(m_Step, Symbol, m_Component, Stage, enabled ? PropertySymbolValue.BindingValue : null);
+        }
+    }
+}
