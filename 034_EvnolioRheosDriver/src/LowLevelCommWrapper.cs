@@ -2359,8 +2359,8 @@ namespace Evnolio.Rheos.Driver {
                 ccf = ToExternalCCF(session.Response.GetUInt16Param(14));
                 digIns = session.Response.GetByteParam(16);
                 digOuts = session.Response.GetByteParam(17);
-                loopTo = session.Response.GetUInt16Param(17);
-                loopCount = session.Response.GetUInt16Param(19);
+                loopTo = session.Response.GetUInt16Param(18);
+                loopCount = session.Response.GetUInt16Param(20);
                 action = 0;
             } catch (OverflowException ex) {
                 throw new CommWrapperException(CommWrapperError.BadInputValue, ex);
