@@ -186,8 +186,8 @@ namespace Brimerel.Chromeleon.Instruments.AutoConfiguration
                             this.ReconfigurationManager_ReconfigurationTryNeeded;
                     }
                     _tokenSource.Cancel();
-                    _tokenSource.Dispose();
                     _monitoringTask?.Wait(2000);
+                    _tokenSource.Dispose();
                 }
 
                 disposedValue = true;

@@ -498,6 +498,7 @@ namespace Brimerel.Chromeleon.Instruments.AutoConfiguration.RTK_Communication
                     {
                         ReconfigurationResultRaised?.Invoke(this,
                                        new ReconfigurationResultEventArgs(wasSuccessfull, true));
+                        return;
                     }
                 }
             }
