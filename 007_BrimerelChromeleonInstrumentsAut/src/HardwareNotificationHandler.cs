@@ -186,7 +186,7 @@ namespace Brimerel.Chromeleon.Instruments.AutoConfiguration
                             this.ReconfigurationManager_ReconfigurationTryNeeded;
                     }
                     _tokenSource.Cancel();
-                    _monitoringTask?.Wait(2000);
+                    ((IAsyncResult)_monitoringTask)?.AsyncWaitHandle.WaitOne(2000);
                     _tokenSource.Dispose();
                 }
 

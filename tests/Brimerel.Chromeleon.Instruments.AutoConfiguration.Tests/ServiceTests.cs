@@ -45,9 +45,9 @@ public class ServiceTests
         return true;
     }
 
-    static RealTimeKernel RunWorker(int failFirstAdd, Func<RealTimeKernel, bool> done, params NewHardwareEventArgs[] devices)
+    static RealTimeKernel RunWorker(bool icmBusy, int failFirstAdd, Func<RealTimeKernel, bool> done, params NewHardwareEventArgs[] devices)
     {
-        var kernel = new RealTimeKernel(new[] { "HPLC1|Test.Pump|M1|SYS-A" }, TextWriter.Null) { FailNextAddWith = failFirstAdd };
+        var kernel = new RealTimeKernel(new[] { "HPLC1|Test.Pump|M1|SYS-A" }, TextWriter.Null) { FailNextAddWith = failFirstAdd, IcmBusy = icmBusy };
         var stopKernel = new CancellationTokenSource();
         Task kernelTask = Task.Run(() => kernel.Run(stopKernel.Token));
         lock (TestPlugIn.Devices) { TestPlugIn.Devices.Clear(); TestPlugIn.Devices.AddRange(devices); }
@@ -56,10 +56,7 @@ public class ServiceTests
             using (var worker = new HardwareMonitoringServiceWorker())
             {
                 worker.StartUp(false);
-                // Stopped only once the kernel has the access back: a worker disposed while its
-                // handler still waits for a kernel answer throws from Dispose (see the closing note).
-                Assert.True(WaitFor(() => done(kernel) && Received(kernel, "").LastOrDefault()?.Type == "ReleaseExclusiveAccess"));
-                Thread.Sleep(300);
+                Assert.True(WaitFor(() => done(kernel)));
                 worker.Stop();
             }
         }
@@ -79,7 +76,7 @@ public class ServiceTests
     [Fact]
     public void WorkerAddsReportedHardwareThroughTheKernel()
     {
-        var kernel = RunWorker(0, k => k.DriverInstances.Count == 3,
+        var kernel = RunWorker(false, 0, k => k.DriverInstances.Count == 3 && Received(k, "").Last().Type == "ReleaseExclusiveAccess",
             new NewHardwareEventArgs("Test.Pump", "M1", "SYS-A", true, "Pump M1"),
             new NewHardwareEventArgs("Test.Pump", "M2", "SYS-A", true, "Pump M2"),
             new NewHardwareEventArgs("Test.Pump", "M3", "SYS-B", true, "Pump M3"));
@@ -97,9 +94,17 @@ public class ServiceTests
     [Fact]
     public void RefusedAddDriverWithErrorOneIsTriedAgain()
     {
-        var kernel = RunWorker(1, k => k.DriverInstances.Count == 2, new NewHardwareEventArgs("Test.Pump", "M2", "SYS-A", true, "Pump M2"));
+        var kernel = RunWorker(false, 1, k => k.DriverInstances.Count == 2 && Received(k, "").Last().Type == "ReleaseExclusiveAccess", new NewHardwareEventArgs("Test.Pump", "M2", "SYS-A", true, "Pump M2"));
         Assert.Equal(2, Received(kernel, "AddDriver").Count);
         Assert.Equal("M2", kernel.DriverInstances[1].ModuleID);
+    }
+
+    [Fact]
+    public void WhileTheConfigurationProgramHoldsAccessNothingIsAddedAndStopStillEnds()
+    {
+        var kernel = RunWorker(true, 0, k => Received(k, "RequestExclusiveAccess").Count == 1, new NewHardwareEventArgs("Test.Pump", "M2", "SYS-A", true, "Pump M2"));
+        Assert.Empty(Received(kernel, "AddDriver"));
+        Assert.Single(kernel.DriverInstances);
     }
 
     [Fact]
