@@ -133,7 +133,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         ISymbol Symbol { get; }
         IEditMethod EditMethod { get; }
         bool Enabled { get; set; }
-        bool IsActive { get; }
+        /// <summary>True while the component (and every parent) is enabled.</summary>
+        bool? IsActive { get; }
         ISystemComponent SystemComponent { get; }
         IEditorComponent Parent { get; }
         IEditorComponentCollection Children { get; }
@@ -261,6 +262,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
     public interface ISystemComponent
     {
         IInjectorSubsystem InjectorSubsystem { get; }
+        IDataAcquisition DataAcquisition { get; }
+        IPumpSubsystem PumpSubsystem { get; }
     }
 
     public interface IInjectorSubsystem

@@ -47,7 +47,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
 
         void Sync()
         {
-            bool keep = EditorComponent.IsActive && !SymbolValue.ReadOnly;
+            bool keep = Hosting.EditorComponent.IsEffectivelyEnabled(EditorComponent) && !SymbolValue.ReadOnly;
             m_Step = m_Method.WriteStep(m_Step, Property, EditorComponent, EditMethod.InitialStage, keep ? SymbolValue.BindingValue : null);
         }
     }
@@ -119,7 +119,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
         internal string Describe(string symbolPath)
         {
             string state = m_Control.Enabled ? "" : " (disabled)";
-            if (Controller != null && !Controller.EditorComponent.IsActive)
+            if (Controller != null && Controller.EditorComponent.IsActive != true)
                 state += " (no step)";
             return symbolPath + " = '" + m_Control.Text + "'" + state + (Error != null ? "  error: " + Error : "");
         }
@@ -316,6 +316,27 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
         }
 
         string ISymbolBoundControl.Describe() => SymbolPath + " = " + Value + (Enabled ? "" : " (disabled)");
+    }
+
+    /// <summary>Binds a plain text control to a numeric property like PropertyStepTextBox does.</summary>
+    public class PropertyStepTextController : PropertyStepController
+    {
+        public PropertyStepTextController(IEditorComponent parentComponent, Control control, INumericProperty property)
+            : base(parentComponent, control, property)
+        {
+            control.Text = SymbolValue.BindingValue ?? string.Empty;
+            SymbolValue.PropertyChanged += (s, e) => control.Text = SymbolValue.BindingValue ?? string.Empty;
+            control.Validating += (s, e) =>
+            {
+                if (control.Text == (SymbolValue.BindingValue ?? string.Empty))
+                    return;
+                SymbolValue.BindingValue = control.Text;
+                control.BackColor = SymbolValue.ValidationState.Failed ? Color.MistyRose : SystemColors.Window;
+            };
+        }
+
+        /// <summary>Shows the symbol's help when the control gets the focus.</summary>
+        public bool ShowHelpBubble { get; set; }
     }
 
     /// <summary>Shows the allowed range of a numeric symbol, e.g. "[5.0..80.0 °C]".</summary>

@@ -135,6 +135,12 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
                 text.AppendLine("Ready-for-inject devices: " + string.Join(", ", system.ReadyDevices.Select(s => s.Path)));
             if (system.Injectors.Count > 0)
                 text.AppendLine("Injector devices: " + string.Join(", ", system.Injectors.Select(s => s.Symbol.Path + (s.Selected ? " (selected)" : ""))));
+            var acquisition = (DataAcquisition)system.DataAcquisition;
+            foreach (IDetector detector in acquisition.Detectors)
+                text.AppendLine("Detector " + detector.Symbol.Path + (detector.Selected ? " (selected)" : "") + ": channels "
+                    + string.Join(", ", detector.Channels.Select(c => c.Name + (c.InitiallyActivated ? " (on)" : ""))));
+            if (acquisition.Channels.Any())
+                text.AppendLine("Data acquisition channels: " + string.Join(", ", acquisition.Channels.Select(c => c.ChannelDescription.Symbol.Path)));
             return text.ToString();
         }
     }
@@ -270,7 +276,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         public IEditorComponent Parent { get; }
         public IEditorComponentCollection Children => this;
         public int Count => m_Children.Count;
-        public bool IsActive => IsEffectivelyEnabled(this);
+        public bool? IsActive => IsEffectivelyEnabled(this);
 
         /// <summary>A disabled component (or one below a disabled parent) keeps no steps in the method.</summary>
         public bool Enabled
@@ -332,6 +338,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         internal List<ISymbol> ReadyDevices { get; } = new List<ISymbol>();
         internal InjectorDeviceCollection Injectors { get; } = new InjectorDeviceCollection();
         public IInjectorSubsystem InjectorSubsystem => this;
+        public IDataAcquisition DataAcquisition { get; } = new DataAcquisition();
+        public IPumpSubsystem PumpSubsystem { get; } = new PumpSubsystem();
         public IInjectorDeviceCollection InjectorDevices => Injectors;
         public IReadyForInjectDeviceCollection ReadyForInjectDevices => this;
         int IReadyForInjectDeviceCollection.Count => ReadyDevices.Count;
