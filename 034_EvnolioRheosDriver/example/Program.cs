@@ -8,7 +8,8 @@
 //   get <path>                        get Pressure, get DigIns[2].Active, get LowLevelCommWrapper.Locked
 //   set <path> <value>                set FlowRate 500, set DisplayPressureUnits Psi, set PressureLimits 10,400
 //   call <path> [args]                call Stop, call GetPressureInfo, call LowLevelCommWrapper.SendRequest FF0100033F534E20
-//   gradient <finalizing mode> <time,A,B,C,D,flow,PCA,CCF,digIns,digOuts> ...
+//   gradient <finalizing mode> <time,A,B,C,D,flow,PCA,CCF,digIns,digOuts> ...   load a gradient table
+//   line <n> <time,A,B,C,D,flow,PCA,CCF,digIns,digOuts>                      write one line, read it back
 //   unlock | lock                     the access lock, with codes made from the seeds as the pump driver does
 //   quit
 using System;
@@ -96,15 +97,15 @@ namespace RheosDriverExample
                     case "gradient":
                         {
                             GradientTable table = new GradientTable { FinalizingMode = (FinalizingMode)Enum.Parse(typeof(FinalizingMode), words[1], true) };
-                            foreach (string text in words.Skip(2))
-                            {
-                                double[] v = text.Split(',').Select(x => double.Parse(x, Invariant)).ToArray();
-                                table.Add(new GradientLine((ushort)v[0], new SolventProportions(v[1], v[2], v[3], v[4]), v[5], v[6], v[7], (byte)v[8], (byte)v[9]));
-                            }
+                            table.AddRange(words.Skip(2).Select(Line));
                             pump.SetGradientTable(table);
                             Console.WriteLine("gradient table of {0} line(s) loaded, finalizing mode {1}", table.Count, table.FinalizingMode);
                             break;
                         }
+                    case "line":
+                        pump.SetGradientLine(int.Parse(words[1]), Line(words[2]));
+                        Console.WriteLine("line {0} = {1}", words[1], Format(pump.GetGradientLine(int.Parse(words[1]))));
+                        break;
                     case "unlock":
                         {
                             uint s1, s2, s3, s4;
@@ -130,6 +131,13 @@ namespace RheosDriverExample
                 CommWrapperException commError = ex as CommWrapperException;
                 Console.WriteLine(commError != null ? "error {0}: {1}" : "error: {1}", commError != null ? commError.Code : 0, ex.Message);
             }
+        }
+
+        /// <summary>A gradient line from "time,A,B,C,D,flow,PCA,CCF,digIns,digOuts".</summary>
+        static GradientLine Line(string text)
+        {
+            double[] v = text.Split(',').Select(x => double.Parse(x, Invariant)).ToArray();
+            return new GradientLine((ushort)v[0], new SolventProportions(v[1], v[2], v[3], v[4]), v[5], v[6], v[7], (byte)v[8], (byte)v[9]);
         }
 
         /// <summary>The unlock code the pump driver derives from four seeds (one byte of each).</summary>

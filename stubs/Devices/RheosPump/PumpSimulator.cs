@@ -119,7 +119,6 @@ namespace RheosPumpSim
             sv[18] = 10;
             sv[19] = 10000;
             sv[28] = 300;
-            for (int i = 29; i <= 32; i++) sv[i] = GetU16(ee, 492 + 2 * (i - 29));
             limits[2] = 9000;
             limits[3] = 10000;
             records["SN"] = new byte[] { 0x12, 0x67 };
@@ -309,11 +308,12 @@ namespace RheosPumpSim
                     }
                 case "?SV":
                     if (p[0] >= sv.Length) return NotExecuted;
-                    r = U16(sv[p[0]]);
+                    r = p[0] >= 29 && p[0] <= 32 ? U16(GetU16(ee, 492 + 2 * (p[0] - 29))) : U16(sv[p[0]]);
                     return Done;
                 case "SV":
                     if (p[0] >= sv.Length) return NotExecuted;
-                    sv[p[0]] = GetU16(p, 1);
+                    if (p[0] >= 29 && p[0] <= 32) SetU16(ee, 492 + 2 * (p[0] - 29), GetU16(p, 1)); // flow slopes live in memory
+                    else sv[p[0]] = GetU16(p, 1);
                     return Done;
                 case "?OD":
                     {
@@ -614,6 +614,7 @@ namespace RheosPumpSim
             waiting = mask != 0 && (dinStates & mask) == 0;
             rampStart = last;
             if (start > 0) paused = false;
+            gradientRunning = gradientEnded = false; // a flow set by hand ends gradient control
         }
 
         double ProgrammedFlow()
