@@ -140,7 +140,7 @@ namespace Brimerel.DataImport.ChemStationImportPlugin
 
                 // ends "if (m_ImportType == ImportType.Channel)"
             }
-            else if (m_ImportType == ImportType.Batch || m_ImportType == ImportType.BatchDirectory)
+            else if (m_ImportType == ImportType.Batch || m_ImportType == ImportType.Sequence)
             {
                 AddBatchData(m_WorkingFile.FullName);
                 return m_Sequence;
@@ -184,7 +184,7 @@ namespace Brimerel.DataImport.ChemStationImportPlugin
                 // null and injections get no method.
                 if (!String.IsNullOrEmpty(m_MethodFolder) && Directory.Exists(m_MethodFolder))
                 {
-                    var methodName = m_MethodFolder.Substring(m_MethodFolder.LastIndexOf("\\") + 1);
+                    var methodName = m_MethodFolder.Substring(m_MethodFolder.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                     m_CsImporter = new CsImport();
                     int lastIndex = m_MethodFolder.LastIndexOf('.') == -1 ? 0 : m_MethodFolder.LastIndexOf('.');
                     if (string.Equals(m_MethodFolder.Substring(lastIndex, Resources.MethodDirectorySuffix.Length), Resources.MethodDirectorySuffix, StringComparison.InvariantCultureIgnoreCase))
@@ -333,11 +333,11 @@ namespace Brimerel.DataImport.ChemStationImportPlugin
             {
                 // The importer is given the folder that contains the method directory, not the
                 // method directory itself. For C:\Data\Seq1 plus the suffix, that is C:\Data.
-                string methodFolder = methodDirInfo.FullName.Remove(methodDirInfo.FullName.LastIndexOf("\\"));
+                string methodFolder = methodDirInfo.FullName.Remove(methodDirInfo.FullName.LastIndexOf(Path.DirectorySeparatorChar));
                 this.m_CsImporter.strCsMethodPath = methodFolder;
             }
 
-            // Batch reads a batch file, while BatchDirectory reads it as a sequence file.
+            // Batch reads a batch file, while Sequence reads it as a sequence file.
             if (m_ImportType == ImportType.Batch)
             {
                 m_CsImporter.ImportBatches(fileName);
@@ -372,7 +372,7 @@ namespace Brimerel.DataImport.ChemStationImportPlugin
 
             if (methodDirInfo != null)
             {
-                string methodFolder = methodDirInfo.FullName.Remove(methodDirInfo.FullName.LastIndexOf("\\"));
+                string methodFolder = methodDirInfo.FullName.Remove(methodDirInfo.FullName.LastIndexOf(Path.DirectorySeparatorChar));
                 m_CsImporter.strCsMethodPath = methodFolder;
             }
 

@@ -135,14 +135,16 @@ namespace Mivotor.Chromeleon.Common.DataTypes
 
     public class NumericValue : INumericValue
     {
+        public NumericValue() { }
         public NumericValue(double? value) { Value = value; }
-        public double? Value { get; }
+        public double? Value { get; set; }
     }
 
     public class StringValue : IStringValue
     {
+        public StringValue() { }
         public StringValue(string value) { Value = value; }
-        public string Value { get; }
+        public string Value { get; set; }
     }
 
     public interface ITypeNumeric
@@ -177,7 +179,7 @@ namespace Mivotor.Chromeleon.Common.DataTypes
         }
 
         public IRange<double> Range { get; }
-        public int Digits { get; }
+        public int Digits { get; set; }
         public string DefaultUnit { get; }
         public IDiscreteValueCollection<double> DiscreteValues { get; }
         public IUserInterfaceHelper UserInterfaceHelper => this;

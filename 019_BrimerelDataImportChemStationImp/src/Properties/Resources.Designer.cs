@@ -174,7 +174,7 @@ namespace Brimerel.DataImport.ChemStationImportPlugin.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Blank {0}.
+        ///   Looks up a localized string similar to {0} - {1}.
         /// </summary>
         internal static string ResolveDuplicateSpectrumName {
             get {

@@ -428,7 +428,7 @@ namespace Brimerel.DataImport.ChemStationImportPlugin.Readers
             // Callers that finish with SetInjectionStatus recompute this value.
             m_Injection.Status.Value = ((int)StatusValues.TotalSuccess);
 
-            var version = Data.DataItem.CommonMinimumTypeVersion;
+            var version = DataItem.CommonMinimumTypeVersion;
 
             var metaData = CreateSpectralFieldMetadata(rawRead);
 
