@@ -15,11 +15,14 @@ using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 
 namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
 {
-    /// <summary>Keeps one property's value (SymbolValue) and its property step in the method's initial stage.</summary>
+    /// <summary>
+    /// Binds a control to a property: SymbolValue is the value of the property's step in the method's
+    /// initial stage, which stays in the method while it holds a value and EditorComponent is enabled.
+    /// </summary>
     public class PropertyStepController
     {
         readonly EditMethod m_Method;
-        IPropertyStep m_Step;
+        readonly IPropertyStep m_Step;
 
         public PropertyStepController(IEditorComponent parentComponent, Control control, IProperty property)
         {
@@ -27,12 +30,10 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
             Property = property ?? throw new ArgumentNullException(nameof(property));
             EditorComponent = parentComponent.CreateComponent(property);
             m_Method = (EditMethod)parentComponent.EditMethod;
-            SymbolValue = property.CreateSymbolValue(true);
-            m_Step = EditMethod.FindStep(m_Method.Stages.GetFirstTimeStepOfStage(EditMethod.InitialStage, false), property);
-            string initial = m_Step != null ? m_Step.SymbolValue.BindingValue
-                : property is INumericProperty numeric ? numeric.DataType.ToString(numeric.Value, FormatInfo.DefaultFormat)
+            m_Step = m_Method.StepFor(property, EditorComponent, EditMethod.InitialStage);
+            string initial = property is INumericProperty numeric ? numeric.DataType.ToString(numeric.Value, FormatInfo.DefaultFormat)
                 : (property as IStringProperty)?.Value;
-            if (!string.IsNullOrEmpty(initial) && !SymbolValue.ReadOnly)
+            if (m_Step.TimeStep == null && !string.IsNullOrEmpty(initial) && !SymbolValue.ReadOnly)
                 SymbolValue.BindingValue = initial;
             SymbolValue.PropertyChanged += (s, e) => Sync();
             EditorComponent.EnabledChanged += (s, e) => Sync();
@@ -42,13 +43,13 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         public Control Control { get; }
         public IProperty Property { get; }
         public IEditorComponent EditorComponent { get; }
-        public ISymbolValue SymbolValue { get; }
+        public ISymbolValue SymbolValue => m_Step.SymbolValue;
         public double? ValueAsDouble => (SymbolValue as INumericSymbolValue)?.Value;
 
         void Sync()
         {
             bool keep = Hosting.EditorComponent.IsEffectivelyEnabled(EditorComponent) && !SymbolValue.ReadOnly;
-            m_Step = m_Method.WriteStep(m_Step, Property, EditorComponent, EditMethod.InitialStage, keep ? SymbolValue.BindingValue : null);
+            m_Method.Keep(m_Step, EditMethod.InitialStage, keep && !string.IsNullOrEmpty(SymbolValue.BindingValue));
         }
     }
 }

@@ -56,27 +56,17 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         internal static IPropertyStep FindStep(ITimeStep timeStep, ISymbol symbol) =>
             timeStep?.SymbolSteps.OfType<IPropertyStep>().FirstOrDefault(s => s.Symbol.Path == symbol.Path);
 
-        /// <summary>Keeps one property step for `symbol` in the first time step of `stage` holding `text`; no text removes it.</summary>
-        internal IPropertyStep WriteStep(IPropertyStep step, ISymbol symbol, IEditorComponent component, SeparationMethodStage stage, string text)
+        /// <summary>The step of `symbol` already in the first time step of `stage`, else a new one (not yet in the method).</summary>
+        internal IPropertyStep StepFor(IProperty symbol, IEditorComponent component, SeparationMethodStage stage) =>
+            FindStep(Stages.GetFirstTimeStepOfStage(stage, false), symbol) ?? (IPropertyStep)CreateStep(symbol, component);
+
+        /// <summary>Puts the step into the first time step of `stage`, or takes it out.</summary>
+        internal void Keep(IPropertyStep step, SeparationMethodStage stage, bool keep)
         {
-            if (string.IsNullOrEmpty(text))
-            {
-                step?.Remove();
-                return null;
-            }
-            if (step == null || step.TimeStep == null)
-            {
-                ITimeStep timeStep = Stages.GetFirstTimeStepOfStage(stage, true);
-                step = FindStep(timeStep, symbol) ?? (IPropertyStep)CreateStep(symbol, component);
-                if (step.TimeStep == null)
-                    timeStep.SymbolSteps.Add(step);
-            }
-            if (step.SymbolValue.BindingValue != text)
-            {
-                step.SymbolValue.BindingValue = text;
-                SetModified();
-            }
-            return step;
+            if (keep && step.TimeStep == null)
+                Stages.GetFirstTimeStepOfStage(stage, true).SymbolSteps.Add(step);
+            else if (!keep && step.TimeStep != null)
+                step.Remove();
         }
 
         /// <summary>The method as text: each stage, its time steps and their steps.</summary>
@@ -279,12 +269,12 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         }
     }
 
-    /// <summary>A property value the editor keeps as a step in one stage for as long as its component is enabled.</summary>
+    /// <summary>A property step the editor keeps in one stage while its value is set and its component enabled.</summary>
     public class StepLink : IStepLink
     {
         readonly EditMethod m_Method;
         readonly IEditorComponent m_Component;
-        IPropertyStep m_Step;
+        readonly IPropertyStep m_Step;
 
         internal StepLink(EditMethod method, IProperty property, IEditorComponent component, SeparationMethodStage stage)
         {
@@ -292,23 +282,22 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             m_Component = component;
             Symbol = property;
             Stage = stage;
-            m_Step = EditMethod.FindStep(method.Stages.GetFirstTimeStepOfStage(stage, false), property);
-            PropertySymbolValue = property.CreateSymbolValue(true);
-            if (m_Step != null)
-                PropertySymbolValue.BindingValue = m_Step.SymbolValue.BindingValue;
-            PropertySymbolValue.PropertyChanged += (s, e) => Sync();
+            m_Step = method.StepFor(property, component, stage);
+            m_Step.SymbolValue.PropertyChanged += (s, e) => Sync();
             if (component != null)
                 component.EnabledChanged += (s, e) => Sync();
         }
 
         public ISymbol Symbol { get; }
         public SeparationMethodStage Stage { get; }
-        public ISymbolValue PropertySymbolValue { get; }
+        /// <summary>The value of the linked step.</summary>
+        public ISymbolValue PropertySymbolValue => m_Step.SymbolValue;
 
         void Sync()
         {
             bool enabled = m_Component == null || EditorComponent.IsEffectivelyEnabled(m_Component);
-            m_Step = m_Method.WriteStep(m_Step, Symbol, m_Component, Stage, enabled ? PropertySymbolValue.BindingValue : null);
+            m_Method.Keep(m_Step, Stage, enabled && !string.IsNullOrEmpty(m_Step.SymbolValue.BindingValue));
+            m_Method.SetModified();
         }
     }
 }
