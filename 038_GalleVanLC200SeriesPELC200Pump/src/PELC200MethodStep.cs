@@ -98,8 +98,8 @@ namespace GalleVan.LC200Series.PELC200Pump
     /// <summary>Wrapper method for convenient access</summary>
     internal bool IsEluentItem
     {
-      // Relies on EluentA to EluentD being consecutive in TimeTableItem.
-      get { return (int)m_Item <= (int)TimeTableItem.EluentD && (int)m_Item >= (int)TimeTableItem.EluentA; }
+      // Relies on PercA to PercD being consecutive in TimeTableItem.
+      get { return (int)m_Item <= (int)TimeTableItem.PercD && (int)m_Item >= (int)TimeTableItem.PercA; }
     }
 
     /// <summary>Gets and sets the start value</summary>

@@ -74,7 +74,7 @@ namespace GalleVan.LC200Series.PELC200Pump
 
             // create boolean property for int pump type
             m_IsoPumpProperty = m_MyDevice.CreateBooleanProperty("IsIsoPump", String.Empty, "no", "yes");
-            m_IsoPumpProperty.Update(m_PumpType == PumpType.Iso ? 1 : 0); // indicates that this pump is an isocratic pump (read only)
+            m_IsoPumpProperty.Update(m_PumpType == PumpType.Isocratic ? 1 : 0); // indicates that this pump is an isocratic pump (read only)
             m_IsoPumpProperty.AuditLevel = AuditLevel.Debug;
 
             m_Eluents = new double[m_NumberOfEluents];
@@ -119,7 +119,7 @@ namespace GalleVan.LC200Series.PELC200Pump
                 }
             }
             // Isocratic pumps do not accept ramp syntax for flow or eluents.
-            if (m_PumpType == PumpType.Iso)
+            if (m_PumpType == PumpType.Isocratic)
             {
                 m_FlowHandler.FlowNominalProperty.RampSyntax = false;
                 m_FlowHandler.FlowValueProperty.RampSyntax = false;
@@ -681,7 +681,7 @@ namespace GalleVan.LC200Series.PELC200Pump
         }
         private void CheckMethod(PELC200Method pumpMethod)
         {
-            if (m_PumpType == PumpType.Iso)
+            if (m_PumpType == PumpType.Isocratic)
             {
                 // An isocratic method may have at most two steps. With more, a warning is issued
                 // and the remaining checks are skipped.
@@ -1650,7 +1650,7 @@ namespace GalleVan.LC200Series.PELC200Pump
                 {
                     if (startValue.Value != null)
                     {
-                        if (m_PumpType == PumpType.Iso)
+                        if (m_PumpType == PumpType.Isocratic)
                         {
                             // For an isocratic pump, an assignment after time 0 is kept but raises
                             // a warning.
@@ -1749,7 +1749,7 @@ namespace GalleVan.LC200Series.PELC200Pump
             if (startValue.Property == m_FlowHandler.FlowNominalProperty)
             {
                 // For an isocratic pump the ramp still yields a step; only the warning is issued.
-                if (m_PumpType == PumpType.Iso)
+                if (m_PumpType == PumpType.Isocratic)
                 {
                     m_MyDevice.AuditMessage(AuditLevel.Warning, Res.ERR_GradientStepsNotSupported);
                 }
@@ -1764,7 +1764,7 @@ namespace GalleVan.LC200Series.PELC200Pump
                 int? optIndex = GetComponentIndex(startValue.Property);
                 if (optIndex != null)
                 {
-                    if (m_PumpType == PumpType.Iso)
+                    if (m_PumpType == PumpType.Isocratic)
                     {
                         m_MyDevice.AuditMessage(AuditLevel.Warning, Res.ERR_GradientStepsNotSupported);
                     }

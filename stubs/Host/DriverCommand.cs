@@ -3,14 +3,20 @@
 // Init with the in-process IDDK and Connect, prints the symbol tree, then reads lines from standard
 // input and prints each result, audit message and error:
 //   <Device>.<Property> = <value>     set a property (manual)
-//   <Device>.<Command>                run a command (manual), e.g. UV_VIS.AcqOn / UV_VIS.AcqOff
+//   <Device>.<Command> [Name=value..] run a command (manual), e.g. UV_VIS.AcqOn, Sampler.Inject Position=3
 //   get <Device>[.<Property>]         print a value or a device
 //   tree | data                       print the symbol tree | the channels' data counts
 //   send <text>                       a configuration query through IDriverSendReceive
 //   broadcast <name>                  send a broadcast to every device
 //   wait <seconds>                    let time pass (status polling, data acquisition)
-//   program ... end                   lines "<minutes> <Device>.<Property> = <value>" or
-//                                     "<minutes> <Device>.<Command>": preflight, then run
+//   program [sample] [emergency] [manual] ... end
+//                                     lines "<minutes> <Device>.<Property> = <value>",
+//                                     "<minutes> <Device>.<Property> = ramp <from> <to> <duration>",
+//                                     "<minutes> <Device>.<Command> [Name=value..]",
+//                                     "<minutes> broadcast <name>" and, for the batch preflight,
+//                                     "sample <number> <type> [<inject volume>]": preflight, then run
+//   sequence start | sequence end     tell the devices that a sequence starts / ends
+//   disconnect                        ask the driver (preflight disconnect), then disconnect
 //   quit
 using System;
 using System.Globalization;
@@ -60,6 +66,12 @@ namespace Host
                 driver.Exit();
                 return 1;
             }
+            if (ddk.DisconnectRequested)
+            {
+                output.WriteLine("Connect failed: the driver disconnected itself.");
+                driver.Exit();
+                return 1;
+            }
             output.WriteLine("Connected {0} ({1}).", args[0], type.FullName);
             PrintTree(ddk, output);
 
@@ -71,6 +83,14 @@ namespace Host
                     continue;
                 if (line == "quit" || line == "exit")
                     break;
+                if (line == "disconnect")
+                {
+                    output.WriteLine("> " + line);
+                    if (ddk.PreflightDisconnect())
+                        break;
+                    output.WriteLine("The driver refuses to be disconnected now.");
+                    continue;
+                }
                 output.WriteLine("> " + line);
                 try
                 {
@@ -129,31 +149,46 @@ namespace Host
                     Thread.Sleep(TimeSpan.FromSeconds(double.Parse(rest, CultureInfo.InvariantCulture)));
                     return;
                 case "program":
-                    RunProgram(ddk, input, output);
+                    RunProgram(ddk, rest, input, output);
+                    return;
+                case "sequence":
+                    if (rest == "start")
+                        ddk.SequenceStart(new RunContext { IsSample = true });
+                    else if (rest == "end")
+                        ddk.SequenceEnd(new RunContext { IsSample = true });
+                    else
+                        throw new ArgumentException("sequence start | sequence end");
+                    output.WriteLine("ok");
                     return;
             }
 
+            Command command = ddk.Find(word) as Command;
+            if (command != null)
+            {
+                ddk.RunCommand(command, RunContext.Manual(), ParseParameters(rest));
+                output.WriteLine("ok");
+                return;
+            }
             int equals = line.IndexOf('=');
             if (equals > 0)
             {
                 Property property = Lookup(ddk, line.Substring(0, equals)) as Property;
                 if (property == null)
                     throw new ArgumentException(line.Substring(0, equals).Trim() + " is not a property.");
-                property.Set(property.Type.Parse(line.Substring(equals + 1).Trim()), RunContext.Manual());
+                if (!ddk.SetManual(property, property.Type.Parse(line.Substring(equals + 1).Trim())))
+                    output.WriteLine("Preflight refused the value.");
                 output.WriteLine(Describe(property));
                 return;
             }
-            Command command = Lookup(ddk, line) as Command;
-            if (command == null)
-                throw new ArgumentException("Unknown input: " + line);
-            command.Invoke(RunContext.Manual());
-            output.WriteLine("ok");
+            throw new ArgumentException(Lookup(ddk, word).Path + " is neither a property to set nor a command.");
         }
 
         /// <summary>Reads program lines up to "end", runs the preflight and, when it passes, the program.</summary>
-        static void RunProgram(Ddk ddk, TextReader input, TextWriter output)
+        static void RunProgram(Ddk ddk, string flags, TextReader input, TextWriter output)
         {
-            RunContext context = new RunContext { IsReadyCheck = true };
+            string[] flag = flags.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            RunContext context = new RunContext { IsReadyCheck = true, IsSample = flag.Contains("sample"),
+                IsEmergency = flag.Contains("emergency"), IsManual = flag.Contains("manual") };
             string line;
             while ((line = input.ReadLine()) != null && line.Trim() != "end")
             {
@@ -161,27 +196,42 @@ namespace Host
                 if (line.Length == 0 || line.StartsWith("#"))
                     continue;
                 string[] parts = line.Split(new[] { ' ' }, 2);
+                if (parts[0] == "sample")
+                {
+                    string[] sample = parts[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    context.Samples.Add(new SamplePreflight(int.Parse(sample[0], CultureInfo.InvariantCulture),
+                        (SampleType)Enum.Parse(typeof(SampleType), sample[1], true),
+                        sample.Length > 2 ? double.Parse(sample[2], CultureInfo.InvariantCulture) : (double?)null, context));
+                    continue;
+                }
                 double minutes = double.Parse(parts[0], CultureInfo.InvariantCulture);
                 string step = parts.Length > 1 ? parts[1] : "";
                 int equals = step.IndexOf('=');
-                if (equals > 0)
+                string name = step.Split(' ')[0];
+                if (step.StartsWith("broadcast "))
+                    context.ProgramSteps.Add(new BroadcastStep(minutes, (Broadcast)Enum.Parse(typeof(Broadcast), step.Substring(10).Trim(), true)));
+                else if (ddk.Find(name) is Command stepCommand)
+                    context.ProgramSteps.Add(new CommandStep(minutes, stepCommand, ParseParameters(step.Substring(name.Length))));
+                else if (equals > 0)
                 {
                     Property property = Lookup(ddk, step.Substring(0, equals)) as Property;
                     if (property == null)
                         throw new ArgumentException(step.Substring(0, equals).Trim() + " is not a property.");
                     string text = step.Substring(equals + 1).Trim();
+                    string[] ramp = text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (ramp.Length == 4 && ramp[0] == "ramp")
+                    {
+                        context.ProgramSteps.Add(new RampStep(minutes, property, ParseUnchecked(property, ramp[1]), ParseUnchecked(property, ramp[2]),
+                            double.Parse(ramp[3], CultureInfo.InvariantCulture)));
+                        continue;
+                    }
                     object value;
                     try { value = property.Type.Parse(text); }
                     catch (ArgumentOutOfRangeException) { value = ParseUnchecked(property, text); }
                     context.ProgramSteps.Add(new PropertyAssignmentStep(minutes, property, value));
                 }
                 else
-                {
-                    Command command = Lookup(ddk, step) as Command;
-                    if (command == null)
-                        throw new ArgumentException(step + " is not a command.");
-                    context.ProgramSteps.Add(new CommandStep(minutes, command));
-                }
+                    throw new ArgumentException(Lookup(ddk, step).Path + " is not a command.");
             }
             output.WriteLine("Program of {0} step(s): preflight.", context.ProgramSteps.Count);
             int errors = ddk.Preflight(context);
@@ -208,6 +258,22 @@ namespace Host
             return text;
         }
 
+        /// <summary>"Name=value Name=value" as typed parameter values (whole numbers as int, others as double).</summary>
+        static System.Collections.Generic.Dictionary<string, object> ParseParameters(string text)
+        {
+            var values = new System.Collections.Generic.Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+            foreach (string pair in text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] nv = pair.Split(new[] { '=' }, 2);
+                if (nv.Length != 2)
+                    throw new ArgumentException("Parameters are given as Name=value: " + pair);
+                int i;
+                values[nv[0]] = int.TryParse(nv[1], NumberStyles.Integer, CultureInfo.InvariantCulture, out i) ? (object)i
+                    : double.Parse(nv[1], CultureInfo.InvariantCulture);
+            }
+            return values;
+        }
+
         static Symbol Lookup(Ddk ddk, string path)
         {
             Symbol symbol = ddk.Find(path);
@@ -220,6 +286,8 @@ namespace Host
         {
             if (symbol is Property property)
                 return string.Format("{0} = {1}{2}", property.Path, property.Text, property.Writeable ? "" : "  (read-only)");
+            if (symbol is Struct structure)
+                return symbol.Path + " {" + string.Join("; ", structure.Children.Select(c => Describe(c).Substring(symbol.Path.Length + 1))) + "}";
             return symbol.Path + " (command)";
         }
 

@@ -39,5 +39,9 @@ namespace Mivotor.Chromeleon.DDK
         ITypeInt CreateInt(int min, int max);
         ITypeString CreateString(int maxLength);
         void Disconnect();
+        /// <summary>An audit message of the driver itself (not of one of its devices).</summary>
+        void AuditMessage(AuditLevel level, string text);
+        /// <summary>Raised before the controller disconnects the driver; an Error audit meanwhile refuses it.</summary>
+        event CommandEventHandler OnPreflightDisconnect;
     }
 }

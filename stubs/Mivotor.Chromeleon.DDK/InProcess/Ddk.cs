@@ -67,30 +67,65 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public Channel[] Channels => Devices.OfType<Channel>().ToArray();
 
         /// <summary>
-        /// Preflight of a program: every assignment is checked against its property's type and shown
-        /// to the driver's preflight handler, then every device gets OnPreflightEnd. Returns the
-        /// number of errors (Error/Abort audits raised meanwhile, type errors included); 0 means it may run.
+        /// Preflight of a program: every device gets OnPreflightBegin; every assignment and ramp is
+        /// checked against its property's type (a ramp also needs a property that takes ramps) and an
+        /// assignment is shown to the driver's preflight handler; every command step's parameters are
+        /// checked and shown to the command's preflight handler; then every device gets OnPreflightEnd
+        /// and, per sample of the batch, OnBatchPreflightSample. Returns the number of errors
+        /// (Error/Abort audits raised meanwhile, type errors included); 0 means it may run.
         /// </summary>
         public int Preflight(RunContext context)
         {
             int before = AuditTrail.Length;
-            foreach (PropertyAssignmentStep step in context.ProgramSteps.OfType<PropertyAssignmentStep>())
+            foreach (Device device in Devices.ToArray())
+                device.RaisePreflightBegin(context);
+            foreach (IProgramStep step in context.ProgramSteps)
             {
-                Property property = (Property)step.Property;
-                try { property.Preflight(step.NewValue, context); }
+                try
+                {
+                    if (step is PropertyAssignmentStep assignment)
+                        ((Property)assignment.Property).Preflight(assignment.NewValue, context);
+                    else if (step is RampStep ramp)
+                    {
+                        if (!ramp.Property.RampSyntax)
+                            throw new ArgumentException("takes no ramp.");
+                        ramp.Property.Check(ramp.Start);
+                        ramp.Property.Check(ramp.End);
+                        if (ramp.Duration.Minutes <= 0)
+                            throw new ArgumentException("a ramp needs a duration above 0.");
+                    }
+                    else if (step is CommandStep command)
+                        ((Command)command.Command).Preflight(context, command.Parameters);
+                }
                 catch (ArgumentException ex)
                 {
-                    Audit(AuditLevel.Error, property.Owner.Name, property.Name + ": " + ex.Message);
+                    Symbol symbol = (Symbol)((step as IPropertyAssignmentStep)?.Property ?? (step as RampStep)?.Property ?? (ISymbol)(step as ICommandStep)?.Command);
+                    Audit(AuditLevel.Error, symbol == null ? "Controller" : ((Symbol)symbol.Owner).Path, symbol?.Name + ": " + ex.Message);
                 }
             }
             foreach (Device device in Devices.ToArray())
                 device.RaisePreflightEnd(context);
+            foreach (SamplePreflight sample in context.Samples)
+                foreach (Device device in Devices.ToArray())
+                    device.RaiseBatchPreflightSample(sample);
             return AuditTrail.Skip(before).Count(l => l.StartsWith("[" + AuditLevel.Error + "]") || l.StartsWith("[" + AuditLevel.Abort + "]"));
         }
 
-        /// <summary>Hands the checked program to the devices (OnTransferPreflightToRun), then runs its steps at their times.</summary>
+        /// <summary>Set by a device that aborts the current sample; the running program stops at its next step.</summary>
+        public bool SampleAborted { get; set; }
+
+        /// <summary>How long a program waits for a device's inject response.</summary>
+        public TimeSpan InjectTimeout { get; set; } = TimeSpan.FromMinutes(2);
+
+        /// <summary>
+        /// Hands the checked program to the devices (OnTransferPreflightToRun), then runs its steps at
+        /// their times: assignments set their property, commands run (an Inject waits for the inject
+        /// response), broadcasts go to every device, ramps are left to the device that took them
+        /// with the program.
+        /// </summary>
         public void Run(RunContext context, Func<double, bool> waitSeconds = null)
         {
+            SampleAborted = false;
             foreach (Device device in Devices.ToArray())
                 device.RaiseTransferPreflightToRun(context);
             DateTime start = DateTime.UtcNow;
@@ -102,18 +137,85 @@ namespace Mivotor.Chromeleon.DDK.InProcess
                     if (waitSeconds != null) { if (!waitSeconds(wait)) return; }
                     else Thread.Sleep(TimeSpan.FromSeconds(wait));
                 }
+                if (SampleAborted)
+                {
+                    Audit(AuditLevel.Abort, "Controller", "The sample was aborted; the program stops.");
+                    return;
+                }
                 try
                 {
                     if (step is PropertyAssignmentStep assignment)
                         ((Property)assignment.Property).Set(assignment.NewValue, context);
                     else if (step is CommandStep command)
-                        ((Command)command.Command).Invoke(context);
+                        RunCommand((Command)command.Command, context, command.Parameters);
+                    else if (step is BroadcastStep broadcast)
+                        SendBroadcast(broadcast.Broadcast);
+                    else if (step is RampStep ramp)
+                        Audit(AuditLevel.Normal, ((Symbol)ramp.Property.Owner).Path, string.Format(System.Globalization.CultureInfo.InvariantCulture,
+                            "{0} ramp {1} -> {2} over {3} min (run by the device)", ramp.Property.Name, ramp.Start, ramp.End, ramp.Duration.Minutes));
                 }
                 catch (Exception ex) when (ex is ArgumentException || ex is InvalidOperationException)
                 {
                     Audit(AuditLevel.Error, "Controller", ex.Message);
                 }
             }
+        }
+
+        /// <summary>Runs a command; an inject command then waits for the device's inject response.</summary>
+        public void RunCommand(Command command, IRunContext context, IDictionary<string, object> parameters = null)
+        {
+            InjectHandler inject = (command.Owner as Device)?.InjectHandler;
+            if (inject == null || inject.InjectCommand != command)
+            {
+                command.Invoke(context, parameters);
+                return;
+            }
+            inject.ResetResponse();
+            command.Invoke(context, parameters);
+            DateTime until = DateTime.UtcNow + InjectTimeout;
+            while (!inject.WaitForResponse(TimeSpan.FromMilliseconds(100)))
+            {
+                if (SampleAborted)
+                    return;
+                if (DateTime.UtcNow > until)
+                {
+                    Audit(AuditLevel.Error, "Controller", "No inject response from " + command.Owner.Name + ".");
+                    SampleAborted = true;
+                    return;
+                }
+            }
+        }
+
+        /// <summary>
+        /// A property set by the user, as the controller runs it: a one-step manual program (preflight,
+        /// transfer to the devices, then the set). False when the preflight refused it.
+        /// </summary>
+        public bool SetManual(Property property, object value)
+        {
+            if (!property.Writeable)
+                throw new InvalidOperationException(string.Format("{0} is read-only.", property.Path));
+            RunContext context = RunContext.Manual();
+            context.ProgramSteps.Add(new PropertyAssignmentStep(0, property, value));
+            if (Preflight(context) > 0)
+                return false;
+            Run(context);
+            return true;
+        }
+
+        /// <summary>Tells every device that a sequence (batch) starts or ends.</summary>
+        public void SequenceStart(RunContext context) { foreach (Device device in Devices.ToArray()) device.RaiseSequenceStart(context); }
+        public void SequenceEnd(RunContext context) { foreach (Device device in Devices.ToArray()) device.RaiseSequenceEnd(context); }
+
+        public void AuditMessage(AuditLevel level, string text) => Audit(level, "Driver", text);
+
+        public event CommandEventHandler OnPreflightDisconnect;
+
+        /// <summary>Asks the driver whether it may be disconnected now; false when it audited an error.</summary>
+        public bool PreflightDisconnect()
+        {
+            int before = AuditTrail.Length;
+            OnPreflightDisconnect?.Invoke(new CommandEventArgs(null, RunContext.Manual()));
+            return !AuditTrail.Skip(before).Any(l => l.StartsWith("[" + AuditLevel.Error + "]"));
         }
 
         /// <summary>Sends a broadcast to every device.</summary>

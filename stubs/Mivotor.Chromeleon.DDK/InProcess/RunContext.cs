@@ -11,6 +11,11 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public bool IsManual { get; set; }
         public bool IsEmergency { get; set; }
         public bool IsReadyCheck { get; set; }
+        public bool IsPreExecCheck { get; set; }
+        public bool IsSample { get; set; }
+        public object CustomData { get; set; }
+        /// <summary>The samples of a batch, each shown to the devices' batch preflight.</summary>
+        public IList<SamplePreflight> Samples { get; } = new List<SamplePreflight>();
 
         /// <summary>The context of a single action typed by the user.</summary>
         public static RunContext Manual() => new RunContext { IsManual = true };
@@ -24,8 +29,57 @@ namespace Mivotor.Chromeleon.DDK.InProcess
 
     public class CommandStep : ProgramStep, ICommandStep
     {
-        public CommandStep(double minutes, ICommand command) : base(minutes) { Command = command; }
+        public CommandStep(double minutes, ICommand command, IDictionary<string, object> parameters = null) : base(minutes)
+        {
+            Command = command;
+            Parameters = parameters ?? new Dictionary<string, object>();
+        }
         public ICommand Command { get; }
+        /// <summary>The parameter values the step gives the command, by parameter name.</summary>
+        public IDictionary<string, object> Parameters { get; }
+    }
+
+    /// <summary>A ramp of a property from one value to another over a duration, starting at the step's time.</summary>
+    public class RampStep : ProgramStep, IRampStep
+    {
+        public RampStep(double minutes, Property property, object startValue, object endValue, double durationMinutes) : base(minutes)
+        {
+            Property = property;
+            StartValue = property.ValueOf(startValue);
+            EndValue = property.ValueOf(endValue);
+            Start = startValue;
+            End = endValue;
+            Duration = new RetentionTime(durationMinutes);
+        }
+        public Property Property { get; }
+        public IPropertyValue StartValue { get; }
+        public IPropertyValue EndValue { get; }
+        public object Start { get; }
+        public object End { get; }
+        public RetentionTime Duration { get; }
+    }
+
+    /// <summary>A broadcast sent to every device at the step's time.</summary>
+    public class BroadcastStep : ProgramStep, IBroadcastStep
+    {
+        public BroadcastStep(double minutes, Broadcast broadcast) : base(minutes) { Broadcast = broadcast; }
+        public Broadcast Broadcast { get; }
+    }
+
+    /// <summary>One sample of a batch for the batch preflight.</summary>
+    public class SamplePreflight : ISamplePreflight
+    {
+        public SamplePreflight(int number, SampleType sampleType, double? injectVolume, IRunContext runContext)
+        {
+            Number = number;
+            SampleType = sampleType;
+            InjectVolume = injectVolume;
+            RunContext = runContext;
+        }
+        public int Number { get; }
+        public SampleType SampleType { get; }
+        public double? InjectVolume { get; }
+        public IRunContext RunContext { get; }
     }
 
     public class PropertyAssignmentStep : ProgramStep, IPropertyAssignmentStep

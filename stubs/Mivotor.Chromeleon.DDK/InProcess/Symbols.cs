@@ -19,7 +19,7 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public bool ExcludeFromSymbolTable { get; set; }
         public AuditLevel AuditLevel { get; set; } = AuditLevel.Normal;
         public bool ImmediateNotReady { get; set; }
-        public string Path => Owner == null ? Name : Owner.Name + "." + Name;
+        public string Path => Owner == null ? Name : ((Symbol)Owner).Path + "." + Name;
     }
 
     public class Struct : Symbol, IStruct
@@ -29,7 +29,17 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         /// <summary>Properties and commands, in the order the driver created them.</summary>
         public List<Symbol> Children { get; } = new List<Symbol>();
 
-        public Symbol Find(string name) => Children.FirstOrDefault(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase));
+        public IProperty DefaultGetProperty { get; set; }
+
+        /// <summary>A child by name, or a child of a child struct by "Struct.Name".</summary>
+        public Symbol Find(string name)
+        {
+            Symbol child = Children.FirstOrDefault(c => string.Equals(c.Name, name.Trim(), StringComparison.OrdinalIgnoreCase));
+            int dot = name.IndexOf('.');
+            if (child != null || dot < 0)
+                return child;
+            return (Find(name.Substring(0, dot)) as Struct)?.Find(name.Substring(dot + 1));
+        }
 
         protected T Add<T>(T child) where T : Symbol
         {
@@ -46,6 +56,9 @@ namespace Mivotor.Chromeleon.DDK.InProcess
                 case StandardPropertyID.DeviceModelNumber: return "ModelNo";
                 case StandardPropertyID.DeviceSerialNumber: return "SerialNo";
                 case StandardPropertyID.DeviceReady: return "Ready";
+                case StandardPropertyID.Pressure: return "Value";
+                case StandardPropertyID.PressureLowerLimit: return "LowerLimit";
+                case StandardPropertyID.PressureUpperLimit: return "UpperLimit";
                 default: return id.ToString();
             }
         }
@@ -67,10 +80,44 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public ICommand CreateCommand(string name, string helpText) => Add(new Command(Ddk, name, this, helpText));
         public void SetOwner(IDevice owner) { Owner = owner; }
 
+        public IIntProperty CreateBooleanProperty(string name, string helpText, string falseName, string trueName)
+        {
+            TypeInt type = new TypeInt(0, 1);
+            type.AddNamedValue(falseName, 0);
+            type.AddNamedValue(trueName, 1);
+            return CreateProperty(name, helpText, type);
+        }
+
+        public IStruct CreateStruct(string name, string helpText) => Add(new Struct(Ddk, name, this));
+        public IFlowHandler CreateFlowHandler(ITypeDouble flowType, int componentCount, int componentPrecision) => new FlowHandler(this, (TypeDouble)flowType, componentCount, componentPrecision);
+        public IInjectHandler CreateInjectHandler(ITypeDouble volumeType, ITypeInt positionType)
+        {
+            InjectHandler = new InjectHandler(this, (TypeDouble)volumeType, (TypeInt)positionType);
+            return InjectHandler;
+        }
+
+        /// <summary>The device's inject handler, when it has one.</summary>
+        public InjectHandler InjectHandler { get; private set; }
+
+        /// <summary>The device stops the current sample: audited, and the running program ends.</summary>
+        public void AbortSample(string message)
+        {
+            Ddk.Audit(AuditLevel.Abort, Name, message);
+            Ddk.SampleAborted = true;
+        }
+
+        public event SequencePreflightEventHandler OnSequenceStart;
+        public event SequencePreflightEventHandler OnSequenceEnd;
+        public event PreflightEventHandler OnPreflightBegin;
+        public event SamplePreflightEventHandler OnBatchPreflightSample;
         public event PreflightEventHandler OnPreflightEnd;
         public event PreflightEventHandler OnTransferPreflightToRun;
         public event BroadcastEventHandler OnBroadcast;
 
+        internal void RaiseSequenceStart(IRunContext context) => OnSequenceStart?.Invoke(new SequencePreflightEventArgs(context));
+        internal void RaiseSequenceEnd(IRunContext context) => OnSequenceEnd?.Invoke(new SequencePreflightEventArgs(context));
+        internal void RaisePreflightBegin(IRunContext context) => OnPreflightBegin?.Invoke(new PreflightEventArgs(context));
+        internal void RaiseBatchPreflightSample(ISamplePreflight sample) => OnBatchPreflightSample?.Invoke(new SamplePreflightEventArgs(sample));
         internal void RaisePreflightEnd(IRunContext context) => OnPreflightEnd?.Invoke(new PreflightEventArgs(context));
         internal void RaiseTransferPreflightToRun(IRunContext context) => OnTransferPreflightToRun?.Invoke(new PreflightEventArgs(context));
         internal void RaiseBroadcast(Broadcast broadcast) => OnBroadcast?.Invoke(new BroadcastEventArgs(broadcast));
@@ -158,15 +205,52 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public Command(Ddk ddk, string name, IStruct owner, string helpText) : base(ddk, name, owner) { HelpText = helpText; }
         public string HelpText { get; }
         public event CommandEventHandler OnCommand;
+        public event CommandEventHandler OnPreflightCommand;
+
+        /// <summary>The command's parameters, in the order they were added.</summary>
+        public List<Parameter> Parameters { get; } = new List<Parameter>();
+
+        public Parameter AddParameter(string name, DataType type)
+        {
+            Parameter parameter = new Parameter(name, type);
+            Parameters.Add(parameter);
+            return parameter;
+        }
+
+        public IParameter FindParameter(string name) => Parameters.FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase));
+
+        /// <summary>The event args for the given parameter values (by name), each checked against its parameter's type.</summary>
+        CommandEventArgs ArgsFor(IRunContext context, IDictionary<string, object> parameters)
+        {
+            Dictionary<Parameter, object> values = new Dictionary<Parameter, object>();
+            if (parameters != null)
+                foreach (KeyValuePair<string, object> pair in parameters)
+                {
+                    Parameter parameter = (Parameter)FindParameter(pair.Key);
+                    if (parameter == null)
+                        throw new ArgumentException(string.Format("{0} has no parameter {1}.", Name, pair.Key));
+                    values[parameter] = parameter.Check(pair.Value);
+                }
+            return new CommandArgs(this, context, values);
+        }
+
+        /// <summary>Preflight of a command step: checks the parameter values and raises the driver's preflight handler.</summary>
+        public void Preflight(IRunContext context, IDictionary<string, object> parameters = null)
+        {
+            CommandEventArgs args = ArgsFor(context, parameters);
+            OnPreflightCommand?.Invoke(args);
+        }
 
         /// <summary>Runs the command as the controller does: audit, then the driver's handler.</summary>
-        public void Invoke(IRunContext context)
+        public void Invoke(IRunContext context, IDictionary<string, object> parameters = null)
         {
-            Ddk.Audit(AuditLevel, Owner.Name, Name);
+            CommandEventArgs args = ArgsFor(context, parameters);
+            Ddk.Audit(AuditLevel, Owner.Name, Name + (parameters == null || parameters.Count == 0 ? "" :
+                " " + string.Join(" ", parameters.Select(p => p.Key + "=" + Convert.ToString(p.Value, CultureInfo.InvariantCulture)))));
             Channel channel = Owner as Channel;
             if (channel != null && this == channel.AcquisitionOnCommand)
                 channel.StartAcquisition();
-            OnCommand?.Invoke(new CommandEventArgs(this, context));
+            OnCommand?.Invoke(args);
             if (channel != null && this == channel.AcquisitionOffCommand)
                 channel.FinishAcquisition();
         }
@@ -183,6 +267,7 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public DataType Type { get; }
         public string HelpText { get; set; }
         public bool Writeable { get; set; } = true;
+        public bool RampSyntax { get; set; }
         public IDataType DataType => Type;
         public IDataType ValueType => Type;
         public event SetPropertyEventHandler OnSetProperty;
@@ -199,6 +284,9 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         /// <summary>A typed value as a program step holds it.</summary>
         public abstract IPropertyValue ValueOf(object value);
 
+        /// <summary>Checks a value against the type; throws ArgumentException when it does not fit.</summary>
+        public void Check(object value) => ArgsFor(value, null);
+
         /// <summary>Sets the property as the controller does: checks, audits, then the driver's handler (or keeps the value when no handler is attached).</summary>
         public void Set(object value, IRunContext context)
         {
@@ -206,7 +294,7 @@ namespace Mivotor.Chromeleon.DDK.InProcess
                 throw new InvalidOperationException(string.Format("{0}.{1} is read-only.", Owner.Name, Name));
             SetPropertyEventArgs args = ArgsFor(value, context);
             if (AuditLevel != AuditLevel.NeverAudit)
-                Ddk.Audit(AuditLevel, Owner.Name, Name + " = " + Type.Format(value));
+                Ddk.Audit(AuditLevel, ((Symbol)Owner).Path, Name + " = " + Type.Format(value));
             if (OnSetProperty != null)
                 OnSetProperty(args);
             else

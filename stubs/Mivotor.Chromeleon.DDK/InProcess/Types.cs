@@ -72,6 +72,9 @@ namespace Mivotor.Chromeleon.DDK.InProcess
             return value;
         }
 
+        /// <summary>The value rounded to the type's precision.</summary>
+        public override string Format(object value) => value == null ? base.Format(value) : base.Format(Math.Round(Convert.ToDouble(value, CultureInfo.InvariantCulture), Precision));
+
         public override object Parse(string text)
         {
             double value;
