@@ -192,14 +192,15 @@ namespace Brimerel.Automation.Motion.Devices.DalveRo
 
 		/// <summary>
 		/// Processes the bits of b least significant first, shifting once per bit and XORing
-		/// 0xEDB88320 when the bit is 1. CheckRegion compares the result to MemoryCheck, so any
-		/// change here affects every comparison.
+		/// 0xEDB88320 when the bit differs from the low bit of the checksum (reflected CRC-32).
+		/// CheckRegion compares the result to MemoryCheck, so any change here affects every
+		/// comparison.
 		/// </summary>
 		private static void CRC32(ref uint checksum, byte b)
 		{
 		    for (int i=0; i<8; ++i)
 			{
-		        if ((b & 1) != 0)
+		        if (((checksum ^ b) & 1) != 0)
 				{
 		            checksum = (checksum >> 1) ^ unchecked((uint)(0xEDB88320));
 				}
