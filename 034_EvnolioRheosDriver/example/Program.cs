@@ -1,7 +1,10 @@
 // Example start of part 034 (Evnolio.Rheos.Driver), the pump communication library: finds the
 // pumps of a comm type with CommWrapperIdCollection, attaches a CommWrapper to one and drives it
 // with lines from standard input.
+//   socat pty,raw,echo=0,link=/dev/ttyUSB40 pty,raw,echo=0,link=/tmp/rheos-pump &
+//   mono bin/RheosPumpSim.exe /tmp/rheos-pump &          (the pump stand-in, stubs/Devices/RheosPump)
 //   LD_PRELOAD=bin/libptymodem.so mono bin/RheosDriverExample.exe [Serial|Usb|Tcp|Simulation] [id]
+// (a /dev/ttyUSB link is what SerialPort.GetPortNames lists; without root give the pty as id).
 // Without an id it attaches the first pump found. Lines:
 //   ids <comm type>                   list the pumps found
 //   attach <comm type> <id> | detach

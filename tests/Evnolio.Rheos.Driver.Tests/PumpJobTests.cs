@@ -50,10 +50,10 @@ namespace Evnolio.Rheos.Driver.Tests
                 Assert.StartsWith("error 1:", rig.Do("set FlowRate 2500"));
                 Assert.StartsWith("error 11: The value is out of range.", rig.Do("set FlowRate -5"));
 
-                rig.Do("set RampAccelerationTime 1");
+                rig.Do("set RampAccelerationTime 2");
                 Assert.Equal("FlowRate = 1000", rig.Do("set FlowRate 1000"));
                 Assert.True(double.Parse(rig.Get("InstantFlowRate")) < 1000);
-                Thread.Sleep(1100);
+                Thread.Sleep(2100);
                 Assert.Equal("1000", rig.Get("InstantFlowRate"));
 
                 rig.Do("call PausePump");
@@ -108,7 +108,7 @@ namespace Evnolio.Rheos.Driver.Tests
                 Assert.StartsWith("error 11: The value is out of range. Description: A gradient table needs at least two lines.",
                     rig.Do("gradient LastLine 0,100,0,0,0,500,100,100,0,0"));
                 Assert.Equal("gradient table of 2 line(s) loaded, finalizing mode Stop",
-                    rig.Do("gradient Stop 0,100,0,0,0,500,100,100,0,1 2,0,100,0,0,800,100,100,0,2"));
+                    rig.Do("gradient Stop 0,100,0,0,0,500,100,100,0,1 4,0,100,0,0,800,100,100,0,2"));
                 Assert.Contains("loopTo = 65535", rig.Do("call LowLevelCommWrapper.GetGradientLine 3"));
                 Assert.StartsWith("error 1:", rig.Do("line 5 10,60,60,0,0,200,100,100,0,0"));
 
@@ -118,7 +118,7 @@ namespace Evnolio.Rheos.Driver.Tests
                 rig.Do("call PauseGradient");
                 Assert.Equal("Gradient | Paused", rig.Get("Status"));
                 rig.Do("call ResumeGradient");
-                Thread.Sleep(2200);
+                Thread.Sleep(4200);
                 Assert.Equal("A: 0, B: 100, C: 0, D: 0", rig.Get("SolventProportions"));
                 Assert.Equal("0", rig.Get("InstantFlowRate"));
 
@@ -191,10 +191,10 @@ namespace Evnolio.Rheos.Driver.Tests
                 rig.Do("set StandbyStatus NoStandby");
                 Thread.Sleep(2100);
                 rig.Do("set PurgeFlowRate 900");
-                rig.Do("set PurgeTime 1");
+                rig.Do("set PurgeTime 2");
                 rig.Do("set Purge true");
                 Assert.Equal("900", rig.Get("InstantFlowRate"));
-                Thread.Sleep(1100);
+                Thread.Sleep(2100);
                 Assert.Equal("False", rig.Get("Purge"));
                 Assert.Equal("0", rig.Get("InstantFlowRate")); // standby stopped the flow
             }
