@@ -69,9 +69,29 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         IDevice DeviceSymbol { get; }
     }
 
+    /// <summary>A curve (gradient shape) property of a pump or eluent generator.</summary>
+    public interface ICurveProperty { INumericProperty Property { get; } }
+
+    /// <summary>A property that follows a gradient, shaped by its curve.</summary>
+    public interface IGradientProperty
+    {
+        INumericProperty Property { get; }
+        ICurveProperty Curve { get; }
+    }
+
+    public interface IEluentGeneratorDescription
+    {
+        IDevice DeviceSymbol { get; }
+        IGradientProperty Gradient { get; }
+    }
+
     public interface IPumpSubsystem
     {
         IEnumerable<IPumpDescription> Pumps { get; }
+        IList<IEluentGeneratorDescription> EluentGenerators { get; }
+        ICurveProperty CreateCurveProperty(INumericProperty curve);
+        IGradientProperty CreateGradientProperty(INumericProperty property, ICurveProperty curve);
+        IEluentGeneratorDescription CreateEluentGeneratorDescription(IDevice device, IGradientProperty gradient);
     }
 
     /// <summary>Registers a device model's device as a detector of the data acquisition.</summary>
@@ -212,9 +232,24 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
+    /// <summary>Pumps and eluent generators of the instrument, as the plug-ins register them.</summary>
     public class PumpSubsystem : IPumpSubsystem
     {
-        internal List<IPumpDescription> PumpList { get; } = new List<IPumpDescription>();
+        public List<IPumpDescription> PumpList { get; } = new List<IPumpDescription>();
         public IEnumerable<IPumpDescription> Pumps => PumpList;
+        public IList<IEluentGeneratorDescription> EluentGenerators { get; } = new List<IEluentGeneratorDescription>();
+
+        public ICurveProperty CreateCurveProperty(INumericProperty curve) =>
+            new CurveProperty { Property = curve ?? throw new ArgumentNullException(nameof(curve)) };
+
+        public IGradientProperty CreateGradientProperty(INumericProperty property, ICurveProperty curve) =>
+            new GradientProperty { Property = property ?? throw new ArgumentNullException(nameof(property)), Curve = curve };
+
+        public IEluentGeneratorDescription CreateEluentGeneratorDescription(IDevice device, IGradientProperty gradient) =>
+            new EluentGeneratorDescription { DeviceSymbol = device ?? throw new ArgumentNullException(nameof(device)), Gradient = gradient };
+
+        class CurveProperty : ICurveProperty { public INumericProperty Property { get; set; } }
+        class GradientProperty : IGradientProperty { public INumericProperty Property { get; set; } public ICurveProperty Curve { get; set; } }
+        class EluentGeneratorDescription : IEluentGeneratorDescription { public IDevice DeviceSymbol { get; set; } public IGradientProperty Gradient { get; set; } }
     }
 }

@@ -52,6 +52,27 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
             m_Method.Keep(m_Step, EditMethod.InitialStage, keep && !string.IsNullOrEmpty(SymbolValue.BindingValue));
         }
     }
+
+    /// <summary>Binds a plain text control to a numeric property like PropertyStepTextBox does.</summary>
+    public class PropertyStepTextController : PropertyStepController
+    {
+        public PropertyStepTextController(IEditorComponent parentComponent, Control control, INumericProperty property)
+            : base(parentComponent, control, property)
+        {
+            control.Text = SymbolValue.BindingValue ?? string.Empty;
+            SymbolValue.PropertyChanged += (s, e) => control.Text = SymbolValue.BindingValue ?? string.Empty;
+            control.Validating += (s, e) =>
+            {
+                if (control.Text == (SymbolValue.BindingValue ?? string.Empty))
+                    return;
+                SymbolValue.BindingValue = control.Text;
+                control.BackColor = SymbolValue.ValidationState.Failed ? Color.MistyRose : SystemColors.Window;
+            };
+        }
+
+        /// <summary>Shows the symbol's help when the control gets the focus.</summary>
+        public bool ShowHelpBubble { get; set; }
+    }
 }
 
 namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
@@ -319,25 +340,94 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
         string ISymbolBoundControl.Describe() => SymbolPath + " = " + Value + (Enabled ? "" : " (disabled)");
     }
 
-    /// <summary>Binds a plain text control to a numeric property like PropertyStepTextBox does.</summary>
-    public class PropertyStepTextController : PropertyStepController
+    /// <summary>Shows the range of the numeric symbol at an absolute path (or one below the component's symbol) in a label.</summary>
+    public class PropertyRangeTextController
     {
-        public PropertyStepTextController(IEditorComponent parentComponent, Control control, INumericProperty property)
-            : base(parentComponent, control, property)
+        public PropertyRangeTextController(IEditorComponent component, Control control, string symbolPath)
         {
-            control.Text = SymbolValue.BindingValue ?? string.Empty;
-            SymbolValue.PropertyChanged += (s, e) => control.Text = SymbolValue.BindingValue ?? string.Empty;
-            control.Validating += (s, e) =>
+            Property = (component.EditMethod.SymbolTable?.Child(symbolPath) ?? component.Symbol?.Child(symbolPath)) as INumericProperty;
+            control.Text = Property?.DataType.FormatRange(Symbols.FormatInfo.DefaultFormat) ?? string.Empty;
+        }
+
+        public INumericProperty Property { get; }
+    }
+
+    /// <summary>
+    /// Keeps a nominal value between its lower and upper limit: a nominal outside them (or a lower
+    /// limit above the upper one) sets a constraint error on that value, and the page does not validate.
+    /// </summary>
+    public class MinMaxNominalController
+    {
+        readonly PropertyStepController m_Lower, m_Upper, m_Nominal;
+
+        public MinMaxNominalController(IEditorComponent component, ISymbol symbol, PropertyStepController lower, PropertyStepController upper, PropertyStepController nominal)
+        {
+            Symbol = symbol;
+            m_Lower = lower;
+            m_Upper = upper;
+            m_Nominal = nominal;
+            foreach (PropertyStepController controller in new[] { lower, upper, nominal }.Where(c => c != null))
+                controller.SymbolValue.PropertyChanged += (s, e) => Check();
+            component.PageValidationEvent += (s, e) =>
             {
-                if (control.Text == (SymbolValue.BindingValue ?? string.Empty))
-                    return;
-                SymbolValue.BindingValue = control.Text;
-                control.BackColor = SymbolValue.ValidationState.Failed ? Color.MistyRose : SystemColors.Window;
+                string error = new[] { m_Lower, m_Nominal }.Where(c => c != null).Select(c => c.SymbolValue.ConstraintError)
+                    .Where(c => c.HasError).Select(c => c.ErrorMessage).FirstOrDefault();
+                if (error != null)
+                    e.Fail(error);
+            };
+            Check();
+        }
+
+        public ISymbol Symbol { get; }
+
+        void Check()
+        {
+            double? lower = m_Lower?.ValueAsDouble, upper = m_Upper?.ValueAsDouble, nominal = m_Nominal?.ValueAsDouble;
+            if (m_Lower != null)
+                SetError(m_Lower, lower.HasValue && upper.HasValue && lower > upper ? "The lower limit " + lower + " is above the upper limit " + upper + "." : null);
+            if (m_Nominal != null)
+                SetError(m_Nominal, nominal.HasValue && (lower.HasValue && nominal < lower || upper.HasValue && nominal > upper)
+                    ? "The value " + nominal + " is outside the limits " + lower + " .. " + upper + "." : null);
+        }
+
+        static void SetError(PropertyStepController controller, string message)
+        {
+            if (message == null)
+                controller.SymbolValue.ConstraintError.ResetError();
+            else
+                controller.SymbolValue.ConstraintError.SetError(message, ConstraintErrorSeverity.Error);
+        }
+    }
+
+    /// <summary>
+    /// Binds a combo box to a property with a list of its own to pick from; with FailOnConstraintError
+    /// the page does not validate while the value carries a constraint error.
+    /// </summary>
+    public class PropertyStepCustomizableComboBoxController : PropertyStepController
+    {
+        public PropertyStepCustomizableComboBoxController(IEditorComponent parentComponent, ComboBox comboBox, IEnumerable<string> items, IProperty property)
+            : base(parentComponent, comboBox, property)
+        {
+            comboBox.Items.Clear();
+            foreach (string item in items ?? Enumerable.Empty<string>())
+                comboBox.Items.Add(item);
+            comboBox.Text = SymbolValue.BindingValue ?? string.Empty;
+            SymbolValue.PropertyChanged += (s, e) => comboBox.Text = SymbolValue.BindingValue ?? string.Empty;
+            EventHandler commit = (s, e) =>
+            {
+                if (comboBox.Text != (SymbolValue.BindingValue ?? string.Empty))
+                    SymbolValue.BindingValue = comboBox.Text;
+            };
+            comboBox.SelectionChangeCommitted += commit;
+            comboBox.Validated += commit;
+            EditorComponent.PageValidationEvent += (s, e) =>
+            {
+                if (FailOnConstraintError && SymbolValue.ConstraintError.HasError)
+                    e.Fail(SymbolValue.ConstraintError.ErrorMessage);
             };
         }
 
-        /// <summary>Shows the symbol's help when the control gets the focus.</summary>
-        public bool ShowHelpBubble { get; set; }
+        public bool FailOnConstraintError { get; set; }
     }
 
     /// <summary>Shows the allowed range of a numeric symbol, e.g. "[5.0..80.0 °C]".</summary>

@@ -10,6 +10,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Extensions;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Extensions.CommonPlugInData;
 using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 using Mivotor.Chromeleon.Help;
@@ -139,13 +140,15 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             foreach (IDetector detector in acquisition.Detectors)
                 text.AppendLine("Detector " + detector.Symbol.Path + (detector.Selected ? " (selected)" : "") + ": channels "
                     + string.Join(", ", detector.Channels.Select(c => c.Name + (c.InitiallyActivated ? " (on)" : ""))));
+            foreach (IEluentGeneratorDescription generator in system.PumpSubsystem.EluentGenerators)
+                text.AppendLine("Eluent generator " + generator.DeviceSymbol.Path + ": gradient " + generator.Gradient?.Property.Path + ", curve " + generator.Gradient?.Curve?.Property.Path);
             if (acquisition.Channels.Any())
                 text.AppendLine("Data acquisition channels: " + string.Join(", ", acquisition.Channels.Select(c => c.ChannelDescription.Symbol.Path)));
             return text.ToString();
         }
     }
 
-    public class EditorPlugIn : IEditorPlugIn, IDeviceModelCollection
+    public class EditorPlugIn : IEditorPlugIn, IDeviceModelCollection, IEditorPlugInExtensions
     {
         internal EditorPlugIn(IInitEditorPlugIn instance, string driverId, ISymbol symbol, EditMethod method)
         {
@@ -162,6 +165,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         public string DriverID { get; }
         public ISymbol Symbol { get; }
         public IDeviceModelCollection DeviceModels => this;
+        /// <summary>Data the instrument's plug-ins share (empty unless the editor's caller fills it).</summary>
+        public CommonPlugInDataStore PlugInData { get; } = new CommonPlugInDataStore();
+        ICommonPlugInData IEditorPlugInExtensions.PlugInData => PlugInData;
         public ISystemComponent System => SystemComponent;
 
         public IDeviceModel Add(ISymbol deviceSymbol, DeviceIcon icon) => AddModel(deviceSymbol, icon.ToString());
@@ -181,7 +187,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class DeviceModel : IDeviceModel, IWizardPageCollection, IEditorDeviceViewCollection
+    public class DeviceModel : IDeviceModel, IWizardPageCollection, IEditorDeviceViewCollection, IWizardPageCollectionExtensions
     {
         internal DeviceModel(EditorPlugIn plugIn, ISymbol symbol, string icon)
         {
@@ -211,6 +217,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         }
 
         public void Add(IPage page, WizardPageOrder order) => Wizard.Add(new KeyValuePair<Page, WizardPageOrder>((Page)page, order));
+        /// <summary>System pages come before the device pages (WizardPageOrder values start at 100).</summary>
+        public void Add(IPage page, SystemWizardPageOrder order) => Wizard.Add(new KeyValuePair<Page, WizardPageOrder>((Page)page, (WizardPageOrder)(int)order));
 
         public IEditorDeviceView Add(EditorViewOrder order)
         {
