@@ -41,7 +41,7 @@ namespace GalleVan.LC200Series.DRAMETO.Tests
         public double? Double(string path) => ((DoubleProperty)Ddk.Find(path)).Value;
         public Channel Channel => Ddk.Channels.Single();
 
-        public void Set(string path, string text) => this[path].Set(this[path].Type.Parse(text), RunContext.Manual());
+        public void Set(string path, string text) => Ddk.SetManual(this[path], this[path].Type.Parse(text));
         public void Run(string path) => ((Command)Ddk.Find(path)).Invoke(RunContext.Manual());
         public bool Audited(string text) => Ddk.AuditTrail.Any(l => l.Contains(text));
 
