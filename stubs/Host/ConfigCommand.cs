@@ -1,0 +1,356 @@
+// Host command `config <DriverID> [config-file] [--debug]`: the configuration program for one device.
+// Creates the configuration plug-in carrying that DriverID, gives it the configuration (the file, else
+// the default configuration of the driver with that id when one is built, else an empty one), attaches
+// a plug-in for shared instruments to instrument 1, opens its dialog (--debug: in debug mode) and, on
+// OK, prints the configuration XML, the report, ConnectInfo and InstrumentInfo it returns.
+// The dialog's send/receive requests go to the driver with that DriverID when one is built (created,
+// configured and initialized, then its OnSendReceive), else to the stand-in of that driver's answers
+// (a class marked [DriverStandIn(id)]); each request and reply is printed.
+// When standard input is redirected it reads lines and does them in the dialog as a user would:
+//   show                    print the controls shown (the selected tab page): text, selection, state
+//   <control> = <text>      go to the control and type the text, pick the item or set the check box
+//   click <control>         click a button (focus moves to it first)
+//   tab <page>              select a tab page
+//   focus <control>         move the focus to the control (the one left raises Leave)
+//   F1                      press the help key
+//   quit                    cancel the dialog (also at the end of the input)
+// Message boxes that a step opens are printed and closed with their first button.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Mivotor.Chromeleon.DDK;
+using Mivotor.Chromeleon.DDK.InProcess;
+
+namespace Host
+{
+    public static class ConfigCommand
+    {
+        public static int Run(string[] args)
+        {
+            string[] plain = args.Where(a => !a.StartsWith("--")).ToArray();
+            if (plain.Length < 1)
+            {
+                Console.Error.WriteLine("Usage: Host.exe config <DriverID> [config-file] [--debug]");
+                return 2;
+            }
+            string id = plain[0];
+            Type type = Program.FindStartClass(id, "IConfigurationPlugin");
+            if (type == null)
+            {
+                Console.Error.WriteLine("No configuration plug-in with DriverID '{0}' in {1}.", id, Program.BinFolder);
+                return 2;
+            }
+            var plugin = (IConfigurationPlugin)Activator.CreateInstance(type);
+            Console.WriteLine("Configuration plug-in {0} ({1})", type.FullName, type.Assembly.GetName().Name);
+            PrintIcon(type);
+            using (var exchange = new DriverExchange(id, args.Contains("--debug"), Console.Out))
+            {
+                exchange.Configuration = plain.Length > 1 ? File.ReadAllText(plain[1]) : exchange.DefaultConfiguration();
+                plugin.Configuration = exchange.Configuration;
+                var shared = plugin as IConfigurationPluginSharedInstruments;
+                if (shared != null)
+                    shared.AttachedTo = (long)InstrumentID.InstrumentID1;
+
+                Application.EnableVisualStyles();
+                Thread script = null;
+                if (Console.IsInputRedirected)
+                {
+                    script = new Thread(() => new DialogScript(Console.Out).Run(Console.In)) { IsBackground = true };
+                    script.Start();
+                }
+                bool accepted = plugin.ShowConfigurationDialog(exchange);
+                script?.Join(3000);
+                if (!accepted)
+                {
+                    Console.WriteLine("Dialog cancelled: the configuration stays as it was.");
+                    return 1;
+                }
+                Console.WriteLine("Dialog accepted.");
+                Console.WriteLine("Configuration:");
+                Console.WriteLine(plugin.Configuration);
+                Console.WriteLine("Report:");
+                Console.WriteLine(plugin.ConfigurationReport);
+                var descriptors = plugin as IConfigurationDescriptors;
+                if (descriptors != null)
+                {
+                    Console.WriteLine("ConnectInfo: " + descriptors.ConnectInfo);
+                    Console.WriteLine("InstrumentInfo(InstrumentID1): " + descriptors.InstrumentInfo(InstrumentID.InstrumentID1));
+                }
+                if (shared != null)
+                    Console.WriteLine("AttachedTo: " + shared.AttachedTo);
+            }
+            return 0;
+        }
+
+        /// <summary>The plug-in's CustomIcon: the bitmap resource of that name in its assembly.</summary>
+        static void PrintIcon(Type type)
+        {
+            var icon = type.GetCustomAttributes(typeof(CustomIconAttribute), false).Cast<CustomIconAttribute>().FirstOrDefault();
+            if (icon == null)
+                return;
+            string resource = type.Assembly.GetManifestResourceNames().FirstOrDefault(n => n == icon.Name || n.EndsWith("." + icon.Name));
+            if (resource == null)
+            {
+                Console.WriteLine("Icon {0}: not in the plug-in's resources.", icon.Name);
+                return;
+            }
+            using (Stream stream = type.Assembly.GetManifestResourceStream(resource))
+            using (var bitmap = new System.Drawing.Bitmap(stream))
+                Console.WriteLine("Icon {0}: {1}x{2} bitmap.", icon.Name, bitmap.Width, bitmap.Height);
+        }
+
+        /// <summary>The exchange the configuration program hands to the dialog: debug mode and the driver.</summary>
+        sealed class DriverExchange : IConfigSendReceive, IDisposable
+        {
+            readonly string m_Id;
+            readonly TextWriter m_Output;
+            IDriver m_Driver;
+            IDriverSendReceive m_Target;
+            Ddk m_Ddk;
+
+            public DriverExchange(string id, bool debugMode, TextWriter output)
+            {
+                m_Id = id;
+                DebugMode = debugMode;
+                m_Output = output;
+            }
+
+            public string Configuration { get; set; }
+
+            public bool DebugMode { get; }
+
+            public IWin32Window ParentWindow => null;
+
+            Type DriverType()
+            {
+                Type type = Program.FindStartClass(m_Id, "IDriver");
+                return type != null && typeof(IDriverSendReceive).IsAssignableFrom(type) ? type : null;
+            }
+
+            public string DefaultConfiguration()
+            {
+                Type driver = Program.FindStartClass(m_Id, "IDriver");
+                return driver == null ? "" : ((IDriver)Activator.CreateInstance(driver)).Configuration;
+            }
+
+            public void SendReceiveEx(string input, out string output)
+            {
+                m_Output.WriteLine("send: " + input);
+                output = string.Empty;
+                if (m_Target == null)
+                {
+                    m_Ddk = new Ddk { AuditWriter = m_Output };
+                    Type driver = DriverType();
+                    if (driver != null)
+                    {
+                        m_Driver = (IDriver)Activator.CreateInstance(driver);
+                        m_Driver.Configuration = Configuration;
+                        m_Driver.Init(m_Ddk);
+                        m_Target = (IDriverSendReceive)m_Driver;
+                    }
+                    else
+                    {
+                        Type standIn = AppDomain.CurrentDomain.GetAssemblies().SelectMany(LoadableTypes).FirstOrDefault(t =>
+                            typeof(IDriverSendReceive).IsAssignableFrom(t) &&
+                            t.GetCustomAttributes(typeof(DriverStandInAttribute), false).Cast<DriverStandInAttribute>().Any(a => a.DriverID == m_Id));
+                        if (standIn == null)
+                        {
+                            m_Output.WriteLine("reply: none (no driver '{0}' and no stand-in of its answers in {1})", m_Id, Program.BinFolder);
+                            return;
+                        }
+                        m_Target = (IDriverSendReceive)Activator.CreateInstance(standIn);
+                    }
+                }
+                m_Target.OnSendReceive(m_Ddk, input, out output);
+                m_Output.WriteLine("reply: " + output);
+            }
+
+            static Type[] LoadableTypes(Assembly assembly)
+            {
+                try { return assembly.GetTypes(); }
+                catch (ReflectionTypeLoadException ex) { return ex.Types.Where(t => t != null).ToArray(); }
+                catch (Exception) { return new Type[0]; }
+            }
+
+            public void Dispose()
+            {
+                m_Driver?.Exit();
+            }
+        }
+
+        /// <summary>Does the lines of standard input in the open dialog, on its thread.</summary>
+        sealed class DialogScript
+        {
+            readonly TextWriter m_Output;
+            Form m_Dialog;
+
+            public DialogScript(TextWriter output) { m_Output = output; }
+
+            public void Run(TextReader input)
+            {
+                while ((m_Dialog = OpenForms().FirstOrDefault(f => f.Visible && !IsMessageBox(f))) == null)
+                    Thread.Sleep(50);
+                Thread.Sleep(200);
+                string line;
+                while (!m_Dialog.IsDisposed && m_Dialog.Visible && (line = input.ReadLine()) != null)
+                {
+                    line = line.Trim();
+                    if (line.Length == 0 || line.StartsWith("#"))
+                        continue;
+                    m_Output.WriteLine("> " + line);
+                    if (line == "quit")
+                        break;
+                    Do(() => Step(line));
+                }
+                if (!m_Dialog.IsDisposed && m_Dialog.Visible)
+                    Do(() => m_Dialog.DialogResult = DialogResult.Cancel);
+            }
+
+            static Form[] OpenForms()
+            {
+                try { return Application.OpenForms.Cast<Form>().ToArray(); }
+                catch (InvalidOperationException) { return new Form[0]; }
+            }
+
+            static bool IsMessageBox(Form form) => form.GetType().Name == "MessageBoxForm";
+
+            /// <summary>Runs the step on the dialog's thread; prints and closes each message box it opens meanwhile.</summary>
+            void Do(Action step)
+            {
+                var done = new ManualResetEvent(false);
+                m_Dialog.BeginInvoke(new Action(() =>
+                {
+                    try { step(); }
+                    catch (Exception ex) when (ex is ArgumentException || ex is InvalidOperationException)
+                    {
+                        m_Output.WriteLine("error: " + ex.Message);
+                    }
+                    finally { done.Set(); }
+                }));
+                while (!done.WaitOne(100))
+                {
+                    Form box = OpenForms().FirstOrDefault(f => IsMessageBox(f) && f.Visible);
+                    if (box == null)
+                        continue;
+                    box.Invoke(new Action(() =>
+                    {
+                        FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                        m_Output.WriteLine("message box \"{0}\": {1}", box.Text, text?.GetValue(box));
+                        Button first = Controls(box).OfType<Button>().OrderBy(b => b.Left).FirstOrDefault();
+                        if (first != null)
+                            first.PerformClick();
+                        else
+                            box.Close();
+                    }));
+                }
+            }
+
+            void Step(string line)
+            {
+                string[] words = line.Split(new[] { ' ' }, 2);
+                string rest = words.Length > 1 ? words[1].Trim() : "";
+                int equals = line.IndexOf('=');
+                if (words[0] == "show")
+                    Show();
+                else if (words[0] == "click")
+                {
+                    var button = Find(rest) as IButtonControl;
+                    if (button == null)
+                        throw new ArgumentException(rest + " is not a button.");
+                    Reach((Control)button);
+                    button.PerformClick();
+                }
+                else if (words[0] == "tab")
+                {
+                    var page = Find(rest) as TabPage;
+                    if (page == null)
+                        throw new ArgumentException(rest + " is not a tab page.");
+                    ((TabControl)page.Parent).SelectedTab = page;
+                }
+                else if (words[0] == "focus")
+                    Reach(Find(rest));
+                else if (words[0] == "F1")
+                {
+                    Control target = m_Dialog.ActiveControl ?? m_Dialog;
+                    typeof(Control).GetMethod("OnHelpRequested", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(target, new object[] { new HelpEventArgs(Cursor.Position) });
+                }
+                else if (equals > 0)
+                    Set(Find(line.Substring(0, equals).Trim()), line.Substring(equals + 1).Trim());
+                else
+                    throw new ArgumentException("Unknown step: " + line);
+            }
+
+            Control Find(string name)
+            {
+                Control control = m_Dialog.Controls.Find(name, true).FirstOrDefault();
+                if (control == null)
+                    throw new ArgumentException("The dialog has no control " + name + ".");
+                return control;
+            }
+
+            /// <summary>Moves the focus to a control the user can reach: shown and enabled.</summary>
+            void Reach(Control control)
+            {
+                if (!control.Visible)
+                    throw new InvalidOperationException(control.Name + " is not shown.");
+                if (!control.Enabled)
+                    throw new InvalidOperationException(control.Name + " is disabled.");
+                m_Dialog.ActiveControl = control;
+            }
+
+            void Set(Control control, string text)
+            {
+                Reach(control);
+                if (control is CheckBox check)
+                    check.Checked = bool.Parse(text);
+                else if (control is ComboBox combo)
+                {
+                    int index = combo.Items.Cast<object>().Select(i => i.ToString()).ToList().FindIndex(i => string.Equals(i, text, StringComparison.OrdinalIgnoreCase));
+                    if (index < 0)
+                        throw new ArgumentException(control.Name + " has no item " + text + ".");
+                    combo.SelectedIndex = index;
+                }
+                else if (control is TextBoxBase box)
+                {
+                    if (box.ReadOnly)
+                        throw new InvalidOperationException(control.Name + " is read-only.");
+                    box.Text = text;
+                }
+                else
+                    throw new ArgumentException(control.Name + " takes no input.");
+            }
+
+            static System.Collections.Generic.IEnumerable<Control> Controls(Control parent)
+            {
+                foreach (Control child in parent.Controls)
+                {
+                    yield return child;
+                    foreach (Control grandChild in Controls(child))
+                        yield return grandChild;
+                }
+            }
+
+            void Show()
+            {
+                m_Output.WriteLine("dialog \"{0}\"", m_Dialog.Text);
+                foreach (Control control in Controls(m_Dialog).Where(c => c.Visible))
+                {
+                    string state = (control.Enabled ? "" : " disabled") + (control is TextBoxBase t && t.ReadOnly ? " read-only" : "");
+                    if (control is TabControl tabs)
+                        m_Output.WriteLine("  {0}: tab {1}", control.Name, tabs.SelectedTab?.Name);
+                    else if (control is CheckBox check)
+                        m_Output.WriteLine("  {0}: [{1}] {2}{3}", control.Name, check.Checked ? "x" : " ", check.Text, state);
+                    else if (control is ComboBox combo)
+                        m_Output.WriteLine("  {0}: \"{1}\" of ({2}){3}", control.Name, combo.SelectedItem,
+                            string.Join("|", combo.Items.Cast<object>()), state);
+                    else if (control is TextBoxBase || control is ButtonBase)
+                        m_Output.WriteLine("  {0}: \"{1}\"{2}", control.Name, control.Text, state);
+                }
+            }
+        }
+    }
+}
