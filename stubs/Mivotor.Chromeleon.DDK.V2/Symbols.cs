@@ -17,6 +17,7 @@ namespace Mivotor.Chromeleon.DDK.V2.Symbols
     {
         Unknown = 0, SymbolTable = 1, Device = 2, Channel = 3, Struct = 4, NumericProperty = 5,
         StringProperty = 6, Command = 7, NumericParameter = 8, StringParameter = 9, ReferenceParameter = 10,
+        DetectionChannel = 11, DataFile = 12, Collection = 13,
     }
 
     /// <summary>Audit level of a symbol (flags, compared with &gt;=); same values as the common model's enum.</summary>
