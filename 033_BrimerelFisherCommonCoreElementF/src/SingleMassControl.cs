@@ -204,12 +204,6 @@ namespace BrimerelFisher.CommonCore.ElementFormsControls
     #region Delegates
 
     /// <summary>
-    /// Delegate as used in the ElementsControlData.
-    /// </summary>
-    /// <param name="data"></param>
-    public delegate void DelegateElement(ElementsControlData data);
-
-    /// <summary>
     /// Delegate as used in the FormulaControlData.
     /// </summary>
     /// <param name="data"></param>
@@ -220,18 +214,6 @@ namespace BrimerelFisher.CommonCore.ElementFormsControls
     /// </summary>
     /// <param name="data"></param>
     public delegate void ResolutionData(ResolutionControlData data);
-
-    /// <summary>
-    /// Delegate as used in the AdductControlData.
-    /// </summary>
-    /// <param name="data"></param>
-    public delegate void AdductData(AdductControlData data);
-
-    /// <summary>
-    /// Delegate as used in the ChargeDistributionControlData.
-    /// </summary>
-    /// <param name="data"></param>
-    public delegate void ChargeDistributionData(ChargeDistributionControlData data);
 
     /// <summary>
     /// Delegate as used in the OutputControlData

@@ -182,10 +182,11 @@ namespace BrimerelFisher.CommonCore.ElementFormsControls.Forms
             secondColumn.HeaderText = LocalizationMgr.PeriodicTableDialogGridHeaderRelativeIntensity;
             secondColumn.Width = 120;
             secondColumn.ReadOnly = true;
-            secondColumn.Selected = false;
             secondColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
             secondColumn.DefaultCellStyle = columnHeaderStyle;
             dataGridViewIsotopes.Columns.Add(secondColumn);
+            // Set once the column is in the grid: Mono refuses Selected on a column without one.
+            secondColumn.Selected = false;
             dataGridViewIsotopes.ClearSelection();
 
             #endregion Isotopes dataGridView
