@@ -20,7 +20,7 @@ namespace Host
         {
             new[] { "IDriver", "driver" },
             new[] { "IInitEditorPlugIn", "editor" },
-            new[] { "ISmartXPlugIn", "smartx" },
+            new[] { "IInitSmartXPlugIn", "smartx" },
             new[] { "IConfigurationPlugin", "config" },
         };
 
