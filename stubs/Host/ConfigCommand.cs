@@ -195,7 +195,7 @@ namespace Host
                     Thread.Sleep(50);
                 Thread.Sleep(200);
                 string line;
-                while (!m_Dialog.IsDisposed && m_Dialog.Visible && (line = input.ReadLine()) != null)
+                while (Open() && (line = input.ReadLine()) != null)
                 {
                     line = line.Trim();
                     if (line.Length == 0 || line.StartsWith("#"))
@@ -205,9 +205,12 @@ namespace Host
                         break;
                     Do(() => Step(line));
                 }
-                if (!m_Dialog.IsDisposed && m_Dialog.Visible)
-                    Do(() => m_Dialog.DialogResult = DialogResult.Cancel);
+                if (Open())
+                    Do(() => { if (m_Dialog.DialogResult == DialogResult.None) m_Dialog.DialogResult = DialogResult.Cancel; });
             }
+
+            /// <summary>The dialog is shown and no step has closed it.</summary>
+            bool Open() => !m_Dialog.IsDisposed && m_Dialog.Visible && m_Dialog.DialogResult == DialogResult.None;
 
             static Form[] OpenForms()
             {
@@ -274,9 +277,10 @@ namespace Host
                     Reach(Find(rest));
                 else if (words[0] == "F1")
                 {
-                    Control target = m_Dialog.ActiveControl ?? m_Dialog;
-                    typeof(Control).GetMethod("OnHelpRequested", BindingFlags.NonPublic | BindingFlags.Instance)
-                        .Invoke(target, new object[] { new HelpEventArgs(Cursor.Position) });
+                    // The focused control gets the request first; an unhandled one goes on to its parent.
+                    var help = new HelpEventArgs(Cursor.Position);
+                    for (Control target = m_Dialog.ActiveControl ?? m_Dialog; target != null && !help.Handled; target = target.Parent)
+                        typeof(Control).GetMethod("OnHelpRequested", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, new object[] { help });
                 }
                 else if (equals > 0)
                     Set(Find(line.Substring(0, equals).Trim()), line.Substring(equals + 1).Trim());
