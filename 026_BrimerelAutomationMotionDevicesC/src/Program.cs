@@ -629,7 +629,7 @@ namespace Brimerel.Automation.Motion.Devices.ChargerMaintenance
                             List<string> portNames = new List<string>(SerialPort.GetPortNames());
 
                             // Port names are compared upper-cased, so "com3" matches "COM3".
-                            if (!portNames.Contains(portName.ToUpper(CultureInfo.InvariantCulture)))
+                            if (!portNames.ConvertAll(n => n.ToUpper(CultureInfo.InvariantCulture)).Contains(portName.ToUpper(CultureInfo.InvariantCulture)))
                             {
                                 Console.Error.WriteLine(AssemblyTitle + ": Serial port \"" + portName + "\" does not exist.");
                                 Environment.Exit(1);
