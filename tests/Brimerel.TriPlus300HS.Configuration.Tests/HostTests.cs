@@ -24,11 +24,11 @@ namespace Brimerel.TriPlus300HS.Configuration.Tests
             "<WrongVialSizeTest>2</WrongVialSizeTest><CarrierGasControl>0</CarrierGasControl><EnableDebugMode>false</EnableDebugMode>" +
             "<DemoModeActive>false</DemoModeActive></Configuration>";
 
-        static string Host(string input, string configuration = Sample)
+        static string Host(string input, string options = "")
         {
             string file = Path.Combine(Path.GetTempPath(), "triplus300hs-" + Process.GetCurrentProcess().Id + ".xml");
-            File.WriteAllText(file, configuration);
-            var start = new ProcessStartInfo("mono", string.Format("\"{0}\" config Brimerel.TriPlus300HS \"{1}\"", Path.Combine(Repo, "bin", "Host.exe"), file))
+            File.WriteAllText(file, Sample);
+            var start = new ProcessStartInfo("mono", string.Format("\"{0}\" config Brimerel.TriPlus300HS \"{1}\" {2}", Path.Combine(Repo, "bin", "Host.exe"), file, options))
             {
                 UseShellExecute = false,
                 RedirectStandardInput = true,
@@ -61,11 +61,12 @@ namespace Brimerel.TriPlus300HS.Configuration.Tests
         [Fact]
         public void OkSendsTheEditedConfigurationAndPrintsItsReport()
         {
-            string output = Host("tab m_OptionsPage\nm_LeakTestComboBox = Abort\nm_MissingVialComboBox = Abort\nclick m_OkButton\n");
+            string output = Host("tab m_OptionsPage\nm_LeakTestComboBox = Abort\nm_MissingVialComboBox = Abort\nclick m_OkButton\n", "--debug");
             Assert.Contains("send: <SendReceiveRequest Id=\"SendConfiguration\">", output);
             Assert.Contains("&lt;LeakTest&gt;2&lt;/LeakTest&gt;&lt;MissingVialTest&gt;1&lt;", output);
             Assert.Contains("Dialog accepted.", output);
             Assert.Contains("<SHSSerialNumber>HS300-20417</SHSSerialNumber>", output);
+            Assert.Contains("<EnableDebugMode>true</EnableDebugMode>", output);
             Assert.Contains("\tLeak test error action: Abort\n\tMissing vial action: Abort\n", output);
             Assert.Contains("ConnectInfo: 127.0.0.1", output);
         }
