@@ -127,8 +127,8 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public void NotifyInjectResponse()
         {
             m_Device.Ddk.Audit(AuditLevel.Normal, m_Device.Name, "Inject response");
-            m_Response.Set();
             m_Device.Ddk.SendBroadcast(Broadcast.INJECTRESPONSE);
+            m_Response.Set();
         }
 
         /// <summary>Forgets an earlier response (before a new Inject runs).</summary>
