@@ -1,6 +1,5 @@
 using System;
 
-using Mivotor.Chromeleon.PathSymbols;
 using Mivotor.Chromeleon.Symbols;
 
 namespace Brimerel.GCMS.Chromeleon.Driver

@@ -70,7 +70,7 @@ namespace Brimerel.GCMS.Chromeleon.Driver {
 				case Broadcast.Acquisition:
 					IsAcquiring = false;
 					break;
-				case Broadcast.Stop:
+				case Broadcast.STOP:
 				case Broadcast.Done:
 				case Broadcast.ShutdownDevice:
 					IsAcquiring = false;

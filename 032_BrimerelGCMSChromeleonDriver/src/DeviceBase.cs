@@ -2,7 +2,7 @@ namespace Brimerel.GCMS.Chromeleon.Driver {
 	using System;
 	using Mivotor.Chromeleon.DDK;
 	using Mivotor.Chromeleon.Symbols;
-	using Mivotor.Chromeleon.Symbols.Extensions;
+	using CmSymbols;
 
 	public abstract class DeviceBase<TDriver> : SymbolTable where TDriver : IDriver {
 		/// <summary>

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Resources;
-using Mivotor.Chromeleon.Utilities;
 using Mivotor.Chromeleon.Symbols;
 using Mivotor.Chromeleon.DDK;
 

@@ -258,7 +258,7 @@ namespace Host
             return text;
         }
 
-        /// <summary>"Name=value Name=value" as typed parameter values (whole numbers as int, others as double).</summary>
+        /// <summary>"Name=value Name=value" as typed parameter values (whole numbers as int, other numbers as double, else text).</summary>
         static System.Collections.Generic.Dictionary<string, object> ParseParameters(string text)
         {
             var values = new System.Collections.Generic.Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
@@ -268,8 +268,9 @@ namespace Host
                 if (nv.Length != 2)
                     throw new ArgumentException("Parameters are given as Name=value: " + pair);
                 int i;
+                double d;
                 values[nv[0]] = int.TryParse(nv[1], NumberStyles.Integer, CultureInfo.InvariantCulture, out i) ? (object)i
-                    : double.Parse(nv[1], CultureInfo.InvariantCulture);
+                    : double.TryParse(nv[1], NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? (object)d : nv[1];
             }
             return values;
         }
@@ -302,7 +303,9 @@ namespace Host
             output.WriteLine("{0} ({1}{2})", device.Name, device is Channel ? "channel" : "device",
                 device.Owner == null ? "" : " of " + device.Owner.Name);
             foreach (Symbol child in device.Children)
-                output.WriteLine("  " + Describe(child).Substring(device.Name.Length + 1));
+                output.WriteLine("  " + Describe(child).Substring(device.Path.Length + 1));
+            foreach (var attribute in device.Attributes)
+                output.WriteLine("  attribute {0} = {1}", attribute.Key, attribute.Value);
         }
 
         static void PrintData(Channel channel, TextWriter output)

@@ -39,6 +39,7 @@ namespace Mivotor.Chromeleon.DDK
     /// <summary>The exchange with the driver of the device being configured.</summary>
     public interface IConfigSendReceive : IConfigDriverExchange
     {
+        void SendReceive(string input, out string output);
         void SendReceiveEx(string input, out string output);
     }
 
@@ -47,6 +48,21 @@ namespace Mivotor.Chromeleon.DDK
     public enum InstrumentID
     {
         InstrumentID1 = 1,
+        InstrumentID2 = 0x2,
+        InstrumentID3 = 0x4,
+        InstrumentID4 = 0x8,
+        InstrumentID5 = 0x10,
+        InstrumentID6 = 0x20,
+        InstrumentID7 = 0x40,
+        InstrumentID8 = 0x80,
+        InstrumentID9 = 0x100,
+        InstrumentID10 = 0x200,
+        InstrumentID11 = 0x400,
+        InstrumentID12 = 0x800,
+        InstrumentID13 = 0x1000,
+        InstrumentID14 = 0x2000,
+        InstrumentID15 = 0x4000,
+        InstrumentID16 = 0x8000,
     }
 
     /// <summary>The bitmap resource (name in the plug-in's assembly) the configuration program shows for the device.</summary>
@@ -64,6 +80,8 @@ namespace Mivotor.Chromeleon.DDK
         {
             TriPlus300HS_ConfigurationCommunicationDialog = 3001,
             TriPlus300HS_ConfigurationOptionsDialog,
+            SHELPID_GENERAL_PAGE,
+            SHELPID_SIGNAL_PAGE,
         }
     }
 

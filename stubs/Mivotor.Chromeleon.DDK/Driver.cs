@@ -35,6 +35,9 @@ namespace Mivotor.Chromeleon.DDK
     {
         IDevice CreateDevice(string name, string helpText);
         IChannel CreateChannel(string name, string helpText, ITypeDouble dataType);
+        /// <summary>A device on the given instruments (bit mask).</summary>
+        IDevice CreateDeviceOnInstrument(string name, string helpText, long instrumentMap);
+        IChannel CreateChannelOnInstrument(string name, string helpText, ITypeDouble dataType, long instrumentMap);
         ITypeDouble CreateDouble(double min, double max, int precision);
         ITypeInt CreateInt(int min, int max);
         ITypeString CreateString(int maxLength);

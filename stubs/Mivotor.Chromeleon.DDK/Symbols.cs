@@ -7,15 +7,20 @@ using System.Collections.Generic;
 namespace Mivotor.Chromeleon.Symbols
 {
     public enum AuditLevel { Debug, Service, Expert, Advanced, Normal, Message, Status, FlowCondition, Warning, Error, Abort, NeverAudit,
-        Protect, InstrumentSystem, Information, Alert, Fatal }
+        Protect, InstrumentSystem, Information, Alert, Fatal, Changes,
+        // Levels a GC driver combines as flags (File | Status): one bit each above the levels before.
+        Audit = 1 << 5, Calibration = 1 << 6, Critical = 1 << 7, Daily = 1 << 8, Diagnostic = 1 << 9, Failure = 1 << 10, File = 1 << 11, ForbidChange = 1 << 12, GcSpecific = 1 << 13, Info = 1 << 14, Initializing = 1 << 15, InstrumentError = 1 << 16, InstrumentWarning = 1 << 17, Interest = 1 << 18, InternalEvent = 1 << 19, Manipulation = 1 << 20, Method = 1 << 21, NoChangeAllowed = 1 << 22, OnlyMethodChange = 1 << 23, RequestByCommand = 1 << 24, Resource = 1 << 25, Result = 1 << 26, Sample = 1 << 27, SampleSet = 1 << 28, SetOnAssignment = 1 << 29, TraceA = 1 << 30, Verbose = 1 << 31 }
 
     public enum StandardPropertyID { DeviceModelNumber, DeviceSerialNumber, DeviceReady, Ready, Wavelength,
-        ModelNo, FirmwareVersion, Pressure, PressureLowerLimit, PressureUpperLimit }
+        ModelNo, FirmwareVersion, Pressure, PressureLowerLimit, PressureUpperLimit,
+        VerifyGracePeriod, VerifyWarningPeriod, VerifyPeriod, VerificationTime, Verifier, Timestamp, TimeStampDayDifference, ResultTimeStampDayDifference }
 
     public enum Broadcast { RUN, INJECT, STOP, HOLD, CONTINUE, INJECTRESPONSE, SAMPLEARRIVED, SAMPLEARRIVEDRESPONSE,
-        AbortError, AbortRequested, BatchStoppedImmediately, InjectCancelled }
+        AbortError, AbortRequested, BatchStoppedImmediately, InjectCancelled, Acquisition, ShutdownDevice,
+        StopFlow, Begin, Done, End, Acquire, ControllerOperate, ApplyMethod,
+        Aborted, AcquisitionAbortEnd, AcquisitionAbortStart, AcquisitionStart, AfterRun, AnalysisStart, CalibrationTableSubMethodEntry, Cancel, CurrentInstrumentStatusChanged, ErrorStop, HoldStop, InitialTable, InstrumentShutdown, MethodDownload, MethodEnd, PostEquilibration, PostInjection, PostInjectionBeforeAutozero, PreflightCheckResult, RetentionZeroCrossed, SampleEnd, SampleStart, SequenceEnd, Start, StartVIS8, Stop, StopManualAcquisition, ZeroCross }
 
-    public enum SampleType { Unknown, Blank, Validate, Calibration, Matrix, Spiked, Unspiked }
+    public enum SampleType { Unknown, Blank, Validate, Calibration, Matrix, Spiked, Unspiked, Timebase }
 
     public interface ISymbol
     {
@@ -34,8 +39,14 @@ namespace Mivotor.Chromeleon.Symbols
         IIntProperty CreateProperty(string name, string helpText, ITypeInt dataType);
         IDoubleProperty CreateProperty(string name, string helpText, ITypeDouble dataType);
         IStringProperty CreateProperty(string name, string helpText, ITypeString dataType);
+        /// <summary>An int property 0/1 whose values are named falseName and trueName.</summary>
+        IIntProperty CreateBooleanProperty(string name, string helpText, string falseName, string trueName);
         /// <summary>The property whose value stands for the struct when the struct itself is read.</summary>
         IProperty DefaultGetProperty { get; set; }
+        /// <summary>The property that is set when the struct itself is assigned.</summary>
+        IProperty DefaultSetProperty { get; set; }
+        /// <summary>Whether the struct is a device, a channel or a group of properties.</summary>
+        SymbolType Type { get; }
     }
 
     public interface IDevice : IStruct
@@ -43,7 +54,6 @@ namespace Mivotor.Chromeleon.Symbols
         void AuditMessage(AuditLevel level, string text);
         ICommand CreateCommand(string name, string helpText);
         void SetOwner(IDevice owner);
-        IIntProperty CreateBooleanProperty(string name, string helpText, string falseName, string trueName);
         IStruct CreateStruct(string name, string helpText);
         IFlowHandler CreateFlowHandler(ITypeDouble flowType, int componentCount, int componentPrecision);
         IInjectHandler CreateInjectHandler(ITypeDouble volumeType, ITypeInt positionType);
@@ -55,10 +65,26 @@ namespace Mivotor.Chromeleon.Symbols
         event PreflightEventHandler OnPreflightEnd;
         event PreflightEventHandler OnTransferPreflightToRun;
         event BroadcastEventHandler OnBroadcast;
+        /// <summary>The instruments the device belongs to (bit mask), as given to CreateDeviceOnInstrument.</summary>
+        long InstrumentMap { get; }
+        event RuntimeEventHandler OnLatch;
+        event RuntimeEventHandler OnSync;
+        event PreflightEventHandler OnPreflightSync;
+        event BatchPreflightEventHandler OnBatchPreflightBegin;
+        event BatchPreflightEventHandler OnBatchPreflightEnd;
+        event SequenceChangeEventHandler OnSequenceChange;
     }
 
     public interface IChannel : IDevice
     {
+        /// <summary>Whether the channel's signal is a chromatogram to integrate.</summary>
+        bool NeedsIntegration { get; set; }
+        /// <summary>Data points with their own times (ms from the acquisition start).</summary>
+        void UpdateDataEx(DataPointEx[] dataPoints);
+        /// <summary>Reports the pump's pressure ripple of each acquisition: points above minPressure, ripple in % of the mean.</summary>
+        void CreatePumpRippleCalculator(double minPressure, double warningRipple, double minFlow, double errorRipple, long minPoints);
+        /// <summary>Reports the linearity of the pressure signal over each acquisition (slope, offset, correlation).</summary>
+        void CreatePressureChannelLinearityCalculator(double minSlope, double maxSlope, int slopeDigits, double minOffset, double maxOffset, int offsetDigits, double minCorrelation, int correlationDigits);
         ICommand AcquisitionOnCommand { get; }
         ICommand AcquisitionOffCommand { get; }
         IIntProperty AcquisitionStateProperty { get; }
@@ -79,14 +105,27 @@ namespace Mivotor.Chromeleon.Symbols
     {
         /// <summary>A parameter of the command by name; null when it has none of that name.</summary>
         IParameter FindParameter(string name);
+        IIntParameter AddParameter(string name, string helpText, ITypeInt dataType);
+        IDoubleParameter AddParameter(string name, string helpText, ITypeDouble dataType);
+        IStringParameter AddParameter(string name, string helpText, ITypeString dataType);
         event CommandEventHandler OnCommand;
         event CommandEventHandler OnPreflightCommand;
     }
 
-    public interface IParameter { string Name { get; } IDataType DataType { get; } }
+    public interface IParameter
+    {
+        string Name { get; }
+        IDataType DataType { get; }
+        /// <summary>A call of the command must give a value for it.</summary>
+        bool Required { get; set; }
+    }
+    public interface IIntParameter : IParameter { }
+    public interface IDoubleParameter : IParameter { }
+    public interface IStringParameter : IParameter { }
     public interface IParameterValue { IParameter Parameter { get; } }
     public interface IIntParameterValue : IParameterValue { int? Value { get; } }
     public interface IDoubleParameterValue : IParameterValue { double? Value { get; } }
+    public interface IStringParameterValue : IParameterValue { string Value { get; } }
 
     /// <summary>The symbols of a pump's flow: nominal and actual flow, the components %A.. and their eluent names.</summary>
     public interface IFlowHandler
@@ -118,6 +157,9 @@ namespace Mivotor.Chromeleon.Symbols
         void LogValue();
         event SetPropertyEventHandler OnSetProperty;
         event SetPropertyEventHandler OnPreflightSetProperty;
+        /// <summary>A program ramps the property (RampSyntax): at run time / in preflight.</summary>
+        event SetRampEventHandler OnSetRamp;
+        event SetRampEventHandler OnPreflightSetRamp;
     }
 
     public interface IIntProperty : IProperty
@@ -140,20 +182,24 @@ namespace Mivotor.Chromeleon.Symbols
     }
 
     public interface IDataType { string Unit { get; set; } }
-    public interface ITypeInt : IDataType { void AddNamedValue(string name, int value); }
-    public interface ITypeDouble : IDataType { double[] LegalValues { get; set; } }
+    public interface ITypeInt : IDataType { void AddNamedValue(string name, int value); int[] LegalValues { get; set; } }
+    public interface ITypeDouble : IDataType { double Minimum { get; set; } double Maximum { get; set; } double[] LegalValues { get; set; } void AddNamedValue(string name, double value); }
     public interface ITypeString : IDataType { }
 
     public interface IRunContext
     {
         IList<IProgramStep> ProgramSteps { get; }
         bool IsManual { get; }
+        /// <summary>True while the program runs, false in its preflight.</summary>
+        bool IsExecution { get; }
         bool IsEmergency { get; }
         bool IsReadyCheck { get; }
         bool IsPreExecCheck { get; }
         bool IsSample { get; }
         /// <summary>Data a driver keeps with the context from one preflight event to the next.</summary>
         object CustomData { get; set; }
+        /// <summary>The user the run belongs to.</summary>
+        IUserInfo UserInfo { get; }
     }
 
     public interface IProgramStep { RetentionTime Retention { get; } }
@@ -176,6 +222,8 @@ namespace Mivotor.Chromeleon.Symbols
         public RetentionTime(double minutes, bool initial) { Minutes = minutes; Initial = initial; }
         public double Minutes { get; }
         public bool Initial { get; }
+        /// <summary>The time in 1/100 s; Int32.MinValue for a time that is not set.</summary>
+        public int HundredthSeconds => Minutes == InvalidValue ? int.MinValue : (int)Math.Round(Minutes * 6000.0);
 
         public override bool Equals(object obj) { RetentionTime other = obj as RetentionTime; return !ReferenceEquals(other, null) && other.Minutes.Equals(Minutes) && other.Initial == Initial; }
         public override int GetHashCode() => Minutes.GetHashCode();
@@ -188,6 +236,8 @@ namespace Mivotor.Chromeleon.Symbols
         public SetPropertyEventArgs(IProperty property, IRunContext runContext) { Property = property; RunContext = runContext; }
         public IProperty Property { get; }
         public IRunContext RunContext { get; }
+        /// <summary>The program time of the set (0 for a manual set).</summary>
+        public RetentionTime RetentionTime { get; set; } = new RetentionTime(0);
     }
 
     public class SetIntPropertyEventArgs : SetPropertyEventArgs
@@ -233,8 +283,9 @@ namespace Mivotor.Chromeleon.Symbols
 
     public class SequencePreflightEventArgs : EventArgs
     {
-        public SequencePreflightEventArgs(IRunContext runContext) { RunContext = runContext; }
+        public SequencePreflightEventArgs(IRunContext runContext, ISequencePreflight sequencePreflight = null) { RunContext = runContext; SequencePreflight = sequencePreflight; }
         public IRunContext RunContext { get; }
+        public ISequencePreflight SequencePreflight { get; }
     }
 
     /// <summary>One sample of a batch as its preflight sees it.</summary>

@@ -25,6 +25,8 @@ namespace Mivotor.Chromeleon.DDK.InProcess
 
         public IDevice CreateDevice(string name, string helpText) => Add(new Device(this, name, helpText));
         public IChannel CreateChannel(string name, string helpText, ITypeDouble dataType) => Add(new Channel(this, name, helpText, (TypeDouble)dataType));
+        public IDevice CreateDeviceOnInstrument(string name, string helpText, long instrumentMap) => Add(new Device(this, name, helpText, instrumentMap));
+        public IChannel CreateChannelOnInstrument(string name, string helpText, ITypeDouble dataType, long instrumentMap) => Add(new Channel(this, name, helpText, (TypeDouble)dataType, instrumentMap));
         public ITypeDouble CreateDouble(double min, double max, int precision) => new TypeDouble(min, max, precision);
         public ITypeInt CreateInt(int min, int max) => new TypeInt(min, max);
         public ITypeString CreateString(int maxLength) => new TypeString(maxLength);
@@ -79,8 +81,13 @@ namespace Mivotor.Chromeleon.DDK.InProcess
             int before = AuditTrail.Length;
             foreach (Device device in Devices.ToArray())
                 device.RaisePreflightBegin(context);
+            RetentionTime last = null;
             foreach (IProgramStep step in context.ProgramSteps)
             {
+                if (last != null && step.Retention.Minutes != last.Minutes)
+                    foreach (Device device in Devices.ToArray())
+                        device.RaisePreflightSync(context);
+                last = step.Retention;
                 try
                 {
                     if (step is PropertyAssignmentStep assignment)
@@ -93,6 +100,7 @@ namespace Mivotor.Chromeleon.DDK.InProcess
                         ramp.Property.Check(ramp.End);
                         if (ramp.Duration.Minutes <= 0)
                             throw new ArgumentException("a ramp needs a duration above 0.");
+                        ramp.Property.PreflightRamp(ramp.Start, ramp.End, context, ramp.Retention, ramp.Duration);
                     }
                     else if (step is CommandStep command)
                         ((Command)command.Command).Preflight(context, command.Parameters);
@@ -103,11 +111,22 @@ namespace Mivotor.Chromeleon.DDK.InProcess
                     Audit(AuditLevel.Error, symbol == null ? "Controller" : ((Symbol)symbol.Owner).Path, symbol?.Name + ": " + ex.Message);
                 }
             }
+            if (last != null)
+                foreach (Device device in Devices.ToArray())
+                    device.RaisePreflightSync(context);
             foreach (Device device in Devices.ToArray())
                 device.RaisePreflightEnd(context);
-            foreach (SamplePreflight sample in context.Samples)
+            if (context.Samples.Count > 0)
+            {
+                BatchPreflight batch = new BatchPreflight(context.Samples);
                 foreach (Device device in Devices.ToArray())
-                    device.RaiseBatchPreflightSample(sample);
+                    device.RaiseBatchPreflightBegin(batch);
+                foreach (SamplePreflight sample in context.Samples)
+                    foreach (Device device in Devices.ToArray())
+                        device.RaiseBatchPreflightSample(sample);
+                foreach (Device device in Devices.ToArray())
+                    device.RaiseBatchPreflightEnd(batch);
+            }
             return AuditTrail.Skip(before).Count(l => l.StartsWith("[" + AuditLevel.Error + "]") || l.StartsWith("[" + AuditLevel.Abort + "]"));
         }
 
@@ -119,19 +138,21 @@ namespace Mivotor.Chromeleon.DDK.InProcess
 
         /// <summary>
         /// Hands the checked program to the devices (OnTransferPreflightToRun), then runs its steps at
-        /// their times: assignments set their property, commands run (an Inject waits for the inject
-        /// response), broadcasts go to every device, ramps are left to the device that took them
-        /// with the program.
+        /// their times, each time stamp between OnLatch and OnSync of every device: assignments set
+        /// their property, commands run (an Inject waits for the inject response), broadcasts go to
+        /// every device, ramps go to the property's ramp handler (else they are left to the device
+        /// that took them with the program).
         /// </summary>
         public void Run(RunContext context, Func<double, bool> waitSeconds = null)
         {
             SampleAborted = false;
             foreach (Device device in Devices.ToArray())
                 device.RaiseTransferPreflightToRun(context);
+            context.IsExecution = true;
             DateTime start = DateTime.UtcNow;
-            foreach (IProgramStep step in context.ProgramSteps.OrderBy(s => s.Retention.Minutes))
+            foreach (IGrouping<double, IProgramStep> stamp in context.ProgramSteps.OrderBy(s => s.Retention.Minutes).GroupBy(s => s.Retention.Minutes))
             {
-                double wait = step.Retention.Minutes * 60.0 - (DateTime.UtcNow - start).TotalSeconds;
+                double wait = stamp.Key * 60.0 - (DateTime.UtcNow - start).TotalSeconds;
                 if (wait > 0)
                 {
                     if (waitSeconds != null) { if (!waitSeconds(wait)) return; }
@@ -142,15 +163,19 @@ namespace Mivotor.Chromeleon.DDK.InProcess
                     Audit(AuditLevel.Abort, "Controller", "The sample was aborted; the program stops.");
                     return;
                 }
+                RetentionTime time = stamp.First().Retention;
+                foreach (Device device in Devices.ToArray())
+                    device.RaiseLatch(context, time);
+                foreach (IProgramStep step in stamp)
                 try
                 {
                     if (step is PropertyAssignmentStep assignment)
-                        ((Property)assignment.Property).Set(assignment.NewValue, context);
+                        ((Property)assignment.Property).Set(assignment.NewValue, context, step.Retention);
                     else if (step is CommandStep command)
                         RunCommand((Command)command.Command, context, command.Parameters);
                     else if (step is BroadcastStep broadcast)
                         SendBroadcast(broadcast.Broadcast);
-                    else if (step is RampStep ramp)
+                    else if (step is RampStep ramp && !ramp.Property.SetRamp(ramp.Start, ramp.End, context, ramp.Retention, ramp.Duration))
                         Audit(AuditLevel.Normal, ((Symbol)ramp.Property.Owner).Path, string.Format(System.Globalization.CultureInfo.InvariantCulture,
                             "{0} ramp {1} -> {2} over {3} min (run by the device)", ramp.Property.Name, ramp.Start, ramp.End, ramp.Duration.Minutes));
                 }
@@ -158,12 +183,16 @@ namespace Mivotor.Chromeleon.DDK.InProcess
                 {
                     Audit(AuditLevel.Error, "Controller", ex.Message);
                 }
+                foreach (Device device in Devices.ToArray())
+                    device.RaiseSync(context, time);
             }
         }
 
         /// <summary>Runs a command; an inject command then waits for the device's inject response.</summary>
         public void RunCommand(Command command, IRunContext context, IDictionary<string, object> parameters = null)
         {
+            if (context is RunContext run)
+                run.IsExecution = true;
             InjectHandler inject = (command.Owner as Device)?.InjectHandler;
             if (inject == null || inject.InjectCommand != command)
             {
@@ -203,7 +232,15 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         }
 
         /// <summary>Tells every device that a sequence (batch) starts or ends.</summary>
-        public void SequenceStart(RunContext context) { foreach (Device device in Devices.ToArray()) device.RaiseSequenceStart(context); }
+        public void SequenceStart(RunContext context)
+        {
+            SequencePreflightEventArgs old = m_Sequence;
+            m_Sequence = new SequencePreflightEventArgs(context, new SequencePreflight("Sequence " + (++m_SequenceCount)));
+            foreach (Device device in Devices.ToArray()) device.RaiseSequenceStart(context, m_Sequence.SequencePreflight);
+            foreach (Device device in Devices.ToArray()) device.RaiseSequenceChange(old, m_Sequence);
+        }
+        SequencePreflightEventArgs m_Sequence;
+        int m_SequenceCount;
         public void SequenceEnd(RunContext context) { foreach (Device device in Devices.ToArray()) device.RaiseSequenceEnd(context); }
 
         public void AuditMessage(AuditLevel level, string text) => Audit(level, "Driver", text);

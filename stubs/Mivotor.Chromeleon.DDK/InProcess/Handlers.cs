@@ -10,12 +10,13 @@ using Mivotor.Chromeleon.Symbols;
 
 namespace Mivotor.Chromeleon.DDK.InProcess
 {
-    public class Parameter : IParameter
+    public class Parameter : IIntParameter, IDoubleParameter, IStringParameter
     {
         public Parameter(string name, DataType type) { Name = name; Type = type; }
         public string Name { get; }
         public DataType Type { get; }
         public IDataType DataType => Type;
+        public bool Required { get; set; }
 
         /// <summary>The value checked against the parameter's type (range, precision).</summary>
         public object Check(object value)
@@ -33,6 +34,13 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public IntParameterValue(IParameter parameter, int? value) { Parameter = parameter; Value = value; }
         public IParameter Parameter { get; }
         public int? Value { get; }
+    }
+
+    public class StringParameterValue : IStringParameterValue
+    {
+        public StringParameterValue(IParameter parameter, string value) { Parameter = parameter; Value = value; }
+        public IParameter Parameter { get; }
+        public string Value { get; }
     }
 
     public class DoubleParameterValue : IDoubleParameterValue
@@ -60,6 +68,7 @@ namespace Mivotor.Chromeleon.DDK.InProcess
                 return null;
             if (p.Type is TypeInt) return new IntParameterValue(p, (int?)value);
             if (p.Type is TypeDouble) return new DoubleParameterValue(p, (double?)value);
+            if (p.Type is TypeString) return new StringParameterValue(p, (string)value);
             return null;
         }
     }

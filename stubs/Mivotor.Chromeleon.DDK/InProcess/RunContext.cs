@@ -9,6 +9,8 @@ namespace Mivotor.Chromeleon.DDK.InProcess
     {
         public IList<IProgramStep> ProgramSteps { get; } = new List<IProgramStep>();
         public bool IsManual { get; set; }
+        /// <summary>Set when the program leaves preflight and runs.</summary>
+        public bool IsExecution { get; set; }
         public bool IsEmergency { get; set; }
         public bool IsReadyCheck { get; set; }
         public bool IsPreExecCheck { get; set; }
@@ -16,6 +18,8 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public object CustomData { get; set; }
         /// <summary>The samples of a batch, each shown to the devices' batch preflight.</summary>
         public IList<SamplePreflight> Samples { get; } = new List<SamplePreflight>();
+        /// <summary>The user of the run: the account running the Host, with the rights a lab administrator has.</summary>
+        public IUserInfo UserInfo { get; set; } = new UserInfo(System.Environment.UserName, true);
 
         /// <summary>The context of a single action typed by the user.</summary>
         public static RunContext Manual() => new RunContext { IsManual = true };
@@ -67,7 +71,7 @@ namespace Mivotor.Chromeleon.DDK.InProcess
     }
 
     /// <summary>One sample of a batch for the batch preflight.</summary>
-    public class SamplePreflight : ISamplePreflight
+    public class SamplePreflight : ISamplePreflight, IBatchEntryPreflight
     {
         public SamplePreflight(int number, SampleType sampleType, double? injectVolume, IRunContext runContext)
         {
@@ -80,6 +84,34 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public SampleType SampleType { get; }
         public double? InjectVolume { get; }
         public IRunContext RunContext { get; }
+    }
+
+    public class UserInfo : IUserInfo
+    {
+        public UserInfo(string name, bool administrator)
+        {
+            Name = name;
+            MayApproveQualification = MayChangePerformanceLimit = MayChangeQualificationInterval = MayOverrideQualification = administrator;
+        }
+        public string Name { get; }
+        public bool MayApproveQualification { get; set; }
+        public bool MayChangePerformanceLimit { get; set; }
+        public bool MayChangeQualificationInterval { get; set; }
+        public bool MayOverrideQualification { get; set; }
+    }
+
+    /// <summary>The batch of a preflight: its samples as entries.</summary>
+    public class BatchPreflight : IBatchPreflight
+    {
+        public BatchPreflight(IEnumerable<SamplePreflight> samples) { Entries = new List<IBatchEntryPreflight>(samples); }
+        public bool UpdatesWanted { get; set; }
+        public IList<IBatchEntryPreflight> Entries { get; }
+    }
+
+    public class SequencePreflight : ISequencePreflight
+    {
+        public SequencePreflight(string name) { Name = name; }
+        public string Name { get; }
     }
 
     public class PropertyAssignmentStep : ProgramStep, IPropertyAssignmentStep
@@ -110,7 +142,7 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public double? Value { get; }
     }
 
-    public class StringPropertyValue : IPropertyValue
+    public class StringPropertyValue : IStringPropertyValue
     {
         public StringPropertyValue(IProperty property, string value) { Property = property; Value = value; }
         public IProperty Property { get; }

@@ -30,6 +30,8 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public List<Symbol> Children { get; } = new List<Symbol>();
 
         public IProperty DefaultGetProperty { get; set; }
+        public IProperty DefaultSetProperty { get; set; }
+        public SymbolType Type => this is Channel ? SymbolType.Channel : this is Device ? SymbolType.Device : SymbolType.Group;
 
         /// <summary>A child by name, or a child of a child struct by "Struct.Name".</summary>
         public Symbol Find(string name)
@@ -69,16 +71,6 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public IIntProperty CreateProperty(string name, string helpText, ITypeInt dataType) => Add(new IntProperty(Ddk, name, this, helpText, (TypeInt)dataType));
         public IDoubleProperty CreateProperty(string name, string helpText, ITypeDouble dataType) => Add(new DoubleProperty(Ddk, name, this, helpText, (TypeDouble)dataType));
         public IStringProperty CreateProperty(string name, string helpText, ITypeString dataType) => Add(new StringProperty(Ddk, name, this, helpText, (TypeString)dataType));
-    }
-
-    public class Device : Struct, IDevice
-    {
-        public Device(Ddk ddk, string name, string helpText) : base(ddk, name, null) { HelpText = helpText; }
-        public string HelpText { get; }
-
-        public void AuditMessage(AuditLevel level, string text) => Ddk.Audit(level, Name, text);
-        public ICommand CreateCommand(string name, string helpText) => Add(new Command(Ddk, name, this, helpText));
-        public void SetOwner(IDevice owner) { Owner = owner; }
 
         public IIntProperty CreateBooleanProperty(string name, string helpText, string falseName, string trueName)
         {
@@ -87,6 +79,22 @@ namespace Mivotor.Chromeleon.DDK.InProcess
             type.AddNamedValue(trueName, 1);
             return CreateProperty(name, helpText, type);
         }
+    }
+
+    public class Device : Struct, IDevice, CmSymbols.IAttributeDefinition
+    {
+        public Device(Ddk ddk, string name, string helpText, long instrumentMap = 1) : base(ddk, name, null) { HelpText = helpText; InstrumentMap = instrumentMap; }
+        public string HelpText { get; }
+        public long InstrumentMap { get; }
+
+        /// <summary>The attributes the driver gave the device, by number.</summary>
+        public SortedDictionary<int, object> Attributes { get; } = new SortedDictionary<int, object>();
+        public void AddSmall(int id, char value) { Attributes[id] = value; }
+        public void AddString(int id, string value) { Attributes[id] = value; }
+
+        public void AuditMessage(AuditLevel level, string text) => Ddk.Audit(level, Name, text);
+        public ICommand CreateCommand(string name, string helpText) => Add(new Command(Ddk, name, this, helpText));
+        public void SetOwner(IDevice owner) { Owner = owner; }
 
         public IStruct CreateStruct(string name, string helpText) => Add(new Struct(Ddk, name, this));
         public IFlowHandler CreateFlowHandler(ITypeDouble flowType, int componentCount, int componentPrecision) => new FlowHandler(this, (TypeDouble)flowType, componentCount, componentPrecision);
@@ -114,20 +122,34 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public event PreflightEventHandler OnTransferPreflightToRun;
         public event BroadcastEventHandler OnBroadcast;
 
-        internal void RaiseSequenceStart(IRunContext context) => OnSequenceStart?.Invoke(new SequencePreflightEventArgs(context));
+        internal void RaiseSequenceStart(IRunContext context, ISequencePreflight sequence = null) => OnSequenceStart?.Invoke(new SequencePreflightEventArgs(context, sequence));
         internal void RaiseSequenceEnd(IRunContext context) => OnSequenceEnd?.Invoke(new SequencePreflightEventArgs(context));
         internal void RaisePreflightBegin(IRunContext context) => OnPreflightBegin?.Invoke(new PreflightEventArgs(context));
         internal void RaiseBatchPreflightSample(ISamplePreflight sample) => OnBatchPreflightSample?.Invoke(new SamplePreflightEventArgs(sample));
         internal void RaisePreflightEnd(IRunContext context) => OnPreflightEnd?.Invoke(new PreflightEventArgs(context));
         internal void RaiseTransferPreflightToRun(IRunContext context) => OnTransferPreflightToRun?.Invoke(new PreflightEventArgs(context));
         internal void RaiseBroadcast(Broadcast broadcast) => OnBroadcast?.Invoke(new BroadcastEventArgs(broadcast));
+
+        public event RuntimeEventHandler OnLatch;
+        public event RuntimeEventHandler OnSync;
+        public event PreflightEventHandler OnPreflightSync;
+        public event BatchPreflightEventHandler OnBatchPreflightBegin;
+        public event BatchPreflightEventHandler OnBatchPreflightEnd;
+        public event SequenceChangeEventHandler OnSequenceChange;
+
+        internal void RaiseLatch(IRunContext context, RetentionTime time) => OnLatch?.Invoke(new RuntimeEventArgs(context, time));
+        internal void RaiseSync(IRunContext context, RetentionTime time) => OnSync?.Invoke(new RuntimeEventArgs(context, time));
+        internal void RaisePreflightSync(IRunContext context) => OnPreflightSync?.Invoke(new PreflightEventArgs(context));
+        internal void RaiseBatchPreflightBegin(IBatchPreflight batch) => OnBatchPreflightBegin?.Invoke(new BatchPreflightEventArgs(batch));
+        internal void RaiseBatchPreflightEnd(IBatchPreflight batch) => OnBatchPreflightEnd?.Invoke(new BatchPreflightEventArgs(batch));
+        internal void RaiseSequenceChange(SequencePreflightEventArgs old, SequencePreflightEventArgs now) => OnSequenceChange?.Invoke(old, now);
     }
 
     public class Channel : Device, IChannel
     {
         readonly List<int> m_Data = new List<int>();
 
-        public Channel(Ddk ddk, string name, string helpText, TypeDouble signalType) : base(ddk, name, helpText)
+        public Channel(Ddk ddk, string name, string helpText, TypeDouble signalType, long instrumentMap = 1) : base(ddk, name, helpText, instrumentMap)
         {
             SignalType = signalType;
             AcquisitionOnCommand = CreateCommand("AcqOn", "Starts data acquisition.");
@@ -167,6 +189,54 @@ namespace Mivotor.Chromeleon.DDK.InProcess
 
         public void AddPropertyToChannelInfo(IProperty property) { ChannelInfo.Add(property); }
 
+        public bool NeedsIntegration { get; set; } = true;
+
+        /// <summary>Points with values: kept as counts of the signal factor (value = count x SignalFactor), as UpdateData's data.</summary>
+        public void UpdateDataEx(DataPointEx[] dataPoints)
+        {
+            if (dataPoints == null)
+                return;
+            double factor = SignalFactorProperty.Value.GetValueOrDefault(1.0);
+            if (factor <= 0)
+                factor = 1.0;
+            UpdateData(0, dataPoints.Select(p => (int)Math.Round(p.Data / factor)).ToArray());
+        }
+
+        double[] m_Ripple, m_Linearity;
+
+        public void CreatePumpRippleCalculator(double minPressure, double warningRipple, double minFlow, double errorRipple, long minPoints)
+            => m_Ripple = new[] { minPressure, warningRipple, minFlow, errorRipple, minPoints };
+
+        public void CreatePressureChannelLinearityCalculator(double minSlope, double maxSlope, int slopeDigits, double minOffset, double maxOffset, int offsetDigits, double minCorrelation, int correlationDigits)
+            => m_Linearity = new[] { minSlope, maxSlope, minOffset, maxOffset, minCorrelation };
+
+        /// <summary>The ripple and linearity of the finished acquisition, audited as the calculators' results.</summary>
+        void AuditCalculators()
+        {
+            double factor = SignalFactorProperty.Value.GetValueOrDefault(1.0);
+            double[] values = Data.Select(d => d * (factor > 0 ? factor : 1.0)).ToArray();
+            if (m_Ripple != null)
+            {
+                double[] above = values.Where(v => v > m_Ripple[0]).ToArray();
+                if (above.Length < m_Ripple[4] || above.Average() == 0)
+                    Ddk.Audit(AuditLevel.Normal, Name, string.Format(CultureInfo.InvariantCulture, "Ripple: too few points above {0} ({1}).", m_Ripple[0], above.Length));
+                else
+                {
+                    double ripple = (above.Max() - above.Min()) / above.Average() * 100.0;
+                    Ddk.Audit(ripple > m_Ripple[3] ? AuditLevel.Error : ripple > m_Ripple[1] ? AuditLevel.Warning : AuditLevel.Normal, Name,
+                        string.Format(CultureInfo.InvariantCulture, "Ripple {0:0.##} % over {1} points.", ripple, above.Length));
+                }
+            }
+            if (m_Linearity != null && values.Length > 1)
+            {
+                double[] x = Enumerable.Range(0, values.Length).Select(i => (double)i).ToArray();
+                double mx = x.Average(), my = values.Average();
+                double sxy = x.Zip(values, (a, b) => (a - mx) * (b - my)).Sum(), sxx = x.Sum(a => (a - mx) * (a - mx)), syy = values.Sum(b => (b - my) * (b - my));
+                double slope = sxx == 0 ? 0 : sxy / sxx, offset = my - slope * mx, r = sxx == 0 || syy == 0 ? 1 : sxy / Math.Sqrt(sxx * syy);
+                Ddk.Audit(AuditLevel.Normal, Name, string.Format(CultureInfo.InvariantCulture, "Linearity: slope {0:0.####}/point, offset {1:0.##}, correlation {2:0.####}.", slope, offset, r));
+            }
+        }
+
         /// <summary>Keeps the points while the acquisition is on; points outside it are dropped.</summary>
         public void UpdateData(int index, int[] data)
         {
@@ -181,7 +251,10 @@ namespace Mivotor.Chromeleon.DDK.InProcess
             bool was = Acquiring;
             AcquisitionStateProperty.Update(0);
             if (was)
+            {
                 Ddk.Audit(AuditLevel.Normal, Name, string.Format("Acquisition finished, {0} data points.", Data.Length));
+                AuditCalculators();
+            }
         }
 
         /// <summary>AcqOn clears the data and starts the acquisition before the driver's handler runs.</summary>
@@ -218,8 +291,11 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         }
 
         public IParameter FindParameter(string name) => Parameters.FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase));
+        public IIntParameter AddParameter(string name, string helpText, ITypeInt dataType) => AddParameter(name, (DataType)dataType);
+        public IDoubleParameter AddParameter(string name, string helpText, ITypeDouble dataType) => AddParameter(name, (DataType)dataType);
+        public IStringParameter AddParameter(string name, string helpText, ITypeString dataType) => AddParameter(name, (DataType)dataType);
 
-        /// <summary>The event args for the given parameter values (by name), each checked against its parameter's type.</summary>
+        /// <summary>The event args for the given parameter values (by name), each checked against its parameter's type; a required parameter must have one.</summary>
         CommandEventArgs ArgsFor(IRunContext context, IDictionary<string, object> parameters)
         {
             Dictionary<Parameter, object> values = new Dictionary<Parameter, object>();
@@ -231,6 +307,9 @@ namespace Mivotor.Chromeleon.DDK.InProcess
                         throw new ArgumentException(string.Format("{0} has no parameter {1}.", Name, pair.Key));
                     values[parameter] = parameter.Check(pair.Value);
                 }
+            Parameter missing = Parameters.FirstOrDefault(p => p.Required && !values.ContainsKey(p));
+            if (missing != null)
+                throw new ArgumentException(string.Format("{0} needs a value for {1}.", Name, missing.Name));
             return new CommandArgs(this, context, values);
         }
 
@@ -272,6 +351,31 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public IDataType ValueType => Type;
         public event SetPropertyEventHandler OnSetProperty;
         public event SetPropertyEventHandler OnPreflightSetProperty;
+        public event SetRampEventHandler OnSetRamp;
+        public event SetRampEventHandler OnPreflightSetRamp;
+
+        /// <summary>The event args of a ramp of this property (start and end checked against the type).</summary>
+        public SetRampEventArgs RampArgs(object start, object end, IRunContext context, RetentionTime time, RetentionTime duration)
+        {
+            Check(start);
+            Check(end);
+            if (this is DoubleProperty d)
+                return new SetDoubleRampEventArgs(d, context, time, duration, start == null ? (double?)null : Convert.ToDouble(start, CultureInfo.InvariantCulture),
+                    end == null ? (double?)null : Convert.ToDouble(end, CultureInfo.InvariantCulture));
+            return new SetRampEventArgs(this, context, time, duration);
+        }
+
+        /// <summary>A ramp in preflight: checked, then shown to the driver's ramp preflight handler.</summary>
+        public void PreflightRamp(object start, object end, IRunContext context, RetentionTime time, RetentionTime duration)
+            => OnPreflightSetRamp?.Invoke(RampArgs(start, end, context, time, duration));
+
+        /// <summary>A ramp at run time: handed to the driver's ramp handler; true when the driver takes ramps.</summary>
+        public bool SetRamp(object start, object end, IRunContext context, RetentionTime time, RetentionTime duration)
+        {
+            SetRampEventArgs args = RampArgs(start, end, context, time, duration);
+            OnSetRamp?.Invoke(args);
+            return OnSetRamp != null;
+        }
 
         public abstract object BoxedValue { get; }
         public string Text => Type.Format(BoxedValue) + (string.IsNullOrEmpty(Type.Unit) || BoxedValue == null ? "" : " " + Type.Unit);
@@ -288,11 +392,13 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public void Check(object value) => ArgsFor(value, null);
 
         /// <summary>Sets the property as the controller does: checks, audits, then the driver's handler (or keeps the value when no handler is attached).</summary>
-        public void Set(object value, IRunContext context)
+        public void Set(object value, IRunContext context, RetentionTime time = null)
         {
             if (!Writeable)
                 throw new InvalidOperationException(string.Format("{0}.{1} is read-only.", Owner.Name, Name));
             SetPropertyEventArgs args = ArgsFor(value, context);
+            if (time != null)
+                args.RetentionTime = time;
             if (AuditLevel != AuditLevel.NeverAudit)
                 Ddk.Audit(AuditLevel, ((Symbol)Owner).Path, Name + " = " + Type.Format(value));
             if (OnSetProperty != null)

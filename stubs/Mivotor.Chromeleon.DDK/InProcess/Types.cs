@@ -26,6 +26,8 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public TypeInt(int min, int max) { Minimum = min; Maximum = max; }
         public int Minimum { get; }
         public int Maximum { get; }
+        /// <summary>The values the driver allows within the range; left to the driver to enforce.</summary>
+        public int[] LegalValues { get; set; }
 
         public void AddNamedValue(string name, int value) { m_Named[name] = value; }
 
@@ -58,10 +60,15 @@ namespace Mivotor.Chromeleon.DDK.InProcess
     public class TypeDouble : DataType, ITypeDouble
     {
         public TypeDouble(double min, double max, int precision) { Minimum = min; Maximum = max; Precision = precision; }
-        public double Minimum { get; }
-        public double Maximum { get; }
+        /// <summary>The range; a driver may change it while connected (later values are checked against the new range).</summary>
+        public double Minimum { get; set; }
+        public double Maximum { get; set; }
         public int Precision { get; }
         public double[] LegalValues { get; set; }
+
+        readonly Dictionary<string, double> m_Named = new Dictionary<string, double>(StringComparer.OrdinalIgnoreCase);
+        /// <summary>A name the user may type for a value (e.g. Infinite).</summary>
+        public void AddNamedValue(string name, double value) { m_Named[name] = value; }
 
         /// <summary>Rounds to the type's precision and checks the range. Legal values are left to the driver to enforce.</summary>
         public double Check(double value)
@@ -78,6 +85,8 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public override object Parse(string text)
         {
             double value;
+            if (m_Named.TryGetValue(text.Trim(), out value))
+                return Check(value);
             if (!double.TryParse(text.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out value))
                 throw new FormatException(string.Format("'{0}' is not a number.", text.Trim()));
             return Check(value);
