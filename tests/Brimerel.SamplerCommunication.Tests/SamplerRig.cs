@@ -60,7 +60,8 @@ namespace Brimerel.SamplerCommunication.Tests
         {
             try { example.StandardInput.WriteLine("quit"); example.WaitForExit(5000); } catch (Exception) { }
             try { if (!example.HasExited) example.Kill(); } catch (Exception) { }
-            try { socat.Kill(); } catch (Exception) { }
+            // SIGTERM, so that socat removes its links.
+            try { Process.Start("kill", socat.Id.ToString()).WaitForExit(); socat.WaitForExit(3000); } catch (Exception) { }
         }
     }
 }
