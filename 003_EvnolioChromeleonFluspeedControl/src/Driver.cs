@@ -278,13 +278,13 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
     {
       // All USB and Ethernet ids are gathered first, then each candidate is probed.
       List<ConnectionInfo> connectionInfos = new List<ConnectionInfo>();
-      CommType usb = new CommType(CommTypeCode.USB);
+      CommType usb = new CommType(CommTypeCode.Usb);
       foreach (object usbObject in new CommWrapperIdCollection(usb))
       {
         connectionInfos.Add(new ConnectionInfo { Id = usbObject.ToString(), CommType = usb });
       }
 
-      CommType ip = new CommType(CommTypeCode.Ethernet);
+      CommType ip = new CommType(CommTypeCode.Tcp);
       foreach (object ipObject in new CommWrapperIdCollection(ip))
       {
         connectionInfos.Add(new ConnectionInfo { Id = ipObject.ToString(), CommType = ip });
@@ -306,7 +306,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
 
           // Only pumps reporting the Fluspeed type are listed; other pumps reachable through the
           // same communication layer are dropped.
-          if (deviceInfo.HardwareCapabilities.PumpType.Code == PumpTypeCode.Fluspeed)
+          if (deviceInfo.HardwareCapabilities.PumpType.Code == PumpTypeCode.Lpg3400Xrs)
           {
             deviceEnumerationResponse.DeviceInfos.Add(deviceInfo);
           }
@@ -449,7 +449,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
       // The unit is looked up by its name in the configuration each call, so a configuration
       // change takes effect on the next conversion.
       CmHelpers.UnitConversion.PhysUnitEnum pressUnit = conv.PhysUnitFindLatin(ConfigurationSettings.PressureUnits);
-      return conv.PhysUnitConvert(CmHelpers.UnitConversion.PhysUnitEnum.UNIT_Bar, pressUnit, pumpPressure);
+      return conv.PhysUnitConvert(CmHelpers.UnitConversion.PhysUnitEnum.Bar, pressUnit, pumpPressure);
     }
 
     /// <summary>
@@ -463,13 +463,13 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
 
       switch (pressUnit)
       {
-        case CmHelpers.UnitConversion.PhysUnitEnum.UNIT_Bar:
+        case CmHelpers.UnitConversion.PhysUnitEnum.Bar:
           return Definitions.BarPressurePropertyDigitCount;
 
-        case CmHelpers.UnitConversion.PhysUnitEnum.UNIT_Psi:
+        case CmHelpers.UnitConversion.PhysUnitEnum.PSI:
           return Definitions.PsiPressurePropertyDigitCount;
 
-        case CmHelpers.UnitConversion.PhysUnitEnum.UNIT_MegaPascal:
+        case CmHelpers.UnitConversion.PhysUnitEnum.MPa:
           return Definitions.MpaPressurePropertyDigitCount;
       }
 
@@ -485,7 +485,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
     {
       CmHelpers.UnitConversion conv = new CmHelpers.UnitConversion();
       CmHelpers.UnitConversion.PhysUnitEnum pressUnit = conv.PhysUnitFindLatin(ConfigurationSettings.PressureUnits);
-      return conv.PhysUnitConvert(pressUnit, CmHelpers.UnitConversion.PhysUnitEnum.UNIT_Bar, userPressure);
+      return conv.PhysUnitConvert(pressUnit, CmHelpers.UnitConversion.PhysUnitEnum.Bar, userPressure);
     }
 
     /// <summary>
@@ -498,7 +498,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
       CmHelpers.UnitConversion conv = new CmHelpers.UnitConversion();
       // Fixed conversion from mL/min to µL/min, independent of configuration: 0.5 from the pump
       // becomes 500.
-      return conv.PhysUnitConvert(CmHelpers.UnitConversion.PhysUnitEnum.UNIT_FlowMilliLiterPerMinute, CmHelpers.UnitConversion.PhysUnitEnum.UNIT_FlowMicroLiterPerMinute, pumpFlowRate);
+      return conv.PhysUnitConvert(CmHelpers.UnitConversion.PhysUnitEnum.ml_min, CmHelpers.UnitConversion.PhysUnitEnum.ul_min, pumpFlowRate);
     }
 
     /// <summary>
@@ -510,7 +510,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
     {
       CmHelpers.UnitConversion conv = new CmHelpers.UnitConversion();
       // Inverse of PumpToUserFlowRate: 250 µL/min becomes 0.25 mL/min.
-      return conv.PhysUnitConvert(CmHelpers.UnitConversion.PhysUnitEnum.UNIT_FlowMicroLiterPerMinute, CmHelpers.UnitConversion.PhysUnitEnum.UNIT_FlowMilliLiterPerMinute, userFlowRate);
+      return conv.PhysUnitConvert(CmHelpers.UnitConversion.PhysUnitEnum.ul_min, CmHelpers.UnitConversion.PhysUnitEnum.ml_min, userFlowRate);
     }
 
     /// <summary>
@@ -522,7 +522,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
     {
       CmHelpers.UnitConversion conv = new CmHelpers.UnitConversion();
       // Fixed unit pair in both directions; the configuration is not consulted.
-      return conv.PhysUnitConvert(CmHelpers.UnitConversion.PhysUnitEnum.UNIT_FlowSquareMilliLiterPerMinute, CmHelpers.UnitConversion.PhysUnitEnum.UNIT_FlowMilliLiterPerMinutePerMinute, pumpFlowRateRamp);
+      return conv.PhysUnitConvert(CmHelpers.UnitConversion.PhysUnitEnum.ml_min_per_min, CmHelpers.UnitConversion.PhysUnitEnum.ml_min_per_min, pumpFlowRateRamp);
     }
 
     /// <summary>
@@ -533,7 +533,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
     internal double UserToPumpFlowRateRamp(double userFlowRateRamp)
     {
       CmHelpers.UnitConversion conv = new CmHelpers.UnitConversion();
-      return conv.PhysUnitConvert(CmHelpers.UnitConversion.PhysUnitEnum.UNIT_FlowMilliLiterPerMinutePerMinute, CmHelpers.UnitConversion.PhysUnitEnum.UNIT_FlowSquareMilliLiterPerMinute, userFlowRateRamp);
+      return conv.PhysUnitConvert(CmHelpers.UnitConversion.PhysUnitEnum.ml_min_per_min, CmHelpers.UnitConversion.PhysUnitEnum.ml_min_per_min, userFlowRateRamp);
     }
 
     #endregion

@@ -118,7 +118,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
       CmHelpers.UnitConversion conv = new CmHelpers.UnitConversion();
       // 10 bar as a pressure difference in the channel unit, so no offset applies; for psi this is
       // about 145.
-      double deltaP = conv.PhysUnitConvertDiff(CmHelpers.UnitConversion.PhysUnitEnum.UNIT_Bar,
+      double deltaP = conv.PhysUnitConvertDiff(CmHelpers.UnitConversion.PhysUnitEnum.Bar,
                                                conv.PhysUnitFindLatin(maxPressure.Unit),
                                                10.0);
 

@@ -1,5 +1,5 @@
 using Mivotor.Chromeleon.Symbols;
-using Mivotor.Chromeleon.Symbols.Extensions;
+using CmSymbols;
 
 using CmHelpers;
 using Evnolio.Chromeleon.Fluspeed.Shared;
@@ -141,7 +141,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
 
             // The name is written back only while the link is up, the standby status shows Show
             // and the pump reports no error. Otherwise the pump is left untouched.
-            if (!_driver.ConnectionLost && (_driver.CommWrapper.StandbyStatus.Code == StandbyStatusCode.Show) && (_driver.CommWrapper.Error.Code == ErrorCode.NoError))
+            if (!_driver.ConnectionLost && (_driver.CommWrapper.StandbyStatus.Code == StandbyStatusCode.NoStandby) && (_driver.CommWrapper.Error.Code == ErrorCode.NoError))
             {
                 _driver.CommWrapper.PumpName = Definitions.ModelNoPropertyValue;
             }
@@ -243,7 +243,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
                         _endLine.Time, _endLine.FlowRate, _endLine.SolventProportions.A, _endLine.SolventProportions.B, _endLine.SolventProportions.C, _endLine.SolventProportions.D));
 
                 GradientTable table = new GradientTable();
-                table.FinalizingMode = FinalizingMode.Equilibrate;
+                table.FinalizingMode = FinalizingMode.FirstLine;
                 table.Add(_startLine);
                 table.Add(_endLine);
 
@@ -280,7 +280,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
                 switch (args.Broadcast)
                 {
                     // Hold pauses only the gradient; the pump itself is not paused here.
-                    case Broadcast.Hold:
+                    case Broadcast.HOLD:
                         {
                             lock (_driver.CommWrapperLock)
                             {
@@ -291,7 +291,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
                     // Continue resumes both the gradient and the pump, so it undoes either Hold or
                     // StopFlow. Each call has its own catch, so a failure in the first does not
                     // skip the second.
-                    case Broadcast.Continue:
+                    case Broadcast.CONTINUE:
                         {
                             try
                             {
@@ -349,12 +349,12 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
                             }
 
                             // A fatal pump error skips the resync.
-                            if (error.Severity != Error.ErrorSeverity.Fatal)
+                            if (error.Severity != Error.ErrorSeverity.Error)
                             {
                                 try
                                 {
                                     Status status = _driver.CommWrapper.Status;
-                                    if (((status.Code & StatusCode.OnePumpCommand) != 0) && ((status.Code & StatusCode.GradientRunning) == 0))
+                                    if (((status.Code & StatusCode.Isocratic) != 0) && ((status.Code & StatusCode.Gradient) == 0))
                                     {
                                         // CDS3575: Internal value of flow setting out of sync after local front panel operation
                                         double flowRate;
@@ -386,25 +386,25 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
         }
 
         /// <summary>
-        /// The pump side is always MPa; the user side is whatever unit PressureProperty carries.
-        /// With bar as the user unit, 40 MPa → 400 bar.
+        /// The pump side is always bar; the user side is whatever unit PressureProperty carries.
+        /// With MPa as the user unit, 400 bar → 40 MPa.
         /// </summary>
         internal double PumpToUserPressure(double pumpPressure)
         {
             UnitConversion unitConversion = new UnitConversion();
             UnitConversion.PhysUnitEnum userUnit = unitConversion.PhysUnitFindLatin(PressureProperty.DataType.Unit);
-            return unitConversion.PhysUnitConvert(UnitConversion.PhysUnitEnum.physUnitMPa, userUnit, pumpPressure);
+            return unitConversion.PhysUnitConvert(UnitConversion.PhysUnitEnum.Bar, userUnit, pumpPressure);
         }
 
         /// <summary>
-        /// Inverse of PumpToUserPressure: 400 bar → 40 MPa. The pre-set handlers compare its result
-        /// with the hardware maximum in MPa.
+        /// Inverse of PumpToUserPressure: 40 MPa → 400 bar. The pre-set handlers compare its result
+        /// with the hardware maximum in bar.
         /// </summary>
         internal double UserToPumpPressure(double userPressure)
         {
             UnitConversion unitConversion = new UnitConversion();
             UnitConversion.PhysUnitEnum userUnit = unitConversion.PhysUnitFindLatin(PressureProperty.DataType.Unit);
-            return unitConversion.PhysUnitConvert(userUnit, UnitConversion.PhysUnitEnum.physUnitMPa, userPressure);
+            return unitConversion.PhysUnitConvert(userUnit, UnitConversion.PhysUnitEnum.Bar, userPressure);
         }
         
         /// <summary>
@@ -474,15 +474,15 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
 
             PressureStruct = Device.CreateStruct(Definitions.PressureStructName, Definitions.PressureStructHelpText);
 
-            PressureProperty = PressureStruct.CreateStandardProperty(StandardPropertyID.SP_PRESSURE, pressureDataType);
+            PressureProperty = PressureStruct.CreateStandardProperty(StandardPropertyID.Pressure, pressureDataType);
             PressureProperty.HelpText = Definitions.PressurePropertyHelpText;
 
-            PressureLowerLimitProperty = PressureStruct.CreateStandardProperty(StandardPropertyID.SP_PR_LOWER, pressureDataType);
+            PressureLowerLimitProperty = PressureStruct.CreateStandardProperty(StandardPropertyID.PressureLowerLimit, pressureDataType);
             PressureLowerLimitProperty.HelpText = Definitions.PressureLowerLimitPropertyHelpText;
             PressureLowerLimitProperty.OnPreflightSetProperty += new SetPropertyEventHandler(OnPreflightSetPressureLowerLimit);
             PressureLowerLimitProperty.OnSetProperty += new SetPropertyEventHandler(OnSetPressureLowerLimit);
 
-            PressureUpperLimitProperty = PressureStruct.CreateStandardProperty(StandardPropertyID.SP_PR_UPPER, pressureDataType);
+            PressureUpperLimitProperty = PressureStruct.CreateStandardProperty(StandardPropertyID.PressureUpperLimit, pressureDataType);
             PressureUpperLimitProperty.HelpText = Definitions.PressureUpperLimitPropertyHelpText;
             PressureUpperLimitProperty.OnPreflightSetProperty += new SetPropertyEventHandler(OnPreflightSetPressureUpperLimit);
             PressureUpperLimitProperty.OnSetProperty += new SetPropertyEventHandler(OnSetPressureUpperLimit);
@@ -969,7 +969,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
             type.AddNamedValue(Definitions.ReadyPropertyNamedValueNotReady, Definitions.ReadyPropertyValueNotReady);
             type.AddNamedValue(Definitions.ReadyPropertyNamedValueReady, Definitions.ReadyPropertyValueReady);
 
-            ReadyProperty = Device.CreateStandardProperty(StandardPropertyID.SP_READY, type);
+            ReadyProperty = Device.CreateStandardProperty(StandardPropertyID.Ready, type);
             ReadyProperty.AuditLevel = Definitions.ReadyPropertyAuditLevel;
         }
 
@@ -1301,7 +1301,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
         /// <summary>
         /// Both ends are range-checked in pump units, and the duration is checked in minutes.
         /// </summary>
-        private void OnPreflightSetFlowRateRamp(SetPropertyEventArgs args)
+        private void OnPreflightSetFlowRateRamp(SetRampEventArgs args)
         {
             try
             {
@@ -1700,7 +1700,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
         {
             ITypeString type = _driver.Ddk.CreateString(Definitions.ModelNoPropertyLength);
 
-            ModelNoProperty = Device.CreateStandardProperty(StandardPropertyID.SP_MODEL_NO, type);
+            ModelNoProperty = Device.CreateStandardProperty(StandardPropertyID.ModelNo, type);
             ModelNoProperty.AuditLevel = Definitions.ModelNoPropertyAuditLevel;
             ModelNoProperty.Update(Definitions.ModelNoPropertyValue);
         }
@@ -1721,7 +1721,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
         {
             ITypeString type = _driver.Ddk.CreateString(Definitions.SerialNoPropertyLength);
 
-            SerialNoProperty = Device.CreateStandardProperty(StandardPropertyID.SP_SERIALNO, type);
+            SerialNoProperty = Device.CreateStandardProperty(StandardPropertyID.DeviceSerialNumber, type);
             SerialNoProperty.AuditLevel = Definitions.SerialNoPropertyAuditLevel;
         }
 
@@ -2102,14 +2102,14 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
 
             ITypeDouble ddkRampUp = _driver.Ddk.CreateDouble(0.00, 655.35, 2);
             ddkRampUp.AddNamedValue("Infinite", 655.35);
-            ddkRampUp.Unit = unitConversion.PhysUnitName(UnitConversion.PhysUnitEnum.physUnitMillGPMpMIN);
+            ddkRampUp.Unit = unitConversion.PhysUnitName(UnitConversion.PhysUnitEnum.ml_min_per_min);
             MaxFlowRampUpProperty = Device.CreateProperty("MaximumFlowRampUp", Resources.HID_MaxFlowRampUp, ddkRampUp);
             MaxFlowRampUpProperty.OnSetProperty += new SetPropertyEventHandler(MaxFlowRampUpProperty_OnSetProperty);
             MaxFlowRampUpProperty.Update(20);
 
             ITypeDouble ddkRampDown = _driver.Ddk.CreateDouble(0.00, 655.35, 2);
             ddkRampDown.AddNamedValue("Infinite", 655.35);
-            ddkRampDown.Unit = unitConversion.PhysUnitName(UnitConversion.PhysUnitEnum.physUnitMillGPMpMIN);
+            ddkRampDown.Unit = unitConversion.PhysUnitName(UnitConversion.PhysUnitEnum.ml_min_per_min);
             MaxFlowRampDownProperty = Device.CreateProperty("MaximumFlowRampDown", Resources.HID_MaxFlowRampDown, ddkRampDown);
             MaxFlowRampDownProperty.OnSetProperty += new SetPropertyEventHandler(MaxFlowRampDownProperty_OnSetProperty);
             MaxFlowRampDownProperty.Update(100);

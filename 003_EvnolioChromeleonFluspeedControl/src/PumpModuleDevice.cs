@@ -2,15 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using CmDDK.CmDeviceDCOM;
-using CmDDK.CmDriverDCOM;
 using CmHelpers;
 using CmSymbols;
 using Mivotor.Chromeleon.Symbols;
-using Mivotor.Chromeleon.Symbols.Extensions;
 using Evnolio.Chromeleon.Fluspeed.Shared;
 using Evnolio.Rheos.Driver;
-using Evnolio.Rheos.Driver.Error;
+using static Evnolio.Rheos.Driver.Error;
 using Definitions = Evnolio.Chromeleon.Fluspeed.Shared.Definitions;
 using Resources = Evnolio.Chromeleon.Fluspeed.Control.Properties.Resources;
 
@@ -176,11 +173,11 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
         private void InitHardware()
         {
             // Wake from standby.
-            if (_driver.CommWrapper.StandbyStatus.Code != StandbyStatusCode.Ready)
+            if (_driver.CommWrapper.StandbyStatus.Code != StandbyStatusCode.NoStandby)
             {
                 // The module is woken before the error is cleared. The wait lets it leave standby
                 // before it receives further commands.
-                _driver.CommWrapper.StandbyStatus = new StandbyStatus(StandbyStatusCode.Ready);
+                _driver.CommWrapper.StandbyStatus = new StandbyStatus(StandbyStatusCode.NoStandby);
                 // This blocks Connect for StandbyDelay on every connect that finds the module
                 // outside Ready.
                 Thread.Sleep(Definitions.StandbyDelay);
@@ -208,14 +205,14 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
                 PressureUnits pressureUnits;
                 switch (physUnitEnum)
                 {
-                    case UnitConversion.PhysUnitEnum.UNIT_pressure_bar:
-                        pressureUnits = new PressureUnits(PressureUnitsCode.Megabars);
+                    case UnitConversion.PhysUnitEnum.Bar:
+                        pressureUnits = new PressureUnits(PressureUnitsCode.Bar);
                         break;
-                    case UnitConversion.PhysUnitEnum.UNIT_pressure_psi:
-                        pressureUnits = new PressureUnits(PressureUnitsCode.psi);
+                    case UnitConversion.PhysUnitEnum.PSI:
+                        pressureUnits = new PressureUnits(PressureUnitsCode.Psi);
                         break;
-                    case UnitConversion.PhysUnitEnum.UNIT_pressure_MPa:
-                        pressureUnits = new PressureUnits(PressureUnitsCode.Megapascals);
+                    case UnitConversion.PhysUnitEnum.MPa:
+                        pressureUnits = new PressureUnits(PressureUnitsCode.Mpa);
                         break;
                     default:
                         throw new Exception(string.Format(Resources.UnknownPressureUnits, _driver.ConfigurationSettings.PressureUnits));
@@ -363,7 +360,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
         private void CreateSerialNoProperty()
         {
             ITypeString type = _driver.Ddk.CreateString(Definitions.SerialNoPropertyLength);
-            SerialNoProperty = Device.CreateStandardProperty(StandardPropertyID.SerialNo, type);
+            SerialNoProperty = Device.CreateStandardProperty(StandardPropertyID.DeviceSerialNumber, type);
             SerialNoProperty.AuditLevel = Definitions.SerialNoPropertyAuditLevel;
         }
 
@@ -537,7 +534,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
 
                 lock (_driver.CommWrapperLock)
                 {
-                    _driver.CommWrapper.LeakSensorMode = new LeakSensorMode(boolValue ? (LeakSensorModeCode.Enable) : (LeakSensorModeCode.Disable));
+                    _driver.CommWrapper.LeakSensorMode = new LeakSensorMode(boolValue ? (LeakSensorModeCode.Enabled) : (LeakSensorModeCode.Disabled));
                 }
                 LeakSensorModeProperty.Update(newValue);
             }
@@ -846,7 +843,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
                 // audit message here is what refuses the batch.
                 if (StandbyProperty.Value != null)
                 {
-                    if ((int)StandbyProperty.Value != (int)StandbyStatusCode.Ready)
+                    if ((int)StandbyProperty.Value != (int)StandbyStatusCode.NoStandby)
                     {
                         bool flag = false;
                         // Only the first batch entry's program is consulted. A batch in standby is
@@ -856,7 +853,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
                         {
                             var runContextInfo = new RunContextInfo(args.BatchPreflight.Entries[0].RunContext);
                             int? standbyProperty = runContextInfo.GetIntParameterFromPgm(StandbyProperty);
-                            if (standbyProperty != null && standbyProperty == (int)StandbyStatusCode.Ready)
+                            if (standbyProperty != null && standbyProperty == (int)StandbyStatusCode.NoStandby)
                             {
                                 flag = true;
                             }
@@ -887,7 +884,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
                 {
                     // The leak check applies only while the leak sensor mode symbol is Enable.
                     // With the sensor disabled, a Leak value never blocks a batch.
-                    if ((int)LeakSensorModeProperty.Value == (int)LeakSensorModeCode.Enable)
+                    if ((int)LeakSensorModeProperty.Value == (int)LeakSensorModeCode.Enabled)
                     {
                         if (LeakProperty.Value != null)
                         {
@@ -954,7 +951,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
             {
                 switch (args.Broadcast)
                 {
-                    case Broadcast.RunStart:
+                    case Broadcast.RUN:
                     {
                         // Bind the digital output 2 to function "Home trigger" if enabled in config. XML.
                         if (_driver.ConfigurationSettings.UseHomeTriggerSignal)
@@ -1025,7 +1022,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
             ContrastProperty.Update(_driver.CommWrapper.Contrast);
             // The hardware code is mapped to the symbol's own enabled and disabled values instead
             // of being stored directly.
-            LeakSensorModeProperty.Update((int)_driver.CommWrapper.LeakSensorMode.Code == (int)LeakSensorModeCode.Enable ? Definitions.LeakSensorModePropertyValueEnabled : Definitions.LeakSensorModePropertyValueDisabled); 
+            LeakSensorModeProperty.Update((int)_driver.CommWrapper.LeakSensorMode.Code == (int)LeakSensorModeCode.Enabled ? Definitions.LeakSensorModePropertyValueEnabled : Definitions.LeakSensorModePropertyValueDisabled); 
         }
         
         private void ResetProperties()
@@ -1076,7 +1073,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
                     // it off. The audit level below follows severity: Info is not logged, Warning
                     // is logged as Message, and Error or any other severity is logged as Error.
                     AlarmProperty.Update(current.Error.Severity == Evnolio.Rheos.Driver.Error.ErrorSeverity.Error ? Definitions.AlarmPropertyValueOn : Definitions.AlarmPropertyValueOff);
-                    if (current.Error.Severity != ErrorSeverity.Info)
+                    if (current.Error.Severity != ErrorSeverity.None)
                     {
                         switch (current.Error.Severity)
                         {
@@ -1106,8 +1103,8 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
                 // was.
                 if (current.InitialReading || current.DegasserInfo.DegasserLedStatus.Code != previous.DegasserInfo.DegasserLedStatus.Code)
                 {
-                    DegasserVacuumProperty.Update(current.DegasserInfo.DegasserLedStatus.Code == DegasserLedStatusCode.Ok ? Definitions.DegasserVacuumPropertyValueOk : Definitions.DegasserVacuumPropertyValueNotOk);
-                    DegasserProperty.Update(current.DegasserInfo.DegasserMotorStatus.Code == DegasserMotorStatusCode.RunYes ? Definitions.DegasserPropertyValueOn : Definitions.DegasserPropertyValueOff);
+                    DegasserVacuumProperty.Update(current.DegasserInfo.DegasserLedStatus.Code == DegasserLedStatusCode.PumpOnVacuumOk ? Definitions.DegasserVacuumPropertyValueOk : Definitions.DegasserVacuumPropertyValueNotOk);
+                    DegasserProperty.Update(current.DegasserInfo.DegasserMotorStatus.Code == DegasserMotorStatusCode.On ? Definitions.DegasserPropertyValueOn : Definitions.DegasserPropertyValueOff);
                 }
             }
             if (current.StandbyStatus != null && previous.StandbyStatus != null)
@@ -1119,7 +1116,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
                     // update the symbol.
                     if (current.StandbyStatus.Code != previous.StandbyStatus.Code)
                     {
-                        if (current.StandbyStatus.Code == StandbyStatusCode.Ready)
+                        if (current.StandbyStatus.Code == StandbyStatusCode.NoStandby)
                         {
                             Device.AuditMessage(AuditLevel.Information, Resources.WokeUpFromStandby);
                         }
@@ -1149,7 +1146,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
                         readyFlag = false;
                     }
                     // Device is not in "ready" mode.
-                    else if (current.StandbyStatus.Code != StandbyStatusCode.Ready)
+                    else if (current.StandbyStatus.Code != StandbyStatusCode.NoStandby)
                     {
                         readyFlag = false;
                     }
@@ -1169,7 +1166,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
                                 // mode. Any leak sensor code other than Ok counts as not ready,
                                 // while the Leak symbol above reports a leak only for the Leak
                                 // code.
-                                if (LeakSensorModeProperty.Value == Definitions.LeakSensorModePropertyValueEnabled && current.LeakSensorStatus.Code != LeakSensorStatusCode.Ok)
+                                if (LeakSensorModeProperty.Value == Definitions.LeakSensorModePropertyValueEnabled && current.LeakSensorStatus.Code != LeakSensorStatusCode.NoLeak)
                                 {
                                     readyFlag = false;
                                 }
@@ -1183,7 +1180,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
                                 // This reads the degasser symbol, which is written only when the
                                 // LED status changes. A motor change alone may therefore not yet
                                 // be reflected here.
-                                if (DegasserProperty.Value == Definitions.DegasserPropertyValueOn && current.DegasserInfo.DegasserLedStatus.Code != DegasserLedStatusCode.Ok)
+                                if (DegasserProperty.Value == Definitions.DegasserPropertyValueOn && current.DegasserInfo.DegasserLedStatus.Code != DegasserLedStatusCode.PumpOnVacuumOk)
                                 {
                                     readyFlag = false;
                                 }

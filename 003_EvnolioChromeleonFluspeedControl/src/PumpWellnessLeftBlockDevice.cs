@@ -1,7 +1,6 @@
 namespace Evnolio.Chromeleon.Fluspeed.Control
 {
     using System;
-    using Mivotor.Chromeleon.DDKWrap;
     using Mivotor.Chromeleon.Symbols;
     using Evnolio.Chromeleon.Fluspeed.Control.Properties;
     using Evnolio.Chromeleon.Fluspeed.Shared;

@@ -1,7 +1,8 @@
 // Stand-in for the data system's driver helper UnitConversion (CmHelpers): finds a physical unit by
 // its Latin-letter name and converts values between units of the same quantity. Written from the
 // callers (part 038: psi <-> the configured pressure unit, ml/min <-> the configured flow unit;
-// part 014: GC pressures, flows, temperatures, rates, times, detector signals; UnitConversionEx).
+// part 014: GC pressures, flows, temperatures, rates, times, detector signals; UnitConversionEx;
+// part 003: bar/psi/MPa pressures and their differences, ml/min and µl/min flows).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -115,6 +116,12 @@ namespace CmHelpers
             if (!Units.TryGetValue(from, out f) || !Units.TryGetValue(to, out t) || f.Q != t.Q)
                 throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Cannot convert {0} to {1}.", from, to));
             return (value * f.Factor + f.Offset - t.Offset) / t.Factor;
+        }
+
+        /// <summary>A difference of values (no zero offset) in unit 'from' expressed in unit 'to'.</summary>
+        public double PhysUnitConvertDiff(PhysUnitEnum from, PhysUnitEnum to, double difference)
+        {
+            return PhysUnitConvert(from, to, difference) - PhysUnitConvert(from, to, 0.0);
         }
 
         /// <summary>Whether a value in 'from' can be expressed in 'to'.</summary>
