@@ -28,7 +28,7 @@ namespace Brimerel.Chromeleon.Common.LicenseManagement
     }
 
     /// <summary>Licence flags and counts; a flag never set counts 0.</summary>
-    public class LicenseFlagAssignments
+    public partial class LicenseFlagAssignments
     {
         private readonly Dictionary<string, int> _counts = new Dictionary<string, int>();
 
@@ -63,7 +63,7 @@ namespace Brimerel.Chromeleon.Common.LicenseManagement
         public LicenseFlagAssignments GrantedLicense { get; }
     }
 
-    public interface ILicenseClient
+    public partial interface ILicenseClient
     {
         LicenseResult GetLicense(LicenseUserIdentification user, FeatureSet features);
     }
@@ -72,7 +72,7 @@ namespace Brimerel.Chromeleon.Common.LicenseManagement
     {
     }
 
-    public class LicenseClient : ILicenseClient
+    public partial class LicenseClient : ILicenseClient
     {
         public LicenseClient(bool cacheLicenses)
         {

@@ -38,7 +38,7 @@ namespace Mivotor.Chromeleon.Common.DataTypes
     }
 
     /// <summary>How values are written and read: names of discrete values, units.</summary>
-    public class FormatInfo
+    public partial class FormatInfo
     {
         public static readonly FormatInfo Default = new FormatInfo();
         public bool UseNames { get; set; } = true;
@@ -130,21 +130,23 @@ namespace Mivotor.Chromeleon.Common.DataTypes
         bool UseTypeInEditor { get; }
     }
 
-    public interface INumericValue { double? Value { get; } }
-    public interface IStringValue { string Value { get; } }
+    public partial interface INumericValue { double? Value { get; } }
+    public partial interface IStringValue { string Value { get; } }
 
-    public class NumericValue : INumericValue
+    public partial class NumericValue : INumericValue
     {
         public NumericValue() { }
-        public NumericValue(double? value) { Value = value; }
-        public double? Value { get; set; }
+        public NumericValue(double? value) { m_Value = value; }
+        double? m_Value;
+        public double? Value { get => m_Value; set { if (m_Value != value) { m_Value = value; OnValueChanged(); } } }
     }
 
-    public class StringValue : IStringValue
+    public partial class StringValue : IStringValue
     {
         public StringValue() { }
-        public StringValue(string value) { Value = value; }
-        public string Value { get; set; }
+        public StringValue(string value) { m_Value = value; }
+        string m_Value;
+        public string Value { get => m_Value; set { if (m_Value != value) { m_Value = value; OnValueChanged(); } } }
     }
 
     public interface ITypeNumeric

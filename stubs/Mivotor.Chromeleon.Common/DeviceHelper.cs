@@ -24,7 +24,7 @@ namespace Mivotor.Chromeleon.Common.Symbols.Helper
 {
     using Mivotor.Common.LogicUtil.TrayLayout;
 
-    public static class DeviceHelper
+    public static partial class DeviceHelper
     {
         /// <summary>The rack positions of a sampler; InvalidOperationException for a device that is no sampler.</summary>
         public static IEnumerable<RackPosition> GetRackPositions(IDevice device)

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace Mivotor.Chromeleon.Common.UserManagement.Logon
 {
-    public static class LogonData
+    public static partial class LogonData
     {
         static readonly HashSet<string> s_Privileges = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 

@@ -133,13 +133,13 @@ namespace Mivotor.Chromeleon.Common.Symbols.InMemory
         public override string ToString() => Path;
     }
 
-    public class SymbolTable : Symbol, ISymbolTable
+    public partial class SymbolTable : Symbol, ISymbolTable
     {
         public SymbolTable(string instrumentName) : base(instrumentName, SymbolType.SymbolTable) { }
         public string InstrumentName => Name;
     }
 
-    public class Device : Symbol, IDevice
+    public partial class Device : Symbol, IDevice
     {
         public Device(string name) : this(name, SymbolType.Device) { }
         protected Device(string name, SymbolType type) : base(name, type) { }
@@ -166,39 +166,41 @@ namespace Mivotor.Chromeleon.Common.Symbols.InMemory
         public IProperty DefaultSetProperty => Child(DefaultSetPropertyName) as IProperty;
     }
 
-    public abstract class Property : Symbol, IProperty
+    public abstract partial class Property : Symbol, IProperty
     {
         protected Property(string name, SymbolType type) : base(name, type) { }
         public bool Writeable { get; set; } = true;
         public bool DefaultGet { get; set; }
         public bool DefaultSet { get; set; }
         public abstract ISymbolValue CreateSymbolValue(bool allowNullValue);
-        public abstract object OnlineSymbolValue { get; }
+        public abstract IValue OnlineSymbolValue { get; }
         protected override string ElementName => "Property";
     }
 
     public class NumericProperty : Property, INumericProperty
     {
-        public NumericProperty(string name, ITypeNumeric type) : base(name, SymbolType.NumericProperty) { TypeNumeric = type; }
+        public NumericProperty(string name, ITypeNumeric type) : base(name, SymbolType.NumericProperty) { TypeNumeric = type; m_Online.ChromeleonType = type; }
+        readonly NumericValue m_Online = new NumericValue();
         public ITypeNumeric TypeNumeric { get; }
         /// <summary>The property's value (the value a new method starts from).</summary>
         public double? Value { get; set; }
         /// <summary>The value in the instrument; null when none was read.</summary>
-        public double? OnlineValue { get; set; }
+        public double? OnlineValue { get => m_Online.Value; set => m_Online.Value = value; }
         public double? DefaultValue { get; set; }
-        public override object OnlineSymbolValue => new NumericValue(OnlineValue);
+        public override IValue OnlineSymbolValue => m_Online;
         public override ISymbolValue CreateSymbolValue(bool allowNullValue) => new NumericSymbolValue(TypeNumeric, allowNullValue, !Writeable);
         protected override string ValueText => Value?.ToString(CultureInfo.InvariantCulture);
     }
 
     public class StringProperty : Property, IStringProperty
     {
-        public StringProperty(string name, ITypeString type) : base(name, SymbolType.StringProperty) { DataType = type; }
+        public StringProperty(string name, ITypeString type) : base(name, SymbolType.StringProperty) { DataType = type; m_Online.ChromeleonType = type; }
+        readonly StringValue m_Online = new StringValue();
         public ITypeString DataType { get; }
         public string Value { get; set; }
-        public string OnlineValue { get; set; }
+        public string OnlineValue { get => m_Online.Value; set => m_Online.Value = value; }
         public string DefaultValue { get; set; }
-        public override object OnlineSymbolValue => new StringValue(OnlineValue);
+        public override IValue OnlineSymbolValue => m_Online;
         public override ISymbolValue CreateSymbolValue(bool allowNullValue) => new StringSymbolValue(DataType, allowNullValue, !Writeable);
         protected override string ValueText => Value;
     }

@@ -44,9 +44,9 @@ namespace Mivotor.Chromeleon.Common.Symbols.Interfaces
         bool IsRampSyntax { get; }
     }
 
-    public interface ISymbolTable : ISymbol { string InstrumentName { get; } }
+    public partial interface ISymbolTable : ISymbol { string InstrumentName { get; } }
 
-    public interface IDevice : ISymbol
+    public partial interface IDevice : ISymbol
     {
         IProperty DefaultGetProperty { get; }
         IProperty DefaultSetProperty { get; }
@@ -64,14 +64,14 @@ namespace Mivotor.Chromeleon.Common.Symbols.Interfaces
         IProperty DefaultSetProperty { get; }
     }
 
-    public interface IProperty : ISymbol
+    public partial interface IProperty : ISymbol
     {
         bool DefaultGet { get; }
         bool DefaultSet { get; }
         bool Writeable { get; }
         ISymbolValue CreateSymbolValue(bool allowNullValue);
         /// <summary>The value in the instrument (an INumericValue or IStringValue).</summary>
-        object OnlineSymbolValue { get; }
+        IValue OnlineSymbolValue { get; }
     }
 
     public interface INumericProperty : IProperty

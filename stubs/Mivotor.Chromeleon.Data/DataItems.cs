@@ -13,7 +13,7 @@ namespace Mivotor.Chromeleon.Data
 {
     public enum ParentChildRelationType { Direct, Recursive }
 
-    public interface IDataItem
+    public partial interface IDataItem
     {
         string Name { get; set; }
         IParentItem Parent { get; }
@@ -51,7 +51,7 @@ namespace Mivotor.Chromeleon.Data
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public abstract class DataItem : IParentItem
+    public abstract partial class DataItem : IParentItem
     {
         /// <summary>The oldest item version that every reader of the data layer understands.</summary>
         public static readonly Version CommonMinimumTypeVersion = new Version(7, 0);
@@ -90,7 +90,7 @@ namespace Mivotor.Chromeleon.Data
         public override string ToString() => Value.HasValue ? Value.Value.ToString("yyyy-MM-dd HH:mm:ss") : "(unknown)";
     }
 
-    public interface ISequence : IParentItem
+    public partial interface ISequence : IParentItem
     {
         InjectionCollection Injections { get; }
         ProcessingMethodCollection ProcessingMethods { get; }
@@ -98,7 +98,7 @@ namespace Mivotor.Chromeleon.Data
         bool DisplayingImportedResults { get; set; }
     }
 
-    public class Sequence : DataItem, ISequence
+    public partial class Sequence : DataItem, ISequence
     {
         public Sequence() : this(string.Empty) { }
 
@@ -165,7 +165,7 @@ namespace Mivotor.Chromeleon.Data
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public interface IInjection : IDataItem
+    public partial interface IInjection : IDataItem
     {
         StringValue Position { get; }
         DateTimeValue InjectTime { get; }
@@ -182,7 +182,7 @@ namespace Mivotor.Chromeleon.Data
         InjectionImport CreateImportInterface();
     }
 
-    public class Injection : DataItem, IInjection
+    public partial class Injection : DataItem, IInjection
     {
         readonly CustomFieldValueCollection m_CustomFieldValues;
 

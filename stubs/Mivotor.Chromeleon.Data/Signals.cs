@@ -248,7 +248,7 @@ namespace Mivotor.Chromeleon.Data
         public LibrarySpectrumCollection Spectra { get; } = new LibrarySpectrumCollection();
     }
 
-    public class AuditTrailMessage
+    public partial class AuditTrailMessage
     {
         public string Message { get; set; }
         public DateTime Time { get; set; }

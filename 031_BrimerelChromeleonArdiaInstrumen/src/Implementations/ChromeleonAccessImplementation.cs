@@ -138,7 +138,7 @@ namespace Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Implementations
 
             // The request frozen just above is read back through LogonData.RequestedLicenses, so
             // this call must come after the freeze.
-            var licenseInfo = licenseClient.GetLicense(LogonData.LicenseUserIdentification, new FeatureSet(LogonData.RequestedLicenses), true);
+            var licenseInfo = licenseClient.GetLicense(LogonData.LicenseUserIdentification, new FeatureSet(LogonData.RequestedLicenses));
 
             if (licenseInfo == null || licenseInfo.GrantedLicense == null || licenseInfo.GrantedLicense.LicenseIds == null)
             {

@@ -4,6 +4,7 @@ using System.Linq;
 using Mivotor.Chromeleon.Common.Symbols.Interfaces;
 using Mivotor.DataTypes;
 using log4net;
+using Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Interfaces;
 using ICmDevice = Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Interfaces.ICmDevice;
 
 namespace Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Implementations

@@ -84,7 +84,7 @@ namespace Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Implementations
                         signalInfoList.Add(tic);
                     }
 
-                    foreach (var signal in injection.Signals.Values)
+                    foreach (var signal in injection.Signals)
                     {
                         // Example: for signal "UV_VIS_1" this is "UV_VIS_1.Signal", and the online
                         // value read below is "{device.Path}.UV_VIS_1.Signal".
@@ -99,11 +99,11 @@ namespace Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Implementations
                         {
                             Name = signal.Name ?? string.Empty,
                             IsDefault = preferredChannelName != null && preferredChannelName.Equals(signal.Name, System.StringComparison.OrdinalIgnoreCase),
-                            IsDiagnostics = !signal.Metadata.IsEvaluated,
-                            XAxisUnit = signal.Metadata.TimeAxis.Unit,
+                            IsDiagnostics = !signal.Metadata.SignalIsEvaluated,
+                            XAxisUnit = signal.Metadata.TimeUnit,
                             XAxisMin = 0,
                             XAxisMax = MethodRunTime ?? 0,
-                            YAxisUnit = signal.Metadata.SignalAxis.Unit,
+                            YAxisUnit = signal.Metadata.SignalUnit,
                             YAxisMin = double.MinValue,
                             YAxisMax = double.MaxValue,
                         };

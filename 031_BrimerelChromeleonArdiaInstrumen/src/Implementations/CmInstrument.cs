@@ -483,7 +483,7 @@ namespace Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Implementations
                     }
 
                     var injectionsToReturn = new List<ICmInjection>();
-                    foreach (var injection in injectionsObj.Values)
+                    foreach (var injection in injectionsObj)
                     {
                         // SingleOrDefault throws when an injection has more than one audit message
                         // of a category. The catch below then logs it and rethrows, so the whole
@@ -494,11 +494,11 @@ namespace Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Implementations
                             Id = injection.Id,
                             Name = injection.Name,
                             Url = injection.Url,
-                            Position = (string)injection.Position,
+                            Position = injection.Position.Value,
                             InstrumentMethodName = (string)injection.InstrumentMethodName,
                             Status = injection.Status.BindingValue,
                             Type = injection.Type.BindingValue,
-                            Volume = (double)injection.InjectVolume,
+                            Volume = injection.InjectVolume.Value,
                             StartTime = injection.AuditTrail?.Messages.SingleOrDefault(m => m.Category == Mivotor.InstrumentServerInterfaces.AuditTrailMessageCategory.InjectionStarted)?.Time,
                             EndTime = injection.AuditTrail?.Messages.SingleOrDefault(m => m.Category == Mivotor.InstrumentServerInterfaces.AuditTrailMessageCategory.InjectionEnded)?.Time,
                             MethodRunTime = injection.InstrumentMethod?.Method.GetRunTimeInfo().TimeTableRange.GetSpan().Minutes
