@@ -9,6 +9,7 @@
 // Module faults: fail STATUS (next command answers STATUS) | poke ADDR BYTE (changes one memory
 //   byte behind the loader's back) | oldproto (module reports protocol 1) | address N (loader
 //   talks to bus address N)
+// Sample image (flash, eeprom and config regions): bin/ThermotorLoaderExample.hex
 using System;
 using System.Collections.ObjectModel;
 using System.Globalization;
@@ -23,6 +24,11 @@ namespace ThermotorLoaderExample
     {
         public static int Main(string[] args)
         {
+            if (args.Length == 0)
+            {
+                Console.Error.WriteLine("usage: ThermotorLoaderExample.exe action [args] ...   e.g. program ThermotorLoaderExample.hex verify ThermotorLoaderExample.hex crc");
+                return 1;
+            }
             BootloaderModule module = new BootloaderModule();
             ThermotorLoader loader = new ThermotorLoader(module);
             loader.Address = ThermotorLoader.DefaultModuleAddress;
