@@ -263,7 +263,7 @@ namespace GalleVan.LC200Series.PELC200DADConfig
       string fileNames = null;
 
       string command = "GetDemoFiles";
-      m_sendReceive.SendReceive(command, ref fileNames);
+      m_sendReceive.SendReceive(command, out fileNames);
 
       // A reply starting with '@' is not taken as a file list. Names are separated by ';', and
       // empty entries such as one after a trailing ';' are skipped below.

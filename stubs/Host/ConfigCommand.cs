@@ -8,7 +8,8 @@
 // (a class marked [DriverStandIn(id)]); each request and reply is printed.
 // When standard input is redirected it reads lines and does them in the dialog as a user would:
 //   show                    print the controls shown (the selected tab page): text, selection, state
-//   <control> = <text>      go to the control and type the text, pick the item or set the check box
+//   <control> = <text>      go to the control and type the text, pick (or type) the item, set the check box / radio button
+//   <grid>[<row>,<column>] = <text>   edit a grid cell (column by name) as a user types it
 //   click <control>         click a button (focus moves to it first)
 //   tab <page>              select a tab page
 //   focus <control>         move the focus to the control (the one left raises Leave)
@@ -135,6 +136,8 @@ namespace Host
                 Type driver = Program.FindStartClass(m_Id, "IDriver");
                 return driver == null ? "" : ((IDriver)Activator.CreateInstance(driver)).Configuration;
             }
+
+            public void SendReceive(string input, out string output) => SendReceiveEx(input, out output);
 
             public void SendReceiveEx(string input, out string output)
             {
@@ -265,6 +268,11 @@ namespace Host
                         throw new ArgumentException(rest + " is not a button.");
                     Reach((Control)button);
                     button.PerformClick();
+                    // As on .NET, a click that sets DialogResult and then back to None keeps the dialog
+                    // open (Mono starts closing it as soon as the value is set).
+                    if (m_Dialog.DialogResult == DialogResult.None)
+                        foreach (string flag in new[] { "closing", "close_raised" })
+                            typeof(Form).GetField(flag, BindingFlags.NonPublic | BindingFlags.Instance)?.SetValue(m_Dialog, false);
                 }
                 else if (words[0] == "tab")
                 {
@@ -282,6 +290,8 @@ namespace Host
                     for (Control target = m_Dialog.ActiveControl ?? m_Dialog; target != null && !help.Handled; target = target.Parent)
                         typeof(Control).GetMethod("OnHelpRequested", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, new object[] { help });
                 }
+                else if (equals > 0 && line.Substring(0, equals).Trim().EndsWith("]"))
+                    SetCell(line.Substring(0, equals).Trim(), line.Substring(equals + 1).Trim());
                 else if (equals > 0)
                     Set(Find(line.Substring(0, equals).Trim()), line.Substring(equals + 1).Trim());
                 else
@@ -311,12 +321,17 @@ namespace Host
                 Reach(control);
                 if (control is CheckBox check)
                     check.Checked = bool.Parse(text);
+                else if (control is RadioButton radio)
+                    radio.Checked = bool.Parse(text);
                 else if (control is ComboBox combo)
                 {
                     int index = combo.Items.Cast<object>().Select(i => i.ToString()).ToList().FindIndex(i => string.Equals(i, text, StringComparison.OrdinalIgnoreCase));
-                    if (index < 0)
+                    if (index >= 0)
+                        combo.SelectedIndex = index;
+                    else if (combo.DropDownStyle == ComboBoxStyle.DropDown)
+                        combo.Text = text;
+                    else
                         throw new ArgumentException(control.Name + " has no item " + text + ".");
-                    combo.SelectedIndex = index;
                 }
                 else if (control is TextBoxBase box)
                 {
@@ -326,6 +341,30 @@ namespace Host
                 }
                 else
                     throw new ArgumentException(control.Name + " takes no input.");
+            }
+
+            /// <summary>Edits a cell, "grid[row,column]", as typed: begin edit, the text (or check), end edit.</summary>
+            void SetCell(string cell, string text)
+            {
+                string[] at = cell.Substring(cell.IndexOf('[') + 1).TrimEnd(']').Split(',');
+                var grid = Find(cell.Substring(0, cell.IndexOf('['))) as DataGridView;
+                if (grid == null || at.Length != 2 || grid.Columns[at[1].Trim()] == null)
+                    throw new ArgumentException(cell + " is not a grid cell.");
+                Reach(grid);
+                grid.CurrentCell = grid[at[1].Trim(), int.Parse(at[0])];
+                if (grid.CurrentCell.OwningColumn.Name != at[1].Trim() || grid.CurrentCell.RowIndex != int.Parse(at[0]))
+                    throw new InvalidOperationException("The grid keeps the focus in the cell being edited.");
+                if (grid.CurrentCell.ReadOnly)
+                    throw new InvalidOperationException(cell + " is read-only.");
+                grid.BeginEdit(true);
+                if (grid.CurrentCell is DataGridViewCheckBoxCell box)
+                {
+                    box.EditingCellFormattedValue = bool.Parse(text);
+                    grid.NotifyCurrentCellDirty(true);
+                }
+                else
+                    grid.EditingControl.Text = text;
+                grid.EndEdit();
             }
 
             static System.Collections.Generic.IEnumerable<Control> Controls(Control parent)
@@ -348,6 +387,11 @@ namespace Host
                         m_Output.WriteLine("  {0}: tab {1}", control.Name, tabs.SelectedTab?.Name);
                     else if (control is CheckBox check)
                         m_Output.WriteLine("  {0}: [{1}] {2}{3}", control.Name, check.Checked ? "x" : " ", check.Text, state);
+                    else if (control is RadioButton radio)
+                        m_Output.WriteLine("  {0}: ({1}) {2}{3}", control.Name, radio.Checked ? "x" : " ", radio.Text, state);
+                    else if (control is DataGridView grid)
+                        foreach (DataGridViewRow row in grid.Rows)
+                            m_Output.WriteLine("  {0}[{1}]: {2}{3}", control.Name, row.Index, string.Join(" | ", row.Cells.Cast<DataGridViewCell>().Select(c => c.FormattedValue)), state);
                     else if (control is ComboBox combo)
                         m_Output.WriteLine("  {0}: \"{1}\" of ({2}){3}", control.Name, combo.SelectedItem,
                             string.Join("|", combo.Items.Cast<object>()), state);
