@@ -33,6 +33,9 @@ namespace Mivotor.Chromeleon.Common.Symbols.InMemory
     {
         public event PropertyChangedEventHandler PropertyChanged;
 
+        /// <summary>The table is the element "Symbols" of the XPath view.</summary>
+        protected override string ElementName => "Symbols";
+
         /// <summary>
         /// The instrument reports a property's value (null: no value). A numeric property takes invariant
         /// text. Raises PropertyChanged with the property's path; false when the path names no property.
