@@ -5,28 +5,12 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Mivotor.Chromeleon.Common.Symbols.Interfaces;
-using Mivotor.DataTypes;
+using Mivotor.Chromeleon.RawData;
 
 namespace Mivotor.Chromeleon.Instruments
 {
     /// <summary>What the instrument is doing.</summary>
     public enum RunState { Idle = 1, Running = 2 }
-}
-
-namespace Mivotor.DataTypes
-{
-    /// <summary>One point of a signal: time (X) and value (Y).</summary>
-    public struct SignalPoint
-    {
-        public SignalPoint(double x, double y)
-        {
-            X = x;
-            Y = y;
-        }
-
-        public double X { get; }
-        public double Y { get; }
-    }
 }
 
 namespace Mivotor.Chromeleon.Instruments.Client
@@ -93,8 +77,8 @@ namespace Mivotor.Chromeleon.Instruments.Client
     public interface ISignal : INotifyPropertyChanged
     {
         string Name { get; }
-        /// <summary>The points acquired so far, in the order they came.</summary>
-        IList<SignalPoint> Data { get; }
+        /// <summary>The points acquired so far (time X, value Y), in the order they came.</summary>
+        IList<DataPoint> Data { get; }
     }
 
     public interface IQueueItem

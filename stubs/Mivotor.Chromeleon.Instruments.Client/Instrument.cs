@@ -12,7 +12,7 @@ using Mivotor.Chromeleon.Common.Symbols.InMemory;
 using Mivotor.Chromeleon.Common.Symbols.Interfaces;
 using Mivotor.Chromeleon.Common.Symbols.Xml;
 using Mivotor.Chromeleon.Instruments;
-using Mivotor.DataTypes;
+using Mivotor.Chromeleon.RawData;
 
 namespace Mivotor.Chromeleon.Instruments.Client
 {
@@ -179,7 +179,7 @@ namespace Mivotor.Chromeleon.Instruments.Client
     /// <summary>A signal that grows while its detector acquires.</summary>
     public class Signal : ISignal
     {
-        readonly List<SignalPoint> m_Points = new List<SignalPoint>();
+        readonly List<DataPoint> m_Points = new List<DataPoint>();
 
         public Signal(string name)
         {
@@ -190,12 +190,12 @@ namespace Mivotor.Chromeleon.Instruments.Client
 
         public string Name { get; }
 
-        public IList<SignalPoint> Data { get { lock (m_Points) return m_Points.ToArray(); } }
+        public IList<DataPoint> Data { get { lock (m_Points) return m_Points.ToArray(); } }
 
         public void Append(double x, double y)
         {
             lock (m_Points)
-                m_Points.Add(new SignalPoint(x, y));
+                m_Points.Add(new DataPoint(x, y));
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Data)));
         }
     }

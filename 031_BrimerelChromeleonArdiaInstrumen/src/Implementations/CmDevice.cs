@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mivotor.Chromeleon.Common.Symbols.Interfaces;
-using Mivotor.DataTypes;
 using log4net;
 using Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Interfaces;
 using ICmDevice = Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Interfaces.ICmDevice;
