@@ -22,7 +22,7 @@ namespace ElementFormsControlsExample
         private static int Main(string[] args)
         {
             int show = Array.IndexOf(args, "--show") >= 0 ? int.Parse(args[Array.IndexOf(args, "--show") + 1]) : 0;
-            string customFile = args.Length > 0 && !args[0].StartsWith("--") ? args[0] : null;
+            string customFile = args.Length > 0 && !args[0].StartsWith("--") ? Path.GetFullPath(args[0]) : null;
 
             var adduct = new AdductControl();
             var charge = new ChargeDistributionControl();
@@ -70,13 +70,18 @@ namespace ElementFormsControlsExample
             Console.WriteLine("  GetData: Reference=" + elements.GetData().Reference);
             if (customFile != null)
             {
-                var custom = CustomElements.FromFile(customFile);
-                Console.WriteLine($"  custom elements file {customFile}: " + (custom == null ? "not usable" : custom.Isotopes.Count + " isotopes: " + string.Join(", ", custom.Isotopes.Select(i => i.Symbol + " " + i.Mass))));
-                if (custom != null)
+                // The control writes what it read to "C:\CustomElementsFile": here a file of that name in the working folder.
+                Environment.CurrentDirectory = Path.GetTempPath();
+                string written = Path.Combine(Path.GetTempPath(), @"C:\CustomElementsFile");
+                File.Delete(written);
+                string bad = Path.Combine(Path.GetTempPath(), "custom-elements-bad.txt");
+                File.WriteAllText(bad, "X twelve 100 1\n");
+                foreach (string file in new[] { bad, customFile })
                 {
-                    string copy = Path.Combine(Path.GetTempPath(), "CustomElementsFile");
-                    custom.ToFile(copy);
-                    Console.WriteLine($"  written to {copy}, read back: {CustomElements.FromFile(copy).Isotopes.Count} isotopes");
+                    ChooseInFileDialog(file);
+                    Click(elements, "Custom isotopes file to load...");
+                    var custom = File.Exists(written) ? CustomElements.FromFile(written) : null;
+                    Console.WriteLine($"  load custom elements {Path.GetFileName(file)}: " + (custom == null ? "nothing written" : $"written {written}: " + string.Join(", ", custom.Isotopes.Select(i => i.Symbol + " " + i.Mass))));
                 }
             }
 
@@ -161,6 +166,27 @@ namespace ElementFormsControlsExample
         }
 
         private static void Click(Control parent, string text) => ((Button)Find(parent, text)).PerformClick();
+
+        /// <summary>As a user would: once the open-file dialog shows, types the file name into it and presses Open.</summary>
+        private static void ChooseInFileDialog(string file)
+        {
+            var timer = new Timer { Interval = 300 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Open" && f.GetType().Name == "DialogForm");
+                if (dialog == null)
+                {
+                    return;
+                }
+
+                timer.Stop();
+                timer.Dispose();
+                var fileName = dialog.Controls.OfType<ComboBox>().First(c => c.Items.Count == 0 || !c.Text.Contains("(*."));
+                fileName.Text = file;
+                ((Button)Find(dialog, "Open")).PerformClick();
+            };
+            timer.Start();
+        }
 
         private static void Print(string what, AdductControlData d) => Console.WriteLine($"{what}: Identity={d.Identity} Concentration={d.Concentration} UseAdducts={d.UseAdducts}");
 
