@@ -19,7 +19,7 @@ namespace Trace1300.Driver
     using Mivotor.Chromeleon.DDK;
     using Mivotor.Chromeleon.Symbols;
     using CmHelpers;
-    using CmHelpers.UnitConversion;
+    using static CmHelpers.UnitConversion;
     using CmHelpers.CommunicationUtils;
     using GcUtils.ConfigurationHelper;
     using GcUtils.Defines;
@@ -453,8 +453,8 @@ namespace Trace1300.Driver
                     var newTime = new Main_Time(now);
                     // Both auto-start options go to the GC in the same download as the clock
                     // values.
-                    var autostart = new Config_OvenAutoStartOvenEnable(OnOff.OFF);
-                    var autoPrepRun = new Config_OvenAutoPrepRunEnable(OnOff.OFF);
+                    var autostart = new Config_OvenAutoStartOvenEnable(OnOff.Off);
+                    var autoPrepRun = new Config_OvenAutoPrepRunEnable(OnOff.Off);
 
                     this.SendParameters(new List<IParam> { newDate, newTime, autostart, autoPrepRun });
                 }
@@ -465,7 +465,7 @@ namespace Trace1300.Driver
                 {
                     // And now turn the autostart setting to off in order to avoid the instrument will be started if in auto-start mode
                     Config_OvenAutoStartOvenEnable autostart = new Config_OvenAutoStartOvenEnable();
-                    autostart.Value = OnOff.OFF;
+                    autostart.Value = OnOff.Off;
                     if (!SendParameters(new List<IParam> { autostart }))
                     {
                         m_GcMain.ReportAuditMessage(AuditLevel.Error, ErrorMessages.FailedToSetAutoStartToFalse);
@@ -803,7 +803,7 @@ namespace Trace1300.Driver
                         config.InitialConfiguration = false;
                         // Data is queried only on an open link that reports no instrument error.
                         if (this.m_CommunicationLayerForSendReceive.IsConnected &&
-                            this.m_CommunicationLayerForSendReceive.InstError == ReceiveStatus.None)
+                            this.m_CommunicationLayerForSendReceive.InstError == ErrorID.None)
                         {
                             // get the data
                             if (DriverSendReceiveHelper.GetConfigurationFromGc(this, config))
@@ -1460,8 +1460,8 @@ namespace Trace1300.Driver
                 double newLowerLimit = 0d;
                 if (m_Configuration.OvenConfig.HasCryogenics)
                 {
-                    newLowerLimit = m_Configuration.UsedCryoType == CryoGasType.CO2 ? -50d :
-                                    m_Configuration.UsedCryoType == CryoGasType.LIQUID ? -100d :
+                    newLowerLimit = m_Configuration.UsedCryoType == CryoGasType.CryoGasType_CO2 ? -50d :
+                                    m_Configuration.UsedCryoType == CryoGasType.CryoGasType_LN2 ? -100d :
                                     0d;
                 }
                 // The limit is only raised, never lowered: a configured -80 becomes -50 with CO2,
@@ -1570,12 +1570,12 @@ namespace Trace1300.Driver
             byte moduleGroup = 0;
             switch (loc)
             {
-                case Defines.Location.FrontDet:
-                case Defines.Location.BackDet:
+                case Defines.Location.Front:
+                case Defines.Location.Back:
                     moduleGroup = (byte)0;
                     break;
-                case Defines.Location.AUXBackLeft:
-                case Defines.Location.AUXFrontRight:
+                case Defines.Location.AuxLeft:
+                case Defines.Location.AuxRight:
                     moduleGroup = (byte)1;
                     break;
                 default:
@@ -1609,10 +1609,10 @@ namespace Trace1300.Driver
             this.m_ElapsedTime = new Main_ElapsedTime(PhysUnitEnum.Seconds);
             this.m_StatusUpdateList.Add(this.m_ElapsedTime);
 
-            this.m_FrontColumnLeakCheckRemainingTime = new Column_LeakCheckRemainingTime(ColumnType.FRONT, PhysUnitEnum.Seconds);
+            this.m_FrontColumnLeakCheckRemainingTime = new Column_LeakCheckRemainingTime(ColumnType.Front, PhysUnitEnum.Seconds);
             this.m_StatusUpdateList.Add(this.m_FrontColumnLeakCheckRemainingTime);
 
-            this.m_BackColumnLeakCheckRemainingTime = new Column_LeakCheckRemainingTime(ColumnType.BACK, PhysUnitEnum.Seconds);
+            this.m_BackColumnLeakCheckRemainingTime = new Column_LeakCheckRemainingTime(ColumnType.Back, PhysUnitEnum.Seconds);
             this.m_StatusUpdateList.Add(this.m_BackColumnLeakCheckRemainingTime);
 
             //there is more than one type of device status parameter available. For the new device type (devices with 
@@ -2497,7 +2497,7 @@ namespace Trace1300.Driver
                             // The second byte is the number of params in this batch;
                             // WriteParamRequests caps it at 255, so Convert.ToByte does not
                             // overflow.
-                            if (Execute(CommandID.DownloadParamGroups, Convert.ToByte(i - paramstart), cmdMessage, out result))
+                            if (Execute(CommandID.SendParamGroups, Convert.ToByte(i - paramstart), cmdMessage, out result))
                             {
                                 // A failed batch sets the result to false, but later batches are
                                 // still sent.
@@ -3210,7 +3210,7 @@ namespace Trace1300.Driver
 
             // Sent directly on the layer, bypassing Execute with its locks and retries, and no
             // reply is read. The count 1 matches the single param.
-            this.m_CommunicationLayer.Send(CommandID.DownloadParamGroups, 1, this.WriteParamRequests(new List<IParam> { rebootGc }, ref paramstart, true));
+            this.m_CommunicationLayer.Send(CommandID.SendParamGroups, 1, this.WriteParamRequests(new List<IParam> { rebootGc }, ref paramstart, true));
 
             // The reconnect wait runs on a new thread so the caller returns at once.
             new Thread(this.WaitForGcRebootFinished).Start();
@@ -3295,7 +3295,7 @@ namespace Trace1300.Driver
                 {
                     // E.g. a simulation file name "Run1" gives "<assembly folder>\Run1.demo".
                     string path = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).AbsolutePath);
-                    fullname = string.Format("{0}\\{1}.demo", path, m_Configuration.SelectedSimulationFileName);
+                    fullname = string.Format("{0}{2}{1}.demo", path, m_Configuration.SelectedSimulationFileName, Path.DirectorySeparatorChar);
                 }
 
                 return fullname;
@@ -3345,13 +3345,13 @@ namespace Trace1300.Driver
         {
             switch (loc)
             {
-                case Defines.Location.FrontDet:
+                case Defines.Location.Front:
                     return 1;
-                case Defines.Location.BackDet:
+                case Defines.Location.Back:
                     return 2;
-                case Defines.Location.AUXFrontRight:
+                case Defines.Location.AuxRight:
                     return 3;
-                case Defines.Location.AUXBackLeft:
+                case Defines.Location.AuxLeft:
                     return 4;
                 default:
                     throw new ArgumentException(string.Format(ErrorMessages.InvalidChannelLocation, loc));
@@ -3457,7 +3457,7 @@ namespace Trace1300.Driver
 
             byte[] data;
             // MaxQuerySize is sent as the second byte.
-            if (!Execute(CommandID.GetStandardMaintenanceLog, MaxQuerySize, null, out data))
+            if (!Execute(CommandID.GetStandardMaintenanceItem, MaxQuerySize, null, out data))
             {
                 maintenanceLog = null;
                 return false;
@@ -3538,7 +3538,7 @@ namespace Trace1300.Driver
         /// <returns>True: Successful. False: Failure</returns>
         internal bool SetMaintenanceItem(MaintenanceItem item)
         {
-            return Execute(CommandID.UpdateStandardMaintenanceLog, (byte)item);
+            return Execute(CommandID.SetStandardMaintenanceItem, (byte)item);
         }
 
         /// <summary>
@@ -3557,7 +3557,7 @@ namespace Trace1300.Driver
                 list.AddRange(Encoding.UTF8.GetBytes(text));
                 // Payload is a length byte followed by the UTF-8 text, sent with 0 as the second
                 // byte.
-                return Execute(CommandID.UpdateCustomMaintenanceLog, 0, list.ToArray());
+                return Execute(CommandID.AppendCustomMaintenanceLog, 0, list.ToArray());
             }
             catch (EncoderFallbackException ex)
             {
@@ -3581,7 +3581,7 @@ namespace Trace1300.Driver
         {
             // Convert.ToByte throws OverflowException for an index outside 0 to 255 instead of
             // truncating it.
-            return Execute(CommandID.ResetCustomMaintenanceLog, Convert.ToByte(index));
+            return Execute(CommandID.ClearCustomMaintenanceLog, Convert.ToByte(index));
         }
 
         /// <summary>
@@ -3591,7 +3591,7 @@ namespace Trace1300.Driver
         /// <returns>True: Successful. False: Failure</returns>
         internal bool ClearStandardMaintenanceLog(int index)
         {
-            return Execute(CommandID.ResetStandardMaintenanceLog, Convert.ToByte(index));
+            return Execute(CommandID.ClearStandardMaintItem, Convert.ToByte(index));
         }
 
         #endregion
@@ -4071,7 +4071,7 @@ namespace Trace1300.Driver
                                     // Updates are tagged OnStateCheckRun while the GC runs,
                                     // otherwise OnStateCheck.
                                     m_GcMain.OnUpdateProperties(props, !resp.HasError,
-                                                                m_GcMain.GCStateMachine.CurrentState == GCState.Run ? Utils.UpdateSource.OnStateCheckRun : Utils.UpdateSource.OnStateCheck);
+                                                                m_GcMain.GCStateMachine.CurrentState == GCState.Run ? Utils.UpdateSource.GetDynamicPropertiesDuringRun : Utils.UpdateSource.GetDynamicProperties);
                                 }
                                 break;
                             }

@@ -584,7 +584,7 @@ namespace Trace1300.Driver
         {
             if (m_Configuration != null && m_Configuration.InstalledAuxTempConfigs != null)
             {
-                foreach (Trace1300AuxTemperatureConfig auxConfig in m_Configuration.InstalledAuxTempConfigs.FindAll(aux => aux.IsUsed && aux.AuxHeaterType != AuxHeaterType.None))
+                foreach (Trace1300AuxTemperatureConfig auxConfig in m_Configuration.InstalledAuxTempConfigs.FindAll(aux => aux.IsUsed && aux.AuxHeaterType != AuxHeater.None))
                 {
                     AuxiliaryHeaterModule heater = new AuxiliaryHeaterModule(auxConfig, m_Configuration, false);
                     heater.Driver = m_Driver;
@@ -595,7 +595,7 @@ namespace Trace1300.Driver
 
             if (!m_Configuration.IsEntryLevelGc && m_Configuration != null && m_Configuration.ValveOvenConfig != null && m_Configuration.ValveOvenConfig.InstalledAuxTempConfigs != null)
             {
-                foreach (Trace1300AuxTemperatureConfig auxConfig in m_Configuration.ValveOvenConfig.InstalledAuxTempConfigs.FindAll(aux => aux.IsUsed && aux.AuxHeaterType != AuxHeaterType.None))
+                foreach (Trace1300AuxTemperatureConfig auxConfig in m_Configuration.ValveOvenConfig.InstalledAuxTempConfigs.FindAll(aux => aux.IsUsed && aux.AuxHeaterType != AuxHeater.None))
                 {
                     // True marks heaters taken from the valve oven configuration.
                     AuxiliaryHeaterModule heater = new AuxiliaryHeaterModule(auxConfig, m_Configuration, true);
@@ -727,10 +727,10 @@ namespace Trace1300.Driver
                     EventModuleType moduleType;
                     switch (valveConfig.ValveType)
                     {
-                        case ValveType.Switching:
+                        case ValveType.SwitchingValve:
                             moduleType = EventModuleType.SwitchingValve;
                             break;
-                        case ValveType.Sampling:
+                        case ValveType.SamplingValve:
                             moduleType = EventModuleType.SamplingValve;
                             break;
                         default:
@@ -1129,7 +1129,7 @@ namespace Trace1300.Driver
         /// Checks whether the program holds a hold or stop broadcast after the zero cross.
         /// </summary>
         /// <returns>True if such a broadcast was found.</returns>
-        private bool HasHoldBroadcast(IProgramSteps pSteps)
+        private bool HasHoldBroadcast(IList<IProgramStep> pSteps)
         {
             if (pSteps == null)
             {
@@ -1210,7 +1210,7 @@ namespace Trace1300.Driver
         /// <summary>
         /// Checks whether the program holds property assignments, ramps or commands.
         /// </summary>
-        private bool HasProgramStepListGcSteps(IProgramSteps pSteps)
+        private bool HasProgramStepListGcSteps(IList<IProgramStep> pSteps)
         {
             if (pSteps == null)
             {
@@ -1605,8 +1605,8 @@ namespace Trace1300.Driver
                     // does.
                     switch (evalLeakCheckCmd)
                     {
-                        case Column_ColumnEvalLeakCheckCtrl.Command.Start:
-                        case Column_ColumnEvalLeakCheckCtrl.Command.Stop:
+                        case Column_ColumnEvalLeakCheckCtrl.Command.StartColumnEval:
+                        case Column_ColumnEvalLeakCheckCtrl.Command.StopColumnEval:
                             switch (gcState)
                             {
                                 case GCState.StandBy:
@@ -1657,7 +1657,7 @@ namespace Trace1300.Driver
 
             Boolean hasActiveChannelsOnRightDetectorFrontLocation = detectors.Exists(delegate(BaseDetectorModule elem)
             {
-                return (elem.Location == Location.AuxDetectorRight || elem.Location == Location.AuxDetectorLeft);
+                return (elem.Location == Location.AuxRight || elem.Location == Location.AuxLeft);
             });
 
 
@@ -1667,7 +1667,7 @@ namespace Trace1300.Driver
             }
             if (hasActiveChannelsOnRightDetectorFrontLocation)
             {
-                m_Driver.SetDataChannelDefinitions(Location.AuxDetectorLeft, DataChannelDefinition.AuxDetectorRight, DataChannelDefinition.AuxDetectorLeft, DataChannelDefinition.None);
+                m_Driver.SetDataChannelDefinitions(Location.AuxLeft, DataChannelDefinition.AuxDetectorRight, DataChannelDefinition.AuxDetectorLeft, DataChannelDefinition.None);
             }
 
             // only for manual data acquisition
@@ -1679,7 +1679,7 @@ namespace Trace1300.Driver
             }
             if (hasActiveChannelsOnRightDetectorFrontLocation)
             {
-                m_Driver.SetSampleRates(Location.AuxDetectorRight, 10, 10, 0);
+                m_Driver.SetSampleRates(Location.AuxRight, 10, 10, 0);
             }
 
             foreach (BaseDetectorModule detector in GetDetectorModules)
@@ -1875,11 +1875,11 @@ namespace Trace1300.Driver
                     {
                         if (m_FrontInstrumentId != null && (int)args.RunContext.InstrumentID == (int)m_FrontInstrumentId.Value)
                         {
-                            preflightLocation = Location.Front | Location.AuxDetectorRight;
+                            preflightLocation = Location.Front | Location.AuxRight;
                         }
                         else if (m_BackInstrumentId != null && (int)args.RunContext.InstrumentID == (int)m_BackInstrumentId.Value)
                         {
-                            preflightLocation = Location.Back | Location.AuxDetectorLeft;
+                            preflightLocation = Location.Back | Location.AuxLeft;
                         }
                     }
                 }
@@ -2234,11 +2234,11 @@ namespace Trace1300.Driver
             {
                 if (m_FrontInstrumentId != null && (int)args.RunContext.InstrumentID == (int)m_FrontInstrumentId.Value)
                 {
-                    preflightLocation = Location.Front | Location.AuxDetectorRight;
+                    preflightLocation = Location.Front | Location.AuxRight;
                 }
                 else if (m_BackInstrumentId != null && (int)args.RunContext.InstrumentID == (int)m_BackInstrumentId.Value)
                 {
-                    preflightLocation = Location.Back | Location.AuxDetectorLeft;
+                    preflightLocation = Location.Back | Location.AuxLeft;
                 }
             }
 

@@ -27,6 +27,21 @@ namespace Mivotor.Chromeleon.DDK
     public interface IConfigurationPluginSharedInstruments
     {
         long AttachedTo { get; set; }
+        /// <summary>The instruments of the installation, given by the configuration program.</summary>
+        IInstrumentInfo InstrumentConfiguration { set; }
+    }
+
+    /// <summary>The names of the installation's instruments.</summary>
+    public interface IInstrumentInfo
+    {
+        /// <summary>The instrument's name; empty when there is no such instrument.</summary>
+        string GetInstrumentName(InstrumentID instrument);
+    }
+
+    /// <summary>Kinds of ports that drivers of the installation offer to other drivers.</summary>
+    public enum PortTypes
+    {
+        PT_GENERAL_COMMUNICATION_PORT,
     }
 
     /// <summary>What the configuration program offers the dialog.</summary>
@@ -34,6 +49,8 @@ namespace Mivotor.Chromeleon.DDK
     {
         bool DebugMode { get; }
         IWin32Window ParentWindow { get; }
+        /// <summary>The ports of that type the installation's drivers offer: &lt;PortNames&gt;&lt;Driver name=".."&gt;&lt;Port name=".."/&gt;&lt;/Driver&gt;...&lt;/PortNames&gt;.</summary>
+        void GetPortNames(PortTypes type, ref string portNames);
     }
 
     /// <summary>The exchange with the driver of the device being configured.</summary>
@@ -82,7 +99,17 @@ namespace Mivotor.Chromeleon.DDK
             TriPlus300HS_ConfigurationOptionsDialog,
             SHELPID_GENERAL_PAGE,
             SHELPID_SIGNAL_PAGE,
+            CoronaVeo_Configuration,
+            VanquishSamplerConfigGeneral,
+            VanquishSamplerConfigOptions,
+            VanquishSamplerConfigLinks,
+            VanquishSamplerConfigRelays,
+            VanquishSamplerConfigInputs,
+            Vanquish_Devices_Autosampler_AddConfigureSamplerHard,
         }
+
+        /// <summary>The help topic of the Corona Veo configuration.</summary>
+        public const TopicId ConfigurationHelpTopicId = TopicId.CoronaVeo_Configuration;
     }
 
     /// <summary>The data system's help: there is no help system here, the call is shown on standard output.</summary>

@@ -34,10 +34,18 @@ namespace Mivotor.Chromeleon.DDK
     public interface IDDK
     {
         IDevice CreateDevice(string name, string helpText);
-        IChannel CreateChannel(string name, string helpText, ITypeDouble dataType);
+        IChannel CreateChannel(string name, string helpText, IType dataType);
         /// <summary>A device on the given instruments (bit mask).</summary>
         IDevice CreateDeviceOnInstrument(string name, string helpText, long instrumentMap);
-        IChannel CreateChannelOnInstrument(string name, string helpText, ITypeDouble dataType, long instrumentMap);
+        IChannel CreateChannelOnInstrument(string name, string helpText, IType dataType, long instrumentMap);
+        /// <summary>A device shared by the instruments of the timebase vectors (names: the instruments' sides); compare is asked whether their programs fit.</summary>
+        IGCDualDevice CreateGCDualDevice(string name, string helpText, long[] instrumentMaps, string[] sideNames, CompareProgramsEventHandler compare);
+        /// <summary>An input port (a level other drivers wait for) offered by the driver.</summary>
+        IInputPort_Provider CreateInputPort(IPortProvidingDriver driver, string name);
+        /// <summary>A pass-through port offered by the driver.</summary>
+        IGenericPort_Provider CreateGenericPort(IPortProvidingDriver driver, string name);
+        /// <summary>The name of an instrument (timebase).</summary>
+        string GetInstrumentName(InstrumentID instrument);
         ITypeDouble CreateDouble(double min, double max, int precision);
         ITypeInt CreateInt(int min, int max);
         ITypeString CreateString(int maxLength);

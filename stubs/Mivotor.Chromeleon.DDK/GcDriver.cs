@@ -11,6 +11,20 @@ namespace Mivotor.Chromeleon.Symbols
 {
     public enum AcquisitionState { Idle, Acquiring }
 
+    /// <summary>A named value of a data type.</summary>
+    public class NamedValue
+    {
+        public NamedValue(string name, int value) { Name = name; Value = value; }
+        public string Name { get; }
+        public int Value { get; }
+    }
+
+    public class NamedValueList : List<NamedValue>
+    {
+        /// <summary>The named value with that value; null when none has it.</summary>
+        public NamedValue Find(int value) => Find(n => n.Value == value);
+    }
+
     /// <summary>A data type of a channel's signal.</summary>
     public interface IType : IDataType { }
 
@@ -34,6 +48,9 @@ namespace Mivotor.Chromeleon.Symbols
         public IRunContext RunContext(int number) => number >= 1 && number <= m_Contexts.Length ? m_Contexts[number - 1] : null;
 
         public IRunContext RunContext(RunContextType which) => RunContext((int)which);
+
+        /// <summary>Set by the driver: whether the programs fit together (both may run).</summary>
+        public bool IsEqual { get; set; } = true;
     }
 
     public enum RunContextType { First = 1, Second = 2 }

@@ -66,7 +66,14 @@ namespace Mivotor.Chromeleon.Symbols
     }
 
     /// <summary>A sequence (batch) as the devices see it while it runs.</summary>
-    public interface ISequencePreflight { string Name { get; } }
+    public interface ISequencePreflight
+    {
+        string Name { get; }
+        /// <summary>The instrument (timebase) that runs the sequence.</summary>
+        Mivotor.Chromeleon.DDK.InstrumentID InstrumentID { get; }
+        /// <summary>The sample that runs now; null before the first.</summary>
+        ISamplePreflight RunningSample { get; }
+    }
 
     /// <summary>A data point of a channel: its time (ms from the acquisition start) and its value.</summary>
     public struct DataPointEx

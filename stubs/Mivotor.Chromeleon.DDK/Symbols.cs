@@ -51,6 +51,11 @@ namespace Mivotor.Chromeleon.Symbols
 
     public interface IDevice : IStruct
     {
+        /// <summary>Set by the driver while it needs time to end a run; the controller then waits up to TerminationTimeout (ms).</summary>
+        bool DelayTermination { get; set; }
+        int TerminationTimeout { get; set; }
+        /// <summary>A broadcast step of a program in its preflight.</summary>
+        event BroadcastEventHandler OnPreflightBroadcast;
         void AuditMessage(AuditLevel level, string text);
         ICommand CreateCommand(string name, string helpText);
         void SetOwner(IDevice owner);
@@ -81,6 +86,8 @@ namespace Mivotor.Chromeleon.Symbols
         bool NeedsIntegration { get; set; }
         /// <summary>Data points with their own times (ms from the acquisition start).</summary>
         void UpdateDataEx(DataPointEx[] dataPoints);
+        /// <summary>64-bit data points with their own times (ns from the acquisition start).</summary>
+        void UpdateDataEx(DataPointInt64[] dataPoints);
         /// <summary>Reports the pump's pressure ripple of each acquisition: points above minPressure, ripple in % of the mean.</summary>
         void CreatePumpRippleCalculator(double minPressure, double warningRipple, double minFlow, double errorRipple, long minPoints);
         /// <summary>Reports the linearity of the pressure signal over each acquisition (slope, offset, correlation).</summary>
@@ -103,6 +110,8 @@ namespace Mivotor.Chromeleon.Symbols
 
     public interface ICommand : ISymbol
     {
+        /// <summary>The device the command belongs to.</summary>
+        IDevice Device { get; }
         /// <summary>A parameter of the command by name; null when it has none of that name.</summary>
         IParameter FindParameter(string name);
         IIntParameter AddParameter(string name, string helpText, ITypeInt dataType);
@@ -148,6 +157,8 @@ namespace Mivotor.Chromeleon.Symbols
 
     public interface IProperty : ISymbol
     {
+        /// <summary>The device the property belongs to.</summary>
+        IDevice Device { get; }
         string HelpText { get; set; }
         bool Writeable { get; set; }
         /// <summary>Whether a program may ramp the property (value = ramp from, to, duration).</summary>
@@ -181,14 +192,28 @@ namespace Mivotor.Chromeleon.Symbols
         void Update(string value);
     }
 
-    public interface IDataType { string Unit { get; set; } }
-    public interface ITypeInt : IDataType { void AddNamedValue(string name, int value); int[] LegalValues { get; set; } }
-    public interface ITypeDouble : IDataType { double Minimum { get; set; } double Maximum { get; set; } double[] LegalValues { get; set; } void AddNamedValue(string name, double value); }
+    public interface IDataType
+    {
+        string Unit { get; set; }
+        /// <summary>The named values of the type; null when it has none.</summary>
+        NamedValueList NamedValues { get; }
+    }
+    public interface ITypeInt : IDataType { void AddNamedValue(string name, int value); int[] LegalValues { get; set; } /// <summary>Whether only the named values may be set.</summary>
+        bool NamedValuesOnly { get; set; } }
+    public interface ITypeDouble : IType { int Digits { get; } double Minimum { get; set; } double Maximum { get; set; } double[] LegalValues { get; set; } void AddNamedValue(string name, double value); }
     public interface ITypeString : IDataType { }
 
     public interface IRunContext
     {
         IList<IProgramStep> ProgramSteps { get; }
+        /// <summary>The length of the program (its last step's time).</summary>
+        RetentionTime ProgramTime { get; }
+        /// <summary>The instrument (timebase) the run belongs to.</summary>
+        Mivotor.Chromeleon.DDK.InstrumentID InstrumentID { get; }
+        bool IsSemanticCheck { get; }
+        bool IsPowerFailure { get; }
+        /// <summary>Whether the run uses only this instrument (no other instrument shares a device).</summary>
+        bool IsStandAlone { get; }
         bool IsManual { get; }
         /// <summary>True while the program runs, false in its preflight.</summary>
         bool IsExecution { get; }
@@ -203,7 +228,8 @@ namespace Mivotor.Chromeleon.Symbols
     }
 
     public interface IProgramStep { RetentionTime Retention { get; } }
-    public interface ICommandStep : IProgramStep { ICommand Command { get; } }
+    public interface ICommandStep : IProgramStep { ICommand Command { get; } /// <summary>The value the step gives a parameter; null when none.</summary>
+        IParameterValue ParameterValue(IParameter parameter); }
     public interface IPropertyAssignmentStep : IProgramStep { IProperty Property { get; } IPropertyValue Value { get; } }
     public interface IRampStep : IProgramStep { IPropertyValue StartValue { get; } IPropertyValue EndValue { get; } RetentionTime Duration { get; } }
     public interface IBroadcastStep : IProgramStep { Broadcast Broadcast { get; } }
@@ -277,6 +303,11 @@ namespace Mivotor.Chromeleon.Symbols
     {
         public BroadcastEventArgs(Broadcast broadcast) { Broadcast = broadcast; }
         public Broadcast Broadcast { get; }
+        /// <summary>The run that sends the broadcast; null for one sent by hand.</summary>
+        public IRunContext RunContext { get; set; }
+        public Mivotor.Chromeleon.DDK.InstrumentID InstrumentID { get; set; } = Mivotor.Chromeleon.DDK.InstrumentID.InstrumentID1;
+        /// <summary>How the broadcast is sent: "Preflight" or "Run".</summary>
+        public string Modality { get; set; }
     }
 
     public class DataFinishedEventArgs : EventArgs { }

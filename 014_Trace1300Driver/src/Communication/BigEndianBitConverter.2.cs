@@ -6,58 +6,26 @@ namespace Trace1300.Driver.Communication
     /// Converts base data types to an array of byte values and an array of byte values
     /// back to base data types in Big-Endian byte order. Provides byte swapping routines.
     /// </summary>
-    internal static class BigEndianBitConverter
+    public static partial class BigEndianBitConverter
     {
         # region Get data values
-
-        /// <summary>
-        /// Reads buffer[index] as the most significant byte: {0x01, 0x02} gives 258.
-        /// </summary>
-        public static short ToInt16(byte[] buffer, int index)
-        {
-            return BitConverter.ToInt16(GetReverseBytes(buffer, index, 2), 0);
-        }
 
         public static ushort ToUInt16(byte[] buffer, int index)
         {
             return BitConverter.ToUInt16(GetReverseBytes(buffer, index, 2), 0);
         }
 
-        public static int ToInt32(byte[] buffer, int index)
-        {
-            return BitConverter.ToInt32(GetReverseBytes(buffer, index, 4), 0);
-        }
-
         public static uint ToUInt32(byte[] buffer, int index)
         {
             return BitConverter.ToUInt32(GetReverseBytes(buffer, index, 4), 0);
-        }
-
-        public static float ToSingle(byte[] buffer, int index)
-        {
-            return BitConverter.ToSingle(GetReverseBytes(buffer, index, 4), 0);
         }
         #endregion
 
         #region Put data values
 
-        /// <summary>
-        /// Writes 2 bytes at index, most significant byte first: 258 gives {0x01, 0x02}.
-        /// Buffer.BlockCopy throws ArgumentException if the buffer is too short.
-        /// </summary>
-        public static void PutInt16(short value, byte[] buffer, int index)
-        {
-            Buffer.BlockCopy(GetBytes(value), 0, buffer, index, 2);
-        }
-
         public static void PutUInt16(ushort value, byte[] buffer, int index)
         {
             Buffer.BlockCopy(GetBytes(value), 0, buffer, index, 2);
-        }
-
-        public static void PutInt32(int value, byte[] buffer, int index)
-        {
-            Buffer.BlockCopy(GetBytes(value), 0, buffer, index, 4);
         }
 
         public static void PutSingle(float value, byte[] buffer, int index)
@@ -68,27 +36,12 @@ namespace Trace1300.Driver.Communication
 
         #region Incoming
 
-        private static byte[] GetBytes(short value)
-        {
-            return GetReverseBytes(BitConverter.GetBytes(value));
-        }
-
         private static byte[] GetBytes(ushort value)
         {
             return GetReverseBytes(BitConverter.GetBytes(value));
         }
 
-        public static byte[] GetBytes(int value)
-        {
-            return GetReverseBytes(BitConverter.GetBytes(value));
-        }
-
         private static byte[] GetBytes(uint value)
-        {
-            return GetReverseBytes(BitConverter.GetBytes(value));
-        }
-
-        public static byte[] GetBytes(float value)
         {
             return GetReverseBytes(BitConverter.GetBytes(value));
         }

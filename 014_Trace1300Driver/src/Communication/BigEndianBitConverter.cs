@@ -3,7 +3,7 @@ namespace Trace1300.Driver.Communication
     /// <summary>
     /// Class that provides big-endian versions of the methods in System.BitConverter class
     /// </summary>
-    public static class BigEndianBitConverter
+    public static partial class BigEndianBitConverter
     {
         /// <summary>
         /// Returns the specified 32-bit signed integer value as an array of bytes in big endian order.

@@ -333,7 +333,7 @@ namespace Trace1300.Driver.Communication
                             // command.
                             InstError = ErrorID.None; //reset the local instrument error
 
-                            ReceiveStatus returnStatus = resp[0] == (byte)cmd1 ? ReceiveStatus.Acknowledgement : ReceiveStatus.ReplyIgnored; //check if command sent, if not incomming packet is not for us
+                            ReceiveStatus returnStatus = resp[0] == (byte)cmd1 ? ReceiveStatus.Acknowledge : ReceiveStatus.ReplyIgnored; //check if command sent, if not incomming packet is not for us
 
                             return returnStatus;
                         }

@@ -1,7 +1,7 @@
 using System;
 using GcUtils;
-using GcUtils.GcLogs;
 using Trace1300.Driver.Utils;
+using Defines = GcUtils.Defines;
 
 
 namespace Trace1300.Driver.MethodParameters

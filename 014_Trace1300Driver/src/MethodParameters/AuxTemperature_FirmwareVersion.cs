@@ -9,7 +9,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class AuxTemperature_FirmwareVersion : FirmwareVersionParam
     {
         public AuxTemperature_FirmwareVersion(int module)
-            : base(AuxTemperatureParam.GetGroupID(module), Trace1300.Driver.Utils.ParamID.AuxTemperature_FirmwareVersion)
+            : base(AuxTemperatureParam.GetGroupID(module), Trace1300.Driver.Utils.ParamID.AuxControl_FirmwareVersion)
         {
         }
     }

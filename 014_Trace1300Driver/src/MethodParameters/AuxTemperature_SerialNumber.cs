@@ -9,7 +9,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class AuxTemperature_SerialNumber : SerialNumberParam
     {
         public AuxTemperature_SerialNumber(int module)
-            : base(AuxTemperatureParam.GetGroupID(module), Trace1300.Driver.Utils.ParamID.AuxTemperature_SerialNumber)
+            : base(AuxTemperatureParam.GetGroupID(module), Trace1300.Driver.Utils.ParamID.AuxControl_SerialNumber)
         {
         }
     }

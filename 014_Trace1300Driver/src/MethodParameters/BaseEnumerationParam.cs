@@ -1,6 +1,6 @@
 using System;
 using GcUtils.Defines;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using Trace1300.Driver.Utils;
 
 namespace Trace1300.Driver.MethodParameters
@@ -13,12 +13,12 @@ namespace Trace1300.Driver.MethodParameters
   internal abstract class BaseEnumerationParam : NumericParam<int>
   {
     protected BaseEnumerationParam(GroupID groupID, ParamID paramID)
-      : base(groupID, paramID, 1, PhysUnitEnum.NONE, PhysUnitEnum.NONE)
+      : base(groupID, paramID, 1, PhysUnitEnum.None, PhysUnitEnum.None)
     {
     }
 
     protected BaseEnumerationParam(Location location, GroupID frontGroupID, GroupID backGroupID, ParamID paramID)
-      : base(location, frontGroupID, backGroupID, paramID, 1, PhysUnitEnum.NONE, PhysUnitEnum.NONE)
+      : base(location, frontGroupID, backGroupID, paramID, 1, PhysUnitEnum.None, PhysUnitEnum.None)
     {
     }
 

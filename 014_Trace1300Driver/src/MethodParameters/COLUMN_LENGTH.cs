@@ -1,7 +1,6 @@
 using System;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using GcUtils;
-using GcUtils.GcLogs;
 using Trace1300.Driver.Utils;
 using Trace1300Utils;
 

@@ -1,6 +1,5 @@
 using System;
-using CmHelpers.UnitConversion;
-using GcUtils.GcLogs;
+using static CmHelpers.UnitConversion;
 using Trace1300.Driver.Utils;
 using Trace1300Utils;
 

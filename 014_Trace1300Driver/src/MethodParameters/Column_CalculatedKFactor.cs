@@ -1,5 +1,4 @@
 using System;
-using GcUtils.GcLogs;
 using Trace1300.Driver.Utils;
 using Trace1300Utils;
 

@@ -1,6 +1,5 @@
 using System;
 using GcUtils;
-using GcUtils.GcLogs;
 using Trace1300.Driver.Utils;
 using Trace1300Utils;
 

@@ -1,6 +1,5 @@
 using System;
 using Trace1300.Driver.Utils;
-using GcUtils.GcLogs;
 using Trace1300Utils;
 
 namespace Trace1300.Driver.MethodParameters

@@ -1,10 +1,9 @@
 using System;
-using CmHelpers.Extensions;
-using CmHelpers.UnitConversion;
-using CmSymbols;
+using static CmHelpers.UnitConversion;
 using GcUtils;
 using Trace1300.Driver.Utils;
 using Trace1300Utils;
+using Defines = GcUtils.Defines;
 
 
 namespace Trace1300.Driver.MethodParameters
@@ -16,63 +15,63 @@ namespace Trace1300.Driver.MethodParameters
     [Serializable]
     internal class Config_OvenMaxTemperature : TemperatureParam
     {
-        internal Config_OvenMaxTemperature(PhysUnitEnum unit) : base(GroupID.Config_Oven, ParamID.Oven_MaxTemperature, unit) {}
+        internal Config_OvenMaxTemperature(PhysUnitEnum unit) : base(GroupID.Config_MainFront, ParamID.Config_OvenMaxTemperature, unit) {}
     }
 
     [Serializable]
     internal class Config_OvenEquilibrationTime : TimeParam
     {
-        internal Config_OvenEquilibrationTime(PhysUnitEnum unit) : base(GroupID.Config_Oven, ParamID.Oven_EquilTime, unit) { }
+        internal Config_OvenEquilibrationTime(PhysUnitEnum unit) : base(GroupID.Config_MainFront, ParamID.Config_OvenEquilibrationTime, unit) { }
     }
 
     [Serializable]
-    internal class Config_OvenPrepRunTimeout : TimeParam { internal Config_OvenPrepRunTimeout(PhysUnitEnum unit) : base(GroupID.Config_Oven, ParamID.Oven_TimeOut, unit) { } }
+    internal class Config_OvenPrepRunTimeout : TimeParam { internal Config_OvenPrepRunTimeout(PhysUnitEnum unit) : base(GroupID.Config_MainFront, ParamID.Config_OvenPrepRunTimeout, unit) { } }
 
     [Serializable]
     internal class Config_OvenAutoPrepRunEnable : OnOffParam
     {
-        internal Config_OvenAutoPrepRunEnable() : base(GroupID.Config_Oven, ParamID.Oven_AutoPrepRun) {}
-        internal Config_OvenAutoPrepRunEnable(Defines.OnOff state) : base(GroupID.Config_Oven, ParamID.Oven_AutoPrepRun) { Value = state; }
+        internal Config_OvenAutoPrepRunEnable() : base(GroupID.Config_MainFront, ParamID.Config_OvenAutoPrepRunEnable) {}
+        internal Config_OvenAutoPrepRunEnable(Defines.OnOff state) : base(GroupID.Config_MainFront, ParamID.Config_OvenAutoPrepRunEnable) { Value = state; }
     }
 
     [Serializable]
     internal class Config_OvenAutoStartOvenEnable : OnOffParam
     {
-        internal Config_OvenAutoStartOvenEnable() : base(GroupID.Config_Oven, ParamID.Config_OVENAutoStart) {}
-        internal Config_OvenAutoStartOvenEnable(Defines.OnOff onOffState) : base(GroupID.Config_Oven, ParamID.Config_OVENAutoStart) { Value = onOffState; }
+        internal Config_OvenAutoStartOvenEnable() : base(GroupID.Config_MainFront, ParamID.Config_OvenAutoStart) {}
+        internal Config_OvenAutoStartOvenEnable(Defines.OnOff onOffState) : base(GroupID.Config_MainFront, ParamID.Config_OvenAutoStart) { Value = onOffState; }
     }
 
     [Serializable]
-    internal class Config_OvenReadyDelay : TimeParam { internal Config_OvenReadyDelay(PhysUnitEnum unit) : base(GroupID.Config_Oven, ParamID.Oven_Ready_Delay, unit) { } }
+    internal class Config_OvenReadyDelay : TimeParam { internal Config_OvenReadyDelay(PhysUnitEnum unit) : base(GroupID.Config_MainFront, ParamID.Config_OvenReadyDelay, unit) { } }
 
     [Serializable]
     internal class Config_OvenCryogenicsGasType : CryogenicsTypeParam
     {
-        internal Config_OvenCryogenicsGasType() : base(GroupID.Config_Oven, ParamID.Config_OvenCryogenicsGasType) {}
+        internal Config_OvenCryogenicsGasType() : base(GroupID.Config_MainFront, ParamID.Config_OvenCryogenicsGasType) {}
     }
 
     [Serializable]
-    internal class Config_OvenCryogenicsEnable : OnOffParam { internal Config_OvenCryogenicsEnable() : base(GroupID.Config_Oven, ParamID.Config_OvenCryogenicsEnable) { } }
+    internal class Config_OvenCryogenicsEnable : OnOffParam { internal Config_OvenCryogenicsEnable() : base(GroupID.Config_MainFront, ParamID.Config_OvenCryogenicsEnable) { } }
 
     [Serializable]
-    internal class Config_OvenCryogenicsThreshold : TemperatureParam { internal Config_OvenCryogenicsThreshold(PhysUnitEnum unit) : base(GroupID.Config_Oven, ParamID.Config_OvenCryogenicsThreshold, unit) { } }
+    internal class Config_OvenCryogenicsThreshold : TemperatureParam { internal Config_OvenCryogenicsThreshold(PhysUnitEnum unit) : base(GroupID.Config_MainFront, ParamID.Config_OvenCryogenicsThreshold, unit) { } }
 
     [Serializable]
-    internal class Config_OvenCryoTimeout : TimeParam { internal Config_OvenCryoTimeout(PhysUnitEnum unit) : base(GroupID.Config_Oven, ParamID.Config_OvenCryoTimeout, unit) { } }
+    internal class Config_OvenCryoTimeout : TimeParam { internal Config_OvenCryoTimeout(PhysUnitEnum unit) : base(GroupID.Config_MainFront, ParamID.Config_OvenCryogenicsTimeout, unit) { } }
     #endregion
 
     #region ConfigInjFrontBack
     [Serializable]
     internal class Config_CarrierGasType : CarrierGasTypeParam
     {
-        internal Config_CarrierGasType(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_InjCarrierType, 0) { }
+        internal Config_CarrierGasType(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_CarrierGasType, 0) { }
     }
 
     [Serializable]
     internal class Config_InjPressureRateAbsMax : PressureRateParam
     {
         internal Config_InjPressureRateAbsMax(Defines.Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_InjFlowRateMax, unit) { }
+            : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_InjPressureRateAbsMax, unit) { }
     }
 
     [Serializable]
@@ -89,7 +88,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class Config_PTVCryogenicsCoolStage: EnumerationParam<Defines.CryoCoolStage>
     {
         internal Config_PTVCryogenicsCoolStage(Defines.Location loc)
-            :base(loc,GroupID.Config_MainFront,GroupID.Config_Back,ParamID.Config_PTVCryoCoolStage)
+            :base(loc,GroupID.Config_MainFront,GroupID.Config_Back,ParamID.Config_PTVCryogenicsCoolStage)
         {
                 
         }
@@ -99,7 +98,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class Config_PTVCryogenicsThreshold : TemperatureParam{ internal Config_PTVCryogenicsThreshold(Defines.Location loc, PhysUnitEnum unit) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_PTVCryogenicsThreshold, unit) { } }
 
     [Serializable]
-    internal class Config_PTVCryogenicsTimeout : TimeParam { internal Config_PTVCryogenicsTimeout(Defines.Location loc, PhysUnitEnum unit) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_PTVCryoTimeOut, unit) { } }
+    internal class Config_PTVCryogenicsTimeout : TimeParam { internal Config_PTVCryogenicsTimeout(Defines.Location loc, PhysUnitEnum unit) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_PTVCryogenicsTimeout, unit) { } }
     #endregion
 
     #region ConfigDetectFIDTCD
@@ -123,13 +122,13 @@ namespace Trace1300.Driver.MethodParameters
     internal class Config_TCDCarrierSource : EnumerationParam<TCDCarrierSource>
     {
         internal Config_TCDCarrierSource(Defines.Location loc)
-            : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.TCD_CARRIER_SOURCE) {}
+            : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_TCDCarrierSource) {}
     }
 
     [Serializable]
     internal class Config_AuxTCDCarrierSource : EnumerationParam<TCDCarrierSource>
     {
-        internal Config_AuxTCDCarrierSource(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.TCD_CARRIER_SOURCE_AUX) {}
+        internal Config_AuxTCDCarrierSource(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_AuxTCDCarrierSource) {}
     }
     #endregion
 
@@ -144,7 +143,7 @@ namespace Trace1300.Driver.MethodParameters
     /// Full scale is always given in ml/min, whatever unit the caller works in.
     /// </summary>
     [Serializable]
-    internal class Config_GDIGas1FullScale : FlowParam { internal Config_GDIGas1FullScale(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.GDI_G1_FULL_SCALE, PhysUnitEnum.NFlow_mlPmin) { } }
+    internal class Config_GDIGas1FullScale : FlowParam { internal Config_GDIGas1FullScale(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.GDI_G1_FULL_SCALE, PhysUnitEnum.ml_min) { } }
 
     [Serializable]
     internal class Config_GDIGas2GasType : GdiGasTypeParam
@@ -153,7 +152,7 @@ namespace Trace1300.Driver.MethodParameters
     }
 
     [Serializable]
-    internal class Config_GDIGas2FullScale : FlowParam { internal Config_GDIGas2FullScale(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.GDI_G2_FULL_SCALE, PhysUnitEnum.NFlow_mlPmin) { } }
+    internal class Config_GDIGas2FullScale : FlowParam { internal Config_GDIGas2FullScale(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.GDI_G2_FULL_SCALE, PhysUnitEnum.ml_min) { } }
 
     [Serializable]
     internal class Config_GDIGas3GasType : GdiGasTypeParam
@@ -162,7 +161,7 @@ namespace Trace1300.Driver.MethodParameters
     }
 
     [Serializable]
-    internal class Config_GDIGas3FullScale : FlowParam { internal Config_GDIGas3FullScale(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.GDI_G3_FULL_SCALE, PhysUnitEnum.NFlow_mlPmin) { } }
+    internal class Config_GDIGas3FullScale : FlowParam { internal Config_GDIGas3FullScale(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.GDI_G3_FULL_SCALE, PhysUnitEnum.ml_min) { } }
 
     [Serializable]
     internal class Config_GDIAdcFullScale : AdcFullScaleParam { internal Config_GDIAdcFullScale(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.FID_Gas1_FL_RDY_THRSH) { } }
@@ -171,7 +170,7 @@ namespace Trace1300.Driver.MethodParameters
     /// The unit is fixed to degrees Celsius, not supplied by the caller.
     /// </summary>
     [Serializable]
-    internal class Config_GDIMaxTemp : TemperatureParam { internal Config_GDIMaxTemp(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.GDI_MAXTEMP, PhysUnitEnum.NTemp_c) { } }
+    internal class Config_GDIMaxTemp : TemperatureParam { internal Config_GDIMaxTemp(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_GDIMaxTemp, PhysUnitEnum.Celsius) { } }
 
     [Serializable]
     internal class Config_AuxGDIGas1GasType : GdiGasTypeParam
@@ -180,7 +179,7 @@ namespace Trace1300.Driver.MethodParameters
     }
 
     [Serializable]
-    internal class Config_AuxGDIGas1FullScale : FlowParam { internal Config_AuxGDIGas1FullScale(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.GDI_G1_FULL_SCALE_AUX, PhysUnitEnum.NFlow_mlPmin) { } }
+    internal class Config_AuxGDIGas1FullScale : FlowParam { internal Config_AuxGDIGas1FullScale(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_AuxGDIGas1FullScale, PhysUnitEnum.ml_min) { } }
 
     [Serializable]
     internal class Config_AuxGDIGas2GasType : GdiGasTypeParam
@@ -189,7 +188,7 @@ namespace Trace1300.Driver.MethodParameters
     }
 
     [Serializable]
-    internal class Config_AuxGDIGas2FullScale : FlowParam { internal Config_AuxGDIGas2FullScale(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.GDI_G2_FULL_SCALE_AUX, PhysUnitEnum.NFlow_mlPmin) { } }
+    internal class Config_AuxGDIGas2FullScale : FlowParam { internal Config_AuxGDIGas2FullScale(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_AuxGDIGas2FullScale, PhysUnitEnum.ml_min) { } }
 
     [Serializable]
     internal class Config_AuxGDIGas3GasType : GdiGasTypeParam
@@ -198,7 +197,7 @@ namespace Trace1300.Driver.MethodParameters
     }
 
     [Serializable]
-    internal class Config_AuxGDIGas3FullScale : FlowParam { internal Config_AuxGDIGas3FullScale(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.GDI_G3_FULL_SCALE_AUX, PhysUnitEnum.NFlow_mlPmin) { } }
+    internal class Config_AuxGDIGas3FullScale : FlowParam { internal Config_AuxGDIGas3FullScale(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_AuxGDIGas3FullScale, PhysUnitEnum.ml_min) { } }
 
     [Serializable]
     internal class Config_AuxGDIAdcFullScale : AdcFullScaleParam { internal Config_AuxGDIAdcFullScale(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_AuxGDIAdcFullScale) { } }
@@ -207,7 +206,7 @@ namespace Trace1300.Driver.MethodParameters
     /// The unit is fixed to degrees Fahrenheit, not supplied by the caller.
     /// </summary>
     [Serializable]
-    internal class Config_AuxGDIMaxTemp : TemperatureParam { internal Config_AuxGDIMaxTemp(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.GDI_MAXTEMP_AUX, PhysUnitEnum.NTemp_f) { } }
+    internal class Config_AuxGDIMaxTemp : TemperatureParam { internal Config_AuxGDIMaxTemp(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_AuxGDIMaxTemp, PhysUnitEnum.Fahrenheit) { } }
     #endregion
 
     #region ConfigSystem
@@ -223,7 +222,7 @@ namespace Trace1300.Driver.MethodParameters
     {
         public Config_HardwareConfig()
             : base(
-            GroupID.Config_System, ParamID.Config_HardwareConfig, 4, PhysUnitEnum.NQty)
+            GroupID.Config_MainFront, ParamID.Config_HardwareConfig, 4, PhysUnitEnum.None)
         {
         }
     }
@@ -236,7 +235,7 @@ namespace Trace1300.Driver.MethodParameters
     {
         internal Config_HardwareConfig_ENL()
             : base(
-            GroupID.Config_System, ParamID._UnmappedDebug, 10)
+            GroupID.Config_MainFront, ParamID.Config_HardwareConfigEnl, 10)
         {
         }
     }
@@ -245,7 +244,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class Config_MainUnitSerialNumber : SerialNumberParam
     {
         internal Config_MainUnitSerialNumber()
-            : base(GroupID.Config_System, ParamID.MainUnit_SerialNumber) {}
+            : base(GroupID.Config_MainFront, ParamID.Config_MainUnitSerialNumber) {}
     }
 
     [Serializable]
@@ -259,14 +258,14 @@ namespace Trace1300.Driver.MethodParameters
     internal class Config_ElectronicsSerialNumber : SerialNumberParam
     {
         internal Config_ElectronicsSerialNumber()
-            : base(GroupID.Config_System, ParamID.SN2) { }
+            : base(GroupID.Config_MainFront, ParamID.Config_ElectronicsSerialNumber) { }
     }
     
     [Serializable]
     internal class Config_HMISerialNumber : SerialNumberParam
     {
         internal Config_HMISerialNumber()
-            : base(GroupID.Config_System, ParamID.Config_HMI_SN) { }
+            : base(GroupID.Config_MainFront, ParamID.Config_HMISerialNumber) { }
     }
     #endregion
 
@@ -325,7 +324,7 @@ namespace Trace1300.Driver.MethodParameters
     {
         public Config_AuxHeaterType(int module, int line)
             : base(
-            GroupID.Config_System,
+            GroupID.Config_MainFront,
             GetParamID(module, line))
         {
         }
@@ -340,11 +339,11 @@ namespace Trace1300.Driver.MethodParameters
         {
             if (0 == module)
             {
-                return (ParamID)(ParamID.Config_AuxHeater0Type + line);
+                return (ParamID)((int)ParamID.Config_AuxHeater1 + line);
             }
             else
             {
-                return (ParamID)(ParamID.Config_AuxHeater1Type + line);
+                return (ParamID)((int)ParamID.Config_AuxHeater2 + line);
             }
         }
     }
@@ -406,7 +405,7 @@ namespace Trace1300.Driver.MethodParameters
         public Config_AuxCarrierGasType(int module, int line)
             : base(
             Config_AuxCarrier.GetGroupID(module),
-            Config_AuxCarrier.GetParamID(line, ParamID.Config_AuxCarrierGasType), 0)
+            Config_AuxCarrier.GetParamID(line, ParamID.Config_AuxCarrierGasType1), 0)
         {
         }
 
@@ -427,7 +426,7 @@ namespace Trace1300.Driver.MethodParameters
         public Config_AuxCarrierColumnPos(int module, ColumnType colType)
             : base(
             Config_AuxCarrier.GetGroupID(module),
-            Config_AuxCarrier.GetParamID(colType, ParamID.Config_AuxCarrierColumnPos))
+            Config_AuxCarrier.GetParamID(colType, ParamID.Config_AuxCarrierColumnPos1))
         {
         }
 
@@ -549,7 +548,7 @@ namespace Trace1300.Driver.MethodParameters
         enum GCValveType {None = 0, Sampling = 1, Switching= 2};
 
         public Config_ValveOvenValveTypes() :
-            base(GroupID.Config_System, ParamID.Config_ValveOvenValveType, 
+            base(GroupID.Config_MainFront, ParamID.Config_ValveOvenValveTypes, 
             NumberOfValves) { }
 
         /// <summary>

@@ -3,7 +3,7 @@ using System;
 namespace Trace1300.Driver.MethodParameters
 {
   using GcUtils.Defines;
-  using CmHelpers.UnitConversion;
+  using static CmHelpers.UnitConversion;
   using Trace1300.Driver.Utils;
 
   /// <summary>

@@ -1,7 +1,8 @@
 using System;
 using System.IO;
 using GcUtils.Defines;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
+using CmHelpers;
 using Trace1300.Driver.Utils;
 using Trace1300.Driver.Properties;
 

@@ -1,10 +1,6 @@
 using System;
-using CmHelpers.Extensions;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 
-using CmDDK;
-using CmSymbols;
-using CmSymbols.Extensions;
 using GcUtils;
 using Trace1300.Driver.Utils;
 
@@ -23,7 +19,7 @@ namespace Trace1300.Driver.MethodParameters
         private int m_Index;
 
         internal EventsMethod_EventAction(int index)
-            : base(GroupID.EventMethod_Events, ParamIdFromIndex(index))
+            : base(GroupID.EventsMethod, ParamIdFromIndex(index))
         {
             m_Index = index;
         }
@@ -36,7 +32,7 @@ namespace Trace1300.Driver.MethodParameters
 
         private static ParamID ParamIdFromIndex(int index)
         {
-            return (ParamID)((int)ParamID.EMPTY_133_000 + (index * Diff));
+            return (ParamID)((int)ParamID.EventsMethod_EventAction + (index * Diff));
         }
 
         #region Implementation of IEventsMethodParam
@@ -66,14 +62,14 @@ namespace Trace1300.Driver.MethodParameters
         private int m_Index;
 
         internal EventsMethod_EventValue(int index)
-            : base(GroupID.EventMethod_Events, ParamIdFromIndex(index), 4, PhysUnitEnum.NUnknown)
+            : base(GroupID.EventsMethod, ParamIdFromIndex(index), 4, PhysUnitEnum.Unknown)
         {
             m_Index = index;
         }
 
         private static ParamID ParamIdFromIndex(int index)
         {
-            return (ParamID)((int)ParamID.EMPTY_133_001 + (index * Diff));
+            return (ParamID)((int)ParamID.EventsMethod_EventValue + (index * Diff));
         }
 
         #region Implementation of IEventsMethodParam
@@ -166,7 +162,7 @@ namespace Trace1300.Driver.MethodParameters
         private int m_Index;
 
         internal EventsMethod_InjectTimeEventValue(int index)
-            : base(GroupID.EventMethod_Events, ParamIdFromIndex(index), 4, Dp, PhysUnitEnum.NTime_Min)
+            : base(GroupID.EventsMethod, ParamIdFromIndex(index), 4, Dp, PhysUnitEnum.Minutes)
         {
             m_Index = index;
         }
@@ -179,7 +175,7 @@ namespace Trace1300.Driver.MethodParameters
 
         private static ParamID ParamIdFromIndex(int index)
         {
-            return (ParamID)((int)ParamID.EMPTY_133_001 + (index * Diff));
+            return (ParamID)((int)ParamID.EventsMethod_EventValue + (index * Diff));
         }
 
         #region Implementation of IEventsMethodParam

@@ -1,5 +1,5 @@
 using System;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using GcUtils.Defines;
 using Trace1300.Driver.Utils;
 
@@ -19,7 +19,7 @@ namespace Trace1300.Driver.MethodParameters
             : base( loc,
                     DetectorGroupIdHelper.GetFrontRightGroupId( loc, GroupID.FPD_Front ),
                     DetectorGroupIdHelper.GetBackLeftGroupId( loc, GroupID.FPD_Back ),
-                    ParamID.FlowAir_OnOff )
+                    ParamID.FPD_Gas1_FlowOn )
         {
         }
     }
@@ -37,7 +37,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal FPD_AirFlowSet( Location loc, PhysUnitEnum unit )
-            : base( loc, DetectorGroupIdHelper.GetFrontRightGroupId( loc, GroupID.FPD_Front ), DetectorGroupIdHelper.GetBackLeftGroupId( loc, GroupID.FPD_Back ), ParamID.FlowAir_Setpoint, unit )
+            : base( loc, DetectorGroupIdHelper.GetFrontRightGroupId( loc, GroupID.FPD_Front ), DetectorGroupIdHelper.GetBackLeftGroupId( loc, GroupID.FPD_Back ), ParamID.FPD_Gas1_FlowSet, unit )
         {
         }
     }
@@ -54,7 +54,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal FPD_AirFlowAct( Location loc, PhysUnitEnum unit )
-            : base( loc, DetectorGroupIdHelper.GetFrontRightGroupId( loc, GroupID.FPD_Front ), DetectorGroupIdHelper.GetBackLeftGroupId( loc, GroupID.FPD_Back ), ParamID.FlowAir_Actual, unit )
+            : base( loc, DetectorGroupIdHelper.GetFrontRightGroupId( loc, GroupID.FPD_Front ), DetectorGroupIdHelper.GetBackLeftGroupId( loc, GroupID.FPD_Back ), ParamID.FPD_Gas1_FlowAct, unit )
         {
         }
     }

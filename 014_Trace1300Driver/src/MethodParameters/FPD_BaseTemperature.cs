@@ -1,5 +1,5 @@
 using System;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using GcUtils.Defines;
 using Trace1300.Driver.Utils;
 
@@ -19,7 +19,7 @@ namespace Trace1300.Driver.MethodParameters
             : base( loc,
                     DetectorGroupIdHelper.GetFrontRightGroupId( loc, GroupID.FPD_Front ),
                     DetectorGroupIdHelper.GetBackLeftGroupId( loc, GroupID.FPD_Back ),
-                    ParamID.TempBase_OnOff )
+                    ParamID.FPD_BASE_TemperatureOn )
         {
         }
     }
@@ -36,7 +36,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal FPD_BaseTemperatureSet( Location loc, PhysUnitEnum unit )
-            : base( loc, DetectorGroupIdHelper.GetFrontRightGroupId( loc, GroupID.FPD_Front ), DetectorGroupIdHelper.GetBackLeftGroupId( loc, GroupID.FPD_Back ), ParamID.TempBase_Setpoint, unit )
+            : base( loc, DetectorGroupIdHelper.GetFrontRightGroupId( loc, GroupID.FPD_Front ), DetectorGroupIdHelper.GetBackLeftGroupId( loc, GroupID.FPD_Back ), ParamID.FPD_BASE_TEMP_SET, unit )
         {
         }
     }
@@ -52,7 +52,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal FPD_BaseTemperatureAct( Location loc, PhysUnitEnum unit )
-            : base( loc, DetectorGroupIdHelper.GetFrontRightGroupId( loc, GroupID.FPD_Front ), DetectorGroupIdHelper.GetBackLeftGroupId( loc, GroupID.FPD_Back ), ParamID.TempBase_Actual, unit )
+            : base( loc, DetectorGroupIdHelper.GetFrontRightGroupId( loc, GroupID.FPD_Front ), DetectorGroupIdHelper.GetBackLeftGroupId( loc, GroupID.FPD_Back ), ParamID.FPD_BASE_TemperatureAct, unit )
         {
         }
     }

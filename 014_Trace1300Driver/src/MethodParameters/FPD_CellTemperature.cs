@@ -1,5 +1,5 @@
 using System;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using GcUtils.Defines;
 using Trace1300.Driver.Utils;
 
@@ -20,7 +20,7 @@ namespace Trace1300.Driver.MethodParameters
             : base( loc,
                     DetectorGroupIdHelper.GetFrontRightGroupId( loc, GroupID.FPD_Front ),
                     DetectorGroupIdHelper.GetBackLeftGroupId( loc, GroupID.FPD_Back ),
-                    ParamID.TempHeatedZone_OnOff )
+                    ParamID.FPD_CELL_TEMP_ONOFF )
         {
         }
     }
@@ -37,7 +37,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal FPD_CellTemperatureSet( Location loc, PhysUnitEnum unit)
-            : base( loc, DetectorGroupIdHelper.GetFrontRightGroupId( loc, GroupID.FPD_Front ), DetectorGroupIdHelper.GetBackLeftGroupId( loc, GroupID.FPD_Back ), ParamID.TempHeatedZone_Setpoint, unit )
+            : base( loc, DetectorGroupIdHelper.GetFrontRightGroupId( loc, GroupID.FPD_Front ), DetectorGroupIdHelper.GetBackLeftGroupId( loc, GroupID.FPD_Back ), ParamID.FPD_CELL_TEMP_SETP, unit )
         {
         }
     }
@@ -54,7 +54,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal FPD_CellTemperatureAct( Location loc , PhysUnitEnum unit)
-            : base( loc, DetectorGroupIdHelper.GetFrontRightGroupId( loc, GroupID.FPD_Front ), DetectorGroupIdHelper.GetBackLeftGroupId( loc, GroupID.FPD_Back ), ParamID.TempHeatedZone_Actual, unit )
+            : base( loc, DetectorGroupIdHelper.GetFrontRightGroupId( loc, GroupID.FPD_Front ), DetectorGroupIdHelper.GetBackLeftGroupId( loc, GroupID.FPD_Back ), ParamID.FPD_ACT_CELL_TEMP, unit )
         {
         }
     }

@@ -16,7 +16,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal FPD_FirmwareVersion( Location loc )
-            : base( loc, DetectorGroupIdHelper.GetFrontRightGroupId( loc, GroupID.FPD_Front ), DetectorGroupIdHelper.GetBackLeftGroupId( loc, GroupID.FPD_Back ), ParamID.Det_Fw_Ver )
+            : base( loc, DetectorGroupIdHelper.GetFrontRightGroupId( loc, GroupID.FPD_Front ), DetectorGroupIdHelper.GetBackLeftGroupId( loc, GroupID.FPD_Back ), ParamID.FPD_FirmwareVersion )
         {
         }
     }

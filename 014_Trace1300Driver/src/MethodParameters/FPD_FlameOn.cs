@@ -1,5 +1,5 @@
 using System;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using GcUtils.Defines;
 using Trace1300.Driver.Utils;
 

@@ -1,5 +1,5 @@
 using System;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using GcUtils.Defines;
 using Trace1300.Driver.Utils;
 
@@ -19,7 +19,7 @@ namespace Trace1300.Driver.MethodParameters
             : base( loc,
                     DetectorGroupIdHelper.GetFrontRightGroupId( loc, GroupID.FPD_Front ),
                     DetectorGroupIdHelper.GetBackLeftGroupId( loc, GroupID.FPD_Back ),
-                    ParamID.FlowHydrogen_OnOff )
+                    ParamID.FPD_Gas2_FlowOn )
         {
         }
     }
@@ -37,7 +37,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal FPD_HydrogenFlowSet( Location loc, PhysUnitEnum unit )
-            : base( loc, DetectorGroupIdHelper.GetFrontRightGroupId( loc, GroupID.FPD_Front ), DetectorGroupIdHelper.GetBackLeftGroupId( loc, GroupID.FPD_Back ), ParamID.FlowHydrogen_Setpoint, unit )
+            : base( loc, DetectorGroupIdHelper.GetFrontRightGroupId( loc, GroupID.FPD_Front ), DetectorGroupIdHelper.GetBackLeftGroupId( loc, GroupID.FPD_Back ), ParamID.FPD_Gas2_FlowSet, unit )
         {
         }
     }
@@ -53,7 +53,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal FPD_HydrogenFlowAct( Location loc, PhysUnitEnum unit )
-            : base( loc, DetectorGroupIdHelper.GetFrontRightGroupId( loc, GroupID.FPD_Front ), DetectorGroupIdHelper.GetBackLeftGroupId( loc, GroupID.FPD_Back ), ParamID.FlowHydrogen_Actual, unit )
+            : base( loc, DetectorGroupIdHelper.GetFrontRightGroupId( loc, GroupID.FPD_Front ), DetectorGroupIdHelper.GetBackLeftGroupId( loc, GroupID.FPD_Back ), ParamID.FPD_Gas2_FlowAct, unit )
         {
         }
     }

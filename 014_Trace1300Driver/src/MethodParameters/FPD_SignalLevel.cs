@@ -1,5 +1,5 @@
 using System;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using GcUtils.Defines;
 using Trace1300.Driver.Utils;
 
@@ -17,7 +17,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal FPD_SignalLevel(Location loc, PhysUnitEnum unit)
-            : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.FPD_Front), DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.FPD_Back), ParamID.Signal_Level, unit)
+            : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.FPD_Front), DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.FPD_Back), ParamID.FPD_SignalLevel, unit)
         {
         }
     }

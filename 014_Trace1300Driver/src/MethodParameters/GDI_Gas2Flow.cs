@@ -1,5 +1,5 @@
 using System;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using GcUtils.Defines;
 using Trace1300.Driver.Utils;
 
@@ -18,7 +18,7 @@ namespace Trace1300.Driver.MethodParameters
             : base(loc,
                     DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.GDI_Front),
                     DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.GDI_Back),
-                    ParamID.FlowGas2_OnOff)
+                    ParamID.GDI_G2_FL_ONOFF)
         {
         }
     }
@@ -35,7 +35,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal GDI_Gas2FlowSet(Location loc, PhysUnitEnum unit)
-            : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.GDI_Front), DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.GDI_Back), ParamID.FlowGas2_Setpoint, unit)
+            : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.GDI_Front), DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.GDI_Back), ParamID.GDI_G2_FL_SETP, unit)
         {
         }
     }
@@ -51,7 +51,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal GDI_Gas2FlowAct(Location loc, PhysUnitEnum unit)
-            : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.GDI_Front), DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.GDI_Back), ParamID.FlowGas2_Actual, unit)
+            : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.GDI_Front), DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.GDI_Back), ParamID.GDI_G2_ACT_FLOW, unit)
         {
         }
     }

@@ -1,5 +1,5 @@
 using System;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using GcUtils.Defines;
 using Trace1300.Driver.Utils;
 
@@ -19,7 +19,7 @@ namespace Trace1300.Driver.MethodParameters
             : base(loc,
                     DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.GDI_Front),
                     DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.GDI_Back),
-                    ParamID.FlowAux_OnOff)
+                    ParamID.GDI_G3_FL_ONOFF)
         {
         }
     }
@@ -36,7 +36,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal GDI_Gas3FlowSet(Location loc, PhysUnitEnum unit )
-            : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.GDI_Front), DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.GDI_Back), ParamID.FlowAux_Setpoint, unit )
+            : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.GDI_Front), DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.GDI_Back), ParamID.GDI_G3_FL_SETP, unit )
         {
         }
     }
@@ -52,7 +52,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal GDI_Gas3FlowAct(Location loc, PhysUnitEnum unit )
-            : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.GDI_Front), DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.GDI_Back), ParamID.FlowAux_Actual, unit )
+            : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.GDI_Front), DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.GDI_Back), ParamID.GDI_G3_ACT_FLOW, unit )
         {
         }
     }

@@ -1,5 +1,5 @@
 using System;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using GcUtils.Defines;
 using Trace1300.Driver.Utils;
 
@@ -18,7 +18,7 @@ namespace Trace1300.Driver.MethodParameters
             : base(loc,
                     DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.GDI_Front),
                     DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.GDI_Back),
-                    ParamID.TempBase_OnOff)
+                    ParamID.FPD_BASE_TemperatureOn)
         {
         }
     }
@@ -35,7 +35,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal GDI_TemperatureSet(Location loc, PhysUnitEnum unit)
-            : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.GDI_Front), DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.GDI_Back), ParamID.TempBase_Setpoint, unit)
+            : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.GDI_Front), DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.GDI_Back), ParamID.GDI_TEMP_SET, unit)
         {
         }
     }
@@ -52,7 +52,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal GDI_TemperatureSetMax(Location loc, PhysUnitEnum unit)
-            : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.GDI_Front), DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.GDI_Back), ParamID.TempBase_Max, unit)
+            : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.GDI_Front), DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.GDI_Back), ParamID.GDI_TSET_MAX_TEMP, unit)
         {
         }
     }
@@ -68,7 +68,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal GDI_TemperatureAct(Location loc, PhysUnitEnum unit)
-            : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.GDI_Front), DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.GDI_Back), ParamID.TempBase_Actual, unit )
+            : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.GDI_Front), DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.GDI_Back), ParamID.FPD_BASE_TemperatureAct, unit )
         {
         }
     }

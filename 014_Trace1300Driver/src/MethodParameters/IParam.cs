@@ -23,6 +23,9 @@ namespace Trace1300.Driver.MethodParameters
 
         bool HasValue { get; }
 
+        /// <summary>The value (of the parameter's own type) as an object; set converts to that type.</summary>
+        object Value { get; set; }
+
         /// <summary>
         /// Method used to read the response from the GC instrument and set the member variables of the parameter.
         /// Parameter response is not validated; all values in the response message are accepted. (Validation occurs when the data is read from the message).

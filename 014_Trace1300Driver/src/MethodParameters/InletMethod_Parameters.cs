@@ -1,5 +1,5 @@
 using Trace1300.Driver.Utils;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using GcUtils.Defines;
 
 namespace Trace1300.Driver.MethodParameters
@@ -14,7 +14,7 @@ namespace Trace1300.Driver.MethodParameters
 	internal class InletMethod_TemperatureOn : OnOffParam
 	{
 		internal InletMethod_TemperatureOn(Location loc)
-			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.TEMPERATURE_ON)
+			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_TemperatureOn)
 		{ }
 	}
 
@@ -22,7 +22,7 @@ namespace Trace1300.Driver.MethodParameters
 	internal class InletMethod_TemperatureSet : TemperatureParam
 	{
 		internal InletMethod_TemperatureSet(Location loc, PhysUnitEnum unit)
-			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.TEMPERATURE, unit)
+			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_TemperatureSet, unit)
 		{ }
 	}
 
@@ -30,7 +30,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_PressureOn : OnOffParam
     {
         internal InletMethod_PressureOn(Location loc)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.PRESSURE_ON)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_PressureOn)
         { }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_PressureSet : PressureParam
     {
         internal InletMethod_PressureSet(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.PRESSURE, unit)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_PressureSet, unit)
         { }
     }
 
@@ -52,7 +52,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_SplitFlowOn : OnOffParam
     {
         internal InletMethod_SplitFlowOn(Location loc)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.SPLIT_FLOW_ON)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_SplitFlowOn)
         { }
     }
 
@@ -60,7 +60,7 @@ namespace Trace1300.Driver.MethodParameters
 	internal class InletMethod_SplitFlowSet : FlowParam
 	{
 		internal InletMethod_SplitFlowSet(Location loc, PhysUnitEnum unit)
-			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.SPLIT_FLOW, unit)
+			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_SplitFlowSet, unit)
 		{ }
 	}
 
@@ -68,7 +68,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_PurgeFlowOn : OnOffParam
     {
         internal InletMethod_PurgeFlowOn(Location loc)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.PURGE_FLOW_ON)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_PurgeFlowOn)
         { }
     }
 
@@ -76,7 +76,7 @@ namespace Trace1300.Driver.MethodParameters
 	internal class InletMethod_PurgeFlowSet : FlowParam
 	{
 		internal InletMethod_PurgeFlowSet(Location loc, PhysUnitEnum unit)
-			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.PURGE_FLOW, unit)
+			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_PurgeFlowSet, unit)
 		{ }
 	}
 
@@ -84,7 +84,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_ColumnFlowOn : OnOffParam
     {
         internal InletMethod_ColumnFlowOn(Location loc)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.COLUMN_FLOW_ON)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_ColumnFlowOn)
         { }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace Trace1300.Driver.MethodParameters
 	internal class InletMethod_ColumnFlowSet : FlowParam
 	{
 		internal InletMethod_ColumnFlowSet(Location loc, PhysUnitEnum unit)
-			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.COLUMN_FLOW, unit)
+			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_ColumnFlowSet, unit)
 		{ }
 	}
 
@@ -105,7 +105,7 @@ namespace Trace1300.Driver.MethodParameters
 	internal class InletMethod_CarrierMode : CarrierModeParam
 	{
 		internal InletMethod_CarrierMode(Location loc)
-			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.CARRIER_MODE)
+			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_CarrierMode)
 		{ }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace Trace1300.Driver.MethodParameters
 	internal class InletMethod_VacuumCompensationOn : OnOffParam
 	{
 		internal InletMethod_VacuumCompensationOn(Location loc)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.VACUUM_COMP_ON)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_VacuumCompensationOn)
 		{ }
 	}
 
@@ -130,7 +130,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_GasSaverOn : OnOffParam
     {
         internal InletMethod_GasSaverOn(Location loc)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.GAS_SAVER_ON)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_GasSaverOn)
         { }
     }
 
@@ -143,7 +143,7 @@ namespace Trace1300.Driver.MethodParameters
     {
         internal InletMethod_GasSaverFlow(Location loc, PhysUnitEnum unit)
 
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.GAS_SAVER_FLOW, unit)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_GasSaverFlow, unit)
         { }
     }
 
@@ -151,7 +151,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_GasSaverTime : TimeParam
     {
         internal InletMethod_GasSaverTime(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.GAS_SAVER_TIME, unit)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_GasSaverTime, unit)
         { }
     }
 
@@ -176,13 +176,13 @@ namespace Trace1300.Driver.MethodParameters
     #region SSL
 
     /// <summary>
-    /// Split ratio is a unitless fixed-point value, so the unit is PhysUnitEnum.unit.
+    /// Split ratio is a unitless fixed-point value, so the unit is PhysUnitEnum.None.
     /// </summary>
     [System.Serializable]
     internal class InletMethod_SplitRatio : FixedParam
     {
         internal InletMethod_SplitRatio(Location loc)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.SPLIT_RATIO, 2, 2, PhysUnitEnum.unit)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_SplitRatio, 2, 2, PhysUnitEnum.None)
         { }
     }
 
@@ -190,7 +190,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_SplitlessTime : TimeParam
     {
         internal InletMethod_SplitlessTime(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.SPLITLESS_TIME, unit)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_SplitlessTime, unit)
         { }
     }
 
@@ -198,7 +198,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_ConstantSeptumPurgeOn : OnOffParam
     {
         internal InletMethod_ConstantSeptumPurgeOn(Location loc)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.CONST_SEPTUM_PURGE_ON)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_ConstantSeptumPurgeOn)
         { }
     }
 
@@ -206,7 +206,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_StopPurgeTime : TimeParam
     {
         internal InletMethod_StopPurgeTime(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.STOP_PURGE_TIME, unit)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_StopPurgeTime, unit)
         { }
     }
 
@@ -217,7 +217,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_SurgePressure : PressureParam
     {
         internal InletMethod_SurgePressure(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.SURGE_PRESSURE, unit)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_SurgePressure, unit)
         { }
     }
 
@@ -225,7 +225,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_SurgeTime : TimeParam
     {
         internal InletMethod_SurgeTime(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.SURGE_TIME, unit)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_SurgeTime, unit)
         { }
     }
 
@@ -240,7 +240,7 @@ namespace Trace1300.Driver.MethodParameters
 	internal class InletMethod_CarrierInitialTime : TimeParam
 	{
 		internal InletMethod_CarrierInitialTime(Location loc, PhysUnitEnum unit)
-			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.CARRIER_INITIAL_TIME, unit)
+			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_CarrierInitialTime, unit)
 		{ }
 	}
 
@@ -251,7 +251,7 @@ namespace Trace1300.Driver.MethodParameters
 	internal class InletMethod_CarrierNumberRamps : IntegerParam
 	{
 		internal InletMethod_CarrierNumberRamps(Location loc)
-			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.CARRIER_NUM_RAMPS, 1, PhysUnitEnum.unit)
+			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_CarrierNumberRamps, 1, PhysUnitEnum.None)
 		{ }
 
         /// <summary>
@@ -276,7 +276,7 @@ namespace Trace1300.Driver.MethodParameters
 		/// </summary>
 		private const int Diff = 8;
 		internal InletMethod_FlowRampRate(Location loc, int ramp, PhysUnitEnum unit)
-			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.CARRIER_RAMP_RATE_RAMP_1 + ramp * Diff, unit)
+			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, (ParamID)((int)ParamID.InletMethod_CarrierRampRate00 + ramp * Diff), unit)
 		{ }
 	}
 
@@ -289,7 +289,7 @@ namespace Trace1300.Driver.MethodParameters
 		/// </summary>
 		private const int Diff = 8;
         internal InletMethod_PressureRampRate(Location loc, int ramp, PhysUnitEnum unit)
-			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.CARRIER_RAMP_RATE_RAMP_1 + ramp * Diff, unit)
+			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, (ParamID)((int)ParamID.InletMethod_CarrierRampRate00 + ramp * Diff), unit)
 		{ }
 	}
 
@@ -302,7 +302,7 @@ namespace Trace1300.Driver.MethodParameters
 	{
 		private const int Diff = 8;
         internal InletMethod_FlowRampValue(Location loc, int ramp, PhysUnitEnum unit)
-			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.CARRIER_RAMP_VALUE_RAMP_1 + ramp * Diff, unit)
+			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, (ParamID)((int)ParamID.InletMethod_CarrierRampValue00 + ramp * Diff), unit)
 		{ }
 	}
 
@@ -314,7 +314,7 @@ namespace Trace1300.Driver.MethodParameters
 	{
 		private const int Diff = 8;
 		internal InletMethod_PressureRampValue(Location loc, int ramp, PhysUnitEnum unit)
-			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.CARRIER_RAMP_VALUE_RAMP_1 + ramp * Diff, unit)
+			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, (ParamID)((int)ParamID.InletMethod_CarrierRampValue00 + ramp * Diff), unit)
 		{ }
 	}
 
@@ -327,7 +327,7 @@ namespace Trace1300.Driver.MethodParameters
 	{
 		private const int Diff = 8;
 		internal InletMethod_CarrierRampHoldTime(Location loc, int ramp, PhysUnitEnum unit)
-			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.CARRIER_RAMP_HOLD_TIME_RAMP_1 + ramp * Diff, unit)
+			: base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, (ParamID)((int)ParamID.InletMethod_CarrierRampHoldTime00 + ramp * Diff), unit)
 		{ }
 	}
     #endregion CCHR
@@ -343,7 +343,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_CTBackflushEnable : OnOffParam
     {
         internal InletMethod_CTBackflushEnable(Location loc)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.CTBACKFLUSH_ENABLE)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_CTBackflushEnable)
         { }
     }
 
@@ -351,7 +351,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_CTBackflushStartTime : TimeParam
     {
         internal InletMethod_CTBackflushStartTime(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.CTBACKFLUSH_STARTTIME, unit)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_CTBackflushStartTime, unit)
         { }
     }
 
@@ -359,7 +359,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_CTBackflushCustomDuration : TimeParam
     {
         internal InletMethod_CTBackflushCustomDuration(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.CTBACKFLUSH_CUSTOM_DURATION, unit)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_CTBackflushCustomDuration, unit)
         { }
     }
 
@@ -370,7 +370,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_CTBackflushCustomDurationEnable : OnOffParam
     {
         internal InletMethod_CTBackflushCustomDurationEnable(Location loc)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.CTBACKFLUSH_CUSTOM_DURATION_ON)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_CTBackflushCustomDurationEnable)
         { }
     }
 
@@ -386,7 +386,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_PTV_PressureRampsOn : OnOffParam
     {
         internal InletMethod_PTV_PressureRampsOn(Location loc)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.PTV_PRESS_RAMP_ON)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_PTV_PressureRampsOn)
         { }
     }
 
@@ -394,7 +394,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_PTV_InjectPressure : PressureParam
     {
         internal InletMethod_PTV_InjectPressure(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.PTV_INJ_PRESS, unit)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_PTV_InjectPressure, unit)
         { }
     }
 
@@ -402,7 +402,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_PTV_InjectTime : TimeParam
     {
         internal InletMethod_PTV_InjectTime(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.PTV_INJ_TIME, unit)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_PTV_InjectTime, unit)
         { }
     }
 
@@ -410,7 +410,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_PTV_VentFlow : FlowParam
     {
         internal InletMethod_PTV_VentFlow(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.PTV_VENT_FLOW, unit)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_PTV_VentFlow, unit)
         { }
     }
 
@@ -418,7 +418,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_PTV_EvapOn : OnOffParam
     {
         internal InletMethod_PTV_EvapOn(Location loc)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.PTV_EVAP_ON)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_PTV_EvapOn)
         { }
     }
 
@@ -426,7 +426,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_PTV_EvapPressure : PressureParam
     {
         internal InletMethod_PTV_EvapPressure(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.PTV_EVAP_PRESS, unit)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_PTV_EvapPressure, unit)
         { }
     }
 
@@ -438,7 +438,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_PTV_EvapRate : TemperatureRateParam
     {
         internal InletMethod_PTV_EvapRate(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.PTV_EVAP_RATE, unit)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_PTV_EvapRate, unit)
         { }
     }
 
@@ -446,7 +446,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_PTV_EvapTemperature : TemperatureParam
     {
         internal InletMethod_PTV_EvapTemperature(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.PTV_EVAP_TEMP, unit)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_PTV_EvapTemperature, unit)
         { }
     }
 
@@ -454,7 +454,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_PTV_EvapTime : TimeParam
     {
         internal InletMethod_PTV_EvapTime(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.PTV_EVAP_TIME, unit)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_PTV_EvapTime, unit)
         { }
     }
 
@@ -465,7 +465,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_PTV_EvapFlow : FlowParam
     {
         internal InletMethod_PTV_EvapFlow(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.PTV_EVAP_VENT_FLOW, unit)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_PTV_EvapFlow, unit)
         { }
     }
 
@@ -473,7 +473,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_PTV_InjEvapBackflushEnable : OnOffParam
     {
         internal InletMethod_PTV_InjEvapBackflushEnable(Location loc)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.PTV_EVAP_BFLUSH_ON)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_PTV_InjEvapBackflushEnable)
         { }
     }
 
@@ -481,7 +481,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_PTV_TransferPressure : PressureParam
     {
         internal InletMethod_PTV_TransferPressure(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.PTV_XFER_PRESS, unit)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_PTV_TransferPressure, unit)
         { }
     }
 
@@ -489,7 +489,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_PTV_TransferRate : TemperatureRateParam
     {
         internal InletMethod_PTV_TransferRate(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.PTV_XFER_RATE, unit)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_PTV_TransferRate, unit)
         { }
     }
 
@@ -497,7 +497,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_PTV_TransferTemperature : TemperatureParam
     {
         internal InletMethod_PTV_TransferTemperature(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.PTV_XFER_TEMP, unit)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_PTV_TransferTemperature, unit)
         { }
     }
 
@@ -505,7 +505,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_PTV_TransferTime : TimeParam
     {
         internal InletMethod_PTV_TransferTime(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.PTV_XFER_TIME, unit)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_PTV_TransferTime, unit)
         { }
     }
 
@@ -516,7 +516,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_PTV_TransferTemperatureDelay : TimeParam
     {
         internal InletMethod_PTV_TransferTemperatureDelay(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.PTV_XFER_DELAY, unit)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_PTV_TransferDelay, unit)
         { }
     }
 
@@ -524,7 +524,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_PTV_CleanOn : OnOffParam
     {
         internal InletMethod_PTV_CleanOn(Location loc)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.PTV_CLEAN_ON)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_PTV_CleanOn)
         { }
     }
 
@@ -535,7 +535,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class InletMethod_PTV_CleanRate : TemperatureRateParam
     {
         internal InletMethod_PTV_CleanRate(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.PTV_CLEAN_RATE, unit)
+            : base(loc, GroupID.InletMethod_Front, GroupID.InletMethod_Back, ParamID.InletMethod_PTV_CleanRate, unit)
         { }
     }
     #endregion

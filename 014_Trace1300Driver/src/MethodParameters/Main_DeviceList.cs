@@ -87,11 +87,11 @@ namespace Trace1300.Driver.MethodParameters
             {
                 case Trace1300.Driver.Utils.GroupID.Empty:
                     return GcUtils.Defines.InletType.None;
-                case Trace1300.Driver.Utils.GroupID.SSL_1:
-                case Trace1300.Driver.Utils.GroupID.SSL_2:
+                case Trace1300.Driver.Utils.GroupID.SSL_Front:
+                case Trace1300.Driver.Utils.GroupID.SSL_Back:
                     return GcUtils.Defines.InletType.SSL;
-                case Trace1300.Driver.Utils.GroupID.PTV_1:
-                case Trace1300.Driver.Utils.GroupID.PTV_2:
+                case Trace1300.Driver.Utils.GroupID.PTV_Front:
+                case Trace1300.Driver.Utils.GroupID.PTV_Back:
                     return GcUtils.Defines.InletType.PTV;
                 // Unrecognised inlet codes report None, not Unknown, so they look like an empty
                 // slot.
@@ -116,7 +116,7 @@ namespace Trace1300.Driver.MethodParameters
                     return GcUtils.Defines.DetectorType.FID;
                 case Trace1300.Driver.Utils.GroupID.ECD_Front:
                 case Trace1300.Driver.Utils.GroupID.ECD_Back:
-                    return GcUtils.Defines.DetectorType.uECD;
+                    return GcUtils.Defines.DetectorType.ECD;
                 case Trace1300.Driver.Utils.GroupID.NPD_Front:
                 case Trace1300.Driver.Utils.GroupID.NPD_Back:
                     return GcUtils.Defines.DetectorType.NPD;

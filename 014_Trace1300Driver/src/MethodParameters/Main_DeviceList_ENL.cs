@@ -9,7 +9,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class Main_DeviceList_ENL : Main_DeviceList
     {
         internal Main_DeviceList_ENL()
-            : base(Trace1300.Driver.Utils.GroupID.Main, Trace1300.Driver.Utils.ParamID.Main_DeviceList_ENL, 16)
+            : base(Trace1300.Driver.Utils.GroupID.Main, Trace1300.Driver.Utils.ParamID.Main_DeviceListEnl, 16)
         {
         }
 

@@ -1,6 +1,6 @@
 using System;
 using Trace1300.Driver.Utils;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 
 namespace Trace1300.Driver.MethodParameters
 {
@@ -10,7 +10,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class Main_TelnetPort : IntegerParam
     {
         internal Main_TelnetPort()
-            : base(GroupID.Main, ParamID.TELNET_PORT, 2, PhysUnitEnum.unit)
+            : base(GroupID.Main, ParamID.Main_TelnetPort, 2, PhysUnitEnum.None)
         { }
     }
 
@@ -18,7 +18,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class Main_BootloaderPort : IntegerParam
     {
         internal Main_BootloaderPort()
-            : base(GroupID.Main, ParamID.BOOTLOADER_PORT, 2, PhysUnitEnum.unit)
+            : base(GroupID.Main, ParamID.Main_BootloaderPort, 2, PhysUnitEnum.None)
         { }
     }
 
@@ -26,7 +26,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class Main_AlarmCode : IntegerParam
     {
 	    internal Main_AlarmCode()
-            : base(GroupID.Main, ParamID.ALARM_CODE, 1, PhysUnitEnum.unit)
+            : base(GroupID.Main, ParamID.Main_AlarmCode, 1, PhysUnitEnum.None)
         { }
 
     }
@@ -38,7 +38,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class Main_AlarmCodeEnl : IntegerParam
     {
 	    internal Main_AlarmCodeEnl()
-            : base(GroupID.Main, ParamID.ALARM_CODE_ENL, 2, PhysUnitEnum.unit)
+            : base(GroupID.Main, ParamID.Main_AlarmCodeEnl, 2, PhysUnitEnum.None)
         { }
 
     }
@@ -47,7 +47,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class Main_HMIFirmwareVersion : FirmwareVersionParam
     {
 	    internal Main_HMIFirmwareVersion()
-            : base(GroupID.Main, ParamID.HMI_FIRMWARE_VERSION)
+            : base(GroupID.Main, ParamID.Main_HMISoftwareVersion)
         { }
 
     }
@@ -63,7 +63,7 @@ namespace Trace1300.Driver.MethodParameters
 	    /// The caller picks the time unit; nothing here fixes it.
 	    /// </summary>
 	    internal Main_ElapsedTime(PhysUnitEnum unit)
-            : base(GroupID.Main, ParamID.ELAPSED_ANALYSIS_TIME, unit)
+            : base(GroupID.Main, ParamID.Main_ElapsedTime, unit)
         { }
 
     }
@@ -72,7 +72,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class Main_RemainingTime : TimeParam
     {
 	    internal Main_RemainingTime(PhysUnitEnum unit)
-            : base(GroupID.Main, ParamID.REMAINING_ANALYSIS_TIME, unit)
+            : base(GroupID.Main, ParamID.Main_RemainingTime, unit)
         { }
 
     }
@@ -85,7 +85,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class Main_AcqFlags : EnumerationParam<AcquisitionFlags>
     {
         internal Main_AcqFlags()
-            : base(GroupID.Main, ParamID.ACQUISITION_FLAGS)
+            : base(GroupID.Main, ParamID.Main_AcqFlags)
         { }
 
     }
@@ -94,7 +94,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class Main_GCSubStatus : IntegerParam
     {
         internal Main_GCSubStatus()
-            : base(GroupID.Main, ParamID.GC_SUB_STATUS, 2, PhysUnitEnum.unit)
+            : base(GroupID.Main, ParamID.Main_SubStatus, 2, PhysUnitEnum.None)
         { }
     }
 
@@ -106,14 +106,14 @@ namespace Trace1300.Driver.MethodParameters
     internal class Main_CoolDownZones : IntegerParam
     {
         internal Main_CoolDownZones()
-            : base(GroupID.Main, ParamID.COOL_DOWN_ZONES, 1, PhysUnitEnum.unit)
+            : base(GroupID.Main, ParamID.Main_SetMaintZones, 1, PhysUnitEnum.None)
         {
             // Clear sets every bit, so a new instance selects no zone and leaves Start unset.
             Clear();
         }
 
         protected Main_CoolDownZones(ParamID id, byte length)
-            : base(GroupID.Main, id, length, PhysUnitEnum.unit)
+            : base(GroupID.Main, id, length, PhysUnitEnum.None)
         {
             Clear();
         }
@@ -185,7 +185,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class Main_CoolDownZonesEnl: Main_CoolDownZones
     {
         internal Main_CoolDownZonesEnl()
-            : base(ParamID.COOL_DOWN_ZONES_ENL, 2)
+            : base(ParamID.Main_SetMaintZonesEnl, 2)
         {
             // The base constructor already calls Clear, which dispatches to the override below, so
             // the value is 0xFFFF after either call.
@@ -231,7 +231,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class Main_RampPosition : IntegerParam
     {
         internal Main_RampPosition()
-            : base(GroupID.Main, ParamID.RAMP_POSITION, 1, PhysUnitEnum.unit)
+            : base(GroupID.Main, ParamID.Main_RAMP_POSITION, 1, PhysUnitEnum.None)
         { }
 
 		/// <summary>
@@ -265,7 +265,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class Main_DetectorStatus : ByteArrayParam
     {
         public Main_DetectorStatus()
-            : base(GroupID.Main, ParamID.DETECTOR_STATUS, 4)
+            : base(GroupID.Main, ParamID.Main_Detector_Status, 4)
         { }
 
         /// <summary>
@@ -277,10 +277,10 @@ namespace Trace1300.Driver.MethodParameters
         {
             // Only the four detector locations have a slot; any other location returns Unknown
             // before indexing.
-            if (loc != GcUtils.Defines.Location.DetFront &&
-                loc != GcUtils.Defines.Location.DetBack &&
-                loc != GcUtils.Defines.Location.DetAux1 &&
-                loc != GcUtils.Defines.Location.DetAux2)
+            if (loc != GcUtils.Defines.Location.Front &&
+                loc != GcUtils.Defines.Location.Back &&
+                loc != GcUtils.Defines.Location.AuxRight &&
+                loc != GcUtils.Defines.Location.AuxLeft)
             {
                 return DetectorState.Unknown;
             }
@@ -289,16 +289,16 @@ namespace Trace1300.Driver.MethodParameters
 
             switch (loc)
             {
-                case GcUtils.Defines.Location.DetAux2:
+                case GcUtils.Defines.Location.AuxLeft:
                     i = 3;
                     break;
-                case GcUtils.Defines.Location.DetAux1:
+                case GcUtils.Defines.Location.AuxRight:
                     i = 2;
                     break;
-                case GcUtils.Defines.Location.DetBack:
+                case GcUtils.Defines.Location.Back:
                     i = 1;
                     break;
-                case GcUtils.Defines.Location.DetFront:
+                case GcUtils.Defines.Location.Front:
                     i = 0;
                     break;
             }
@@ -313,7 +313,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class Main_RebootGc : IntegerParam
     {
         internal Main_RebootGc()
-            : base(GroupID.Main, ParamID.REBOOT_GC, 1, PhysUnitEnum.unit)
+            : base(GroupID.Main, ParamID.Main_GcReboot, 1, PhysUnitEnum.None)
         {
             // The value is preset at construction, so sending this parameter needs no further
             // assignment.

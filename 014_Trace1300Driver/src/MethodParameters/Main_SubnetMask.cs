@@ -9,7 +9,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class Main_SubnetMask : ByteArrayParam
     {
         internal Main_SubnetMask()
-            : base(Trace1300.Driver.Utils.GroupID.Main, Trace1300.Driver.Utils.ParamID.Main_SubnetMask, 4)
+            : base(Trace1300.Driver.Utils.GroupID.Main, Trace1300.Driver.Utils.ParamID.Main_NetworkMask, 4)
         {
         }
 

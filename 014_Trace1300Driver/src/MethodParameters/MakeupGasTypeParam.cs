@@ -1,5 +1,5 @@
 using System;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using Trace1300.Driver.Utils;
 
 namespace Trace1300.Driver.MethodParameters

@@ -1,7 +1,7 @@
 using System;
 using Trace1300.Driver.Utils;
 using GcUtils.Defines;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 
 namespace Trace1300.Driver.MethodParameters
 {

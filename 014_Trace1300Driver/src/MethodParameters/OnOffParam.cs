@@ -26,11 +26,11 @@ namespace Trace1300.Driver.MethodParameters
       switch (value)
       {
         case 0:
-          return OnOff.OnOff_OFF;
+          return OnOff.Off;
         case 1:
-          return OnOff.OnOff_ON;
+          return OnOff.On;
         default:
-          return OnOff.OnOff_OFF;
+          return OnOff.Off;
       }
     }
 
@@ -38,9 +38,9 @@ namespace Trace1300.Driver.MethodParameters
     {
       switch (state)
       {
-        case OnOff.OnOff_OFF:
+        case OnOff.Off:
           return 0;
-        case OnOff.OnOff_ON:
+        case OnOff.On:
           return 1;
         default:
           return 0;

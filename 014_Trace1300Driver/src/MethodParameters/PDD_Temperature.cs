@@ -1,5 +1,5 @@
 using System;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using GcUtils.Defines;
 using Trace1300.Driver.Utils;
 
@@ -18,7 +18,7 @@ namespace Trace1300.Driver.MethodParameters
             : base(loc,
                     DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.PDD_Front),
                     DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.PDD_Back),
-                    ParamID.TempBase_OnOff)
+                    ParamID.FPD_BASE_TemperatureOn)
         {
         }
     }
@@ -35,7 +35,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal PDD_TemperatureSet(Location loc, PhysUnitEnum unit)
-            : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.PDD_Front), DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.PDD_Back), ParamID.TempBase_Setpoint, unit)
+            : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.PDD_Front), DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.PDD_Back), ParamID.PDD_TEMP_SET, unit)
         {
         }
     }
@@ -51,7 +51,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal PDD_TemperatureAct(Location loc, PhysUnitEnum unit)
-            : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.PDD_Front), DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.PDD_Back), ParamID.TempBase_Actual, unit)
+            : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.PDD_Front), DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.PDD_Back), ParamID.FPD_BASE_TemperatureAct, unit)
         {
         }
     }

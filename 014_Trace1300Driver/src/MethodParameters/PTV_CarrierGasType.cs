@@ -12,7 +12,7 @@ namespace Trace1300.Driver.MethodParameters
         /// 255 is passed to CarrierGasTypeParam as its extra constructor argument.
         /// </summary>
         internal PTV_CarrierGasType(GcUtils.Defines.Location loc)
-            : base(loc, Trace1300.Driver.Utils.GroupID.PTV_1, Trace1300.Driver.Utils.GroupID.PTV_2, Trace1300.Driver.Utils.ParamID.PTV_CarrierGasType, 255)
+            : base(loc, Trace1300.Driver.Utils.GroupID.PTV_Front, Trace1300.Driver.Utils.GroupID.PTV_Back, Trace1300.Driver.Utils.ParamID.PTV_CarrierGasType, 255)
         {
         }
     }

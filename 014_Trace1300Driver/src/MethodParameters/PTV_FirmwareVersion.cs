@@ -12,7 +12,7 @@ namespace Trace1300.Driver.MethodParameters
         /// Takes no unit because the value is not a physical quantity.
         /// </summary>
         internal PTV_FirmwareVersion(GcUtils.Defines.Location loc)
-            : base(loc, Trace1300.Driver.Utils.GroupID.PTV_1, Trace1300.Driver.Utils.GroupID.PTV_2, Trace1300.Driver.Utils.ParamID.PTV_FirmwareVersion)
+            : base(loc, Trace1300.Driver.Utils.GroupID.PTV_Front, Trace1300.Driver.Utils.GroupID.PTV_Back, Trace1300.Driver.Utils.ParamID.PTV_FirmwareVersion)
         {
         }
     }

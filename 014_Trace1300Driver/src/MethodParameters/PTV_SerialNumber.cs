@@ -12,7 +12,7 @@ namespace Trace1300.Driver.MethodParameters
         /// Takes no unit, unlike the physical readings.
         /// </summary>
         internal PTV_SerialNumber(GcUtils.Defines.Location loc)
-            : base(loc, Trace1300.Driver.Utils.GroupID.PTV_1, Trace1300.Driver.Utils.GroupID.PTV_2, Trace1300.Driver.Utils.ParamID.PTV_SerialNumber)
+            : base(loc, Trace1300.Driver.Utils.GroupID.PTV_Front, Trace1300.Driver.Utils.GroupID.PTV_Back, Trace1300.Driver.Utils.ParamID.PTV_SerialNumber)
         {
         }
     }

@@ -9,7 +9,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class PTV_TemperatureOn : OnOffParam
     {
         internal PTV_TemperatureOn(GcUtils.Defines.Location loc)
-            : base(loc, Trace1300.Driver.Utils.GroupID.PTV_1, Trace1300.Driver.Utils.GroupID.PTV_2, Trace1300.Driver.Utils.ParamID.PTV_TemperatureOn)
+            : base(loc, Trace1300.Driver.Utils.GroupID.PTV_Front, Trace1300.Driver.Utils.GroupID.PTV_Back, Trace1300.Driver.Utils.ParamID.PTV_TemperatureOn)
         {
         }
     }

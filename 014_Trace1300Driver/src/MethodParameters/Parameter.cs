@@ -1,10 +1,7 @@
 using System;
 using System.IO;
-using CmDDK.Diagnostics;
 using CmHelpers;
-using CmSymbols.System.IO;
 using GcUtils.Defines;
-using Trace1300.Driver.Communication.Messages;
 using Trace1300.Driver.Utils;
 using UnitConversion = CmHelpers.UnitConversion;
 
@@ -36,9 +33,19 @@ namespace Trace1300.Driver.MethodParameters
             m_ParamID = paramID;
             m_Length = length;
             // Single-group modules have no front or back choice, so they always report BackLeft.
-            m_Location = Location.BackLeft;
+            m_Location = Location.AuxLeft;
             // Clear is virtual, so an override runs here before the derived constructor body has
             // set its own fields.
+            Clear();
+		}
+
+		// for modules with a front and a back (or aux right and aux left) group
+		protected Param(Location location, GroupID frontGroupID, GroupID backGroupID, ParamID paramID, byte length)
+		{
+			m_GroupID = (location & (Location.Back | Location.AuxLeft | Location.ProcessBack)) != 0 ? backGroupID : frontGroupID;
+            m_ParamID = paramID;
+            m_Length = length;
+            m_Location = location;
             Clear();
 		}
 
@@ -94,6 +101,12 @@ namespace Trace1300.Driver.MethodParameters
         /// <summary>
         /// The value of the parameter
         /// </summary>
+		object IParam.Value
+		{
+			get { return Value; }
+			set { Value = (T)(typeof(T).IsEnum ? Enum.ToObject(typeof(T), value) : Convert.ChangeType(value, typeof(T), System.Globalization.CultureInfo.InvariantCulture)); }
+		}
+
 		public virtual T Value
 		{
 			get { return InnerValue; }

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using CmHelpers;
 using Trace1300.Driver.Communication;
-using Trace1300.Driver.Communication.Messages;
 using Trace1300.Driver.Utils;
 using UnitConversion = CmHelpers.UnitConversion;
 
@@ -491,11 +490,11 @@ namespace Trace1300.Driver.MethodParameters
 
 		// for SGM1C, SGM1Bio, and SGM2C only
 		protected TemperatureRateParam(GroupID groupID, ParamID paramID, UnitConversion.PhysUnitEnum unit)
-			: base(groupID, paramID, Size, DP, unit, UnitConversion.PhysUnitEnum.C_Per_min) { }
+			: base(groupID, paramID, Size, DP, unit, UnitConversion.PhysUnitEnum.Celsius_per_min) { }
 
 		// for aux_1 and aux_2
 		protected TemperatureRateParam(GcUtils.Defines.Location location, GroupID frontGroupID, GroupID backGroupID, ParamID paramID, UnitConversion.PhysUnitEnum unit)
-			: base(location, frontGroupID, backGroupID, paramID, Size, DP, unit, UnitConversion.PhysUnitEnum.C_Per_min) { }
+			: base(location, frontGroupID, backGroupID, paramID, Size, DP, unit, UnitConversion.PhysUnitEnum.Celsius_per_min) { }
 
 		#endregion
 	}
@@ -514,11 +513,11 @@ namespace Trace1300.Driver.MethodParameters
 
 		// for SGM1C, SGM1Bio, and SGM2C only
 		protected PressureParam(GroupID groupID, ParamID paramID, UnitConversion.PhysUnitEnum unit)
-			: base(groupID, paramID, Size, Dp, unit, UnitConversion.PhysUnitEnum.Psi) { }
+			: base(groupID, paramID, Size, Dp, unit, UnitConversion.PhysUnitEnum.PSI) { }
 
 		// for aux_1 and aux_2
 		protected PressureParam(GcUtils.Defines.Location location, GroupID frontGroupID, GroupID backGroupID, ParamID paramID, UnitConversion.PhysUnitEnum unit)
-			: base(location, frontGroupID, backGroupID, paramID, Size, Dp, unit, UnitConversion.PhysUnitEnum.Psi) { }
+			: base(location, frontGroupID, backGroupID, paramID, Size, Dp, unit, UnitConversion.PhysUnitEnum.PSI) { }
 
 		#endregion
 	}
@@ -536,11 +535,11 @@ namespace Trace1300.Driver.MethodParameters
 
 		// for SGM1C, SGM1Bio, and SGM2C only
 		protected PressureRateParam(GroupID groupID, ParamID paramID, UnitConversion.PhysUnitEnum unit)
-			: base(groupID, paramID, Size, Dp, unit, UnitConversion.PhysUnitEnum.Psi_Per_min) { }
+			: base(groupID, paramID, Size, Dp, unit, UnitConversion.PhysUnitEnum.PSI_per_min) { }
 
 		// for aux_1 and aux_2
 		protected PressureRateParam(GcUtils.Defines.Location location, GroupID frontGroupID, GroupID backGroupID, ParamID paramID, UnitConversion.PhysUnitEnum unit)
-			: base(location, frontGroupID, backGroupID, paramID, Size, Dp, unit, UnitConversion.PhysUnitEnum.Psi_Per_min) { }
+			: base(location, frontGroupID, backGroupID, paramID, Size, Dp, unit, UnitConversion.PhysUnitEnum.PSI_per_min) { }
 
 		#endregion
 	}
@@ -559,11 +558,11 @@ namespace Trace1300.Driver.MethodParameters
 
 		// for SGM1C, SGM1Bio, and SGM2C only
 		protected FlowParam(GroupID groupID, ParamID paramID, UnitConversion.PhysUnitEnum unit)
-			: base(groupID, paramID, Size, DP, unit, UnitConversion.PhysUnitEnum.Ml_per_min) { }
+			: base(groupID, paramID, Size, DP, unit, UnitConversion.PhysUnitEnum.ml_min) { }
 
 		// for aux_1 and aux_2
 		protected FlowParam(GcUtils.Defines.Location location, GroupID frontGroupID, GroupID backGroupID, ParamID paramID, UnitConversion.PhysUnitEnum unit)
-			: base(location, frontGroupID, backGroupID, paramID, Size, DP, unit, UnitConversion.PhysUnitEnum.Ml_per_min) { }
+			: base(location, frontGroupID, backGroupID, paramID, Size, DP, unit, UnitConversion.PhysUnitEnum.ml_min) { }
 
 		#endregion
 	}
@@ -581,11 +580,11 @@ namespace Trace1300.Driver.MethodParameters
 
 		// for SGM1C, SGM1Bio, and SGM2C only
 		protected FlowRateParam(GroupID groupID, ParamID paramID, UnitConversion.PhysUnitEnum unit)
-			: base(groupID, paramID, Size, DP, unit, UnitConversion.PhysUnitEnum.Ml_per_min_per_min) { }
+			: base(groupID, paramID, Size, DP, unit, UnitConversion.PhysUnitEnum.ml_min_per_min) { }
 
 		// for aux_1 and aux_2
 		protected FlowRateParam(GcUtils.Defines.Location location, GroupID frontGroupID, GroupID backGroupID, ParamID paramID, UnitConversion.PhysUnitEnum unit)
-			: base(location, frontGroupID, backGroupID, paramID, Size, DP, unit, UnitConversion.PhysUnitEnum.Ml_per_min_per_min) { }
+			: base(location, frontGroupID, backGroupID, paramID, Size, DP, unit, UnitConversion.PhysUnitEnum.ml_min_per_min) { }
 
 		#endregion
 	}
@@ -603,11 +602,11 @@ namespace Trace1300.Driver.MethodParameters
 
 		// for SGM1C, SGM1Bio, and SGM2C only
 		protected TimeParam(GroupID groupID, ParamID paramID, UnitConversion.PhysUnitEnum unit)
-			: base(groupID, paramID, Size, DP, unit, UnitConversion.PhysUnitEnum.Min) { }
+			: base(groupID, paramID, Size, DP, unit, UnitConversion.PhysUnitEnum.Minutes) { }
 
 		// for aux_1 and aux_2
 		protected TimeParam(GcUtils.Defines.Location location, GroupID frontGroupID, GroupID backGroupID, ParamID paramID, UnitConversion.PhysUnitEnum unit)
-			: base(location, frontGroupID, backGroupID, paramID, Size, DP, unit, UnitConversion.PhysUnitEnum.Min) { }
+			: base(location, frontGroupID, backGroupID, paramID, Size, DP, unit, UnitConversion.PhysUnitEnum.Minutes) { }
 
 		#endregion
 	}
@@ -668,11 +667,11 @@ namespace Trace1300.Driver.MethodParameters
 
 		// for SGM1C, SGM1Bio, and SGM2C only
 		protected KValueParam(GroupID groupID, ParamID paramID)
-			: base(groupID, paramID, Size, Dp, UnitConversion.PhysUnitEnum.NoneUnit) { }
+			: base(groupID, paramID, Size, Dp, UnitConversion.PhysUnitEnum.None) { }
 
 		// for aux_1 and aux_2
 		protected KValueParam(GcUtils.Defines.Location location, GroupID frontGroupID, GroupID backGroupID, ParamID paramID)
-			: base(location, frontGroupID, backGroupID, paramID, Size, Dp, UnitConversion.PhysUnitEnum.NoneUnit) { }
+			: base(location, frontGroupID, backGroupID, paramID, Size, Dp, UnitConversion.PhysUnitEnum.None) { }
 
 		#endregion
 	}
@@ -746,6 +745,9 @@ namespace Trace1300.Driver.MethodParameters
 		#region Constructors
 
 		// for SGM1C, SGM1Bio, and SGM2C only
+		protected IntegerParam(GroupID groupID, ParamID paramID, Byte length)
+			: this(groupID, paramID, length, UnitConversion.PhysUnitEnum.None) { }
+
 		protected IntegerParam(GroupID groupID, ParamID paramID, Byte length, UnitConversion.PhysUnitEnum unit)
 			: this(groupID, paramID, length, unit, unit) { }
 

@@ -1,5 +1,5 @@
 using System;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using Trace1300.Driver.Utils;
 
 namespace Trace1300.Driver.MethodParameters
@@ -25,11 +25,11 @@ namespace Trace1300.Driver.MethodParameters
         case 0x00:
           return PhysUnitEnum.PSI;
         case 0x01:
-          return PhysUnitEnum.KPA;
+          return PhysUnitEnum.kPa;
         case 0x02:
-          return PhysUnitEnum.BAR;
+          return PhysUnitEnum.Bar;
         default:
-          return PhysUnitEnum.KPA;
+          return PhysUnitEnum.kPa;
       }
     }
 
@@ -42,9 +42,9 @@ namespace Trace1300.Driver.MethodParameters
       {
         case PhysUnitEnum.PSI:
           return 0x00;
-        case PhysUnitEnum.KPA:
+        case PhysUnitEnum.kPa:
           return 01;
-        case PhysUnitEnum.BAR:
+        case PhysUnitEnum.Bar:
           return 02;
         default:
           return 01;

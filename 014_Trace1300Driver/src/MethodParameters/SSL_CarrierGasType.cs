@@ -1,5 +1,5 @@
 using System;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using GcUtils.Defines;
 using Trace1300.Driver.Utils;
 
@@ -17,7 +17,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal SSL_CarrierGasType( Location loc )
-            : base( loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.Inlet_Gas_Type, 255 )
+            : base( loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.SSL_CarrierGasType, 255 )
         {
         }
     }

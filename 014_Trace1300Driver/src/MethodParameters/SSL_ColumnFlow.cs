@@ -1,5 +1,5 @@
 using System;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using GcUtils.Defines;
 using Trace1300.Driver.Utils;
 
@@ -15,7 +15,7 @@ namespace Trace1300.Driver.MethodParameters
         /// Constructor, On/Off ( default )
         /// </summary>
         internal SSL_ColumnFlowOn(Location loc)
-            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.ColumnFlow_OnOff)
+            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.SSL_ColumnFlowOn)
         {
         }
     }
@@ -33,7 +33,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal SSL_ColumnFlowSet(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.ColumnFlow_Set, unit)
+            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.SSL_ColumnFlowSet, unit)
         {
         }
     }

@@ -13,7 +13,7 @@ namespace Trace1300.Driver.MethodParameters
         /// The unit is passed through to FlowParam, which handles the flow values.
         /// </summary>
         internal SSL_ColumnFlowAct(GcUtils.Defines.Location loc, CmHelpers.UnitConversion.PhysUnitEnum unit)
-            : base(loc, Trace1300.Driver.Utils.GroupID.SSL_1, Trace1300.Driver.Utils.GroupID.SSL_2, Trace1300.Driver.Utils.ParamID.SSL_ColumnFlowAct, unit)
+            : base(loc, Trace1300.Driver.Utils.GroupID.SSL_Front, Trace1300.Driver.Utils.GroupID.SSL_Back, Trace1300.Driver.Utils.ParamID.SSL_ColumnFlowAct, unit)
         {
         }
     }

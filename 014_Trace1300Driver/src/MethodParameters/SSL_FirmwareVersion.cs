@@ -1,5 +1,5 @@
 using System;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using GcUtils.Defines;
 using Trace1300.Driver.Utils;
 
@@ -16,7 +16,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal SSL_FirmwareVersion(Location loc)
-            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.Inlet_Fw_Ver)
+            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.SSL_FirmwareVersion)
         {
         }
     }

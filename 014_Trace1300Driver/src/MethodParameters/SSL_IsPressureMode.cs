@@ -1,5 +1,5 @@
 using System;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using GcUtils.Defines;
 using Trace1300.Driver.Utils;
 
@@ -16,7 +16,7 @@ namespace Trace1300.Driver.MethodParameters
         /// Constructor, On/Off ( default )
         /// </summary>
         internal SSL_IsPressureMode(Location loc)
-            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.Inlet_Pressure_Control)
+            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.SSL_FlowMode)
         {
         }
     }

@@ -1,5 +1,5 @@
 using System;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using GcUtils.Defines;
 using Trace1300.Driver.Utils;
 
@@ -16,7 +16,7 @@ namespace Trace1300.Driver.MethodParameters
         /// Constructor, On/Off ( default )
         /// </summary>
         internal SSL_PressureOn(Location loc)
-            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.Inlet_Pressure_OnOff)
+            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.SSL_PressureOn)
         {
         }
     }
@@ -33,7 +33,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal SSL_PressureSet(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.Inlet_Pressure_Setpoint, unit)
+            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.SSL_PressureSet, unit)
         {
         }
     }
@@ -49,7 +49,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal SSL_PressureAct(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.Inlet_Pressure_Actual, unit)
+            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.SSL_PressureAct, unit)
         {
         }
     }

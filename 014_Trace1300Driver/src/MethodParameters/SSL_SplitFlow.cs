@@ -1,5 +1,5 @@
 using System;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using GcUtils.Defines;
 using Trace1300.Driver.Utils;
 
@@ -15,7 +15,7 @@ namespace Trace1300.Driver.MethodParameters
         /// Constructor, On/Off ( default )
         /// </summary>
         internal SSL_SplitFlowOn(Location loc)
-            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.SplitFlow_OnOff)
+            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.SSL_SplitFlowOn)
         {
         }
     }
@@ -32,7 +32,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal SSL_SplitFlowSet(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.SplitFlow_Setpoint, unit)
+            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.SSL_SplitFlowSet, unit)
         {
         }
     }
@@ -48,7 +48,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal SSL_SplitFlowAct(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.SplitFlow_Actual, unit)
+            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.SSL_SplitFlowAct, unit)
         {
         }
     }

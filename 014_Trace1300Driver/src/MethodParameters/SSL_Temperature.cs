@@ -1,5 +1,5 @@
 using System;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using GcUtils.Defines;
 using Trace1300.Driver.Utils;
 
@@ -15,7 +15,7 @@ namespace Trace1300.Driver.MethodParameters
         /// Constructor, On/Off ( default )
         /// </summary>
         internal SSL_TemperatureOn(Location loc)
-            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.Inlet_Temp_OnOff)
+            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.SSL_TemperatureOn)
         {
         }
     }
@@ -32,7 +32,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal SSL_TemperatureSet(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.Inlet_Temp_Setpoint, unit)
+            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.SSL_TemperatureSet, unit)
         {
         }
     }
@@ -48,7 +48,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal SSL_TemperatureAct(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.Inlet_Temp_Actual, unit)
+            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.SSL_TemperatureAct, unit)
         {
         }
     }
@@ -65,7 +65,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal SSL_ManifoldTemperatureAct(Location loc, PhysUnitEnum unit)
-            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.Inlet_Manifold_Temperature_Actual, unit)
+            : base(loc, GroupID.SSL_Front, GroupID.SSL_Back, ParamID.SSL_ManifoldTemperatureAct, unit)
         {
         }
     }

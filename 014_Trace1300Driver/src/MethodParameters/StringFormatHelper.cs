@@ -1,8 +1,8 @@
 using System;
 using GcUtils;
-using GcUtils.Device;
 using Trace1300.Driver.Utils;
 using Trace1300Utils;
+using Defines = GcUtils.Defines;
 
 namespace Trace1300.Driver.MethodParameters
 {
@@ -41,13 +41,13 @@ namespace Trace1300.Driver.MethodParameters
                 {
                     return frontGroupID;
                 }
-                if (loc == Defines.Location.Right)
+                if (loc == Defines.Location.Back)
                 {
                     // The right-side group is 160 above the front one, e.g. 5 becomes 165.
                     return (GroupID) ((byte) frontGroup + 160);
                 }
             }
-            if (frontGroup == 130 && loc == Defines.Location.Right)
+            if (frontGroup == 130 && loc == Defines.Location.Back)
             {
                 // Group 130 on the right maps to 146.
                 return (GroupID) ((byte) frontGroup + 16);
@@ -67,12 +67,12 @@ namespace Trace1300.Driver.MethodParameters
                 {
                     return backGroupID;
                 }
-                if (loc == Defines.Location.Left)
+                if (loc == Defines.Location.Front)
                 {
                     return (GroupID)((byte)frontGroup + 160);
                 }
             }
-            if (frontGroup == 131 && loc == Defines.Location.Left)
+            if (frontGroup == 131 && loc == Defines.Location.Front)
             {
                 return (GroupID)((byte)frontGroup + 16);
             }

@@ -1,8 +1,8 @@
 using System;
 using System.Text;
 using GcUtils;
-using GcUtils.GcLogs;
 using Trace1300.Driver.Utils;
+using Defines = GcUtils.Defines;
 
 namespace Trace1300.Driver.MethodParameters
 {

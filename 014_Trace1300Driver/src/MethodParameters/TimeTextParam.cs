@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using GcUtils;
-using GcUtils.GcLogs;
 using Trace1300.Driver.Utils;
 
 namespace Trace1300.Driver.MethodParameters

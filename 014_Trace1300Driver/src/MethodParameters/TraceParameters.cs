@@ -1,6 +1,4 @@
 using System;
-using CmDDK.Diagnostics;
-using Trace1300.Driver.Communication.Messages;
 using Trace1300.Driver.Utils;
 using GcUtils.Defines;
 
@@ -16,7 +14,7 @@ namespace Trace1300.Driver.MethodParameters
         // Special case code for single module parameters
         internal FID_SerialNumber(Location loc)
             : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.FID_Front),
-                DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.FID_Back), ParamID.SerialNumber) { }
+                DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.FID_Back), ParamID.FID_SerialNumber) { }
 
     }
 
@@ -26,7 +24,7 @@ namespace Trace1300.Driver.MethodParameters
         // Special case code for single module parameters
         internal FID_FirmwareVersion(Location loc)
             : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.FID_Front),
-                DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.FID_Back), ParamID.FirmwareVersion) { }
+                DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.FID_Back), ParamID.FID_FirmwareVersion) { }
 
     }
 
@@ -40,7 +38,7 @@ namespace Trace1300.Driver.MethodParameters
         // Special case code for single module parameters
         internal FID_TemperatureOn(Location loc)
             : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.FID_Front),
-                DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.FID_Back), ParamID.TemperatureOn) { }
+                DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.FID_Back), ParamID.FID_TemperatureOn) { }
 
     }
 

@@ -2,9 +2,9 @@ using System;
 using System.IO;
 using System.Text;
 using Trace1300Utils;
-using GcUtils.GcLogs;
 using GcUtils;
 using Trace1300.Driver.Utils;
+using Defines = GcUtils.Defines;
 
 namespace Trace1300.Driver.MethodParameters
 {

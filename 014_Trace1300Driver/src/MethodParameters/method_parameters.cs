@@ -1,10 +1,8 @@
 using System;
 using GcUtils.Defines;
-using Trace1300.Driver.Description;
 using Trace1300.Driver.Utils;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using CmHelpers;
-using Logger = CmHelpers.Logger;
 
 namespace Trace1300.Driver.MethodParameters
 {
@@ -410,7 +408,7 @@ namespace Trace1300.Driver.MethodParameters
         internal DetMethod_ECD_NegativePulseAmplitude(Location loc, PhysUnitEnum unit)
             : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.DetMethod_Front),
                         DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), (ParamID)0x44, 1, 0, unit,
-                        PhysUnitEnum.V)
+                        PhysUnitEnum.Volt)
         {
         }
     }
@@ -428,7 +426,7 @@ namespace Trace1300.Driver.MethodParameters
         private const int Size = 2;
         /// <summary>
         /// Passed to FixedParam right after Size. The device side of this setting is in amperes,
-        /// PhysUnitEnum.A, while unit is the caller's unit.
+        /// PhysUnitEnum.Ampere, while unit is the caller's unit.
         /// </summary>
         private const int DP = 3;
 
@@ -436,7 +434,7 @@ namespace Trace1300.Driver.MethodParameters
         internal DetMethod_NPD_SourceCurrentSet(Location loc, PhysUnitEnum unit)
             : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.DetMethod_Front),
                         DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), ((ParamID)0x50), Size, DP,
-                        unit, PhysUnitEnum.A)
+                        unit, PhysUnitEnum.Ampere)
         {
         }
     }
@@ -465,7 +463,7 @@ namespace Trace1300.Driver.MethodParameters
         internal DetMethod_NPD_PolarizationVoltageSet(Location loc, PhysUnitEnum unit)
             : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.DetMethod_Front),
                         DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), (ParamID)0x52, 2, 1, unit,
-                        PhysUnitEnum.V)
+                        PhysUnitEnum.Volt)
         {
         }
     }
@@ -565,7 +563,7 @@ namespace Trace1300.Driver.MethodParameters
         internal DetMethod_FPD_PmtVoltage(Location loc, PhysUnitEnum unit)
             : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.DetMethod_Front),
                         DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), (ParamID)0x72, 2, 0, unit,
-                        PhysUnitEnum.V)
+                        PhysUnitEnum.Volt)
         {
         }
     }
@@ -682,7 +680,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class OvenMethod_InitialTime : TimeParam
     {
         /// <summary>Initializes a new instance of the <see cref="OvenMethod_InitialTime"/> class.</summary>
-        internal OvenMethod_InitialTime(PhysUnitEnum unit)
+        internal OvenMethod_InitialTime(PhysUnitEnum unit = PhysUnitEnum.Minutes)
             : base((GroupID)0x84, (ParamID)0x3, unit)
         {
         }
@@ -696,7 +694,7 @@ namespace Trace1300.Driver.MethodParameters
     {
         /// <summary>Initializes a new instance of the <see cref="OvenMethod_NumberRamps"/> class.</summary>
         internal OvenMethod_NumberRamps()
-            : base((GroupID)0x84, (ParamID)0x80, 1, PhysUnitEnum.none)
+            : base((GroupID)0x84, (ParamID)0x80, 1, PhysUnitEnum.None)
         {
         }
 
@@ -766,7 +764,7 @@ namespace Trace1300.Driver.MethodParameters
         private const int Diff = 4;
 
         /// <summary>Initializes a new instance of the <see cref="OvenMethod_RampHoldTime"/> class.</summary>
-        internal OvenMethod_RampHoldTime(int ramp, PhysUnitEnum unit)
+        internal OvenMethod_RampHoldTime(int ramp, PhysUnitEnum unit = PhysUnitEnum.Minutes)
             : base((GroupID)0x84, (ParamID)(0x83 + ramp * Diff), unit)
         {
         }
@@ -840,7 +838,7 @@ namespace Trace1300.Driver.MethodParameters
     {
         /// <summary>Initializes a new instance of the <see cref="EventsMethod_NumberEvents"/> class.</summary>
         internal EventsMethod_NumberEvents()
-            : base((GroupID)0x85, (ParamID)0, 1, PhysUnitEnum.none)
+            : base((GroupID)0x85, (ParamID)0, 1, PhysUnitEnum.None)
         {
         }
     }
@@ -862,7 +860,7 @@ namespace Trace1300.Driver.MethodParameters
 
         /// <summary>Initializes a new instance of the <see cref="EventsMethod_RunTime"/> class.</summary>
         internal EventsMethod_RunTime(int index)
-            : base((GroupID)0x85, ParamIdFromIndex(index), PhysUnitEnum.min)
+            : base((GroupID)0x85, ParamIdFromIndex(index), PhysUnitEnum.Minutes)
         {
             // The base constructor already has the id for this index; the index itself is stored
             // here so Index can return it.
@@ -873,7 +871,7 @@ namespace Trace1300.Driver.MethodParameters
         internal EventsMethod_RunTime(int index, double minutes, bool isPrepRun) :
             this(index)
         {
-            // Value is in minutes, because the base was built with PhysUnitEnum.min. For a
+            // Value is in minutes, because the base was built with PhysUnitEnum.Minutes. For a
             // prep-run event these minutes stay in the object but are not what Write sends.
             Value = minutes;
             // Set after Value, though order does not matter here; the flag only takes effect when

@@ -6,7 +6,7 @@ using Mivotor.Chromeleon.Symbols;
 using GcUtils.Defines;
 using GcUtils.Modules;
 using CmHelpers;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 
 namespace Trace1300.Driver.Modules
 {
@@ -132,13 +132,13 @@ namespace Trace1300.Driver.Modules
                     methodParams.Add(new AuxCarrierMethod_ColumnFlowOn(m_Index, Channel, OnOff.On));
                 }
 
-                var flowInitial = new AuxCarrierMethod_ColumnFlowSet(m_Index, Channel, PhysUnitEnum.ml_per_min);
+                var flowInitial = new AuxCarrierMethod_ColumnFlowSet(m_Index, Channel, PhysUnitEnum.ml_min);
                 flowInitial.Value = info.Ramp.RampSteps[0].TargetValue;
                 methodParams.Add(flowInitial);
 
-                methodParams.Add(new AuxCarrierMethod_CarrierMode(m_Index, Channel, CarrierMode.Column));
+                methodParams.Add(new AuxCarrierMethod_CarrierMode(m_Index, Channel, CarrierMode.ConstantFlowRamp));
 
-                var initialHoldTime = new AuxCarrierMethod_InitialTime(m_Index, Channel, PhysUnitEnum.min);
+                var initialHoldTime = new AuxCarrierMethod_InitialTime(m_Index, Channel, PhysUnitEnum.Minutes);
                 initialHoldTime.Value = info.Ramp.RampSteps[0].HoldTime;
                 methodParams.Add(initialHoldTime);
 
@@ -150,9 +150,9 @@ namespace Trace1300.Driver.Modules
 
                 for (int i = 1; i < info.Ramp.RampSteps.Count; ++i)
                 {
-                    var fRamp = new AuxCarrierMethod_FlowRampRate(m_Index, Channel, i - 1, PhysUnitEnum.ml_per_min_per_min);
-                    var value = new AuxCarrierMethod_FlowRampValue(m_Index, Channel, i - 1, PhysUnitEnum.ml_per_min);
-                    var holdTime = new AuxCarrierMethod_RampHoldTime(m_Index, Channel, i - 1, PhysUnitEnum.min);
+                    var fRamp = new AuxCarrierMethod_FlowRampRate(m_Index, Channel, i - 1, PhysUnitEnum.ml_min_per_min);
+                    var value = new AuxCarrierMethod_FlowRampValue(m_Index, Channel, i - 1, PhysUnitEnum.ml_min);
+                    var holdTime = new AuxCarrierMethod_RampHoldTime(m_Index, Channel, i - 1, PhysUnitEnum.Minutes);
                     fRamp.Value = info.Ramp.RampSteps[i].Rate;
                     value.Value = info.Ramp.RampSteps[i].TargetValue;
                     holdTime.Value = info.Ramp.RampSteps[i].HoldTime;
@@ -175,15 +175,15 @@ namespace Trace1300.Driver.Modules
                         methodParams.Add(new AuxCarrierMethod_ColumnFlowOn(m_Index, Channel, OnOff.On));
                     }
 
-                    methodParams.Add(new AuxCarrierMethod_CarrierMode(m_Index, Channel, CarrierMode.Constant));
-                    var nominal = new AuxCarrierMethod_ColumnFlowSet(m_Index, Channel, PhysUnitEnum.ml_per_min);
+                    methodParams.Add(new AuxCarrierMethod_CarrierMode(m_Index, Channel, CarrierMode.Constant_flow));
+                    var nominal = new AuxCarrierMethod_ColumnFlowSet(m_Index, Channel, PhysUnitEnum.ml_min);
                     nominal.Value = programTime.Value;
                     methodParams.Add(nominal);
                     // An automated run holds the flow for the full program time. A manual run
                     // sends no hold time and appends another On step instead.
                     if (!rc.RunContext.IsManual)
                     {
-                        var constHoldTime = new AuxCarrierMethod_InitialTime(m_Index, Channel, PhysUnitEnum.min);
+                        var constHoldTime = new AuxCarrierMethod_InitialTime(m_Index, Channel, PhysUnitEnum.Minutes);
                         constHoldTime.Value = rc.GetProgramTimeInMinutes();
                         methodParams.Add(constHoldTime);
                     }

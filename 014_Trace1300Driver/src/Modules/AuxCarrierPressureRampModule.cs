@@ -6,7 +6,7 @@ using Mivotor.Chromeleon.Symbols;
 using GcUtils.Defines;
 using GcUtils.Modules;
 using CmHelpers;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 
 namespace Trace1300.Driver.Modules
 {
@@ -140,13 +140,13 @@ namespace Trace1300.Driver.Modules
                     methodParams.Add(new AuxCarrierMethod_PressureOn(m_Index, Channel, OnOff.On));
                 }
 
-                var pressureInitial = new AuxCarrierMethod_PressureSet(m_Index, Channel, PhysUnitEnum.psi);
+                var pressureInitial = new AuxCarrierMethod_PressureSet(m_Index, Channel, PhysUnitEnum.PSI);
                 pressureInitial.Value = info.Ramp.RampSteps[0].TargetValue;
                 methodParams.Add(pressureInitial);
 
-                methodParams.Add(new AuxCarrierMethod_CarrierMode(m_Index, Channel, CarrierMode.Programming));
+                methodParams.Add(new AuxCarrierMethod_CarrierMode(m_Index, Channel, CarrierMode.PressureRamp));
 
-                var initialHoldTime = new AuxCarrierMethod_InitialTime(m_Index, Channel, PhysUnitEnum.min);
+                var initialHoldTime = new AuxCarrierMethod_InitialTime(m_Index, Channel, PhysUnitEnum.Minutes);
                 initialHoldTime.Value = info.Ramp.RampSteps[0].HoldTime;
                 methodParams.Add(initialHoldTime);
 
@@ -158,9 +158,9 @@ namespace Trace1300.Driver.Modules
 
                 for (int i = 1; i < info.Ramp.RampSteps.Count; ++i)
                 {
-                    var pRamp = new AuxCarrierMethod_PressureRampRate(m_Index, Channel, i - 1, PhysUnitEnum.psi_per_min);
-                    var value = new AuxCarrierMethod_PressureRampValue(m_Index, Channel, i - 1, PhysUnitEnum.psi);
-                    var holdTime = new AuxCarrierMethod_RampHoldTime(m_Index, Channel, i - 1, PhysUnitEnum.min);
+                    var pRamp = new AuxCarrierMethod_PressureRampRate(m_Index, Channel, i - 1, PhysUnitEnum.PSI_per_min);
+                    var value = new AuxCarrierMethod_PressureRampValue(m_Index, Channel, i - 1, PhysUnitEnum.PSI);
+                    var holdTime = new AuxCarrierMethod_RampHoldTime(m_Index, Channel, i - 1, PhysUnitEnum.Minutes);
                     pRamp.Value = info.Ramp.RampSteps[i].Rate;
                     value.Value = info.Ramp.RampSteps[i].TargetValue;
                     holdTime.Value = info.Ramp.RampSteps[i].HoldTime;
@@ -183,15 +183,15 @@ namespace Trace1300.Driver.Modules
                         methodParams.Add(new AuxCarrierMethod_PressureOn(m_Index, Channel, OnOff.On));
                     }
 
-                    methodParams.Add(new AuxCarrierMethod_CarrierMode(m_Index, Channel, CarrierMode.Pressure));
-                    var nominal = new AuxCarrierMethod_PressureSet(m_Index, Channel, PhysUnitEnum.psi);
+                    methodParams.Add(new AuxCarrierMethod_CarrierMode(m_Index, Channel, CarrierMode.Constant_pressure));
+                    var nominal = new AuxCarrierMethod_PressureSet(m_Index, Channel, PhysUnitEnum.PSI);
                     nominal.Value = programTime.Value;
                     methodParams.Add(nominal);
                     // An automated run holds the setpoint for the whole program time. A manual run
                     // sends no hold time and appends another On step instead.
                     if (!rc.RunContext.IsManual)
                     {
-                        var constHoldTime = new AuxCarrierMethod_InitialTime(m_Index, Channel, PhysUnitEnum.min);
+                        var constHoldTime = new AuxCarrierMethod_InitialTime(m_Index, Channel, PhysUnitEnum.Minutes);
                         constHoldTime.Value = rc.GetProgramTimeInMinutes();
                         methodParams.Add(constHoldTime);
                     }

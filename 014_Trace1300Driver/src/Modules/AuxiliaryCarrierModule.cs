@@ -382,10 +382,10 @@ namespace Trace1300.Driver.Modules
 					var carrierMode = m_CurrentCarrierMode.Value;
 					switch (carrierMode)
 					{
-						case Defines.CarrierMode.OnPres:
+						case Defines.CarrierMode.Constant_pressure:
 							m_FlowMode.Update((int)AuxFlowMode.PressureCtrl);
 							break;
-						case Defines.CarrierMode.OpRun:
+						case Defines.CarrierMode.Constant_flow:
 						case Defines.CarrierMode.OpWarmUp:
 							m_FlowMode.Update((int)AuxFlowMode.FlowCtrl);
 							break;
@@ -511,11 +511,11 @@ namespace Trace1300.Driver.Modules
 							Defines.CarrierMode flowMode;
 							if (intval.Value.HasValue && 0 == intval.Value.Value)
 							{
-								flowMode = Defines.CarrierMode.OnPres;
+								flowMode = Defines.CarrierMode.Constant_pressure;
 							}
 							else
 							{
-								flowMode = Defines.CarrierMode.OpRun;
+								flowMode = Defines.CarrierMode.Constant_flow;
 							}
 							return new AuxCarrierMethod_CarrierMode(byModuleIndex, byLine, flowMode);
 						}

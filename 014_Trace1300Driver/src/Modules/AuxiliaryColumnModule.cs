@@ -14,7 +14,7 @@ namespace Trace1300.Driver.Modules
 		/// <summary>
 		/// Falls back to the Right column type when cfg is null.
 		/// </summary>
-		internal AuxiliaryColumnModule(Trace1300Utils.AuxModuleConfig auxCfg, AuxColumnConfig cfg, GcMain gcMain, string carrierName) : base(cfg, gcMain, cfg != null ? cfg.ColumnType : Trace1300Utils.ColumnType.Right, carrierName)
+		internal AuxiliaryColumnModule(Trace1300Utils.AuxModuleConfig auxCfg, AuxColumnConfig cfg, GcMain gcMain, string carrierName) : base(cfg, gcMain, cfg != null ? cfg.ColumnType : Trace1300Utils.ColumnType.Back, carrierName)
 		{
 			if (cfg != null)
 			{

@@ -1,13 +1,9 @@
 namespace Trace1300.Driver.Modules
 {
     using System;
-    using CmHelpers.Initialization;
-    using CmSymbols;
     using Mivotor.Chromeleon.Symbols;
     using GcUtils.ConfigurationHelper;
-    using Trace1300.Driver.MessageHandlers;
     using Trace1300.Driver.MethodParameters;
-    using Trace1300.Driver.ModuleProperties;
     using Trace1300.Driver.Utils;
     using Trace1300Utils;
 

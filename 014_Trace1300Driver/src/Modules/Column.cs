@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Linq;
 using CmHelpers;
 using CmHelpers.ConstraintController;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using Mivotor.Chromeleon.Symbols;
 using GcUtils.ConfigurationHelper;
 using GcUtils.Defines;
@@ -125,7 +125,7 @@ namespace Trace1300.Driver.Modules
 		/// The step collection is copied into an array so that Array.Exists can search it. An empty
 		/// program gives an empty array and no warning.
 		/// </summary>
-		private static IProgramStep[] ConvertPgmSteps(IProgramSteps steps)
+		private static IProgramStep[] ConvertPgmSteps(IList<IProgramStep> steps)
 		{
 			var result = new IProgramStep[steps.Count];
 			for (var i = 0; i < steps.Count; i++)
@@ -206,7 +206,7 @@ namespace Trace1300.Driver.Modules
 				// other status, including no value, reports Complete.
 				if (m_ColumnEvalLeakCheckStatus.CmProperty.Value == (int) ColumnEvalLeakCheckStatus.WaitMeasuredFlow
 				    || m_ColumnEvalLeakCheckStatus.CmProperty.Value == (int) ColumnEvalLeakCheckStatus.ColumnEvalRunning
-				    || m_ColumnEvalLeakCheckStatus.CmProperty.Value == (int) ColumnEvalLeakCheckStatus.StartingLeakCheck
+				    || m_ColumnEvalLeakCheckStatus.CmProperty.Value == (int) ColumnEvalLeakCheckStatus.PreparingForLeakCheck
 				    || m_ColumnEvalLeakCheckStatus.CmProperty.Value == (int) ColumnEvalLeakCheckStatus.PreparingForLeakCheck
 				    || m_ColumnEvalLeakCheckStatus.CmProperty.Value == (int) ColumnEvalLeakCheckStatus.CheckingForLeaks)
 					m_EvalLeakCheckComplete.Update((int) ColumnEvalLeakCheckCompleteStatus.ColumnEvalOrLeakCheckNotComplete);
@@ -220,7 +220,7 @@ namespace Trace1300.Driver.Modules
 				{
 					// Any column type other than FrontDetector reads the back-column remaining
 					// time.
-					if (m_ColumnType == Trace1300Utils.ColumnType.FrontDetector)
+					if (m_ColumnType == Trace1300Utils.ColumnType.Front)
 					{
 						m_LeakCheckRemainingTime.Update(update.FrontColumnLeakCheckRemainingTime);
 						// Elapsed time is the configured timeout minus the remaining time the GC
@@ -469,7 +469,7 @@ namespace Trace1300.Driver.Modules
 			KValueParam userDefinedKFactorParam = null;
 			switch (inletType)
 			{
-				case InletType.SplitSplitless:
+				case InletType.SSL:
 					userDefinedKFactorParam = new SSL_KValue(ColumnConfig.Location);
 					break;
 				case InletType.PTV:
@@ -479,7 +479,7 @@ namespace Trace1300.Driver.Modules
 			// K-factors are unitless, with a range of 0 to 200 and 4 digits. The same settings are
 			// reused for the calculated K-factor.
 			PropertyConfig propertyConfig = new PropertyConfig();
-			propertyConfig.DeviceUnit = PhysUnitEnum.Undefined;
+			propertyConfig.DeviceUnit = PhysUnitEnum.Unknown;
 			propertyConfig.Digits = 4;
 			propertyConfig.HasLowerLimitProperty = true;
 			propertyConfig.HasUpperLimitProperty = true;
@@ -573,8 +573,8 @@ namespace Trace1300.Driver.Modules
 							    (!m_MainDevice.CheckAllColumnsIsColumnEvalLeakCheckActionAllowed(newCmd) ||
 							     !IsColumnEvalLeakCheckActionAllowed(newCmd)))
 							{
-								if ((newCmd == Column_ColumnEvalLeakCheckCtrl.Command.LeakCheck) ||
-								    (newCmd == Column_ColumnEvalLeakCheckCtrl.Command.ColumnEval))
+								if ((newCmd == Column_ColumnEvalLeakCheckCtrl.Command.StartLeakCheck) ||
+								    (newCmd == Column_ColumnEvalLeakCheckCtrl.Command.StartColumnEval))
 								{
 									DDKDevice.AuditMessage(AuditLevel.Information,
 										ErrorMessages.ColumnEvalOrLeakCheckAlreadyRunningOrWaitingOrGCNotInStandby);

@@ -1,7 +1,4 @@
 using System;
-using CmSymbols = Mivotor.Chromeleon.Symbols;
-using GcUtils = Mivotor.Chromeleon.GcUtils;
-using CmHelpers = Mivotor.Chromeleon.CmHelpers;
 using System.Collections.Generic;
 using Trace1300.Driver.MethodParameters;
 using Trace1300.Driver.Properties;
@@ -9,6 +6,7 @@ using Trace1300.Driver.ExtendedProperties;
 
 namespace Trace1300.Driver.Modules
 {
+    using CmSymbols = Mivotor.Chromeleon.Symbols;
     /// <summary>
     /// FID Driver Class.  
     /// </summary>

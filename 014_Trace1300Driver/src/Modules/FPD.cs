@@ -2,19 +2,14 @@ using System;
 using System.Collections.Generic;
 using CmHelpers;
 using CmHelpers.ConstraintController;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using Mivotor.Chromeleon.Symbols;
 using GcUtils.ConfigurationHelper;
 using GcUtils.Defines;
-using GcUtils.Errors;
 using GcUtils.Modules;
-using GcUtils.SPL;
-using Trace1300.Driver.DetectorModules;
 using Trace1300.Driver.ExtendedProperties;
-using Trace1300.Driver.Methods;
 using Trace1300.Driver.MethodParameters;
 using Trace1300.Driver.Properties;
-using Trace1300.Driver.Symbols;
 using Trace1300.Driver.Utils;
 
 namespace Trace1300.Driver.Modules

@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using CmHelpers;
 using CmHelpers.ConstraintController;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using Mivotor.Chromeleon.Symbols;
-using Mivotor.Chromeleon.Symbols.Extensions;
 using GcUtils;
 using GcUtils.ConfigurationHelper;
 using GcUtils.Defines;
@@ -131,14 +130,14 @@ namespace Trace1300.Driver.Modules
       {
         return;
       }
-      FlowPropCfg.DeviceUnit = PhysUnitEnum.MilliLitersPerMinute;
+      FlowPropCfg.DeviceUnit = PhysUnitEnum.ml_min;
 
       FlowModule = new FlowModule(FlowPropCfg, true, m_DriverInfo.IsDemoModeActive,m_RampAttributes);
 
       // The user unit defaults to mL/min only when none was configured. A configured unit is kept.
-      if  (FlowPropCfg.UserDefinedUnit == PhysUnitEnum.Undefined)
+      if  (FlowPropCfg.UserDefinedUnit == PhysUnitEnum.Unknown)
       {
-        FlowPropCfg.UserDefinedUnit = PhysUnitEnum.MilliLitersPerMinute;
+        FlowPropCfg.UserDefinedUnit = PhysUnitEnum.ml_min;
       }
     }
 

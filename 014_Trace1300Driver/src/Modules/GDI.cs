@@ -3,14 +3,10 @@ using Trace1300.Driver.MethodParameters;
 using Trace1300.Driver.Utils;
 using Trace1300Utils;
 using Mivotor.Chromeleon.Symbols;
-using Mivotor.Chromeleon.Symbols.WellKnown;
 using GcUtils;
 using GcUtils.ConfigurationHelper;
 using GcUtils.Defines;
 using GcUtils.Modules;
-using GcUtils.Parameters;
-using GcUtils.Parameters.Definitions;
-using GcUtils.Parameters.IO;
 using CmHelpers;
 using Trace1300.Driver.Properties;
 
@@ -209,7 +205,7 @@ namespace Trace1300.Driver.Modules
             // AUXGdi0 and AUXGdi1 use the AUX configuration parameter, and every other location
             // uses the main GDI parameter. The same split is repeated in each property helper
             // below.
-            if (DetectorConfig.Location!=Location.AUXGdi0&&DetectorConfig.Location!=Location.AUXGdi1)
+            if (DetectorConfig.Location!=Location.AuxRight&&DetectorConfig.Location!=Location.AuxLeft)
             {
                 maxTempParam = new Config_GDIMaxTemp (DetectorConfig.Location);
             }
@@ -225,7 +221,7 @@ namespace Trace1300.Driver.Modules
         {
             GdiGasTypeParam gasTypeParam;
 
-            if (DetectorConfig.Location!=Location.AUXGdi0&&DetectorConfig.Location!=Location.AUXGdi1)
+            if (DetectorConfig.Location!=Location.AuxRight&&DetectorConfig.Location!=Location.AuxLeft)
             {
                 gasTypeParam = new Config_GDIGas1GasType (DetectorConfig.Location);
             }
@@ -243,7 +239,7 @@ namespace Trace1300.Driver.Modules
         {
             GdiGasTypeParam gasTypeParam;
 
-            if (DetectorConfig.Location!=Location.AUXGdi0&&DetectorConfig.Location!=Location.AUXGdi1)
+            if (DetectorConfig.Location!=Location.AuxRight&&DetectorConfig.Location!=Location.AuxLeft)
             {
                 gasTypeParam = new Config_GDIGas2GasType (DetectorConfig.Location);
             }
@@ -260,7 +256,7 @@ namespace Trace1300.Driver.Modules
         {
             GdiGasTypeParam gasTypeParam;
 
-            if (DetectorConfig.Location!=Location.AUXGdi0&&DetectorConfig.Location!=Location.AUXGdi1)
+            if (DetectorConfig.Location!=Location.AuxRight&&DetectorConfig.Location!=Location.AuxLeft)
             {
                 gasTypeParam = new Config_GDIGas3GasType (DetectorConfig.Location);
             }
@@ -277,7 +273,7 @@ namespace Trace1300.Driver.Modules
         {
             FlowParam maxFlowParam;
 
-            if (DetectorConfig.Location!=Location.AUXGdi0&&DetectorConfig.Location!=Location.AUXGdi1)
+            if (DetectorConfig.Location!=Location.AuxRight&&DetectorConfig.Location!=Location.AuxLeft)
             {
                 maxFlowParam = new Config_GDIGas1FullScale (DetectorConfig.Location);
             }
@@ -293,7 +289,7 @@ namespace Trace1300.Driver.Modules
         {
             FlowParam maxFlowParam;
 
-            if (DetectorConfig.Location!=Location.AUXGdi0&&DetectorConfig.Location!=Location.AUXGdi1)
+            if (DetectorConfig.Location!=Location.AuxRight&&DetectorConfig.Location!=Location.AuxLeft)
             {
                 maxFlowParam = new Config_GDIGas2FullScale (DetectorConfig.Location);
             }
@@ -309,7 +305,7 @@ namespace Trace1300.Driver.Modules
         {
             FlowParam maxFlowParam;
 
-            if (DetectorConfig.Location!=Location.AUXGdi0&&DetectorConfig.Location!=Location.AUXGdi1)
+            if (DetectorConfig.Location!=Location.AuxRight&&DetectorConfig.Location!=Location.AuxLeft)
             {
                 maxFlowParam = new Config_GDIGas3FullScale (DetectorConfig.Location);
             }
@@ -325,7 +321,7 @@ namespace Trace1300.Driver.Modules
         {
             AdcFullScaleParam maxAdcFullScaleParam;
 
-            if (DetectorConfig.Location!=Location.AUXGdi0&&DetectorConfig.Location!=Location.AUXGdi1)
+            if (DetectorConfig.Location!=Location.AuxRight&&DetectorConfig.Location!=Location.AuxLeft)
             {
                 maxAdcFullScaleParam = new Config_GDIAdcFullScale (DetectorConfig.Location);
             }

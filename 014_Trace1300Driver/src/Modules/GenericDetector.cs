@@ -1,14 +1,10 @@
 using System;
 using Trace1300.Driver.MethodParameters;
 using Mivotor.Chromeleon.Symbols;
-using Mivotor.Chromeleon.Symbols.WellKnown;
 using GcUtils;
 using GcUtils.ConfigurationHelper;
 using GcUtils.Defines;
 using GcUtils.Modules;
-using GcUtils.Parameters;
-using GcUtils.Parameters.Definitions;
-using GcUtils.Parameters.IO;
 using CmHelpers;
 using Trace1300.Driver.Properties;
 using Trace1300Utils;

@@ -4,7 +4,7 @@ using Mivotor.Chromeleon.Symbols;
 using CmHelpers;
 using GcUtils;
 using GcUtils.Defines;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using Trace1300.Driver.ExtendedProperties;
 using Trace1300.Driver.MethodParameters;
 using GcUtils.ConfigurationHelper;
@@ -178,16 +178,16 @@ namespace Trace1300.Driver.Modules
                 }
 
                 //start value
-                var instrumentSetpoint = new InletMethod_ColumnFlowSet(m_InletConfig.Location, PhysUnitEnum.mlPerMin);
+                var instrumentSetpoint = new InletMethod_ColumnFlowSet(m_InletConfig.Location, PhysUnitEnum.ml_min);
                 // The first ramp step carries no rate: its target is the start setpoint and its
                 // hold time is the delay before the first ramp. Only steps 1..n become instrument
                 // ramp segments.
                 instrumentSetpoint.Value = rampInfo.Ramp.RampSteps[0].TargetValue;
                 parameters.Add(instrumentSetpoint);
                 //Ramp Mode
-                parameters.Add(new InletMethod_CarrierMode(m_InletConfig.Location, CarrierMode.Ramp));
+                parameters.Add(new InletMethod_CarrierMode(m_InletConfig.Location, CarrierMode.ConstantFlowRamp));
                 //Start Ramp after
-                var initialHoldTime = new InletMethod_CarrierInitialTime(m_InletConfig.Location, PhysUnitEnum.min);
+                var initialHoldTime = new InletMethod_CarrierInitialTime(m_InletConfig.Location, PhysUnitEnum.Minutes);
                 initialHoldTime.Value = rampInfo.Ramp.RampSteps[0].HoldTime;
                 parameters.Add(initialHoldTime);
 
@@ -203,9 +203,9 @@ namespace Trace1300.Driver.Modules
                     // The instrument's ramp index is zero-based and lags the step index by one.
                     // Step i is written to ramp i - 1. Flow values are sent in ml/min and rates in
                     // ml/min/min, for example from 1.2 to 2.0 ml/min at 0.5 ml/min/min.
-                    var pressureRampRate = new InletMethod_FlowRampRate(m_InletConfig.Location, i - 1, PhysUnitEnum.mlPerMinPerMin);
-                    var pressureRampValue = new InletMethod_FlowRampValue(m_InletConfig.Location, i - 1, PhysUnitEnum.mlPerMin);
-                    var pressureRampHoldTime = new InletMethod_CarrierRampHoldTime(m_InletConfig.Location, i - 1, PhysUnitEnum.min);
+                    var pressureRampRate = new InletMethod_FlowRampRate(m_InletConfig.Location, i - 1, PhysUnitEnum.ml_min_per_min);
+                    var pressureRampValue = new InletMethod_FlowRampValue(m_InletConfig.Location, i - 1, PhysUnitEnum.ml_min);
+                    var pressureRampHoldTime = new InletMethod_CarrierRampHoldTime(m_InletConfig.Location, i - 1, PhysUnitEnum.Minutes);
                     pressureRampRate.Value = rampInfo.Ramp.RampSteps[i].Rate;
                     pressureRampValue.Value = rampInfo.Ramp.RampSteps[i].TargetValue;
                     pressureRampHoldTime.Value = rampInfo.Ramp.RampSteps[i].HoldTime;
@@ -228,8 +228,8 @@ namespace Trace1300.Driver.Modules
                     }
 
                     //Ramp Mode
-                    parameters.Add(new InletMethod_CarrierMode(m_InletConfig.Location, CarrierMode.Constant));
-                    var instrumentSetpoint = new InletMethod_ColumnFlowSet(m_InletConfig.Location, PhysUnitEnum.mlPerMin);
+                    parameters.Add(new InletMethod_CarrierMode(m_InletConfig.Location, CarrierMode.Constant_flow));
+                    var instrumentSetpoint = new InletMethod_ColumnFlowSet(m_InletConfig.Location, PhysUnitEnum.ml_min);
                     instrumentSetpoint.Value = nominalValue.Value;
                     parameters.Add(instrumentSetpoint);
 
@@ -238,7 +238,7 @@ namespace Trace1300.Driver.Modules
                     if (!rc.RunContext.IsManual)
                     {
                         //time of segment
-                        var flowTimeSetpoint = new InletMethod_CarrierInitialTime(m_InletConfig.Location, PhysUnitEnum.min);
+                        var flowTimeSetpoint = new InletMethod_CarrierInitialTime(m_InletConfig.Location, PhysUnitEnum.Minutes);
                         flowTimeSetpoint.Value = rc.GetProgramTimeInMinutes();
                         parameters.Add(flowTimeSetpoint);
                     }
@@ -409,8 +409,8 @@ namespace Trace1300.Driver.Modules
             }
 
 
-            // A pressure ramp uses CarrierMode.Pressure, with setpoints in psi and rates in
-            // psi/min. The constant case below uses CarrierMode.ConstantPressure.
+            // A pressure ramp uses CarrierMode.Constant_pressure, with setpoints in psi and rates in
+            // psi/min. The constant case below uses CarrierMode.Constant_pressure.
             if (rampInfo.Ramp != null && !rampInfo.Ramp.IsRampConstant())
             {
                 if (!controllerValueSet)
@@ -419,15 +419,15 @@ namespace Trace1300.Driver.Modules
                 }
 
                 //start value
-                var instrumentSetpoint = new InletMethod_PressureSet(m_InletConfig.Location, PhysUnitEnum.psi);
+                var instrumentSetpoint = new InletMethod_PressureSet(m_InletConfig.Location, PhysUnitEnum.PSI);
                 // The first step's target is the start pressure, and its hold time is the delay
                 // before the first ramp.
                 instrumentSetpoint.Value = rampInfo.Ramp.RampSteps[0].TargetValue;
                 parameters.Add(instrumentSetpoint);
                 //Ramp Mode
-                parameters.Add(new InletMethod_CarrierMode(m_InletConfig.Location, CarrierMode.Pressure));
+                parameters.Add(new InletMethod_CarrierMode(m_InletConfig.Location, CarrierMode.Constant_pressure));
                 //Start Ramp after
-                var initialHoldTime = new InletMethod_CarrierInitialTime(m_InletConfig.Location, PhysUnitEnum.min);
+                var initialHoldTime = new InletMethod_CarrierInitialTime(m_InletConfig.Location, PhysUnitEnum.Minutes);
                 initialHoldTime.Value = rampInfo.Ramp.RampSteps[0].HoldTime;
                 parameters.Add(initialHoldTime);
 
@@ -441,9 +441,9 @@ namespace Trace1300.Driver.Modules
                 for (int i = 1; i < rampInfo.Ramp.RampSteps.Count; ++i)
                 {
                     // Pressure step i is written to instrument ramp i - 1.
-                    var pressureRampRate = new InletMethod_PressureRampRate(m_InletConfig.Location, i - 1, PhysUnitEnum.psiPerMin);
-                    var pressureRampValue = new InletMethod_PressureRampValue(m_InletConfig.Location, i - 1, PhysUnitEnum.psi);
-                    var pressureRampHoldTime = new InletMethod_CarrierRampHoldTime(m_InletConfig.Location, i - 1, PhysUnitEnum.min);
+                    var pressureRampRate = new InletMethod_PressureRampRate(m_InletConfig.Location, i - 1, PhysUnitEnum.PSI_per_min);
+                    var pressureRampValue = new InletMethod_PressureRampValue(m_InletConfig.Location, i - 1, PhysUnitEnum.PSI);
+                    var pressureRampHoldTime = new InletMethod_CarrierRampHoldTime(m_InletConfig.Location, i - 1, PhysUnitEnum.Minutes);
                     pressureRampRate.Value = rampInfo.Ramp.RampSteps[i].Rate;
                     pressureRampValue.Value = rampInfo.Ramp.RampSteps[i].TargetValue;
                     pressureRampHoldTime.Value = rampInfo.Ramp.RampSteps[i].HoldTime;
@@ -466,15 +466,15 @@ namespace Trace1300.Driver.Modules
                     }
 
                     //Ramp Mode
-                    parameters.Add(new InletMethod_CarrierMode(m_InletConfig.Location, CarrierMode.ConstantPressure));
-                    var instrumentSetpoint = new InletMethod_PressureSet(m_InletConfig.Location, PhysUnitEnum.psi);
+                    parameters.Add(new InletMethod_CarrierMode(m_InletConfig.Location, CarrierMode.Constant_pressure));
+                    var instrumentSetpoint = new InletMethod_PressureSet(m_InletConfig.Location, PhysUnitEnum.PSI);
                     instrumentSetpoint.Value = nominalValue.Value;
                     parameters.Add(instrumentSetpoint);
 
                     if (!rc.RunContext.IsManual)
                     {
                         //time of segment
-                        var pressureTimeSetpoint = new InletMethod_CarrierInitialTime(m_InletConfig.Location, PhysUnitEnum.min);
+                        var pressureTimeSetpoint = new InletMethod_CarrierInitialTime(m_InletConfig.Location, PhysUnitEnum.Minutes);
                         // The constant pressure is held for the whole program time in a non-manual
                         // run.
                         pressureTimeSetpoint.Value = rc.GetProgramTimeInMinutes();

@@ -5,7 +5,6 @@ using System.Text;
 using System.Threading;
 
 using CmHelpers;
-using CmSymbols = Mivotor.Chromeleon.Symbols;
 
 using GcUtils.Modules;
 using GcUtils.ConfigurationHelper;
@@ -17,6 +16,7 @@ using Trace1300.Driver.Properties;
 
 namespace Trace1300.Driver.Modules
 {
+    using CmSymbols = Mivotor.Chromeleon.Symbols;
     /// <summary>
     /// Main oven module of the GC. It owns the dual device, publishes status, identity, network and
     /// run-time readings, holds the oven method settings shared between two ovens, and carries the
@@ -245,7 +245,7 @@ namespace Trace1300.Driver.Modules
                     // Post-run time defaults to 0 minutes; its limits come from the oven timeout
                     // config.
                     DoublePropertyEx PostRunTime = CreateDoubleProperty("PostRunTime",
-                        new OvenMethod_PostRunTime(CmHelpers.UnitConversion.PhysUnitEnum.min), 0.0, // minTimeout = 0 minute 
+                        new OvenMethod_PostRunTime(CmHelpers.UnitConversion.PhysUnitEnum.Minutes), 0.0, // minTimeout = 0 minute 
                         m_OvenConfig.Timeout, true, CmSymbols.AuditLevel.Calibration | CmSymbols.AuditLevel.Method);
                     if (PostRunTime != null && PostRunTime.CmProperty != null)
                         m_SharedProperties.Add(PostRunTime.CmProperty);
@@ -281,7 +281,7 @@ namespace Trace1300.Driver.Modules
 
                         //Cryo Time in minutes
                         DoublePropertyEx CryoTimeout = CreateDoubleProperty("CryoTimeout",
-                            new Config_OvenCryoTimeout(CmHelpers.UnitConversion.PhysUnitEnum.min), 0.0, // minTimeout = 0 minute 
+                            new Config_OvenCryoTimeout(CmHelpers.UnitConversion.PhysUnitEnum.Minutes), 0.0, // minTimeout = 0 minute 
                             m_OvenConfig.Timeout, true, CmSymbols.AuditLevel.File | CmSymbols.AuditLevel.Status);
                         if (CryoTimeout != null && CryoTimeout.CmProperty != null)
                             m_SharedProperties.Add(CryoTimeout.CmProperty);
@@ -317,7 +317,7 @@ namespace Trace1300.Driver.Modules
                         m_SharedProperties.Add(AutoStart.CmProperty);
 
                     // Inject timeout in minutes
-                    DoublePropertyEx PrepRunTimeout = CreateDoubleProperty("PrepRunTimeout", new Config_OvenPrepRunTimeout(CmHelpers.UnitConversion.PhysUnitEnum.min), 10.0, m_OvenConfig.Timeout, true, CmSymbols.AuditLevel.File | CmSymbols.AuditLevel.Status);
+                    DoublePropertyEx PrepRunTimeout = CreateDoubleProperty("PrepRunTimeout", new Config_OvenPrepRunTimeout(CmHelpers.UnitConversion.PhysUnitEnum.Minutes), 10.0, m_OvenConfig.Timeout, true, CmSymbols.AuditLevel.File | CmSymbols.AuditLevel.Status);
                     // The inject timeout defaults to 10 minutes, with an upper limit from the oven
                     // timeout config.
                     if (PrepRunTimeout != null && PrepRunTimeout.CmProperty != null)
@@ -327,13 +327,13 @@ namespace Trace1300.Driver.Modules
                     CreateRunTimeProperties();
 
                     // Equilibration time in minutes
-                    DoublePropertyEx EquilibrationTime = CreateDoubleProperty("EquilibrationTime", new Config_OvenEquilibrationTime(CmHelpers.UnitConversion.PhysUnitEnum.min), 0.3, m_OvenConfig.Timeout, true, CmSymbols.AuditLevel.File | CmSymbols.AuditLevel.Status);
+                    DoublePropertyEx EquilibrationTime = CreateDoubleProperty("EquilibrationTime", new Config_OvenEquilibrationTime(CmHelpers.UnitConversion.PhysUnitEnum.Minutes), 0.3, m_OvenConfig.Timeout, true, CmSymbols.AuditLevel.File | CmSymbols.AuditLevel.Status);
                     // The default of 0.3 min is 18 seconds.
                     if (EquilibrationTime != null && EquilibrationTime.CmProperty != null)
                         m_SharedProperties.Add(EquilibrationTime.CmProperty);
 
                     // Ready delay time in minutes
-                    DoublePropertyEx ReadyDelay = CreateDoubleProperty("ReadyDelay", new Config_OvenReadyDelay(CmHelpers.UnitConversion.PhysUnitEnum.min), 0.0, m_OvenConfig.ReadyDelayTime, true, CmSymbols.AuditLevel.File | CmSymbols.AuditLevel.Status);
+                    DoublePropertyEx ReadyDelay = CreateDoubleProperty("ReadyDelay", new Config_OvenReadyDelay(CmHelpers.UnitConversion.PhysUnitEnum.Minutes), 0.0, m_OvenConfig.ReadyDelayTime, true, CmSymbols.AuditLevel.File | CmSymbols.AuditLevel.Status);
                     // Its limits come from ReadyDelayTime, not from the general timeout config
                     // used by the other times.
                     if (ReadyDelay != null && ReadyDelay.CmProperty != null)
@@ -373,8 +373,8 @@ namespace Trace1300.Driver.Modules
                         {
                             LowerLimit = 0.0,
                             UpperLimit = 100.0,
-                            UserDefinedUnit = CmHelpers.UnitConversion.PhysUnitEnum.pct,
-                            DeviceUnit = CmHelpers.UnitConversion.PhysUnitEnum.pct,
+                            UserDefinedUnit = CmHelpers.UnitConversion.PhysUnitEnum.Percent,
+                            DeviceUnit = CmHelpers.UnitConversion.PhysUnitEnum.Percent,
                             Digits = 2
                         }, false, CmSymbols.AuditLevel.Status);
 
@@ -385,8 +385,8 @@ namespace Trace1300.Driver.Modules
                         {
                             LowerLimit = 0.0,
                             UpperLimit = 100.0,
-                            UserDefinedUnit = CmHelpers.UnitConversion.PhysUnitEnum.pct,
-                            DeviceUnit = CmHelpers.UnitConversion.PhysUnitEnum.pct,
+                            UserDefinedUnit = CmHelpers.UnitConversion.PhysUnitEnum.Percent,
+                            DeviceUnit = CmHelpers.UnitConversion.PhysUnitEnum.Percent,
                             Digits = 2
                         }, false, CmSymbols.AuditLevel.Status);
 

@@ -6,14 +6,10 @@ namespace Trace1300.Driver.Modules
     using CmHelpers.ConstraintController;
     using Mivotor.Chromeleon.Symbols;
     using GcUtils.ConfigurationHelper;
-    using GcUtils.Connection;
     using GcUtils.Defines;
-    using GcUtils.Messages;
     using GcUtils.Modules;
     using Trace1300.Driver.ExtendedProperties;
-    using Trace1300.Driver.MessageHandlers;
     using Trace1300.Driver.MethodParameters;
-    using Trace1300.Driver.ModuleProperties;
     using Trace1300.Driver.Properties;
     using Trace1300.Driver.Utils;
     using Trace1300Utils;
@@ -87,7 +83,7 @@ namespace Trace1300.Driver.Modules
                 // Groups the four bead settings so the constraint controller checks them as a set
                 // before a method download.
                 ConstraintControllers.Add(new PropertyStepsReadyForDownloadController(
-                                                                                      new[]
+                                                                                      new IProperty[]
                                                                                       {
                                                                                           m_SrcCurrentOnProperty.CmProperty, m_SrcSaverOnProperty.CmProperty,
                                                                                           m_SrcCurrentProperty.CmProperty, m_PolVoltageProperty.CmProperty

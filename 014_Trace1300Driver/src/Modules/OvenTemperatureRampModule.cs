@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using CmHelpers.ConstraintController;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using Mivotor.Chromeleon.Symbols;
 using GcUtils.ConfigurationHelper;
 using GcUtils.Defines;
@@ -12,7 +12,6 @@ using Trace1300.Driver.Properties;
 using Trace1300.Driver.Utils;
 using Trace1300Utils;
 using CmHelpers;
-using Mivotor.Chromeleon.Symbols.Types.Numeric;
 
 namespace Trace1300.Driver.Modules
 {
@@ -136,13 +135,13 @@ namespace Trace1300.Driver.Modules
             if (m_OvenConfig != null && m_OvenConfig.TemperatureConfig!=null)
             {
                 //Temperature units in device are always °C, if that changes needs to be set accordingly.
-                m_OvenConfig.TemperatureConfig.DeviceUnit = PhysUnitEnum.DEGREE_CELSIUS;
+                m_OvenConfig.TemperatureConfig.DeviceUnit = PhysUnitEnum.Celsius;
 
                 m_TemperatureModule = new TemperatureModule(m_OvenConfig.TemperatureConfig, true, m_DriverInfo.IsDemoModeActive, m_RampAttributes);
 
                 // Default to °F if user unit was not read from device.
-                if (m_OvenConfig.TemperatureConfig.UserDefinedUnit == PhysUnitEnum.DEGREE_UNKNOWN)
-                    m_OvenConfig.TemperatureConfig.UserDefinedUnit = PhysUnitEnum.DEGREE_FAHRENHEIT;
+                if (m_OvenConfig.TemperatureConfig.UserDefinedUnit == PhysUnitEnum.Unknown)
+                    m_OvenConfig.TemperatureConfig.UserDefinedUnit = PhysUnitEnum.Fahrenheit;
             }
         }
 
@@ -221,7 +220,7 @@ namespace Trace1300.Driver.Modules
                 if (rc.OvenTempControllerOnOff != null)
                 {
                     OvenMethod_TemperatureOn p = new OvenMethod_TemperatureOn();
-                    p.Value = (int)rc.OvenTempControllerOnOff.Value;
+                    p.Value = rc.OvenTempControllerOnOff.Value;
                     rampParameters.Add(p);
 
                     addedTempControllerParameter = true;
@@ -237,7 +236,7 @@ namespace Trace1300.Driver.Modules
                     rampParameters.Add(new OvenMethod_TemperatureOn(OnOff.On));
 
                 // Initial setup
-                IParam ip = new OvenMethod_InitialTemperature(rc.OvenRamp.RampSteps[0].TargetValue, PhysUnitEnum.DEGREE_CELSIUS);
+                IParam ip = new OvenMethod_InitialTemperature(rc.OvenRamp.RampSteps[0].TargetValue, PhysUnitEnum.Celsius);
                 rampParameters.Add(ip);
 
                 IParam it = new OvenMethod_InitialTime();
@@ -249,8 +248,8 @@ namespace Trace1300.Driver.Modules
                 {
                     // The instrument ramp index is one below the step index, because step 0 is
                     // sent as the initial setup.
-                    IParam rr = new OvenMethod_RampRate(i - 1, PhysUnitEnum.DEGREE_CELSIUS_PER_MINUTE);
-                    IParam rt = new OvenMethod_RampTemperature(i - 1, PhysUnitEnum.DEGREE_CELSIUS);
+                    IParam rr = new OvenMethod_RampRate(i - 1, PhysUnitEnum.Celsius_per_min);
+                    IParam rt = new OvenMethod_RampTemperature(i - 1, PhysUnitEnum.Celsius);
                     IParam rht = new OvenMethod_RampHoldTime(i - 1);
 
                     rr.Value = rc.OvenRamp.RampSteps[i].Rate;
@@ -277,7 +276,7 @@ namespace Trace1300.Driver.Modules
 
                     // An explicit initial oven temperature takes precedence and is sent in °F.
                     // Otherwise the ramp's constant value is sent in °C.
-                    IParam ip = new OvenMethod_InitialTemperature(rc.InitialOvenTemperature != null ? (double)rc.InitialOvenTemperature : (double)initialValue, rc.InitialOvenTemperature != null ? PhysUnitEnum.DEGREE_FAHRENHEIT : PhysUnitEnum.DEGREE_CELSIUS);
+                    IParam ip = new OvenMethod_InitialTemperature(rc.InitialOvenTemperature != null ? (double)rc.InitialOvenTemperature : (double)initialValue, rc.InitialOvenTemperature != null ? PhysUnitEnum.Fahrenheit : PhysUnitEnum.Celsius);
                     rampParameters.Add(ip);
                     if (!rc.RunContext.IsManual)
                     {
@@ -411,7 +410,7 @@ namespace Trace1300.Driver.Modules
 
                 //-------------------------------------MAX TEMP-------------------------------------------
                 m_MaxTemperature = new DoublePropertyEx(m_TemperatureModule.UpperLimitProperty,
-                    new Config_OvenMaxTemperature(PhysUnitEnum.DEGREE_FAHRENHEIT));
+                    new Config_OvenMaxTemperature(PhysUnitEnum.Fahrenheit));
 
                 m_LutParamsDoubleProperties.Add(m_MaxTemperature.DirectControlParameter, m_MaxTemperature);
                 m_DynamicParams.Add(m_MaxTemperature.DirectControlParameter);

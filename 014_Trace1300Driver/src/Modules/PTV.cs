@@ -1,22 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CmSymbolsInterop = Mivotor.Chromeleon.Symbols.Interop;
 using Mivotor.Chromeleon.Symbols;
-using CmSymbol.Extensions;
 using Trace1300.Driver.MethodParameters;
 using Trace1300.Driver.Properties;
 using Trace1300.Driver.Utils;
 using GcUtils;
-using GcUtils.Accessories;
 using GcUtils.ConfigurationHelper;
+using GcUtils.Modules;
 using GcUtils.Defines;
 using CmHelpers.ConstraintController;
-using CmHelpers.UnitConversion;
-using CmHelpers.PropertyConversion;
-using CmSymbol.Scripting;
-using Mivotor.Common.Logging;
-using ModuleType = Trace1300.Driver.Utils.ModuleType;
+using static CmHelpers.UnitConversion;
 
 namespace Trace1300.Driver.Modules
 {
@@ -223,7 +217,7 @@ namespace Trace1300.Driver.Modules
         {
             // The unit is fixed to minutes here. It does not follow TimeConfig.UserDefinedUnit as
             // the other time values do.
-            param = new InletMethod_StopPurgeTime(InletConfig.Location, PhysUnitEnum.Minute);
+            param = new InletMethod_StopPurgeTime(InletConfig.Location, PhysUnitEnum.Minutes);
         }
 
         protected override void GetSurgePressureParams(out FixedParam param)

@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using CmHelpers;
 using CmHelpers.ConstraintController;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 using Mivotor.Chromeleon.Symbols;
-using Mivotor.Chromeleon.Symbols.Extensions;
 using GcUtils;
 using GcUtils.ConfigurationHelper;
 using GcUtils.Defines;
@@ -90,19 +89,19 @@ namespace Trace1300.Driver.Modules
         // uses the kPa values.
         switch (PressureRateCfg.UserDefinedUnit)
         {
-          case PhysUnitEnum.BarPerMinute:
+          case PhysUnitEnum.Bar_per_min:
             m_RampAttributes.RateStep = (float)PressureRateCfg.MinRateStepForBar;
             m_RampAttributes.RateDigits = (short)PressureRateCfg.DigitsForBar;
             m_RampAttributes.RateMaximum = (float)PressureRateCfg.MaxRateStepForBar;
             break;
 
-          case PhysUnitEnum.PoundsPerSquareInchPerMinute:
+          case PhysUnitEnum.PSI_per_min:
             m_RampAttributes.RateStep = (float)PressureRateCfg.MinRateStepForPsi;
             m_RampAttributes.RateDigits = (short)PressureRateCfg.DigitsForPsi;
             m_RampAttributes.RateMaximum = (float)PressureRateCfg.MaxRateStepForPsi;
             break;
 
-          case PhysUnitEnum.KiloPascalPerMinute:
+          case PhysUnitEnum.kPa_per_min:
             m_RampAttributes.RateStep = (float)PressureRateCfg.MinRateStepForKPa;
             m_RampAttributes.RateDigits = (short)PressureRateCfg.DigitsForKPa;
             m_RampAttributes.RateMaximum = (float)PressureRateCfg.MaxRateStepForKPa;
@@ -162,13 +161,13 @@ namespace Trace1300.Driver.Modules
         return;
       }
 
-      PressurePropCfg.DeviceUnit = PhysUnitEnum.BarAbsolute;
+      PressurePropCfg.DeviceUnit = PhysUnitEnum.Bar_abs;
 
       PressureModule = new PressureModule(PressurePropCfg, true,m_DriverInfo.IsDemoModeActive,m_RampAttributes);
       // The user unit defaults to absolute bar only when none was configured.
-      if (PressurePropCfg.UserDefinedUnit == PhysUnitEnum.Undefined)
+      if (PressurePropCfg.UserDefinedUnit == PhysUnitEnum.Unknown)
       {
-        PressurePropCfg.UserDefinedUnit = PhysUnitEnum.BarAbsolute;
+        PressurePropCfg.UserDefinedUnit = PhysUnitEnum.Bar_abs;
       }      
     }
 

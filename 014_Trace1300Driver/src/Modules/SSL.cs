@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using CmSymbols = Mivotor.Chromeleon.Symbols;
 
 
 namespace Trace1300.Driver.Modules
 {
+    using CmSymbols = Mivotor.Chromeleon.Symbols;
     /// <summary>
     /// Derived class of class TraceBaseInletModule which implements functions for SSL
     /// </summary>
@@ -188,7 +188,7 @@ namespace Trace1300.Driver.Modules
             // parameter built from TimeConfig.UserDefinedUnit after this call is then in minutes
             // too, whatever unit was configured before. That includes surge time, gas saver time,
             // backflush times and GSV times.
-            InletConfig.TimeConfig.UserDefinedUnit = CmHelpers.UnitConversion.PhysUnitEnum.min;
+            InletConfig.TimeConfig.UserDefinedUnit = CmHelpers.UnitConversion.PhysUnitEnum.Minutes;
             param = new MethodParameters.InletMethod_SplitlessTime(this.InletConfig.Location, InletConfig.TimeConfig.UserDefinedUnit);
         }
 
@@ -237,7 +237,7 @@ namespace Trace1300.Driver.Modules
         protected override void GetStopPurgeTimeParams(out MethodParameters.FixedParam param)
         {
             // stop Purge time is not available when the GSV is installed.
-            param = InletConfig.HasGasSamplingValve ? null : new MethodParameters.InletMethod_StopPurgeTime(this.InletConfig.Location, CmHelpers.UnitConversion.PhysUnitEnum.min);
+            param = InletConfig.HasGasSamplingValve ? null : new MethodParameters.InletMethod_StopPurgeTime(this.InletConfig.Location, CmHelpers.UnitConversion.PhysUnitEnum.Minutes);
         }
 
         protected override void GetSurgePressureParams(out MethodParameters.FixedParam param)

@@ -193,7 +193,7 @@ namespace Trace1300.Driver.Modules
                 // property values are undefined in "Ready for..." during sync prerun (like ready for acquisition; is_sample)
                 if (!tempRef.HasValue && args.RunContext.IsReadyCheck)
                 {
-                    tempRef = TemperatureStruct.CmDefaultSetProperty.Value;
+                    tempRef = ((IDoubleProperty)TemperatureStruct.CmDefaultSetProperty).Value;
                 }
 
                 // get carrier source from method
@@ -218,7 +218,7 @@ namespace Trace1300.Driver.Modules
                     GasType carrierGas = GetCarrierGasFromCarrierSource(csMeth);
 
                     // for hydrogen and helium carrier gases a smaller minimum delta is used
-                    var minDelta = ((carrierGas == GasType.Hydrogen) || (carrierGas == GasType.Helium)) ? 50 : 100;
+                    var minDelta = ((carrierGas == GasType.GasType_HYDROGEN) || (carrierGas == GasType.GasType_HELIUM)) ? 50 : 100;
 
                     // check if the set temperature is greater than the sum of the temperature reference and minimum delta
                     if ((tempAct - tempRef) < minDelta)
@@ -237,11 +237,11 @@ namespace Trace1300.Driver.Modules
         /// <summary>
         /// Resolves the source by position in the installed config lists, not by Location or IsUsed
         /// as CreateCarrierSourceProperty does. Any source without a matching entry, including
-        /// Other, gives GasType.Undefined.
+        /// Other, gives GasType.GasType_UNKNOWN.
         /// </summary>
         private GasType GetCarrierGasFromCarrierSource(TCDCarrierSource? source)
         {
-            var result = GasType.Undefined;
+            var result = GasType.GasType_UNKNOWN;
 
             if (source.HasValue)
             {

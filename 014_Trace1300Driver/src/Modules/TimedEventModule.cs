@@ -16,6 +16,7 @@ using NoPropertyAssignmentsAfterBroadCastController = CmHelpers.ConstraintContro
 using Trace1300Utils;
 using GcUtils.ConfigurationHelper;
 using GcUtils.Defines;
+using CommunicationUtils = CmHelpers.CommunicationUtils;
 
 namespace Trace1300.Driver.Modules
 {
@@ -243,7 +244,7 @@ namespace Trace1300.Driver.Modules
                 0.0,
                 59999.901,
                 2);
-            durType.Unit = UnitConversionEx.PhysUnitName(CmHelpers.UnitConversion.PhysUnitEnum.Time_Min);
+            durType.Unit = UnitConversionEx.PhysUnitName(CmHelpers.UnitConversion.PhysUnitEnum.Minutes);
             cmd = DDKDevice.CreateCommand("Off", PropertyHelpText.HID_TimedEventOff);
             param = cmd.AddParameter("Duration", PropertyHelpText.HID_TimedEventDurationParameter, durType);
         }
@@ -259,7 +260,7 @@ namespace Trace1300.Driver.Modules
                 0.0,
                 59999.901,
                 2);
-            durType.Unit = UnitConversionEx.PhysUnitName(CmHelpers.UnitConversion.PhysUnitEnum.Time_Min);
+            durType.Unit = UnitConversionEx.PhysUnitName(CmHelpers.UnitConversion.PhysUnitEnum.Minutes);
             cmd = DDKDevice.CreateCommand("On", PropertyHelpText.HID_TimedEventOn);
             param = cmd.AddParameter("Duration", PropertyHelpText.HID_TimedEventDurationParameter, durType);
         }
@@ -349,7 +350,7 @@ namespace Trace1300.Driver.Modules
                 CreateOffCommand(out m_OffCmd, out m_OffParam);
                 m_Symbols.Add(m_OffCmd);
             }
-            else if (m_ValveConfig != null && m_ValveConfig.ValveType == Trace1300Utils.ValveType.Switch)
+            else if (m_ValveConfig != null && m_ValveConfig.ValveType == Trace1300Utils.ValveType.SwitchingValve)
             {
                 CreateInitialStateProperty(out m_InitialStateProp);
                 m_Symbols.Add(m_InitialStateProp);

@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using CmHelpers;
-using CmHelpers.UnitConversion;
-using CmSymbols;
-using CmSymbols.Interfaces.Symbols;
+using static CmHelpers.UnitConversion;
 using GcUtils;
 using GcUtils.Defines;
 using GcUtils.Modules;
-using GcUtils.Types;
+using GcRampHelper = GcUtils.GcRampHelper;
 using Mivotor.Chromeleon.Symbols;
 using Trace1300.Driver.MethodParameters;
 using Trace1300.Driver.Properties;
@@ -61,7 +59,7 @@ namespace Trace1300.Driver.Modules
 		{
 			public readonly EventMethodEventType Type;
 			public readonly EventMethodEventParam Action;
-			public readonly ISymbol Duration;
+			public readonly IParameter Duration;
 			public readonly IDevice Device;
 			public readonly EventMethodArgState State;
 			public EventMethodValueType ValType;
@@ -79,7 +77,7 @@ namespace Trace1300.Driver.Modules
 			}
 
 			public EventMethodArgs(IDevice device, EventMethodEventType type, EventMethodEventParam action,
-				EventMethodValueType valType, ISymbol duration, EventMethodArgState state)
+				EventMethodValueType valType, IParameter duration, EventMethodArgState state)
 			{
 				Device = device;
 				Type = type;
@@ -91,7 +89,7 @@ namespace Trace1300.Driver.Modules
 			}
 
 			public EventMethodArgs(IDevice device, EventMethodEventType type, EventMethodEventParam action,
-				EventMethodValueType valType, ISymbol duration, EventMethodArgState state, double factor)
+				EventMethodValueType valType, IParameter duration, EventMethodArgState state, double factor)
 				: this(device, type, action, valType, duration, state)
 			{
 				Factor = factor;
@@ -173,12 +171,12 @@ namespace Trace1300.Driver.Modules
 				return 1.0;
 
 			PhysUnitEnum fromUnit = UnitConversionEx.PhysUnitFindLatin(property.DataType.Unit);
-			if (fromUnit == PhysUnitEnum.unknown)
+			if (fromUnit == PhysUnitEnum.Unknown)
 				return 1.0;
 
 			// This is the multiplier from the property's unit to psi, for example about 14.5 for
 			// bar. An unknown unit gives 1.0, and the value is then sent unscaled.
-			return UnitConversionEx.PhysUnitConvert(fromUnit, PhysUnitEnum.psi, 1.0);
+			return UnitConversionEx.PhysUnitConvert(fromUnit, PhysUnitEnum.PSI, 1.0);
 		}
 
 		internal void SetExternalEventSymbols(int index, IIntProperty relay, IDoubleProperty toggle, ICommand relayOn,
@@ -326,9 +324,9 @@ namespace Trace1300.Driver.Modules
 					return EventMethodEventType.DetectorFront;
 				case Location.Back:
 					return EventMethodEventType.DetectorBack;
-				case Location.RightAux:
+				case Location.AuxRight:
 					return EventMethodEventType.AuxDetectorRight;
-				case Location.LeftAux:
+				case Location.AuxLeft:
 					return EventMethodEventType.AuxDetectorLeft;
 				default:
 					// Only the four listed detector locations can carry timed events.

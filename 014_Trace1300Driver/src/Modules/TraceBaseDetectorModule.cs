@@ -4,10 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using CmHelpers;
 using CmHelpers.CommunicationUtils;
 using CmHelpers.ConstraintController;
-using CmHelpers.ExtendedProperties;
-using CmHelpers.UICommandUtils;
-using CmSymbols;
-using CmSymbolsExtensions;
 using Mivotor.Chromeleon.Symbols;
 using GcUtils;
 using GcUtils.ConfigurationHelper;
@@ -364,7 +360,7 @@ namespace Trace1300.Driver.Modules
         {
             if (dataRequest != null && dataRequest.Result != null)
             {
-                var result = dataRequest.Result as RequestResponse;
+                var result = dataRequest.Result as Trace1300.Driver.Driver.RequestResponse;
                 if (result != null && !result.HasError)
                 {
                     if (result.RequestedData != null)
@@ -592,7 +588,7 @@ namespace Trace1300.Driver.Modules
             GetReferenceGasTypeParam(out param);
 
             CreateEnumProperty("RefGasType", param,
-                GasType.None, false,
+                GasType.GasType_NOT_USED, false,
                 AuditLevel.Normal);
         }
 
@@ -642,7 +638,7 @@ namespace Trace1300.Driver.Modules
                     Array.Sort(supportedSampleRates);
                     if (DetectorConfig.Location == Location.Front || DetectorConfig.Location == Location.Back)
                     {
-                        bool supports600HzFid = DetectorConfig.Type == DetectorType.Fid && Driver != null &&
+                        bool supports600HzFid = DetectorConfig.Type == DetectorType.FID && Driver != null &&
                                                 Driver.Supports600HzFID;
 
                         m_SupportedDcrRates = new List<int>(supportedSampleRates);
@@ -1069,7 +1065,7 @@ namespace Trace1300.Driver.Modules
             {
                 // A TCD may still autozero manually; other detector types may only do it from a
                 // method.
-                if (DetectorConfig == null || DetectorConfig.Type != DetectorType.Tcd)
+                if (DetectorConfig == null || DetectorConfig.Type != DetectorType.TCD)
                 {
                     var autoZeroController = new ManualExecutionForbiddenController(m_AutozeroCmd)
                                              {AllowMonitorBaseline = false};
@@ -1151,13 +1147,13 @@ namespace Trace1300.Driver.Modules
                     Driver.GetSampleRates(DetectorConfig.Location, out detectorDataRateWhenRunningFront,
                         out detectorDataRateWhenRunningBack, out detectorDataRateWhenRunningAux);
 
-                    if (DetectorConfig.Location == Location.Front || DetectorConfig.Location == Location.FrontEauxRight)
+                    if (DetectorConfig.Location == Location.Front || DetectorConfig.Location == Location.AuxRight)
                     {
                         // set the Sample Data Rate only for the Detector being set to File
                         // this is important to be able to set both Front and Back Detectors to File
                         detectorDataRateWhenRunningFront = dataCollectionRate.Value;
                     }
-                    else if (DetectorConfig.Location == Location.Back || DetectorConfig.Location == Location.BackDetectorAuxLeft)
+                    else if (DetectorConfig.Location == Location.Back || DetectorConfig.Location == Location.AuxLeft)
                     {
                         // set the Sample Data Rate only for the Detector being set to File
                         // this is important to be able to set both Front and Back Detectors to File
@@ -1286,7 +1282,7 @@ namespace Trace1300.Driver.Modules
                 // channel.
                 frontDefinition = enable ? DataChannelDefinition.DetectorA : DataChannelDefinition.None;
             }
-            else if (Location == Location.FrontEauxRight)
+            else if (Location == Location.AuxRight)
             {
                 frontDefinition = enable ? DataChannelDefinition.AuxDetectorRight : DataChannelDefinition.None;
             }
@@ -1295,7 +1291,7 @@ namespace Trace1300.Driver.Modules
             {
                 backDefinition = enable ? DataChannelDefinition.DetectorB : DataChannelDefinition.None;
             }
-            else if (Location == Location.BackDetectorAuxLeft)
+            else if (Location == Location.AuxLeft)
             {
                 backDefinition = enable ? DataChannelDefinition.AuxDetectorLeft : DataChannelDefinition.None;
             }
@@ -1336,7 +1332,7 @@ namespace Trace1300.Driver.Modules
                     // an empty wait condition and report not acquiring.
                     switch (DetectorConfig.Location)
                     {
-                        case Location.BackDetectorAuxLeft:
+                        case Location.AuxLeft:
                             UpdateNotReadyCause(update.AuxLeftDetectorNotReadyCause);
                             isChannelAcquiring = update.IsAuxLeftDetectorAcquiring;
                             // The state is only logged on a change, or on the first status after
@@ -1353,7 +1349,7 @@ namespace Trace1300.Driver.Modules
                             }
                             break;
 
-                        case Location.FrontEauxRight:
+                        case Location.AuxRight:
                             UpdateNotReadyCause(update.AuxRightDetectorNotReadyCause);
                             isChannelAcquiring = update.IsAuxRightDetectorAcquiring;
                             if (m_LastGcStatus == null ||
@@ -1424,12 +1420,12 @@ namespace Trace1300.Driver.Modules
             Driver.GetSampleRates(DetectorConfig.Location, out frontSampleRate,
                     out backSampleRate, out auxSampleRate);
 
-            if (DetectorConfig.Location == Location.Front || DetectorConfig.Location == Location.FrontEauxRight)
+            if (DetectorConfig.Location == Location.Front || DetectorConfig.Location == Location.AuxRight)
             {
                 return frontSampleRate;
             }
 
-            if (DetectorConfig.Location == Location.Back || DetectorConfig.Location == Location.BackDetectorAuxLeft)
+            if (DetectorConfig.Location == Location.Back || DetectorConfig.Location == Location.AuxLeft)
             {
                 return backSampleRate;
             }

@@ -263,11 +263,11 @@ namespace Trace1300.Driver.Modules
                 {
                     // Ramp modes map to the same flow mode as their constant counterparts. Any
                     // other carrier mode leaves FlowMode unchanged.
-                    case GcUtils.Defines.CarrierMode.ConstantFlow:
+                    case GcUtils.Defines.CarrierMode.Constant_flow:
                     case GcUtils.Defines.CarrierMode.ConstantFlowRamp:
                         m_FlowMode.Update(Convert.ToInt32(InletFlowMode.FlowCtrl));
                         break;
-                    case GcUtils.Defines.CarrierMode.ConstantPressure:
+                    case GcUtils.Defines.CarrierMode.Constant_pressure:
                     case GcUtils.Defines.CarrierMode.PressureRamp:
                         m_FlowMode.Update(Convert.ToInt32(InletFlowMode.PressureCtrl));
                         break;
@@ -442,11 +442,11 @@ namespace Trace1300.Driver.Modules
         {
             // Only Sls and Pts inlets get a SplitMode property. For others it stays null and is
             // left out of the validation order.
-            if(InletConfig.Type == GcUtils.Defines.InletType.Sls)
+            if(InletConfig.Type == GcUtils.Defines.InletType.SSL)
             {
                 var sslModeParam = new InletMethod_SslSplitMode(InletConfig.Location);
                 SplitMode = CreateEnumProperty<TraceSslMode>("SplitMode", sslModeParam, TraceSslMode.Split, true, unchecked((AuditLevel)(-16)));
-            }else if(InletConfig.Type == GcUtils.Defines.InletType.Pts)
+            }else if(InletConfig.Type == GcUtils.Defines.InletType.PTV)
             {
                 var ptvModeParam = new InletMethod_PtvSplitMode(InletConfig.Location);
                 SplitMode = CreateEnumProperty<TracePtvMode>("SplitMode", ptvModeParam, TracePtvMode.Split, true, unchecked((AuditLevel)(-16)));
@@ -475,12 +475,12 @@ namespace Trace1300.Driver.Modules
             // It is registered as dynamic so that instrument updates bring the carrier mode into
             // UpdateProperties.
             DynamicParameters.Add(m_CurrentCarrierMode);
-            if(InletConfig != null && InletConfig.Type == GcUtils.Defines.InletType.Sls)
+            if(InletConfig != null && InletConfig.Type == GcUtils.Defines.InletType.SSL)
             {
                 m_PressureModeActiveParameter = new SSL_IsPressureMode(InletConfig.Location);
             }
             // Other inlet types leave m_PressureModeActiveParameter null, and Init then skips it.
-            if (InletConfig != null && InletConfig.Type == GcUtils.Defines.InletType.Pts)
+            if (InletConfig != null && InletConfig.Type == GcUtils.Defines.InletType.PTV)
             {
                 m_PressureModeActiveParameter = new PTV_IsPressureMode(InletConfig.Location);
             }
@@ -689,7 +689,7 @@ namespace Trace1300.Driver.Modules
             CarrierGasTypeParam param;
             GetGasTypeProperty(out param);
             // Defaults to Helium; choices are limited to InletConfig.SupportedGasTypes.
-            CreateEnumProperty("GasType", param, GcUtils.Defines.GasType.Helium, false, unchecked((AuditLevel)(-16)), InletConfig.SupportedGasTypes);
+            CreateEnumProperty("GasType", param, GcUtils.Defines.GasType.GasType_HELIUM, false, unchecked((AuditLevel)(-16)), InletConfig.SupportedGasTypes);
         }
 
         /// <summary>
@@ -903,7 +903,7 @@ namespace Trace1300.Driver.Modules
                             // Value 0 (PressureCtrl) maps to ConstantPressure. Value 1 (FlowCtrl),
                             // and an assignment with no value, both map to ConstantFlow, so a ramp
                             // mode is never sent from here.
-                            GcUtils.Defines.CarrierMode value = (currentValue.Value.HasValue && currentValue.Value.Value == 0) ? GcUtils.Defines.CarrierMode.ConstantPressure : GcUtils.Defines.CarrierMode.ConstantFlow;
+                            GcUtils.Defines.CarrierMode value = (currentValue.Value.HasValue && currentValue.Value.Value == 0) ? GcUtils.Defines.CarrierMode.Constant_pressure : GcUtils.Defines.CarrierMode.Constant_flow;
                             return new InletMethod_CarrierMode(location, value);
                         }
                     }

@@ -6,7 +6,7 @@ using GcUtils.ConfigurationHelper;
 using GcUtils.Defines;
 using Trace1300.Driver.MethodParameters;
 using Trace1300Utils;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 
 namespace Trace1300.Driver.Utils
 {
@@ -559,12 +559,12 @@ namespace Trace1300.Driver.Utils
             Config_RemoteStartSignal remStart = new Config_RemoteStartSignal();
             Config_StartRunSignal startRun = new Config_StartRunSignal();
             Config_EndRunSignal endRun = new Config_EndRunSignal();
-            Config_CarrierGasType sslGas = new Config_CarrierGasType(Location.Left);
-            Config_CarrierGasType ptvGas = new Config_CarrierGasType(Location.Right);
-            Config_InjPressureRateAbsMax sslPresRate = new Config_InjPressureRateAbsMax(Location.Left, PhysUnitEnum.PSI_PER_MIN);
-            Config_InjPressureRateAbsMax ptvPresRate = new Config_InjPressureRateAbsMax(Location.Right, PhysUnitEnum.PSI_PER_MIN);
-            Config_MakeupGasType fidGas = new Config_MakeupGasType(Location.Left);
-            Config_MakeupGasType npdGas = new Config_MakeupGasType(Location.Right);
+            Config_CarrierGasType sslGas = new Config_CarrierGasType(Location.Front);
+            Config_CarrierGasType ptvGas = new Config_CarrierGasType(Location.Back);
+            Config_InjPressureRateAbsMax sslPresRate = new Config_InjPressureRateAbsMax(Location.Front, PhysUnitEnum.PSI_per_min);
+            Config_InjPressureRateAbsMax ptvPresRate = new Config_InjPressureRateAbsMax(Location.Back, PhysUnitEnum.PSI_per_min);
+            Config_MakeupGasType fidGas = new Config_MakeupGasType(Location.Front);
+            Config_MakeupGasType npdGas = new Config_MakeupGasType(Location.Back);
             Config_AuxMakeupGasType auxRegGdiGas = new Config_AuxMakeupGasType(Location.AuxRight);
             Config_AuxMakeupGasType auxLeftGdiGas = new Config_AuxMakeupGasType(Location.AuxLeft);
             Config_OvenCryogenicsGasType cryoGas = new Config_OvenCryogenicsGasType();
@@ -722,7 +722,7 @@ namespace Trace1300.Driver.Utils
                 if (sslCfg != null)
                 {
                     sslCfg = sslCfg.Clone() as TraceInletConfig;
-                    sslCfg.Location = Location.Left;
+                    sslCfg.Location = Location.Front;
                     sslCfg.Type = mainDeviceList.InletTypeFront;
                     sslCfg.UsedGasType = sslGas.Value;
                     sslCfg.SupportsBackFlush = hardwareConfig.IsFrontInjectorBackflushValvePresent;
@@ -753,11 +753,11 @@ namespace Trace1300.Driver.Utils
                 #region check for PTV
                 TraceInletConfig ptvCfg =
                     allSupportedInletConfigs.Find(elem => elem.Type == mainDeviceList.InletTypeBack) as TraceInletConfig;
-                // Back inlet: same steps, at Location.Right with the back bits.
+                // Back inlet: same steps, at Location.Back with the back bits.
                 if (ptvCfg != null)
                 {
                     ptvCfg = ptvCfg.Clone() as TraceInletConfig;
-                    ptvCfg.Location = Location.Right;
+                    ptvCfg.Location = Location.Back;
                     ptvCfg.Type = mainDeviceList.InletTypeBack;
                     ptvCfg.UsedGasType = ptvGas.Value;
                     ptvCfg.SupportsBackFlush = hardwareConfig.IsBackInjectorBackflushValvePresent;
@@ -797,7 +797,7 @@ namespace Trace1300.Driver.Utils
                 if (fpdCfg != null)
                 {
                     fpdCfg = fpdCfg.Clone() as DetectorConfig;
-                    fpdCfg.Location = Location.Left;
+                    fpdCfg.Location = Location.Front;
                     fpdCfg.Type = mainDeviceList.DetectorTypeFront;
                     fpdCfg.HasEpc = true;
                     fpdCfg.IsUsed = true;
@@ -815,7 +815,7 @@ namespace Trace1300.Driver.Utils
                 if (fidCfg != null)
                 {
                     fidCfg = fidCfg.Clone() as DetectorConfig;
-                    fidCfg.Location = Location.Right;
+                    fidCfg.Location = Location.Back;
                     fidCfg.Type = mainDeviceList.DetectorTypeBack;
                     fidCfg.HasEpc = true;
                     fidCfg.IsUsed = true;
@@ -1219,7 +1219,7 @@ namespace Trace1300.Driver.Utils
                 {
                     if (!updatedConfig.InstalledInletConfigs.Exists(elem => elem.HasCryogenics))
                     {
-                        updatedConfig.UsedCryoType = CryoGasType.None;
+                        updatedConfig.UsedCryoType = CryoGasType.CryoGasType_NONE;
                     }
                 }
             }
@@ -1434,7 +1434,7 @@ namespace Trace1300.Driver.Utils
                             Config_PTVCryogenicsGasType cryoType = new Config_PTVCryogenicsGasType(elem.Location);
                             cryoType.Value = elem.HasCryogenics
                                                  ? configToSend.UsedCryoType
-                                                 : CryoGasType.None;
+                                                 : CryoGasType.CryoGasType_NONE;
                             lstParams.Add(cryoType);
                         }
                         #endregion
@@ -1464,7 +1464,7 @@ namespace Trace1300.Driver.Utils
 
                         // Front and back GDI use the main parameter set, and aux positions use the
                         // Aux set. At any other location no limit, gas or flow parameter is sent.
-                        if (elem.Location == Location.Left || elem.Location == Location.Right)
+                        if (elem.Location == Location.Front || elem.Location == Location.Back)
                         {
                             gdiTemp = new Config_GDIMaxTemp(elem.Location);
                             gdiGas1 = new Config_GDIGas1GasType(elem.Location);
@@ -1523,7 +1523,7 @@ namespace Trace1300.Driver.Utils
                         // and ECD. Left and Right use Config_MakeupGasType, aux positions
                         // Config_AuxMakeupGasType. TCD is excluded, so the reference gas that
                         // GetTcdConfig stores in SelectedMakeUpFlowGasType is not written back.
-                        if (elem.Location == Location.Left || elem.Location == Location.Right)
+                        if (elem.Location == Location.Front || elem.Location == Location.Back)
                         {
                             Config_MakeupGasType fidGasType = new Config_MakeupGasType(elem.Location);
                             fidGasType.Value = elem.SelectedMakeUpFlowGasType;

@@ -37,7 +37,7 @@ namespace Trace1300.Driver.Utils
         public void AddParametersFromModule(
             Dictionary<IParam, DoublePropertyEx> doubleProperties,
             Dictionary<IParam, IntegerPropertyEx> intProperties,
-            Dictionary<IParam, StringPropertyEx> stringProperties)
+            Dictionary<IParam, StringPropertyEx> stringProperties = null)
         {
             if (doubleProperties != null)
             {

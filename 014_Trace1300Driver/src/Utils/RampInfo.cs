@@ -2,6 +2,7 @@ namespace Trace1300.Driver.Utils
 {
   using GcUtils;
   using MethodParameters;
+  using GcRampHelper = GcUtils.GcRampHelper;
 
   /// <summary>
   /// Helper class to gather ramp information.

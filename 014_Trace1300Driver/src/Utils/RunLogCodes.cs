@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 
 using CmHelpers;
-using CmHelpers.UnitConversion;
+using static CmHelpers.UnitConversion;
 
 using Trace1300.Driver.Communication;
 
@@ -1400,17 +1400,17 @@ namespace Trace1300.Driver.Utils
                         // on as 25.0. The value is converted to Fahrenheit through
                         // UnitConversionEx before printing.
                         oldValueText = (UnitConversionEx.PhysUnitConvert(
-                            PhysUnitEnum.TempCelsius, PhysUnitEnum.TempFahrenheit,
+                            PhysUnitEnum.Celsius, PhysUnitEnum.Fahrenheit,
                             (double)(oldValue / 100.0))).ToString(CultureInfo.InvariantCulture);
                         // The new value uses the same scaling and conversion as the old value, so
                         // both sides of the message are in one unit.
                         newValueText = (UnitConversionEx.PhysUnitConvert(
-                            PhysUnitEnum.TempCelsius, PhysUnitEnum.TempFahrenheit,
+                            PhysUnitEnum.Celsius, PhysUnitEnum.Fahrenheit,
                             (double)(newValue / 100.0))).ToString(CultureInfo.InvariantCulture);
                         // The label is taken from TempFahrenheit to match the conversion target
                         // above. Changing the display unit needs both the conversion target and
                         // this name changed together.
-                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.TempFahrenheit);
+                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.Fahrenheit);
                         break;
 
                     case RunLogType.Pressure:
@@ -1421,14 +1421,14 @@ namespace Trace1300.Driver.Utils
                         newValueText = ((double)(newValue / 100.0)).ToString(CultureInfo.InvariantCulture);
                         // Only the unit name is fetched here. No conversion is applied, so the
                         // printed number stays in the instrument's own scale.
-                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.PressureKpa);
+                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.kPa);
                         break;
 
                     case RunLogType.Flow:
                         // Flow is in thousandths, so 1500 becomes 1.5 and 250 becomes 0.25.
                         oldValueText = ((double)(oldValue / 1000.0)).ToString(CultureInfo.InvariantCulture);
                         newValueText = ((double)(newValue / 1000.0)).ToString(CultureInfo.InvariantCulture);
-                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.VolumeFlowMl);
+                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.ml);
                         break;
 
                     case RunLogType.Time:
@@ -1436,19 +1436,19 @@ namespace Trace1300.Driver.Utils
                         // becomes 2.5.
                         oldValueText = ((double)(oldValue / 100.0)).ToString(CultureInfo.InvariantCulture);
                         newValueText = ((double)(newValue / 100.0)).ToString(CultureInfo.InvariantCulture);
-                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.TimeMin);
+                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.Minutes);
                         break;
 
                     case RunLogType.TemperatureRate:
                         // The rate is scaled by 100 like Temperature. The label is the per-minute
                         // rate unit set below.
                         oldValueText = (UnitConversionEx.PhysUnitConvert(
-                            PhysUnitEnum.TempCelsius, PhysUnitEnum.TempFahrenheit,
+                            PhysUnitEnum.Celsius, PhysUnitEnum.Fahrenheit,
                             (double)(oldValue / 100.0))).ToString(CultureInfo.InvariantCulture);
                         newValueText = (UnitConversionEx.PhysUnitConvert(
-                            PhysUnitEnum.TempCelsius, PhysUnitEnum.TempFahrenheit,
+                            PhysUnitEnum.Celsius, PhysUnitEnum.Fahrenheit,
                             (double)(newValue / 100.0))).ToString(CultureInfo.InvariantCulture);
-                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.TempRateFahPerMinute);
+                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.Fahrenheit_per_min);
                         break;
 
                     case RunLogType.PressureRate:
@@ -1456,14 +1456,14 @@ namespace Trace1300.Driver.Utils
                         // the kPa-per-minute unit name.
                         oldValueText = ((double)(oldValue / 100.0)).ToString(CultureInfo.InvariantCulture);
                         newValueText = ((double)(newValue / 100.0)).ToString(CultureInfo.InvariantCulture);
-                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.PressureRateKpaPerMin);
+                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.kPa_per_min);
                         break;
 
                     case RunLogType.FlowRate:
                         // The flow rate is in thousandths, as for Flow, so 2500 becomes 2.5.
                         oldValueText = ((double)(oldValue / 1000.0)).ToString(CultureInfo.InvariantCulture);
                         newValueText = ((double)(newValue / 1000.0)).ToString(CultureInfo.InvariantCulture);
-                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.VolumeFlowRateMlPerMin);
+                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.ml_min);
                         break;
 
                     case RunLogType.OnOff:
@@ -1485,7 +1485,7 @@ namespace Trace1300.Driver.Utils
                         // CurrentMicroAmp unit name.
                         oldValueText = ((double)(oldValue / 100.0)).ToString(CultureInfo.InvariantCulture);
                         newValueText = ((double)(newValue / 100.0)).ToString(CultureInfo.InvariantCulture);
-                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.CurrentMicroAmp);
+                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.uA);
                         break;
 
                     case RunLogType.CurrentNpd:
@@ -1494,7 +1494,7 @@ namespace Trace1300.Driver.Utils
                         // branch that divides by 10000.
                         oldValueText = ((double)(oldValue / 10000.0)).ToString(CultureInfo.InvariantCulture);
                         newValueText = ((double)(newValue / 10000.0)).ToString(CultureInfo.InvariantCulture);
-                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.CurrentAmp);
+                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.Ampere);
                         break;
 
                     case RunLogType.CurrentFid:
@@ -1502,7 +1502,7 @@ namespace Trace1300.Driver.Utils
                         // CurrentMicrovolt unit name.
                         oldValueText = oldValue.ToString(CultureInfo.InvariantCulture);
                         newValueText = newValue.ToString(CultureInfo.InvariantCulture);
-                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.CurrentMicrovolt);
+                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.uV);
                         break;
 
                     case RunLogType.CurrentFpd:
@@ -1510,14 +1510,14 @@ namespace Trace1300.Driver.Utils
                         // CurrentMilliVolt unit name.
                         oldValueText = oldValue.ToString(CultureInfo.InvariantCulture);
                         newValueText = newValue.ToString(CultureInfo.InvariantCulture);
-                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.CurrentMilliVolt);
+                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.mV);
                         break;
 
                     case RunLogType.PulseWidth:
                         // The width is in tenths, so 15 becomes 1.5.
                         oldValueText = ((double)(oldValue / 10.0)).ToString(CultureInfo.InvariantCulture);
                         newValueText = ((double)(newValue / 10.0)).ToString(CultureInfo.InvariantCulture);
-                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.TimePulseWidthEcd);
+                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.usec);
                         break;
 
                     case RunLogType.PulseDelay:
@@ -1525,7 +1525,7 @@ namespace Trace1300.Driver.Utils
                         // PulseWidth.
                         oldValueText = ((double)(oldValue / 10.0)).ToString(CultureInfo.InvariantCulture);
                         newValueText = ((double)(newValue / 10.0)).ToString(CultureInfo.InvariantCulture);
-                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.TimePulseWidthEcd);
+                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.usec);
                         break;
 
                     // Both case labels fall through into one body, so PulseAmplitude and
@@ -1534,7 +1534,7 @@ namespace Trace1300.Driver.Utils
                     case RunLogType.PmtVoltage:
                         oldValueText = oldValue.ToString(CultureInfo.InvariantCulture);
                         newValueText = newValue.ToString(CultureInfo.InvariantCulture);
-                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.VoltageFpdPmtVolt);
+                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.Volt);
                         break;
 
                     case RunLogType.PolarizationVoltage:
@@ -1542,7 +1542,7 @@ namespace Trace1300.Driver.Utils
                         // name as the branch above.
                         oldValueText = ((double)(oldValue / 10.0)).ToString(CultureInfo.InvariantCulture);
                         newValueText = ((double)(newValue / 10.0)).ToString(CultureInfo.InvariantCulture);
-                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.VoltageFpdPmtVolt);
+                        unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.Volt);
                         break;
 
                     case RunLogType.Unknown:

@@ -3,7 +3,7 @@ namespace Trace1300.Driver.Utils
   using System;
   using Mivotor.Chromeleon.DDK;
   using Mivotor.Chromeleon.Symbols;
-  using Mivotor.Chromeleon.Symbols.Extensions;
+  using CmSymbols;
   using CmHelpers;
   using ExtendedProperties;
   using GcDr = GcUtils.Defines;
@@ -888,7 +888,7 @@ namespace Trace1300.Driver.Utils
     public static string GetUnitName(UnitConversion.PhysUnitEnum unit)
     {
       // Generic has no displayable unit, so the property is shown without one.
-      if (unit == UnitConversion.PhysUnitEnum.Generic)
+      if (unit == UnitConversion.PhysUnitEnum.None)
         return string.Empty;
       return UnitConversionEx.PhysUnitLatin(unit);
     }

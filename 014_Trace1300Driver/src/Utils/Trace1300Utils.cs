@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using Mivotor.Core;
 using Mivotor.Chromeleon.Symbols;
-using Mivotor.Chromeleon.User.Symbols;
-using Brimerel.Acolil.Utils;
-using Brimerel.GcUtils; using Brimerel.GcUtils.Dictionaries; using Brimerel.GcUtils.Enums;
-using Brimerel.GcUtils.Modules; using Brimerel.GcUtils.Utilities;
+using GcUtils.Modules;
 
 namespace Trace1300.Driver.Utils
 {
@@ -73,6 +69,7 @@ namespace Trace1300.Driver.Utils
     /// </summary>
     public enum GroupID : byte
     {
+        Empty = 0x00,
         FID_Front = 0x02,  
         FID_Back = 0x03,  
         ECD_Front = 0x04,  

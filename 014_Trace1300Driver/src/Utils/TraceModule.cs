@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Resources;
 using Trace1300.Driver.ExtendedProperties;
-using Trace1300.Driver.Interfaces;
 using Trace1300.Driver.MethodParameters;
 using Trace1300.Driver.Properties;
 using Trace1300Utils;
@@ -399,6 +398,11 @@ namespace Trace1300.Driver.Utils
         /// <param name="writeable">indicates, if the parameter is writeable</param>
         /// <param name="auditLevel">audit level</param>
         /// <returns>An IDoubleEx</returns>
+        protected DoublePropertyEx CreateDoubleProperty(System.String name, FixedParam param, double defValue, PropertyConfig propCfg)
+        {
+            return CreateDoubleProperty(name, param, defValue, propCfg, true, AuditLevel.Normal);
+        }
+
         protected DoublePropertyEx CreateDoubleProperty(System.String name, FixedParam param,
                                                        double defValue, PropertyConfig propCfg, bool writeable, AuditLevel auditLevel)
         {

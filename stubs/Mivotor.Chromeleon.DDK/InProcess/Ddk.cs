@@ -24,9 +24,22 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public bool DisconnectRequested { get; private set; }
 
         public IDevice CreateDevice(string name, string helpText) => Add(new Device(this, name, helpText));
-        public IChannel CreateChannel(string name, string helpText, ITypeDouble dataType) => Add(new Channel(this, name, helpText, (TypeDouble)dataType));
+        public IChannel CreateChannel(string name, string helpText, IType dataType) => Add(new Channel(this, name, helpText, (TypeDouble)dataType));
         public IDevice CreateDeviceOnInstrument(string name, string helpText, long instrumentMap) => Add(new Device(this, name, helpText, instrumentMap));
-        public IChannel CreateChannelOnInstrument(string name, string helpText, ITypeDouble dataType, long instrumentMap) => Add(new Channel(this, name, helpText, (TypeDouble)dataType, instrumentMap));
+        public IChannel CreateChannelOnInstrument(string name, string helpText, IType dataType, long instrumentMap) => Add(new Channel(this, name, helpText, (TypeDouble)dataType, instrumentMap));
+        public IGCDualDevice CreateGCDualDevice(string name, string helpText, long[] instrumentMaps, string[] sideNames, CompareProgramsEventHandler compare) =>
+            Add(new GCDualDevice(this, name, helpText, instrumentMaps, sideNames, compare));
+        /// <summary>The ports the drivers offer, by name.</summary>
+        public Dictionary<string, object> Ports { get; } = new Dictionary<string, object>();
+        public IInputPort_Provider CreateInputPort(IPortProvidingDriver driver, string name) { InputPort port = new InputPort(this, name); Ports[name] = port; return port; }
+        public IGenericPort_Provider CreateGenericPort(IPortProvidingDriver driver, string name) { GenericPort port = new GenericPort(this, name); Ports[name] = port; return port; }
+        public string GetInstrumentName(InstrumentID instrument)
+        {
+            int bit = 0;
+            while (bit < 31 && ((long)instrument & (1L << bit)) == 0)
+                bit++;
+            return "Instrument" + (bit + 1);
+        }
         public ITypeDouble CreateDouble(double min, double max, int precision) => new TypeDouble(min, max, precision);
         public ITypeInt CreateInt(int min, int max) => new TypeInt(min, max);
         public ITypeString CreateString(int maxLength) => new TypeString(maxLength);
@@ -104,6 +117,9 @@ namespace Mivotor.Chromeleon.DDK.InProcess
                     }
                     else if (step is CommandStep command)
                         ((Command)command.Command).Preflight(context, command.Parameters);
+                    else if (step is BroadcastStep broadcastStep)
+                        foreach (Device device in Devices.ToArray())
+                            device.RaisePreflightBroadcast(broadcastStep.Broadcast, context);
                 }
                 catch (ArgumentException ex)
                 {
@@ -174,7 +190,7 @@ namespace Mivotor.Chromeleon.DDK.InProcess
                     else if (step is CommandStep command)
                         RunCommand((Command)command.Command, context, command.Parameters);
                     else if (step is BroadcastStep broadcast)
-                        SendBroadcast(broadcast.Broadcast);
+                        SendBroadcast(broadcast.Broadcast, context);
                     else if (step is RampStep ramp && !ramp.Property.SetRamp(ramp.Start, ramp.End, context, ramp.Retention, ramp.Duration))
                         Audit(AuditLevel.Normal, ((Symbol)ramp.Property.Owner).Path, string.Format(System.Globalization.CultureInfo.InvariantCulture,
                             "{0} ramp {1} -> {2} over {3} min (run by the device)", ramp.Property.Name, ramp.Start, ramp.End, ramp.Duration.Minutes));
@@ -256,11 +272,11 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         }
 
         /// <summary>Sends a broadcast to every device.</summary>
-        public void SendBroadcast(Broadcast broadcast)
+        public void SendBroadcast(Broadcast broadcast, IRunContext context = null)
         {
             Audit(AuditLevel.Normal, "Controller", "Broadcast " + broadcast);
             foreach (Device device in Devices.ToArray())
-                device.RaiseBroadcast(broadcast);
+                device.RaiseBroadcast(broadcast, context);
         }
     }
 }

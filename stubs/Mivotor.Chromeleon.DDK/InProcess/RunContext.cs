@@ -1,6 +1,7 @@
 // Stand-in for the instrument controller's run model (DDK V1): run contexts, program steps and the
 // values they assign, as the Host builds them for a manual action or a timed program.
 using System.Collections.Generic;
+using System.Linq;
 using Mivotor.Chromeleon.Symbols;
 
 namespace Mivotor.Chromeleon.DDK.InProcess
@@ -8,6 +9,12 @@ namespace Mivotor.Chromeleon.DDK.InProcess
     public class RunContext : IRunContext
     {
         public IList<IProgramStep> ProgramSteps { get; } = new List<IProgramStep>();
+        /// <summary>The time of the program's last step.</summary>
+        public RetentionTime ProgramTime => new RetentionTime(ProgramSteps.Count == 0 ? 0 : ProgramSteps.Max(s => s.Retention.Minutes));
+        public InstrumentID InstrumentID { get; set; } = InstrumentID.InstrumentID1;
+        public bool IsSemanticCheck { get; set; }
+        public bool IsPowerFailure { get; set; }
+        public bool IsStandAlone { get; set; } = true;
         public bool IsManual { get; set; }
         /// <summary>Set when the program leaves preflight and runs.</summary>
         public bool IsExecution { get; set; }
@@ -41,6 +48,19 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public ICommand Command { get; }
         /// <summary>The parameter values the step gives the command, by parameter name.</summary>
         public IDictionary<string, object> Parameters { get; }
+
+        public IParameterValue ParameterValue(IParameter parameter)
+        {
+            object value;
+            Parameter p = parameter as Parameter;
+            if (p == null || !Parameters.TryGetValue(p.Name, out value))
+                return null;
+            object typed = p.Check(value);
+            if (p.Type is TypeInt) return new IntParameterValue(p, (int?)typed);
+            if (p.Type is TypeDouble) return new DoubleParameterValue(p, (double?)typed);
+            if (p.Type is TypeString) return new StringParameterValue(p, (string)typed);
+            return null;
+        }
     }
 
     /// <summary>A ramp of a property from one value to another over a duration, starting at the step's time.</summary>
@@ -112,6 +132,8 @@ namespace Mivotor.Chromeleon.DDK.InProcess
     {
         public SequencePreflight(string name) { Name = name; }
         public string Name { get; }
+        public InstrumentID InstrumentID { get; set; } = InstrumentID.InstrumentID1;
+        public ISamplePreflight RunningSample { get; set; }
     }
 
     public class PropertyAssignmentStep : ProgramStep, IPropertyAssignmentStep

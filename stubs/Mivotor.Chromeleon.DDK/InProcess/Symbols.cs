@@ -20,6 +20,18 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public AuditLevel AuditLevel { get; set; } = AuditLevel.Normal;
         public bool ImmediateNotReady { get; set; }
         public string Path => Owner == null ? Name : ((Symbol)Owner).Path + "." + Name;
+
+        /// <summary>The device the symbol belongs to (its nearest owner that is a device).</summary>
+        public IDevice Device
+        {
+            get
+            {
+                ISymbol s = Owner;
+                while (s != null && !(s is IDevice))
+                    s = s.Owner;
+                return (IDevice)s;
+            }
+        }
     }
 
     public class Struct : Symbol, IStruct
@@ -128,7 +140,11 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         internal void RaiseBatchPreflightSample(ISamplePreflight sample) => OnBatchPreflightSample?.Invoke(new SamplePreflightEventArgs(sample));
         internal void RaisePreflightEnd(IRunContext context) => OnPreflightEnd?.Invoke(new PreflightEventArgs(context));
         internal void RaiseTransferPreflightToRun(IRunContext context) => OnTransferPreflightToRun?.Invoke(new PreflightEventArgs(context));
-        internal void RaiseBroadcast(Broadcast broadcast) => OnBroadcast?.Invoke(new BroadcastEventArgs(broadcast));
+        internal void RaiseBroadcast(Broadcast broadcast, IRunContext context = null) => OnBroadcast?.Invoke(new BroadcastEventArgs(broadcast) { RunContext = context, Modality = context == null ? null : "Run" });
+        internal void RaisePreflightBroadcast(Broadcast broadcast, IRunContext context) => OnPreflightBroadcast?.Invoke(new BroadcastEventArgs(broadcast) { RunContext = context, Modality = "Preflight" });
+        public event BroadcastEventHandler OnPreflightBroadcast;
+        public bool DelayTermination { get; set; }
+        public int TerminationTimeout { get; set; }
 
         public event RuntimeEventHandler OnLatch;
         public event RuntimeEventHandler OnSync;
@@ -192,6 +208,12 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public bool NeedsIntegration { get; set; } = true;
 
         /// <summary>Points with values: kept as counts of the signal factor (value = count x SignalFactor), as UpdateData's data.</summary>
+        public void UpdateDataEx(DataPointInt64[] dataPoints)
+        {
+            if (dataPoints != null)
+                UpdateDataEx(dataPoints.Select(p => new DataPointEx(p.Time / 1e6, p.Value)).ToArray());
+        }
+
         public void UpdateDataEx(DataPointEx[] dataPoints)
         {
             if (dataPoints == null)

@@ -11,6 +11,7 @@ namespace Mivotor.Chromeleon.DDK.InProcess
     public abstract class DataType : IDataType
     {
         public string Unit { get; set; }
+        public virtual NamedValueList NamedValues => null;
 
         /// <summary>Parses typed text into a value of this type; throws FormatException or ArgumentOutOfRangeException.</summary>
         public abstract object Parse(string text);
@@ -30,9 +31,24 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public int[] LegalValues { get; set; }
 
         public void AddNamedValue(string name, int value) { m_Named[name] = value; }
+        public bool NamedValuesOnly { get; set; }
+
+        public override NamedValueList NamedValues
+        {
+            get
+            {
+                if (m_Named.Count == 0)
+                    return null;
+                NamedValueList list = new NamedValueList();
+                list.AddRange(m_Named.Select(p => new NamedValue(p.Key, p.Value)));
+                return list;
+            }
+        }
 
         public int Check(int value)
         {
+            if (NamedValuesOnly && m_Named.Count > 0 && !m_Named.ContainsValue(value))
+                throw new ArgumentOutOfRangeException(null, string.Format(CultureInfo.InvariantCulture, "{0} is none of {1}.", value, string.Join(", ", m_Named.Keys)));
             if (value < Minimum || value > Maximum)
                 throw new ArgumentOutOfRangeException(null, string.Format(CultureInfo.InvariantCulture, "{0} is out of range {1}..{2}.", value, Minimum, Maximum));
             return value;
@@ -64,6 +80,7 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public double Minimum { get; set; }
         public double Maximum { get; set; }
         public int Precision { get; }
+        public int Digits => Precision;
         public double[] LegalValues { get; set; }
 
         readonly Dictionary<string, double> m_Named = new Dictionary<string, double>(StringComparer.OrdinalIgnoreCase);
