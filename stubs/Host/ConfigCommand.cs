@@ -1,7 +1,9 @@
-// Host command `config <DriverID> [config-file] [--debug]`: the configuration program for one device.
+// Host command `config <DriverID> [config-file] [--debug] [--instruments=A,B] [--ports=Driver\Port,...]`:
+// the configuration program for one device.
 // Creates the configuration plug-in carrying that DriverID, gives it the configuration (the file, else
 // the default configuration of the driver with that id when one is built, else an empty one), attaches
-// a plug-in for shared instruments to instrument 1, opens its dialog (--debug: in debug mode) and, on
+// a plug-in for shared instruments to instrument 1 (the installation's instruments: --instruments, names
+// of instrument 1, 2, ...; default one, Instrument1; the ports other drivers offer: --ports), opens its dialog (--debug: in debug mode) and, on
 // OK, prints the configuration XML, the report, ConnectInfo and InstrumentInfo it returns.
 // The dialog's send/receive requests go to the driver with that DriverID when one is built (created,
 // configured and initialized, then its OnSendReceive), else to the stand-in of that driver's answers
@@ -14,9 +16,14 @@
 //   tab <page>              select a tab page
 //   focus <control>         move the focus to the control (the one left raises Leave)
 //   F1                      press the help key
+//   key <key>               press a key the dialog previews (e.g. F5)
+//   doubleclick <grid>[<row>,<column>]   double-click a grid cell
+//   <propertygrid>[<property>] = <text>  type a value into a property grid; reset <propertygrid>[<property>]
+//   wait <milliseconds>     let the dialog run on (timers, background work)
 //   quit                    cancel the dialog (also at the end of the input)
 // Message boxes that a step opens are printed and closed with their first button.
 using System;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -34,7 +41,7 @@ namespace Host
             string[] plain = args.Where(a => !a.StartsWith("--")).ToArray();
             if (plain.Length < 1)
             {
-                Console.Error.WriteLine("Usage: Host.exe config <DriverID> [config-file] [--debug]");
+                Console.Error.WriteLine("Usage: Host.exe config <DriverID> [config-file] [--debug] [--instruments=A,B] [--ports=Driver\\Port,...]");
                 return 2;
             }
             string id = plain[0];
@@ -47,13 +54,16 @@ namespace Host
             var plugin = (IConfigurationPlugin)Activator.CreateInstance(type);
             Console.WriteLine("Configuration plug-in {0} ({1})", type.FullName, type.Assembly.GetName().Name);
             PrintIcon(type);
-            using (var exchange = new DriverExchange(id, args.Contains("--debug"), Console.Out))
+            using (var exchange = new DriverExchange(id, args.Contains("--debug"), Console.Out) { Ports = Option(args, "--ports=", "") })
             {
                 exchange.Configuration = plain.Length > 1 ? File.ReadAllText(plain[1]) : exchange.DefaultConfiguration();
                 plugin.Configuration = exchange.Configuration;
                 var shared = plugin as IConfigurationPluginSharedInstruments;
                 if (shared != null)
+                {
+                    shared.InstrumentConfiguration = new Instruments(Option(args, "--instruments=", "Instrument1").Split(','));
                     shared.AttachedTo = (long)InstrumentID.InstrumentID1;
+                }
 
                 Application.EnableVisualStyles();
                 Thread script = null;
@@ -84,6 +94,25 @@ namespace Host
                     Console.WriteLine("AttachedTo: " + shared.AttachedTo);
             }
             return 0;
+        }
+
+        static string Option(string[] args, string prefix, string otherwise) =>
+            args.Where(a => a.StartsWith(prefix)).Select(a => a.Substring(prefix.Length)).DefaultIfEmpty(otherwise).Last();
+
+        /// <summary>The installation's instruments: names of instrument 1, 2, ...</summary>
+        sealed class Instruments : IInstrumentInfo
+        {
+            readonly string[] m_Names;
+
+            public Instruments(string[] names) { m_Names = names; }
+
+            public string GetInstrumentName(InstrumentID instrument)
+            {
+                for (int i = 0; i < m_Names.Length; i++)
+                    if ((long)instrument == 1L << i)
+                        return m_Names[i];
+                return "";
+            }
         }
 
         /// <summary>The plug-in's CustomIcon: the bitmap resource of that name in its assembly.</summary>
@@ -124,6 +153,22 @@ namespace Host
             public bool DebugMode { get; }
 
             public IWin32Window ParentWindow => null;
+
+            /// <summary>The ports the installation's other drivers offer, "Driver\Port" comma separated.</summary>
+            public string Ports { get; set; }
+
+            public void GetPortNames(PortTypes type, ref string portNames)
+            {
+                var list = new System.Xml.Linq.XElement("PortNames");
+                foreach (string port in Ports.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    string[] parts = port.Split('\\');
+                    list.Add(new System.Xml.Linq.XElement("Driver", new System.Xml.Linq.XAttribute("name", parts[0]),
+                        new System.Xml.Linq.XElement("Port", new System.Xml.Linq.XAttribute("name", parts.Length > 1 ? parts[1] : ""))));
+                }
+                portNames = list.ToString(System.Xml.Linq.SaveOptions.DisableFormatting);
+                m_Output.WriteLine("ports: " + portNames);
+            }
 
             Type DriverType()
             {
@@ -192,28 +237,48 @@ namespace Host
 
             public DialogScript(TextWriter output) { m_Output = output; }
 
+            /// <summary>Does the lines in the open dialog; lines left when it closes go to the next dialog the plug-in opens.</summary>
             public void Run(TextReader input)
             {
-                while ((m_Dialog = OpenForms().FirstOrDefault(f => f.Visible && !IsMessageBox(f))) == null)
-                    Thread.Sleep(50);
-                Thread.Sleep(200);
-                string line;
-                while (Open() && (line = input.ReadLine()) != null)
+                string line = null;
+                do
                 {
-                    line = line.Trim();
-                    if (line.Length == 0 || line.StartsWith("#"))
-                        continue;
-                    m_Output.WriteLine("> " + line);
-                    if (line == "quit")
-                        break;
-                    Do(() => Step(line));
+                    Form previous = m_Dialog;
+                    while ((m_Dialog = OpenForms().FirstOrDefault(f => f.Visible && !IsMessageBox(f) && f != previous)) == null)
+                        Thread.Sleep(50);
+                    Thread.Sleep(200);
+                    if (line != null)
+                        Perform(line);
+                    while (Open() && (line = NextLine(input)) != null && line != "quit")
+                        Perform(line);
                 }
+                while (!Open() && line != null && (line = NextLine(input)) != null && line != "quit");
                 if (Open())
-                    Do(() => { if (m_Dialog.DialogResult == DialogResult.None) m_Dialog.DialogResult = DialogResult.Cancel; });
+                    Do(() => m_Dialog.Close());
             }
 
-            /// <summary>The dialog is shown and no step has closed it.</summary>
-            bool Open() => !m_Dialog.IsDisposed && m_Dialog.Visible && m_Dialog.DialogResult == DialogResult.None;
+            void Perform(string line)
+            {
+                if (line.StartsWith("wait "))
+                    Thread.Sleep(int.Parse(line.Substring(5)));
+                else
+                    Do(() => Step(line));
+            }
+
+            /// <summary>The next line that is not empty or a comment, printed; null at the end of the input.</summary>
+            string NextLine(TextReader input)
+            {
+                string line;
+                while ((line = input.ReadLine()?.Trim()) != null && (line.Length == 0 || line.StartsWith("#")))
+                    continue;
+                if (line != null)
+                    m_Output.WriteLine("> " + line);
+                return line;
+            }
+
+            /// <summary>The dialog is shown and no step has closed it (Mono marks a closing form).</summary>
+            bool Open() => !m_Dialog.IsDisposed && m_Dialog.Visible &&
+                !(bool)(typeof(Form).GetField("closing", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(m_Dialog) ?? false);
 
             static Form[] OpenForms()
             {
@@ -290,6 +355,25 @@ namespace Host
                     for (Control target = m_Dialog.ActiveControl ?? m_Dialog; target != null && !help.Handled; target = target.Parent)
                         typeof(Control).GetMethod("OnHelpRequested", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, new object[] { help });
                 }
+                else if (words[0] == "key")
+                    typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(m_Dialog, new object[] { new KeyEventArgs((Keys)Enum.Parse(typeof(Keys), rest)) });
+                else if (words[0] == "doubleclick")
+                {
+                    DataGridView grid = Cell(rest, out int row, out string column);
+                    typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(grid, new object[] { new DataGridViewCellEventArgs(grid.Columns[column].Index, row) });
+                }
+                else if (words[0] == "reset")
+                    GridItem(rest, out PropertyGrid properties).ResetValue(properties.SelectedObject);
+                else if (equals > line.IndexOf('[') && line.IndexOf('[') > 0 && Find(line.Substring(0, line.IndexOf('['))) is PropertyGrid)
+                {
+                    PropertyDescriptor item = GridItem(line.Substring(0, equals).Trim(), out PropertyGrid properties);
+                    if (ReadOnly(item))
+                        throw new InvalidOperationException(item.Name + " is read-only.");
+                    item.SetValue(properties.SelectedObject, item.Converter.ConvertFromInvariantString(line.Substring(equals + 1).Trim()));
+                    properties.Refresh();
+                }
                 else if (equals > 0 && line.Substring(0, equals).Trim().EndsWith("]"))
                     SetCell(line.Substring(0, equals).Trim(), line.Substring(equals + 1).Trim());
                 else if (equals > 0)
@@ -333,6 +417,13 @@ namespace Host
                     else
                         throw new ArgumentException(control.Name + " has no item " + text + ".");
                 }
+                else if (control is ListBox list)
+                {
+                    int index = list.Items.Cast<object>().Select(list.GetItemText).ToList().IndexOf(text);
+                    if (index < 0)
+                        throw new ArgumentException(control.Name + " has no item " + text + ".");
+                    list.SelectedIndex = index;
+                }
                 else if (control is TextBoxBase box)
                 {
                     if (box.ReadOnly)
@@ -343,16 +434,40 @@ namespace Host
                     throw new ArgumentException(control.Name + " takes no input.");
             }
 
-            /// <summary>Edits a cell, "grid[row,column]", as typed: begin edit, the text (or check), end edit.</summary>
-            void SetCell(string cell, string text)
+            /// <summary>"grid[row,column]": the grid, row and column name.</summary>
+            DataGridView Cell(string cell, out int row, out string column)
             {
                 string[] at = cell.Substring(cell.IndexOf('[') + 1).TrimEnd(']').Split(',');
                 var grid = Find(cell.Substring(0, cell.IndexOf('['))) as DataGridView;
                 if (grid == null || at.Length != 2 || grid.Columns[at[1].Trim()] == null)
                     throw new ArgumentException(cell + " is not a grid cell.");
+                row = int.Parse(at[0]);
+                column = at[1].Trim();
+                return grid;
+            }
+
+            /// <summary>A property the grid shows read-only: so marked, or by its ReadOnly attribute.</summary>
+            static bool ReadOnly(PropertyDescriptor property) => property.IsReadOnly || property.Attributes.Contains(ReadOnlyAttribute.Yes);
+
+            /// <summary>"propertygrid[property]": the property of the grid's selected object.</summary>
+            PropertyDescriptor GridItem(string item, out PropertyGrid properties)
+            {
+                properties = Find(item.Substring(0, item.IndexOf('['))) as PropertyGrid;
+                PropertyDescriptor property = properties == null || properties.SelectedObject == null ? null
+                    : TypeDescriptor.GetProperties(properties.SelectedObject)[item.Substring(item.IndexOf('[') + 1).TrimEnd(']')];
+                if (property == null)
+                    throw new ArgumentException(item + " is not a property in a property grid.");
+                Reach(properties);
+                return property;
+            }
+
+            /// <summary>Edits a cell, "grid[row,column]", as typed: begin edit, the text (or check), end edit.</summary>
+            void SetCell(string cell, string text)
+            {
+                DataGridView grid = Cell(cell, out int row, out string column);
                 Reach(grid);
-                grid.CurrentCell = grid[at[1].Trim(), int.Parse(at[0])];
-                if (grid.CurrentCell.OwningColumn.Name != at[1].Trim() || grid.CurrentCell.RowIndex != int.Parse(at[0]))
+                grid.CurrentCell = grid[column, row];
+                if (grid.CurrentCell.OwningColumn.Name != column || grid.CurrentCell.RowIndex != row)
                     throw new InvalidOperationException("The grid keeps the focus in the cell being edited.");
                 if (grid.CurrentCell.ReadOnly)
                     throw new InvalidOperationException(cell + " is read-only.");
@@ -380,7 +495,7 @@ namespace Host
             void Show()
             {
                 m_Output.WriteLine("dialog \"{0}\"", m_Dialog.Text);
-                foreach (Control control in Controls(m_Dialog).Where(c => c.Visible))
+                foreach (Control control in Controls(m_Dialog).Where(c => c.Visible && c.Name.Length > 0))
                 {
                     string state = (control.Enabled ? "" : " disabled") + (control is TextBoxBase t && t.ReadOnly ? " read-only" : "");
                     if (control is TabControl tabs)
@@ -395,6 +510,13 @@ namespace Host
                     else if (control is ComboBox combo)
                         m_Output.WriteLine("  {0}: \"{1}\" of ({2}){3}", control.Name, combo.SelectedItem,
                             string.Join("|", combo.Items.Cast<object>()), state);
+                    else if (control is ListBox list)
+                        m_Output.WriteLine("  {0}: \"{1}\" of ({2}){3}", control.Name, list.GetItemText(list.SelectedItem),
+                            string.Join("|", list.Items.Cast<object>().Select(list.GetItemText)), state);
+                    else if (control is PropertyGrid properties && properties.SelectedObject != null)
+                        foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(properties.SelectedObject))
+                            m_Output.WriteLine("  {0}[{1}] = {2}{3}", control.Name, property.Name,
+                                property.Converter.ConvertToInvariantString(property.GetValue(properties.SelectedObject)), ReadOnly(property) ? " read-only" : "");
                     else if (control is TextBoxBase || control is ButtonBase)
                         m_Output.WriteLine("  {0}: \"{1}\"{2}", control.Name, control.Text, state);
                 }
