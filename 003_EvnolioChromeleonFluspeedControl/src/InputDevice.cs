@@ -76,14 +76,15 @@ namespace Evnolio.Chromeleon.Fluspeed.Control {
                 return;
             }
             // BitArray counts from the least significant bit: DigInStates 0x05 (00000101) means
-            // inputs 0 and 2 are on. _index must be 0-7 or the indexer throws.
+            // inputs 1 and 3 are on (input numbers count from 1, as GetDigInState takes them).
+            // _index must be 1-8 or the indexer throws.
             var state = new BitArray(new [] { current.DigInStates });
             var previousState = new BitArray(new [] { previous.DigInStates });
             // Another input changed but not this one: no update and no audit entry.
-            if (state[_index] == previousState[_index]) {
+            if (state[_index - 1] == previousState[_index - 1]) {
                 return;
             }
-            var newValue = state[_index] ? Definitions.StatePropertyValueOn : Definitions.StatePropertyValueOff;
+            var newValue = state[_index - 1] ? Definitions.StatePropertyValueOn : Definitions.StatePropertyValueOff;
             StateProperty.Update(newValue);
             _driver.PumpModuleDevice.Device.AuditMessage(AuditLevel.Changes, string.Format(Resources.InputDeviceStateChangedFormat, _name, newValue));
         }

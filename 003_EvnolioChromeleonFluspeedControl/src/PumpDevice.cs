@@ -187,10 +187,10 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
         {
             if (_gradientDataCollected == true)
             {
-                // Offset of the end line from the start line, in the units UserToPumpGradientTime
-                // produces. Every ramp handler puts the start line at 0, so this equals the end
-                // line's time.
-                double range = (_endLine.Time - _startLine.Time);
+                // Offset of the end line from the start line in minutes (the lines count the
+                // hundredths of a minute UserToPumpGradientTime produces). Every ramp handler puts
+                // the start line at 0, so this is the end line's time.
+                double range = (_endLine.Time - _startLine.Time) / 100.0;
                 // A quantity that was not ramped here still needs both lines filled. It comes from
                 // its last stored set or ramp, evaluated now and at the end of the new step. A
                 // flat set (duration 0) gives the same value on both lines.
