@@ -57,6 +57,7 @@ namespace Host
             try
             {
                 driver.Init(ddk);
+                (driver as IPortProvidingDriver)?.InitPorts(ddk);
                 step = "Connect";
                 driver.Connect();
             }
@@ -296,6 +297,8 @@ namespace Host
         {
             foreach (Device device in ddk.Devices.Where(d => !d.ExcludeFromSymbolTable))
                 PrintDevice(device, output);
+            foreach (var port in ddk.Ports)
+                output.WriteLine("{0} ({1} port)", port.Key, ((IPort)port.Value).FriendlyTypeName);
         }
 
         static void PrintDevice(Device device, TextWriter output)
