@@ -3,7 +3,8 @@
 // <BrowseForHardware state="begin|poll|end"/>. The detectors on the USB bus are the setting
 // CORONAVEO_DETECTORS: "address|serial number|type" separated by ';' (default two detectors).
 // A search ("begin") finds them one after another: the answer to begin and to each poll lists the
-// detectors found so far, one more each time; "end" stops the search. Answer:
+// detectors found so far, one more each time; "end" stops the search. A detector given without
+// serial number or type is listed without it. Answer:
 // <HardwareList><Hardware><Address/><SerialNumber/><DetectorType/></Hardware>...</HardwareList>;
 // a poll or end without a search, or any other request, answers <Error>text</Error>.
 using System;
@@ -42,7 +43,7 @@ namespace CoronaVeoDriverStandIn
             string[][] detectors = Detectors();
             m_Found = Math.Min(state == "begin" ? 1 : m_Found + 1, detectors.Length);
             outputString = new XElement("HardwareList", detectors.Take(m_Found).Select(d => new XElement("Hardware",
-                new XElement("Address", d[0]), new XElement("SerialNumber", d[1]), new XElement("DetectorType", d[2]))))
+                new XElement("Address", d[0]), d.Length > 1 ? new XElement("SerialNumber", d[1]) : null, d.Length > 2 ? new XElement("DetectorType", d[2]) : null)))
                 .ToString(SaveOptions.DisableFormatting);
         }
     }

@@ -1,0 +1,108 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Mivotor.CoronaVeo.Config.Tests
+{
+    /// <summary>The configuration as its users start it: `mono bin/Host.exe config Mivotor.CoronaVeo file`, steps on standard input.</summary>
+    public class HostTests
+    {
+        static readonly string Repo = FindRepo();
+
+        static string FindRepo()
+        {
+            string dir = Path.GetDirectoryName(typeof(HostTests).Assembly.Location);
+            while (!File.Exists(Path.Combine(dir, "Directory.Build.props")))
+                dir = Path.GetDirectoryName(dir);
+            return dir;
+        }
+
+        static string Host(string input, string detectors = null, Func<string, string> edit = null)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "coronaveo-" + Guid.NewGuid().ToString("N") + ".xml");
+            string sample = File.ReadAllText(Path.Combine(Repo, "stubs", "Devices", "CoronaVeo", "Configuration.xml"));
+            File.WriteAllText(file, edit == null ? sample : edit(sample));
+            var start = new ProcessStartInfo("mono", string.Format("\"{0}\" config Mivotor.CoronaVeo \"{1}\"", Path.Combine(Repo, "bin", "Host.exe"), file))
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+            };
+            if (detectors != null)
+                start.EnvironmentVariables["CORONAVEO_DETECTORS"] = detectors;
+            using (Process host = Process.Start(start))
+            {
+                host.StandardInput.Write(input);
+                host.StandardInput.Close();
+                string output = host.StandardOutput.ReadToEnd();
+                Assert.True(host.WaitForExit(60000));
+                File.Delete(file);
+                return output.Replace("\r", "");
+            }
+        }
+
+        [Fact]
+        public void BrowsePollsMergesByAddressAndEndsOnClose()
+        {
+            string output = Host("wait 4700\nshow\nquit\n");
+            Assert.Contains("send: <BrowseForHardware state=\"begin\" />", output);
+            Assert.True(Regex.Matches(output, "send: <BrowseForHardware state=\"poll\" />").Count >= 2);
+            string shown = output.Substring(output.IndexOf("> show"));
+            Assert.Contains("daGrVi_ConnectedHardware[0]: USB0::VEO::2001 | VEO2001 | CoronaVeoRS\n  daGrVi_ConnectedHardware[1]: USB0::VEO::2002 | VEO2002 | CoronaVeoSD\n> quit", shown);
+            Assert.Contains("> quit\nsend: <BrowseForHardware state=\"end\" />", output);
+            Assert.Contains("Dialog cancelled", output);
+        }
+
+        [Fact]
+        public void F5EndsTheSearchClearsTheListAndBeginsAgain()
+        {
+            string output = Host("wait 2500\nkey F5\nshow\nwait 2300\nshow\n");
+            string afterF5 = output.Substring(output.IndexOf("> key F5"));
+            Assert.Contains("send: <BrowseForHardware state=\"end\" />", afterF5);
+            Assert.DoesNotContain("daGrVi_ConnectedHardware[0]", afterF5.Substring(0, afterF5.IndexOf("> wait")));
+            Assert.Contains("send: <BrowseForHardware state=\"begin\" />", afterF5);
+            Assert.Contains("daGrVi_ConnectedHardware[0]: USB0::VEO::2001", afterF5.Substring(afterF5.LastIndexOf("> show")));
+        }
+
+        [Fact]
+        public void DoubleClickSelectsTheDetectorAndTheSignalsFollowInAPropertyGrid()
+        {
+            string output = Host("wait 2500\ndoubleclick daGrVi_ConnectedHardware[1,addressDataGridViewTextBoxColumn]\nshow\n" +
+                "signalGrid[Type] = Debug\nsignalGrid[Unit] = nA\nsignalGrid[Factor] = 3\nreset signalGrid[Factor]\nsignalList = CAD_Ref\nsignalGrid[Enabled] = true\nclick okButton\n");
+            Assert.Contains("signalGrid[Type] = Measurement read-only", output);
+            Assert.Contains("error: Type is read-only.", output);
+            Assert.Contains("<Connection><Address>USB0::VEO::2002</Address><SerialNumber>VEO2002</SerialNumber></Connection>", output);
+            Assert.Contains("<Type>CoronaVeoSD</Type>", output);
+            Assert.Contains("<Name>CAD_1</Name><Type>Measurement</Type><Unit>nA</Unit><Factor>1</Factor>", output);
+            Assert.Contains("\t\t\tType: Corona VEO Standard and Double Sensitivity (SD)", output);
+            Assert.Contains("\t\t\tCAD_Ref\n\t\t\t\tType: Reference\n", output);
+        }
+
+        [Fact]
+        public void HelpOnF1()
+        {
+            Assert.Contains("help: topic CoronaVeo_Configuration", Host("F1\n"));
+        }
+
+        [Fact]
+        public void ADetectorReplyWithoutItsFieldsStopsTheSearch()
+        {
+            string output = Host("wait 4500\nshow\n", "USB0::VEO::2001|VEO2001|CoronaVeoRS;USB0::VEO::2009");
+            Assert.Single(Regex.Matches(output, "send: <BrowseForHardware state=\"poll\" />"));
+            Assert.Contains("daGrVi_ConnectedHardware[0]: USB0::VEO::2001", output);
+        }
+
+        [Fact]
+        public void TheReportInReadModeNamesTheFileAndLeavesOutTheAddress()
+        {
+            string output = Host("wait 500\ndoubleclick daGrVi_ConnectedHardware[0,addressDataGridViewTextBoxColumn]\nclick okButton\n",
+                "USB7|VEO7|CoronaVeoXY", c => c.Replace("<State>off</State>", "<State>Read</State>"));
+            Assert.Contains("Report:\n\t\tDeviceName: CoronaVeo\n\t\tVEO Mode (Read Only): VeoDemo\n\t\tUsed detector channels\n\t\t\tType: CoronaVeoXY\n" +
+                "\t\tUsed input signals\n\t\t\tCAD_1\n", output);
+            Assert.Contains("\t\tUsed relay channels\n\t\t\tRelay_1\n", output);
+            Assert.DoesNotContain("CAD_Debug\n", output.Substring(output.IndexOf("Report:")));
+        }
+    }
+}
