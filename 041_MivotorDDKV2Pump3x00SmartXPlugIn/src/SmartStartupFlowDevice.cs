@@ -66,8 +66,8 @@ namespace Mivotor.DDK.V2.Pump3x00.SmartXPlugIn
 
             // Defaults must be set before CreateComponents, which builds the settings from them.
             component.DefaultFinalFlow = GetDefaultFinalFlow();
-            component.DefaultPurgeFlow = GetPurgeFlow();
-            component.DefaultZeroFlow = GetZeroFlow();
+            component.DefaultPurgeFlow = DefaultPurgeFlow = GetPurgeFlow();
+            component.DefaultZeroFlow = DefaultZeroFlow = GetZeroFlow();
 
             component.CreateComponents();
 
@@ -181,7 +181,7 @@ namespace Mivotor.DDK.V2.Pump3x00.SmartXPlugIn
             autoPurgeCategory.IsAdvancedSetting = false;
             pumpPurgeCategory.Children.Add(autoPurgeCategory);
             new PumpAutoPurgeComponentUltiMate(SmartX, DeviceSymbol, purgeSolventSettings, autoPurgeCategory, solventState, availableSamplers,
-                DefaultPurgeFlow, createMultipleComponents: true);
+                DefaultPurgeFlow, setPurgeFlow: true);
 
             var purgeModes = new List<ISmartXSettingsNode>() { autoPurgeCategory, manualPurgeCategory };
             // Makes valve-screw and sampler purging mutually exclusive, with purging through the

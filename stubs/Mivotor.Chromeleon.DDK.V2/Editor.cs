@@ -231,6 +231,10 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
     {
         string Text { get; }
         void Parse(string text, ExpressionParseOptions options);
+        /// <summary>True when the last text parsed without error and is not empty.</summary>
+        bool IsValid { get; }
+        /// <summary>The value when the expression is a number (a numeric symbol's value), else null.</summary>
+        double? ValueAsConstantDouble { get; set; }
     }
 
     public interface IPropertyStep : ISymbolStep

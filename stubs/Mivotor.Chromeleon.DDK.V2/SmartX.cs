@@ -1,10 +1,10 @@
 // Stand-in for the method editor's SmartX API (Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.SmartX):
-// the interfaces SmartX plug-ins (smart startup / shutdown / standby) program against. Declared from
-// the member list of the plug-in parts (shared/parts/DDKV2-host-api.md §6); the host that implements
-// them belongs to the Host's `smartx` command.
+// the interfaces SmartX plug-ins (smart startup / shutdown / standby) program against, declared from
+// what the SmartX plug-in parts call (shared/parts/DDKV2-host-api.md §6). The host that implements
+// them is Hosting/SmartXHost.cs (started by the Host's `smartx` command); the ready-made components
+// and tasks the plug-ins build on are in SmartXComponents.cs.
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 
@@ -19,6 +19,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.SmartX
         ISmartStandby SmartStandby { get; }
         IBaseMethod BaseMethod { get; }
         event EventHandler<SmartXMethodChangedArgs> BaseMethodChanged;
+        /// <summary>Every device of the instrument (also devices inside devices).</summary>
         IEnumerable<IDevice> GetAllDevices();
     }
 
@@ -39,11 +40,11 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.SmartX
 
     public enum DeviceCategory { Autosampler, EDICD1, ED, Pump, Flow, FluidHandling, Startup }
 
+    /// <summary>The stages of a generated program, in the order they run (ToString() is the stage id).</summary>
     public enum SmartStartupStage
     {
-        AcquireAccess, ReleaseAccess, RestoreMethodStages, AcquisitionStart, AcquisitionStop, Equilibration,
-        PreEquilibration, Waveform, DuringDeviceInstall, DuringInstrumentMethodCreation, Method, MethodStage,
-        TSK_PressureAutoZero,
+        AcquireAccess, DuringDeviceInstall, DuringInstrumentMethodCreation, Method, MethodStage, RestoreMethodStages,
+        Waveform, AcquisitionStart, PreEquilibration, Equilibration, AcquisitionStop, ReleaseAccess, TSK_PressureAutoZero,
     }
 
     public enum SmartShutdownStage { During }
@@ -53,6 +54,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.SmartX
     [Flags]
     public enum StartupScope { Device = 1, Method = 2, Sequence = 4, Startup = 8, Active = 16, StartTime = 32 }
 
+    /// <summary>One of the three SmartX programs: its settings tree and its tasks.</summary>
     public interface ISmartXComponent
     {
         ISmartXSettings Settings { get; }
@@ -64,7 +66,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.SmartX
     public interface ISmartShutdown : ISmartXComponent { }
     public interface ISmartStandby : ISmartXComponent { }
 
-    /// <summary>A step-writing unit of a SmartX sequence.</summary>
+    /// <summary>A step-writing unit of a SmartX program.</summary>
     public interface ISmartXTask
     {
         bool CanCreateSteps { get; }
@@ -88,7 +90,13 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.SmartX
 
     public interface ISmartXSettingsNode
     {
+        string Caption { get; }
         IList<ISmartXSettingsNode> Children { get; }
+        ISmartXSettingsNode Parent { get; }
+        bool Enabled { get; set; }
+        bool IsAdvancedSetting { get; set; }
+        string HelpText { get; set; }
+        /// <summary>True while the node and every node above it are enabled and selected.</summary>
         bool CanCreateSteps { get; }
     }
 
@@ -99,18 +107,21 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.SmartX
 
     public interface ISmartXDeviceNode : ISmartXSettingsNode
     {
+        ISymbol Symbol { get; }
+        DeviceCategory Category { get; }
         bool Selected { get; set; }
+        /// <summary>Sets the selection the device has until the user changes it.</summary>
         void UpdateDefaultSelected(bool selected);
+        /// <summary>Raised when the host sets the default selection; a handler that sets Handled decides it.</summary>
         event EventHandler<SmartXUpdateValueArgs> OnUpdateSelected;
     }
 
     public interface ISmartXCategoryNode : ISmartXSettingsNode
     {
         void SetSelectable(bool selectable);
-        bool IsAdvancedSetting { get; set; }
+        bool Selectable { get; }
         bool Selected { get; set; }
         event EventHandler SelectedChanged;
-        bool Enabled { get; set; }
     }
 
     public interface ISmartXValueNode : ISmartXSettingsNode
@@ -121,28 +132,38 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.SmartX
 
     public interface ISmartXPropertyNode : ISmartXValueNode
     {
-        bool Enabled { get; set; }
+        IProperty Property { get; }
         bool UseMethodValue { get; set; }
         bool UseOnlineValue { get; set; }
-        bool IsAdvancedSetting { get; set; }
         double? DefaultValue { get; set; }
-        string HelpText { get; set; }
+    }
+
+    /// <summary>A value of the settings that no symbol holds (e.g. a purge duration), typed by a numeric type.</summary>
+    public interface ISmartXParameterNode : ISmartXSettingsNode
+    {
+        ITypeNumeric DataType { get; }
+        double? ValueAsDouble { get; set; }
     }
 
     public interface ISmartXSettings
     {
         ISmartXDeviceNode RegisterDevice(DeviceCategory category, ISymbol device);
         ISmartXCategoryNode CreateCategoryNode(SettingsID id, string caption);
+        ISmartXCategoryNode CreateCategoryNode(ISymbol symbol, string id, string caption, string helpText);
         ISmartXPropertyNode CreatePropertyNode(IProperty property, string caption);
-        ISmartXPropertyNode CreatePropertyNode(IProperty property, string caption, double defaultValue);
+        ISmartXPropertyNode CreatePropertyNode(IProperty property, string caption, double? defaultValue);
+        ISmartXParameterNode CreateParameterNode(SettingsID id, string caption, ITypeNumeric dataType, double defaultValue);
+        /// <summary>Makes the category nodes exclusive: selecting one unselects the others; `selected` is selected now.</summary>
+        void CreateSingleSelectionGroup(IList<ISmartXSettingsNode> nodes, ISmartXSettingsNode selected);
     }
 
-    /// <summary>The method a SmartX task writes its steps into.</summary>
+    /// <summary>The program a SmartX task writes its steps into.</summary>
     public interface IEditSmartXMethod
     {
         ISymbolTable SymbolTable { get; }
+        /// <summary>The stage (created with a time step at its start when new).</summary>
         IStage GetStartupStage(SmartStartupStage stage);
-        IStep CreateStep(ISymbol symbol);
+        ISymbolStep CreateStep(ISymbol symbol);
         IPropertyStep AddPropertyStep(ITimeStep timeStep, INumericProperty property, double value);
         ICommandStep AddCommandStep(ITimeStep timeStep, ICommand command);
         ICommandStep AddCommandStep(ITimeStep timeStep, ICommand command, string parameter);
@@ -153,6 +174,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.SmartX
     {
         public SmartXCreateStepsArgs(IEditSmartXMethod method, IStage stage) { Method = method; Stage = stage; }
         public IEditSmartXMethod Method { get; }
+        /// <summary>The first stage the task registered in OnDefineStages.</summary>
         public IStage Stage { get; }
     }
 
@@ -172,99 +194,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.SmartX
     public abstract class SmartXDefineStageArgs : EventArgs
     {
         public abstract ISystemTaskCollection SystemTasks { get; }
+        /// <summary>The stage takes part in the program and starts `time` after the stage before it.</summary>
         public abstract void RegisterStage(SmartStartupStage stage, MethodTime time);
-    }
-}
-
-namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.SmartX.Components
-{
-    /// <summary>Writes a property node's value as a step in a stage, while the enabler holds.</summary>
-    public class SimplePropertyTask : ISmartXTask
-    {
-        readonly Func<bool> m_Enabler;
-
-        public SimplePropertyTask(ISmartXPropertyNode node, string stage) : this(node, stage, null) { }
-
-        public SimplePropertyTask(ISmartXPropertyNode node, string stage, Func<bool> enabler)
-        {
-            Node = node ?? throw new ArgumentNullException(nameof(node));
-            Stage = (SmartStartupStage)Enum.Parse(typeof(SmartStartupStage), stage);
-            m_Enabler = enabler;
-        }
-
-        public ISmartXPropertyNode Node { get; }
-        public SmartStartupStage Stage { get; }
-        public bool CanCreateSteps => Node.Enabled && Node.ValueAsDouble.HasValue && (m_Enabler == null || m_Enabler());
-
-        public void OnCreateSteps(SmartXCreateStepsArgs args)
-        {
-            if (Node.Value.Symbol is INumericProperty property && Node.ValueAsDouble.HasValue)
-                args.Method.AddPropertyStep(args.Method.GetStartupStage(Stage).TimeSteps[0], property, Node.ValueAsDouble.Value);
-        }
-
-        public void OnDefineStages(SmartXDefineStageArgs args) => args.RegisterStage(Stage, MethodTime.Zero);
-    }
-}
-
-namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.SmartX.StartupComponents
-{
-    /// <summary>Base of a device's smart startup part: its category, settings and tasks.</summary>
-    public abstract class StartupComponentBase
-    {
-        protected StartupComponentBase(ISmartXPlugIn plugIn, DeviceCategory category)
-        {
-            PlugIn = plugIn;
-            DeviceCategory = category;
-        }
-
-        public ISmartXPlugIn PlugIn { get; }
-        public DeviceCategory DeviceCategory { get; }
-        public StartupScope StartupScope { get; set; } = StartupScope.Startup;
-        public ISmartXSettings Settings => PlugIn.SmartStartup.Settings;
-        public IStartupTaskCollection Tasks => PlugIn.SmartStartup.Tasks;
-    }
-}
-
-namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.SmartX.ShutdownComponents
-{
-    /// <summary>Base of a device's smart shutdown / standby part.</summary>
-    public abstract class ShutdownStandbyComponentBase
-    {
-        protected ShutdownStandbyComponentBase(ISmartXPlugIn plugIn) { PlugIn = plugIn; }
-        public ISmartXPlugIn PlugIn { get; }
-        public ISmartXSettings ShutdownSettings => PlugIn.SmartShutdown.Settings;
-        public ISmartXSettings StandbySettings => PlugIn.SmartStandby.Settings;
-        public SmartShutdownStage SmartShutdownStage => SmartShutdownStage.During;
-    }
-}
-
-namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.SmartX.Tasks
-{
-    /// <summary>Waits the given time after a stage starts before the next steps run.</summary>
-    public class StageDelayTask : ISmartXTask
-    {
-        readonly Func<bool> m_Enabler;
-
-        public StageDelayTask(ISymbolTable table, SmartStartupStage stage, MethodTime delay, Func<bool> enabler)
-        {
-            Table = table;
-            Stage = stage;
-            Delay = delay;
-            m_Enabler = enabler;
-        }
-
-        public ISymbolTable Table { get; }
-        public SmartStartupStage Stage { get; }
-        public MethodTime Delay { get; }
-        public bool CanCreateSteps => m_Enabler == null || m_Enabler();
-
-        public void OnCreateSteps(SmartXCreateStepsArgs args)
-        {
-            if (Table.Child("Delay") is ICommand delay)
-                args.Method.AddCommandStep(args.Method.GetStartupStage(Stage).TimeSteps[0], delay,
-                    (Delay.Minutes * 60).ToString(System.Globalization.CultureInfo.InvariantCulture));
-        }
-
-        public void OnDefineStages(SmartXDefineStageArgs args) => args.RegisterStage(Stage, MethodTime.Zero);
+        /// <summary>The same for a stage given by its id (e.g. a SmartShutdownStage's name).</summary>
+        public abstract void RegisterStage(string stage, MethodTime time);
     }
 }

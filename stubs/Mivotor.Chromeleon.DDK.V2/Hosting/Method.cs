@@ -258,6 +258,13 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         internal ValueExpression(ISymbolValue value) { m_Value = value; }
 
         public string Text => m_Value.BindingValue;
+        public bool IsValid => m_Value.ValidationState.Success && !string.IsNullOrEmpty(m_Value.BindingValue);
+
+        public double? ValueAsConstantDouble
+        {
+            get => (m_Value as INumericSymbolValue)?.Value;
+            set => ((INumericSymbolValue)m_Value).Value = value;
+        }
 
         public void Parse(string text, ExpressionParseOptions options)
         {
