@@ -7,6 +7,7 @@
 //   <SymbolPath> = <text>  type <text> into the control bound to that symbol on the shown page
 //   show                   print every bound control of the shown page (text, enabled, error)
 //   method                 print the method as it stands
+//   injector <n>|none      select the n-th injector of the system (or none); prints the pages' state
 //   quit                   close the window (also at the end of the input)
 // On close it validates the pages, ends the wizard and prints the method's steps.
 using System;
@@ -109,6 +110,8 @@ namespace Host
             }
             if (command == "method")
                 return session.Describe();
+            if (command.StartsWith("injector "))
+                return SelectInjector(session, command.Substring(9).Trim());
             Page page = session.CurrentPage;
             if (page == null)
                 return "No page shown (use: page <n>).";
@@ -117,7 +120,7 @@ namespace Host
                 return string.Join(Environment.NewLine, controls.Select(c => "  " + c.Describe()));
             int eq = command.IndexOf('=');
             if (eq < 0)
-                return "Unknown command '" + command + "' (page <n> | <SymbolPath> = <text> | show | method | quit).";
+                return "Unknown command '" + command + "' (page <n> | <SymbolPath> = <text> | show | method | injector <n>|none | quit).";
             string path = command.Substring(0, eq).Trim();
             ISymbolBoundControl control = controls.FirstOrDefault(c => string.Equals(c.SymbolPath, path, StringComparison.OrdinalIgnoreCase) && !(c is Label));
             if (control == null)
@@ -126,6 +129,18 @@ namespace Host
                 return "  " + control.Describe() + "  (the control is disabled: input ignored)";
             control.EnterText(command.Substring(eq + 1).Trim());
             return "  " + control.Describe();
+        }
+
+        static string SelectInjector(EditorSession session, string which)
+        {
+            var injectors = (Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Extensions.IInjectorDeviceCollectionExtensions)session.PlugIn.System.InjectorSubsystem.InjectorDevices;
+            int count = session.PlugIn.System.InjectorSubsystem.InjectorDevices.Count;
+            int index = -1;
+            if (which != "none" && (!int.TryParse(which, out index) || --index < 0 || index >= count))
+                return "No injector '" + which + "': 1.." + count + " or none.";
+            injectors.SelectedInjectorIndex = index;
+            return string.Join(Environment.NewLine, session.Pages.Select(p => "  " + p.Key + (p.Value.Visible ? " (visible)" : " (hidden)")
+                + (p.Value.DeviceModel.Component.Enabled ? "" : ", device disabled")));
         }
     }
 

@@ -31,6 +31,17 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         IChannelDescription ChannelDescription { get; }
         bool Activated { get; set; }
         event EventHandler ActivatedChanged;
+        /// <summary>The channel's component: active while the channel is activated (and its parents enabled).</summary>
+        IEditorComponent Component { get; }
+        IAcquisitionStepEditor AcquisitionOnEditor { get; }
+        IAcquisitionStepEditor AcquisitionOffEditor { get; }
+    }
+
+    /// <summary>The channel editor a channel description made, and when it is made.</summary>
+    public interface IChannelDescriptionExtensions
+    {
+        IChannelEditor GetChannelEditor();
+        event EventHandler OnChannelEditorCreated;
     }
 
     public interface IChannelDescriptionCollection : IReadOnlyList<IChannelDescription>
@@ -67,16 +78,32 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
     public interface IPumpDescription
     {
         IDevice DeviceSymbol { get; }
+        IGradientProperty FlowProperty { get; }
+        IEnumerable<ISolventProperty> SolventProperties { get; }
+        ICurveProperty CurveProperty { get; }
+        /// <summary>True when the pump can follow another pump's gradient.</summary>
+        bool IsSynchronizable { get; }
     }
 
     /// <summary>A curve (gradient shape) property of a pump or eluent generator.</summary>
-    public interface ICurveProperty { INumericProperty Property { get; } }
+    public interface ICurveProperty
+    {
+        INumericProperty Property { get; }
+        string DisplayName { get; }
+    }
 
     /// <summary>A property that follows a gradient, shaped by its curve.</summary>
     public interface IGradientProperty
     {
         INumericProperty Property { get; }
         ICurveProperty Curve { get; }
+        string DisplayName { get; }
+    }
+
+    /// <summary>A solvent share (%B, %C, ...) of a pump.</summary>
+    public interface ISolventProperty : IGradientProperty
+    {
+        bool IsWriteable { get; }
     }
 
     public interface IEluentGeneratorDescription
@@ -110,28 +137,86 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
 
 namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
 {
+    /// <summary>A pump of the instrument: a device with a numeric Flow; its solvents are %A..%D, its gradient curve Curve.</summary>
+    public class PumpDescription : IPumpDescription
+    {
+        internal PumpDescription(IDevice device)
+        {
+            DeviceSymbol = device;
+            INumericProperty curve = device.Child("Curve") as INumericProperty;
+            CurveProperty = curve == null ? null : new PumpSubsystem.CurveProperty { Property = curve };
+            FlowProperty = new PumpSubsystem.GradientProperty { Property = (INumericProperty)device.Child("Flow"), Curve = CurveProperty };
+            SolventProperties = new[] { "%A", "%B", "%C", "%D" }.Select(n => device.Child(n) as INumericProperty).Where(p => p != null)
+                .Select(p => (ISolventProperty)new PumpSubsystem.GradientProperty { Property = p, Curve = CurveProperty }).ToList();
+        }
+
+        /// <summary>Every device of the symbol table that has a numeric Flow property.</summary>
+        public static IEnumerable<IPumpDescription> FindPumps(ISymbolTable table) =>
+            table == null ? Enumerable.Empty<IPumpDescription>()
+                : table.Children.OfType<IDevice>().Where(d => d.Child("Flow") is INumericProperty).Select(d => (IPumpDescription)new PumpDescription(d)).ToList();
+
+        public IDevice DeviceSymbol { get; }
+        public IGradientProperty FlowProperty { get; }
+        public IEnumerable<ISolventProperty> SolventProperties { get; }
+        public ICurveProperty CurveProperty { get; }
+        /// <summary>A pump with solvent channels can follow another pump's gradient.</summary>
+        public bool IsSynchronizable => SolventProperties.Any();
+    }
+
     public class DataAcquisition : IDataAcquisition
     {
         public IAuxiliaryChannelCollection Channels { get; } = new AuxiliaryChannelCollection();
         public IDetectorCollection Detectors { get; } = new DetectorCollection();
     }
 
-    public class ChannelDescription : IChannelDescription
+    public class ChannelDescription : IChannelDescription, IChannelDescriptionExtensions
     {
+        ChannelEditor m_Editor;
+
         internal ChannelDescription(ISymbol symbol) { Symbol = symbol ?? throw new ArgumentNullException(nameof(symbol)); }
         public string Name => Symbol.Name;
         public ISymbol Symbol { get; }
         public bool InitiallyActivated { get; set; }
-        public IChannelEditor CreateChannelEditor(IEditorComponent component) => new ChannelEditor(this);
+        public event EventHandler OnChannelEditorCreated;
+
+        /// <summary>The channel's editor (made once; later calls return the same editor).</summary>
+        public IChannelEditor CreateChannelEditor(IEditorComponent component)
+        {
+            if (m_Editor == null)
+            {
+                m_Editor = new ChannelEditor(this, component);
+                OnChannelEditorCreated?.Invoke(this, EventArgs.Empty);
+            }
+            return m_Editor;
+        }
+
+        public IChannelEditor GetChannelEditor() => m_Editor;
     }
 
     public class ChannelEditor : IChannelEditor
     {
         bool m_Activated;
-        internal ChannelEditor(ChannelDescription description) { ChannelDescription = description; m_Activated = description.InitiallyActivated; }
+
+        internal ChannelEditor(ChannelDescription description, IEditorComponent parent)
+        {
+            ChannelDescription = description;
+            m_Activated = description.InitiallyActivated;
+            if (parent != null)
+            {
+                Component = parent.CreateComponent(description.Symbol);
+                Component.Enabled = m_Activated;
+                AcquisitionOnEditor = AcquisitionStepEditor.Create(Component, description.Symbol.Child("AcqOn") as ICommand);
+                AcquisitionOffEditor = AcquisitionStepEditor.Create(Component, description.Symbol.Child("AcqOff") as ICommand);
+            }
+        }
+
         public string Name => ChannelDescription.Name;
         public IChannelDescription ChannelDescription { get; }
         public event EventHandler ActivatedChanged;
+        /// <summary>Enabled while the channel is activated, so the channel's steps stay in the method only then.</summary>
+        public IEditorComponent Component { get; }
+        public IAcquisitionStepEditor AcquisitionOnEditor { get; }
+        public IAcquisitionStepEditor AcquisitionOffEditor { get; }
 
         public bool Activated
         {
@@ -141,8 +226,58 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
                 if (m_Activated == value)
                     return;
                 m_Activated = value;
+                if (Component != null)
+                    Component.Enabled = value;
                 ActivatedChanged?.Invoke(this, EventArgs.Empty);
             }
+        }
+    }
+
+    /// <summary>
+    /// The channel's AcqOn / AcqOff command step: by default the method's default time (no step);
+    /// a valid time puts the command into the time table at that time.
+    /// </summary>
+    public class AcquisitionStepEditor : IAcquisitionStepEditor
+    {
+        readonly IEditorComponent m_Component;
+        ISymbolStep m_Step;
+        bool m_Setting;
+
+        AcquisitionStepEditor(IEditorComponent component, ICommand command, INumericProperty retention)
+        {
+            m_Component = component;
+            Command = command;
+            AcquisitionTimeValue = retention.CreateSymbolValue(true);
+            AcquisitionTimeValue.PropertyChanged += (s, e) => Apply();
+        }
+
+        internal static IAcquisitionStepEditor Create(IEditorComponent component, ICommand command)
+        {
+            var retention = component.EditMethod?.SymbolTable?.Child("System.Retention") as INumericProperty;
+            return command == null || retention == null ? null : new AcquisitionStepEditor(component, command, retention);
+        }
+
+        public ICommand Command { get; }
+        public bool Default => m_Step == null;
+        public ISymbolValue AcquisitionTimeValue { get; }
+
+        public void SetDefault()
+        {
+            m_Step?.Remove();
+            m_Step = null;
+            m_Setting = true;
+            try { AcquisitionTimeValue.BindingValue = null; }
+            finally { m_Setting = false; }
+        }
+
+        void Apply()
+        {
+            double? minutes = (AcquisitionTimeValue as INumericSymbolValue)?.Value;
+            if (m_Setting || !minutes.HasValue || AcquisitionTimeValue.ValidationState.Failed)
+                return;
+            m_Step?.Remove();
+            m_Step = m_Component.CreateStep(Command);
+            m_Component.EditMethod.GetOrCreateTimeStep(MethodTime.FromMinutes(minutes.Value)).SymbolSteps.Add(m_Step);
         }
     }
 
@@ -248,8 +383,14 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         public IEluentGeneratorDescription CreateEluentGeneratorDescription(IDevice device, IGradientProperty gradient) =>
             new EluentGeneratorDescription { DeviceSymbol = device ?? throw new ArgumentNullException(nameof(device)), Gradient = gradient };
 
-        class CurveProperty : ICurveProperty { public INumericProperty Property { get; set; } }
-        class GradientProperty : IGradientProperty { public INumericProperty Property { get; set; } public ICurveProperty Curve { get; set; } }
+        internal class CurveProperty : ICurveProperty { public INumericProperty Property { get; set; } public string DisplayName => Property.Name; }
+        internal class GradientProperty : ISolventProperty
+        {
+            public INumericProperty Property { get; set; }
+            public ICurveProperty Curve { get; set; }
+            public string DisplayName => Property.Name;
+            public bool IsWriteable => Property.Writeable;
+        }
         class EluentGeneratorDescription : IEluentGeneratorDescription { public IDevice DeviceSymbol { get; set; } public IGradientProperty Gradient { get; set; } }
     }
 }

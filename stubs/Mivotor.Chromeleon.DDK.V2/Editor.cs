@@ -91,7 +91,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
     {
         IEditorComponent Component { get; }
         Control Control { get; }
-        string Caption { get; }
+        string Caption { get; set; }
+        bool Enabled { get; set; }
         bool Visible { get; set; }
         string Description { get; set; }
         IDeviceModel DeviceModel { get; }
@@ -100,6 +101,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
     public enum EditMode
     {
         Method, Device, Edit, New, Modify, Page, Wizard, Editor, EditDevice, SingleMethod, SingleReport, MethodTemplate,
+        Direct, EditActiveMethod, Experiment, Online, SeparationMethod, Symbolic, UpdateAll, ViewMethod,
+        NEW_METHODSETUP_EDITMODE, EDIT_CONDITIONS_EDITMODE,
     }
 
     public enum PageEventContext { Verify, PressedOk }
@@ -125,6 +128,16 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
             if (ErrorMessage == null)
                 ErrorMessage = message ?? string.Empty;
         }
+
+        /// <summary>Marks the page as not valid and names the control the user must correct.</summary>
+        public void Fail(string message, Control control)
+        {
+            if (ErrorMessage == null)
+                FailedControl = control;
+            Fail(message);
+        }
+
+        public Control FailedControl { get; private set; }
     }
 
     /// <summary>A part of the editor bound to a symbol; its steps are in the method while it is enabled.</summary>
@@ -138,8 +151,14 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         ISystemComponent SystemComponent { get; }
         IEditorComponent Parent { get; }
         IEditorComponentCollection Children { get; }
-        IStep CreateStep(ISymbol symbol);
+        ISymbolStep CreateStep(ISymbol symbol);
         IEditorComponent CreateComponent(ISymbol symbol);
+        /// <summary>A child component under a name of its own (symbol may be null).</summary>
+        IEditorComponent CreateComponent(ISymbol symbol, string name);
+        /// <summary>Raised when IsActive changes (this component's or a parent's Enabled).</summary>
+        event EventHandler<ActiveChangedEventArgs> IsActiveChanged;
+        event EventHandler<SessionEventArgs> DeviceViewSessionEnterEvent;
+        event EventHandler<SessionEventArgs> DeviceViewSessionLeaveEvent;
         event EventHandler<PageEnterArgs> PageEnterEvent;
         event EventHandler<PageLeaveArgs> PageLeaveEvent;
         event EventHandler<PageValidationArgs> PageValidationEvent;
@@ -150,6 +169,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
     public interface IEditorComponentCollection : IEnumerable<IEditorComponent>
     {
         void Add(IEditorComponent component);
+        /// <summary>Creates and adds a child component for a symbol.</summary>
+        IEditorComponent Add(ISymbol symbol);
         int Count { get; }
     }
 
@@ -158,10 +179,16 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         PreAcquisitionParameters, Injection, PostAcquisition, StartOfRun, AfterColumnEquilibration, AutozeroRequest,
         InitialEventMethod, TimeTable, Prepare, Startup, SystemSetup, Wash, Setup, MethodEndEquilibration,
         MethodInit2Detector, MethodStartSample,
+        InstrumentSetup, Initial, Equilibration, EquilibrationTable, Inject, GradientOverInject, OverlapInjectGradient,
+        OverlapInjectHold, Isocratic, Gradient, Hold, FinalTime, StopRun, PostRun, CustomScript, Device,
+        ID_INIT, InitDataSourceV1, PostAnalyzeV1, Custom3,
     }
 
     [Flags]
-    public enum ExpressionParseOptions { None = 0, ForceAscii = 1, RequireNumeric = 2, AllowEmpty = 4, ThrowException = 8 }
+    public enum ExpressionParseOptions { None = 0, Default = 0, ForceAscii = 1, RequireNumeric = 2, AllowEmpty = 4, ThrowException = 8, ValidateConstraints = 16 }
+
+    [Flags]
+    public enum ExpressionFormatOptions { None = 0, IncludeUnit = 1 }
 
     public interface IEditMethod
     {
@@ -175,20 +202,31 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         IStepLink CreateStepLink(ISymbol symbol, IEditorComponent component, SeparationMethodStage stage);
         /// <summary>The time step of the time table at that time (time zero for null).</summary>
         ITimeStep GetOrCreateTimeStep(MethodTime? time);
+        IMethodVisualization MethodVisualization { get; }
+        IChromeleonTypes ChromeleonTypes { get; }
+        IMethodQueries Queries { get; }
     }
 
     public interface IStageCollection : IEnumerable<IStage>
     {
         IStage GetStage(SeparationMethodStage stage);
-        IStage GetStage(SeparationMethodStage stage, bool create);
+        IStage GetStage(SeparationMethodStage stage, bool createMissing);
         ITimeStep GetFirstTimeStepOfStage(SeparationMethodStage stage, bool create);
+        /// <summary>The first time step of the stage, created (with the stage) when missing.</summary>
+        ITimeStep GetFirstTimeStepOfStage(SeparationMethodStage stage);
         void RemoveStage(IStage stage);
+        void RemoveStage(SeparationMethodStage stage);
+        /// <summary>Every time step of every stage, in stage order.</summary>
+        IEnumerable<ITimeStep> GetAllTimeSteps();
     }
 
     public interface IStage
     {
         SeparationMethodStage Stage { get; }
-        MethodTime Time { get; }
+        string Name { get; }
+        string DisplayName { get; }
+        /// <summary>Start time of the stage (setting it moves its time steps along).</summary>
+        MethodTime Time { get; set; }
         ITimeStepCollection TimeSteps { get; }
     }
 
@@ -196,6 +234,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
     {
         ITimeStep this[int index] { get; }
         int Count { get; }
+        int IndexOf(ITimeStep timeStep);
         ITimeStep GetOrCreateTimeStep(MethodTime time);
     }
 
@@ -204,6 +243,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         MethodTime Time { get; }
         IStage Stage { get; }
         ISymbolStepCollection SymbolSteps { get; }
+        /// <summary>Takes the time step (and its steps) out of its stage.</summary>
+        void Remove();
+        bool Removed { get; }
     }
 
     public interface ISymbolStepCollection : IEnumerable<ISymbolStep>
@@ -211,6 +253,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         void Add(ISymbolStep step);
         void Insert(int index, ISymbolStep step);
         int Count { get; }
+        int IndexOf(ISymbolStep step);
         ISymbolStep this[int index] { get; }
     }
 
@@ -219,6 +262,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         ISymbol Symbol { get; }
         /// <summary>Takes the step out of its time step (no-op if it is in none).</summary>
         void Remove();
+        /// <summary>True once the step was taken out of the method.</summary>
+        bool Removed { get; }
     }
 
     public interface ISymbolStep : IStep
@@ -235,6 +280,18 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         bool IsValid { get; }
         /// <summary>The value when the expression is a number (a numeric symbol's value), else null.</summary>
         double? ValueAsConstantDouble { get; set; }
+        /// <summary>Checks a text as Parse would, without taking it.</summary>
+        ExpressionValidationResult Validate(string text, ExpressionParseOptions options);
+        string ErrorMessage { get; }
+        string Format(ExpressionFormatOptions options);
+    }
+
+    /// <summary>The parameter list of a command step as one text ("name=value, ...").</summary>
+    public interface IParameterListExpression
+    {
+        string Format(bool includeNames);
+        void Parse(string text, bool throwException);
+        string ErrorMessage { get; }
     }
 
     public interface IPropertyStep : ISymbolStep
@@ -246,13 +303,21 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
     public interface ICommandStepParameter
     {
         ISymbol Symbol { get; }
+        ISymbolValue SymbolValue { get; }
         string BindingValue { get; set; }
         IValueExpression ValueExpression { get; }
     }
 
     public interface ICommandStep : ISymbolStep
     {
-        IList<ICommandStepParameter> Parameters { get; }
+        ICommandStepParameterCollection Parameters { get; }
+        IParameterListExpression ParameterListExpression { get; }
+    }
+
+    /// <summary>The parameters of a command step, in the command's order; also found by parameter symbol.</summary>
+    public interface ICommandStepParameterCollection : IList<ICommandStepParameter>
+    {
+        ICommandStepParameter this[IParameter parameter] { get; }
     }
 
     /// <summary>A property step the editor keeps in a stage for a component (written through PropertySymbolValue).</summary>
@@ -261,6 +326,10 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         ISymbol Symbol { get; }
         SeparationMethodStage Stage { get; }
         ISymbolValue PropertySymbolValue { get; }
+        /// <summary>The step while it is in the method, else null.</summary>
+        ISymbolStep ConnectedStep { get; }
+        event EventHandler<EventArgs> StepConnected;
+        event EventHandler<EventArgs> StepDisconnecting;
     }
 
     public interface ISystemComponent
@@ -289,6 +358,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
     {
         public DeviceSelectionChangeArgs(DeviceSelectionChangeContext context) { Context = context; }
         public DeviceSelectionChangeContext Context { get; }
+        /// <summary>True when the handler should change the method's steps (the user changed the selection).</summary>
+        public bool UpdateScript => Context == DeviceSelectionChangeContext.Wizard;
     }
 
     public class InjectorSelectionChangeArgs : EventArgs

@@ -35,6 +35,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Extensions.CommonPlug
     {
         public CommonPlugInDataKey InverseGradient { get; } = new CommonPlugInDataKey("InverseGradient");
         public CommonPlugInDataKey TandemContext { get; } = new CommonPlugInDataKey("TandemContext");
+        public CommonPlugInDataKey WizardPageCreationContext { get; } = new CommonPlugInDataKey("WizardPageCreationContext");
     }
 
     public interface ICommonPlugInData
@@ -58,6 +59,10 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Extensions.CommonPlug
     public interface ITandemContext
     {
         TandemState State { get; }
+        IDevice AnalyticalPump { get; }
+        IDevice ReconditioningPump { get; }
+        /// <summary>The solvent channels whose names differ between the two pumps.</summary>
+        IEnumerable<SolventNameConsistencyError> CheckSolventNameConsistency();
     }
 
     /// <summary>The instrument's shared plug-in data, filled by the editor (or a test) before the plug-ins start.</summary>

@@ -59,3 +59,33 @@ namespace Mivotor.Chromeleon.DDK.V2.Symbols.TypeHelper
         }
     }
 }
+
+namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
+{
+    using Mivotor.Chromeleon.DDK.V2.Symbols;
+
+    /// <summary>Texts the editor shows for a property, parameter or command.</summary>
+    public static class SymbolTextExtensions
+    {
+        /// <summary>The values a user may pick (named discrete values), or none when the value is typed.</summary>
+        public static string[] GetChoiceList(this ISymbol symbol)
+        {
+            IType type = (symbol as IProperty)?.ValueType ?? (symbol as IParameter)?.ValueType;
+            IUserInterfaceHelper helper = type?.UserInterfaceHelper;
+            if (helper == null || !helper.UseChoiceList)
+                return new string[0];
+            return new List<string>(helper.GetChoiceList(FormatInfo.DefaultFormat)).ToArray();
+        }
+
+        /// <summary>The help text followed by the allowed range ("... [0.000..10.000 ml/min]").</summary>
+        public static string GetHelpTextWithRange(this ISymbol symbol)
+        {
+            string help = symbol.HelpText ?? string.Empty;
+            ITypeNumeric numeric = (symbol as INumericProperty)?.DataType ?? (symbol as INumericParameter)?.DataType;
+            if (numeric == null)
+                return help;
+            string range = numeric.FormatRange(new FormatInfo { UseUnits = true });
+            return string.IsNullOrEmpty(help) ? range : help + " " + range;
+        }
+    }
+}

@@ -15,7 +15,7 @@ namespace Mivotor.Chromeleon.DDK.V2.Symbols
     /// <summary>Kind of a symbol; same values as the common model's enum.</summary>
     public enum SymbolType
     {
-        Unknown = 0, SymbolTable = 1, Device = 2, Channel = 3, Struct = 4, NumericProperty = 5,
+        Unknown = 0, SymbolTable = 1, Device = 2, Channel = 3, Struct = 4, Structure = 4, NumericProperty = 5,
         StringProperty = 6, Command = 7, NumericParameter = 8, StringParameter = 9, ReferenceParameter = 10,
         DetectionChannel = 11, DataFile = 12, Collection = 13,
     }
@@ -43,10 +43,14 @@ namespace Mivotor.Chromeleon.DDK.V2.Symbols
 
         public static ParseResult OK => new ParseResult(true, null);
         public bool Success { get; }
+        /// <summary>What kind of error (None when the text was valid).</summary>
+        public ParseError Error => Success ? ParseError.None : ParseError.InvalidText;
         public bool Failed => !Success;
         public string ErrorMessage { get; }
         public override string ToString() => Success ? "OK" : "Error: " + ErrorMessage;
     }
+
+    public enum ParseError { None, InvalidText, UndefinedBoolean }
 
     public class ValidationEventArgs : EventArgs
     {
@@ -58,6 +62,8 @@ namespace Mivotor.Chromeleon.DDK.V2.Symbols
     /// <summary>How values are shown: names of discrete values, units, digits.</summary>
     public class FormatInfo
     {
+        public FormatInfo() { }
+        public FormatInfo(bool limitDigits) { LimitDigits = limitDigits; }
         public static FormatInfo DefaultFormat => new FormatInfo();
         public bool UseNames { get; set; } = true;
         public bool UseUnits { get; set; }
@@ -68,6 +74,7 @@ namespace Mivotor.Chromeleon.DDK.V2.Symbols
     {
         public NumericFormatInfo() { }
         public NumericFormatInfo(int digits) { Digits = digits; }
+        public NumericFormatInfo(bool limitDigits) : base(limitDigits) { }
         public new static NumericFormatInfo DefaultFormat => new NumericFormatInfo();
         public int? Digits { get; }
     }
@@ -145,8 +152,14 @@ namespace Mivotor.Chromeleon.DDK.V2.Symbols
     /// <summary>A time in a method, in minutes.</summary>
     public struct MethodTime : IComparable<MethodTime>, IEquatable<MethodTime>
     {
-        MethodTime(double minutes) { Minutes = minutes; }
+        readonly bool m_Valid;
+        MethodTime(double minutes) { Minutes = minutes; m_Valid = !double.IsNaN(minutes); }
         public double Minutes { get; }
+        /// <summary>False for a time that was never set (default value).</summary>
+        public bool Valid => m_Valid;
+        /// <summary>The time of a method's initial (pre-run) settings, before every other time.</summary>
+        public static MethodTime Initial => new MethodTime(double.NegativeInfinity);
+        public bool IsInitial => m_Valid && double.IsNegativeInfinity(Minutes);
         public static MethodTime Zero => new MethodTime(0);
         public static MethodTime Minimum => new MethodTime(-1e6);
         public static MethodTime Maximum => new MethodTime(1e6);
@@ -162,7 +175,7 @@ namespace Mivotor.Chromeleon.DDK.V2.Symbols
         public static bool operator >(MethodTime a, MethodTime b) => a.Minutes > b.Minutes;
         public static bool operator <=(MethodTime a, MethodTime b) => a.Minutes <= b.Minutes;
         public static bool operator >=(MethodTime a, MethodTime b) => a.Minutes >= b.Minutes;
-        public override string ToString() => Minutes.ToString("0.000", CultureInfo.InvariantCulture);
+        public override string ToString() => IsInitial ? "Initial" : Minutes.ToString("0.000", CultureInfo.InvariantCulture);
     }
 
     public class SymbolException : Exception { public SymbolException(string message) : base(message) { } }
@@ -173,7 +186,10 @@ namespace Mivotor.Chromeleon.DDK.V2.Symbols
 
 namespace Mivotor.Chromeleon.DDK.V2.Symbols.Client
 {
-    public interface ISymbol
+    /// <summary>Anything that holds symbols (every symbol).</summary>
+    public interface ISymbolContainer { }
+
+    public interface ISymbol : ISymbolContainer
     {
         string Name { get; }
         string Path { get; }
@@ -234,7 +250,7 @@ namespace Mivotor.Chromeleon.DDK.V2.Symbols.Client
         string FormatRange(FormatInfo formatInfo);
         double? Parse(string text, FormatInfo formatInfo, bool allowNullValue);
         string ToString(double? value, FormatInfo formatInfo);
-        ParseResult TryParse(string text, out double? result, FormatInfo formatInfo, bool allowNullValue);
+        ParseResult TryParse(string text, out double? result, FormatInfo formatInfo, bool allowEmpty);
         ParseResult Validate(string text, FormatInfo formatInfo, bool allowNullValue);
     }
 

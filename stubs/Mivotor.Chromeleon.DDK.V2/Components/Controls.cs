@@ -37,8 +37,16 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
                 SymbolValue.BindingValue = initial;
             SymbolValue.PropertyChanged += (s, e) => Sync();
             EditorComponent.EnabledChanged += (s, e) => Sync();
+            EditorComponent.DeviceViewSessionEnterEvent += (s, e) =>
+            {
+                if (m_Step.TimeStep != null)
+                    PropertyStepConnected?.Invoke(this, EventArgs.Empty);
+            };
             Sync();
         }
+
+        /// <summary>Raised when the step is in the method: when it is added, and when the method is opened for editing.</summary>
+        public event EventHandler<EventArgs> PropertyStepConnected;
 
         public Control Control { get; }
         public IProperty Property { get; }
@@ -49,14 +57,17 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         void Sync()
         {
             bool keep = Hosting.EditorComponent.IsEffectivelyEnabled(EditorComponent) && !SymbolValue.ReadOnly;
+            bool wasConnected = m_Step.TimeStep != null;
             m_Method.Keep(m_Step, EditMethod.InitialStage, keep && !string.IsNullOrEmpty(SymbolValue.BindingValue));
+            if (!wasConnected && m_Step.TimeStep != null)
+                PropertyStepConnected?.Invoke(this, EventArgs.Empty);
         }
     }
 
     /// <summary>Binds a plain text control to a numeric property like PropertyStepTextBox does.</summary>
     public class PropertyStepTextController : PropertyStepController
     {
-        public PropertyStepTextController(IEditorComponent parentComponent, Control control, INumericProperty property)
+        public PropertyStepTextController(IEditorComponent parentComponent, Control control, IProperty property)
             : base(parentComponent, control, property)
         {
             control.Text = SymbolValue.BindingValue ?? string.Empty;
@@ -72,6 +83,31 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
 
         /// <summary>Shows the symbol's help when the control gets the focus.</summary>
         public bool ShowHelpBubble { get; set; }
+    }
+
+    /// <summary>Binds a plain check box to a numeric property: checked = 1, unchecked = 0.</summary>
+    public class PropertyStepCheckBoxController : PropertyStepController
+    {
+        bool m_Showing;
+
+        public PropertyStepCheckBoxController(IEditorComponent parentComponent, CheckBox checkBox, INumericProperty property)
+            : base(parentComponent, checkBox, property)
+        {
+            Show(checkBox);
+            SymbolValue.PropertyChanged += (s, e) => Show(checkBox);
+            checkBox.CheckedChanged += (s, e) =>
+            {
+                if (!m_Showing)
+                    ((INumericSymbolValue)SymbolValue).Value = checkBox.Checked ? 1 : 0;
+            };
+        }
+
+        void Show(CheckBox checkBox)
+        {
+            m_Showing = true;
+            try { checkBox.Checked = ValueAsDouble.HasValue && ValueAsDouble.Value != 0; }
+            finally { m_Showing = false; }
+        }
     }
 }
 
@@ -344,8 +380,13 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
     public class PropertyRangeTextController
     {
         public PropertyRangeTextController(IEditorComponent component, Control control, string symbolPath)
+            : this(component, control, (component.EditMethod.SymbolTable?.Child(symbolPath) ?? component.Symbol?.Child(symbolPath)) as INumericProperty)
         {
-            Property = (component.EditMethod.SymbolTable?.Child(symbolPath) ?? component.Symbol?.Child(symbolPath)) as INumericProperty;
+        }
+
+        public PropertyRangeTextController(IEditorComponent component, Control control, INumericProperty property)
+        {
+            Property = property;
             control.Text = Property?.DataType.FormatRange(Symbols.FormatInfo.DefaultFormat) ?? string.Empty;
         }
 
@@ -489,6 +530,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
             Component = component;
             m_Controller = controller;
             controller.SymbolValue.PropertyChanged += (s, e) => Update();
+            // The caller sets EnableCondition and ControlledItems after construction: the state is applied on page entry.
+            component.PageEnterEvent += (s, e) => Update();
         }
 
         public IEditorComponent Component { get; }

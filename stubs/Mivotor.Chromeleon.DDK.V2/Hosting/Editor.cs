@@ -67,6 +67,12 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
                 (page.Control as IInitPage)?.Initialize(page, Method);
                 BindControls(page);
             }
+            if (PlugIn.SystemComponent.PumpSubsystem is PumpSubsystem pumps && pumps.PumpList.Count == 0)
+                pumps.PumpList.AddRange(PumpDescription.FindPumps(Method.SymbolTable));
+            // The user now edits the method's devices: a device-view session is open until Finish.
+            Method.IsDeviceViewSessionOpen = true;
+            foreach (DeviceModel model in PlugIn.Models)
+                model.Component.RaiseSessionEnter(new SessionEventArgs(Method.Mode));
         }
 
         void BindControls(Page page)
@@ -108,7 +114,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             foreach (Page page in Pages.Select(p => p.Value).Distinct())
             {
                 var args = new PageValidationArgs(page, context);
-                page.Component.RaiseValidation(args);
+                try { page.Component.RaiseValidation(args); }
+                catch (PageValidationException ex) { args.Fail(ex.Message); }
                 if (args.Failed)
                     failures.Add(page.Caption + ": " + args.ErrorMessage);
             }
@@ -121,10 +128,15 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             if (m_Current != null)
                 m_Current.Component.RaiseLeave(new PageLeaveArgs(m_Current));
             m_Current = null;
+            if (Method.IsDeviceViewSessionOpen)
+            {
+                foreach (DeviceModel model in PlugIn.Models)
+                    model.Component.RaiseSessionLeave(new SessionEventArgs(Method.Mode));
+                Method.IsDeviceViewSessionOpen = false;
+            }
+            // A page's component is a child of its device model's component: it is reached from there.
             foreach (DeviceModel model in PlugIn.Models)
                 model.Component.RaiseWizardFinish();
-            foreach (Page page in Pages.Select(p => p.Value).Distinct())
-                page.Component.RaiseWizardFinish();
         }
 
         /// <summary>The method and the system registrations, as printed when the editor closes.</summary>
@@ -256,7 +268,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         public EditorComponent Component { get; }
         IEditorComponent IPage.Component => Component;
         public Control Control { get; }
-        public string Caption { get; }
+        public string Caption { get; set; }
+        public bool Enabled { get => Control.Enabled; set => Control.Enabled = value; }
         public bool Visible { get; set; } = true;
         public string Description { get; set; }
         public IDeviceModel DeviceModel { get; }
@@ -305,11 +318,12 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         void RaiseEnabledChanged()
         {
             EnabledChanged?.Invoke(this, EventArgs.Empty);
+            IsActiveChanged?.Invoke(this, new ActiveChangedEventArgs(IsActive, true));
             foreach (EditorComponent child in m_Children.ToList())
                 child.RaiseEnabledChanged();
         }
 
-        public IStep CreateStep(ISymbol symbol) => Method.CreateStep(symbol, this);
+        public ISymbolStep CreateStep(ISymbol symbol) => Method.CreateStep(symbol, this);
 
         public IEditorComponent CreateComponent(ISymbol symbol)
         {
@@ -317,6 +331,25 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             m_Children.Add(child);
             return child;
         }
+
+        /// <summary>Name of a component made for no symbol (or under a name of its own).</summary>
+        public string Name { get; private set; }
+
+        public IEditorComponent CreateComponent(ISymbol symbol, string name)
+        {
+            var child = (EditorComponent)CreateComponent(symbol);
+            child.Name = name;
+            return child;
+        }
+
+        public IEditorComponent Add(ISymbol symbol) => CreateComponent(symbol);
+
+        public event EventHandler<ActiveChangedEventArgs> IsActiveChanged;
+        public event EventHandler<SessionEventArgs> DeviceViewSessionEnterEvent;
+        public event EventHandler<SessionEventArgs> DeviceViewSessionLeaveEvent;
+
+        internal void RaiseSessionEnter(SessionEventArgs args) { DeviceViewSessionEnterEvent?.Invoke(this, args); foreach (var c in m_Children.ToList()) c.RaiseSessionEnter(args); }
+        internal void RaiseSessionLeave(SessionEventArgs args) { DeviceViewSessionLeaveEvent?.Invoke(this, args); foreach (var c in m_Children.ToList()) c.RaiseSessionLeave(args); }
 
         public void Add(IEditorComponent component)
         {

@@ -12,7 +12,7 @@ using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 
 namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
 {
-    public class EditMethod : IEditMethod
+    public class EditMethod : IEditMethod, IEditMethodExtensions
     {
         /// <summary>Stage that holds the method's initial property values (written by the bound controls).</summary>
         public const SeparationMethodStage InitialStage = SeparationMethodStage.PreAcquisitionParameters;
@@ -22,13 +22,31 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             SymbolTable = symbolTable;
             Mode = mode;
             Stages = new StageCollection(this);
+            MethodVisualization = new MethodVisualization(this);
+            ChromeleonTypes = new ChromeleonTypes();
+            Queries = new MethodQueries();
+            RuntimeEditor = new MethodRuntimeEditor(this);
         }
+
+        public IMethodVisualization MethodVisualization { get; }
+        /// <summary>Numeric types for values without a symbol (its WrapSymbol must be set, see ChromeleonTypes).</summary>
+        public ChromeleonTypes ChromeleonTypes { get; }
+        IChromeleonTypes IEditMethod.ChromeleonTypes => ChromeleonTypes;
+        public IMethodQueries Queries { get; }
+        public IMethodRuntimeEditor RuntimeEditor { get; }
 
         public EditMode Mode { get; }
         public IStageCollection Stages { get; }
         public ISymbolTable SymbolTable { get; }
         public bool Modified { get; private set; }
-        public void SetModified() => Modified = true;
+        /// <summary>Marks the method modified and raises Changed (plots and the run time follow it).</summary>
+        public void SetModified()
+        {
+            Modified = true;
+            Changed?.Invoke(this, EventArgs.Empty);
+        }
+
+        public event EventHandler Changed;
         public bool IsDeviceViewSessionOpen { get; set; }
 
         public ISymbolStep CreateStep(ISymbol symbol, IEditorComponent component)
@@ -114,11 +132,17 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             return found.TimeSteps[0];
         }
 
+        public ITimeStep GetFirstTimeStepOfStage(SeparationMethodStage stage) => GetFirstTimeStepOfStage(stage, true);
+
+        public void RemoveStage(SeparationMethodStage stage) => RemoveStage(GetStage(stage));
+
         public void RemoveStage(IStage stage)
         {
             if (stage != null && m_Stages.Remove(stage.Stage))
                 m_Method.SetModified();
         }
+
+        public IEnumerable<ITimeStep> GetAllTimeSteps() => m_Stages.Values.SelectMany(s => ((IStage)s).TimeSteps).ToList();
 
         public IEnumerator<IStage> GetEnumerator() => m_Stages.Values.Cast<IStage>().ToList().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
@@ -128,13 +152,32 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
     {
         readonly List<TimeStep> m_TimeSteps = new List<TimeStep>();
 
+        MethodTime m_Time = MethodTime.Zero;
+
         internal MethodStage(SeparationMethodStage stage) { Stage = stage; }
 
         public SeparationMethodStage Stage { get; }
-        public MethodTime Time => MethodTime.Zero;
+        public string Name => Stage.ToString();
+        public string DisplayName => System.Text.RegularExpressions.Regex.Replace(Name, "(?<=[a-z])(?=[A-Z])", " ");
+
+        /// <summary>Start of the stage; setting it moves every time step of the stage by the difference.</summary>
+        public MethodTime Time
+        {
+            get => m_Time;
+            set
+            {
+                double delta = value.Minutes - m_Time.Minutes;
+                m_Time = value;
+                foreach (TimeStep step in m_TimeSteps.Where(t => !t.Time.IsInitial))
+                    step.Time = MethodTime.FromMinutes(step.Time.Minutes + delta);
+            }
+        }
+
         public ITimeStepCollection TimeSteps => this;
         ITimeStep ITimeStepCollection.this[int index] => m_TimeSteps[index];
         int ITimeStepCollection.Count => m_TimeSteps.Count;
+        public int IndexOf(ITimeStep timeStep) => m_TimeSteps.IndexOf(timeStep as TimeStep);
+        internal void Remove(TimeStep step) => m_TimeSteps.Remove(step);
 
         /// <summary>The time step at `time`, created in time order when missing.</summary>
         public ITimeStep GetOrCreateTimeStep(MethodTime time)
@@ -159,11 +202,24 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
 
         internal TimeStep(MethodStage stage, MethodTime time) { Stage = stage; Time = time; }
 
-        public MethodTime Time { get; }
+        public MethodTime Time { get; internal set; }
         public IStage Stage { get; }
         public ISymbolStepCollection SymbolSteps => this;
         public int Count => m_Steps.Count;
         public ISymbolStep this[int index] => m_Steps[index];
+        public int IndexOf(ISymbolStep step) => m_Steps.IndexOf(step as SymbolStep);
+        public bool Removed { get; private set; }
+
+        /// <summary>Takes the time step and its steps out of the method.</summary>
+        public void Remove()
+        {
+            if (Removed)
+                return;
+            foreach (SymbolStep step in m_Steps.ToList())
+                step.Remove();
+            ((MethodStage)Stage).Remove(this);
+            Removed = true;
+        }
 
         public void Add(ISymbolStep step) => Insert(m_Steps.Count, step);
 
@@ -174,6 +230,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
                 throw new InvalidOperationException("Step '" + step.Symbol.Path + "' is already in a time step.");
             m_Steps.Insert(index, own);
             own.TimeStep = this;
+            own.Restored();
             own.Method.SetModified();
         }
 
@@ -199,10 +256,14 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         internal EditMethod Method { get; }
         public ISymbol Symbol { get; }
         public IEditorComponent Component { get; }
+        internal void Restored() => Removed = false;
         public ITimeStep TimeStep { get; internal set; }
+        public bool Removed { get; private set; }
 
         public void Remove()
         {
+            if (TimeStep != null)
+                Removed = true;
             (TimeStep as TimeStep)?.Remove(this);
             TimeStep = null;
         }
@@ -214,6 +275,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         {
             SymbolValue = property.CreateSymbolValue(true);
             ValueExpression = new ValueExpression(SymbolValue);
+            SymbolValue.PropertyChanged += (s, e) => { if (TimeStep != null) method.SetModified(); };
         }
 
         public ISymbolValue SymbolValue { get; }
@@ -225,13 +287,21 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
     {
         internal CommandStep(EditMethod method, ICommand command, IEditorComponent component) : base(method, command, component)
         {
-            Parameters = command.Children.OfType<IParameter>().Select(p => (ICommandStepParameter)new CommandStepParameter(p)).ToList();
+            Parameters = new CommandStepParameterCollection(command.Children.OfType<IParameter>().Select(p => (ICommandStepParameter)new CommandStepParameter(p)));
+            ParameterListExpression = new ParameterListExpression(Parameters);
         }
 
-        public IList<ICommandStepParameter> Parameters { get; }
+        public ICommandStepParameterCollection Parameters { get; }
+        public IParameterListExpression ParameterListExpression { get; }
 
         public override string ToString() =>
             Symbol.Path + string.Concat(Parameters.Where(p => !string.IsNullOrEmpty(p.BindingValue)).Select(p => " " + p.Symbol.Name + "=" + p.BindingValue));
+    }
+
+    public class CommandStepParameterCollection : List<ICommandStepParameter>, ICommandStepParameterCollection
+    {
+        internal CommandStepParameterCollection(IEnumerable<ICommandStepParameter> parameters) : base(parameters) { }
+        public ICommandStepParameter this[IParameter parameter] => Find(p => p.Symbol.Path == parameter?.Path);
     }
 
     public class CommandStepParameter : ICommandStepParameter
@@ -246,6 +316,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         }
 
         public ISymbol Symbol { get; }
+        public ISymbolValue SymbolValue => m_Value;
         public string BindingValue { get => m_Value.BindingValue; set => m_Value.BindingValue = value; }
         public IValueExpression ValueExpression { get; }
     }
@@ -274,6 +345,62 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             if (m_Value.ValidationState.Failed && (options & ExpressionParseOptions.ThrowException) != 0)
                 throw new ParseException(m_Value.ValidationState.ErrorMessage);
         }
+
+        public ExpressionValidationResult Validate(string text, ExpressionParseOptions options)
+        {
+            if (string.IsNullOrEmpty(text))
+                return new ExpressionValidationResult((options & ExpressionParseOptions.AllowEmpty) != 0 ? null : "An empty value is not allowed.");
+            ParseResult result = m_Value.ValidateValue(text);
+            return new ExpressionValidationResult(result.Success ? null : result.ErrorMessage ?? "Invalid value.");
+        }
+
+        public string ErrorMessage => m_Value.ValidationState.Failed ? m_Value.ValidationState.ErrorMessage
+            : m_Value.ConstraintError.HasError ? m_Value.ConstraintError.ErrorMessage : null;
+
+        /// <summary>The value's text; with IncludeUnit a numeric value gets its unit.</summary>
+        public string Format(ExpressionFormatOptions options)
+        {
+            if ((options & ExpressionFormatOptions.IncludeUnit) != 0 && m_Value is INumericSymbolValue numeric && m_Value.Symbol is INumericProperty property)
+                return property.DataType.ToString(numeric.Value, new FormatInfo { UseUnits = true });
+            return m_Value.BindingValue ?? string.Empty;
+        }
+    }
+
+    /// <summary>A command step's parameters as one text: "value, ..." or "name=value, ...".</summary>
+    public class ParameterListExpression : IParameterListExpression
+    {
+        readonly IList<ICommandStepParameter> m_Parameters;
+
+        internal ParameterListExpression(IList<ICommandStepParameter> parameters) { m_Parameters = parameters; }
+
+        public string Format(bool includeNames) =>
+            string.Join(", ", m_Parameters.Where(p => !string.IsNullOrEmpty(p.BindingValue)).Select(p => includeNames ? p.Symbol.Name + "=" + p.BindingValue : p.BindingValue));
+
+        public void Parse(string text, bool throwException)
+        {
+            string[] parts = string.IsNullOrEmpty(text) ? new string[0] : text.Split(',');
+            for (int i = 0; i < parts.Length; i++)
+            {
+                string part = parts[i].Trim();
+                int equals = part.IndexOf('=');
+                ICommandStepParameter parameter = equals > 0
+                    ? m_Parameters.FirstOrDefault(p => p.Symbol.Name.Equals(part.Substring(0, equals).Trim(), StringComparison.OrdinalIgnoreCase))
+                    : i < m_Parameters.Count ? m_Parameters[i] : null;
+                if (parameter == null)
+                {
+                    if (throwException)
+                        throw new ParseException("Unknown parameter '" + part + "'.");
+                    continue;
+                }
+                parameter.BindingValue = equals > 0 ? part.Substring(equals + 1).Trim() : part;
+            }
+            if (throwException && ErrorMessage != null)
+                throw new ParseException(ErrorMessage);
+        }
+
+        /// <summary>The first parameter's error, or null.</summary>
+        public string ErrorMessage => m_Parameters.Select(p => p.SymbolValue.ValidationState.Failed ? p.Symbol.Name + ": " + p.SymbolValue.ValidationState.ErrorMessage : null)
+            .FirstOrDefault(m => m != null);
     }
 
     /// <summary>A property step the editor keeps in one stage while its value is set and its component enabled.</summary>
@@ -299,12 +426,21 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         public SeparationMethodStage Stage { get; }
         /// <summary>The value of the linked step.</summary>
         public ISymbolValue PropertySymbolValue => m_Step.SymbolValue;
+        public ISymbolStep ConnectedStep => m_Step.TimeStep != null ? m_Step : null;
+        public event EventHandler<EventArgs> StepConnected;
+        public event EventHandler<EventArgs> StepDisconnecting;
 
         void Sync()
         {
             bool enabled = m_Component == null || EditorComponent.IsEffectivelyEnabled(m_Component);
-            m_Method.Keep(m_Step, Stage, enabled && !string.IsNullOrEmpty(m_Step.SymbolValue.BindingValue));
+            bool keep = enabled && !string.IsNullOrEmpty(m_Step.SymbolValue.BindingValue);
+            bool wasConnected = ConnectedStep != null;
+            if (wasConnected && !keep)
+                StepDisconnecting?.Invoke(this, EventArgs.Empty);
+            m_Method.Keep(m_Step, Stage, keep);
             m_Method.SetModified();
+            if (!wasConnected && ConnectedStep != null)
+                StepConnected?.Invoke(this, EventArgs.Empty);
         }
     }
 }
