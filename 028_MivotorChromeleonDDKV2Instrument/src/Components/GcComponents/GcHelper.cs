@@ -9,7 +9,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.GcComponen
 	/// Static helpers for adding and removing symbol steps in the edited method and for testing
 	/// enum flags.
 	/// </summary>
-	internal class GcHelper
+	internal static class GcHelper
 	{
 		internal static bool IsDiscreteValueDefined(INumericProperty prop, int value)
 		{
@@ -99,7 +99,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.GcComponen
 			return step;
 		}
 
-		internal static bool IsFlagInEnumSet<T>(T value, T flags) where T : struct
+		internal static bool IsFlagInEnumSet<T>(this T value, T flags) where T : struct
 		{
 			if (!typeof(T).IsEnum) throw new ArgumentException("Value type is not an enum");
 
@@ -109,7 +109,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.GcComponen
 			return (Convert.ToInt64(value) & flagsLong) == flagsLong;
 		}
 
-		internal static bool IsOnlyFlagInEnumSet<T>(T value, T flag) where T : struct
+		internal static bool IsOnlyFlagInEnumSet<T>(this T value, T flag) where T : struct
 		{
 			if (!typeof(T).IsEnum) throw new ArgumentException("Value type is not an enum");
 

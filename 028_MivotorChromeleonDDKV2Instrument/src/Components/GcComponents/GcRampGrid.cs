@@ -45,7 +45,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.GcComponen
         private readonly ToolStripItem m_InsertRowContextMenuItem;
         private readonly ToolStripItem m_RemoveRowContextMenuItem;
         private int m_MaxNumberOfRamps;
-        private List<Mivotor.Chromeleon.Symbols.IPropertyStep> m_ScriptEntries;  //List of all time steps in the script
+        private List<IPropertyStep> m_ScriptEntries;  //List of all time steps in the script
         private readonly ErrorProvider m_ErrProvider;
         private readonly IList<NumericItemDescription> m_NumericItemDescriptions;
         private NumericItemDescription m_SpecialDescriptionForFirstRow;
@@ -159,7 +159,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.GcComponen
 
             GridTable.Add(hrow);
             AdjustHeaderLayout();
-            m_ScriptEntries = new List<Mivotor.Chromeleon.Symbols.IPropertyStep>();
+            m_ScriptEntries = new List<IPropertyStep>();
             // This needs Initialize to have run, because the collection, the symbol helper and the
             // edit method are all set there.
             m_ListOfBusinessItemCollection.Init(m_Property, m_SymbolTableHelper.GetMaxRampTime());
@@ -168,7 +168,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.GcComponen
             // stage row. Every offset used for inserting and deleting depends on this order.
             AddStageRow(m_EditMethod.Stages.GetStage(SeparationMethodStage.StopRun));
 
-            foreach (Mivotor.Chromeleon.Symbols.IStage stage in DataManager.EditMethod.Stages)
+            foreach (IStage stage in DataManager.EditMethod.Stages)
             {
 
                 if (IsStageSupported(stage.Name))
@@ -231,7 +231,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.GcComponen
         /// Add time row
         /// </summary>
         /// <param name="stage">The stage</param>
-        private void AddStageRow(Mivotor.Chromeleon.Symbols.IStage stage)
+        private void AddStageRow(IStage stage)
         {
             // The Initial stage never gets a row, and a null stage adds nothing.
             if (stage != null && stage.Name != s_InitialState)
@@ -265,7 +265,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.GcComponen
                 // stage item, and a later time clears that error.
                 if (e.MethodTime.Minutes < maxRetentionTime)
                 {
-                    ConstraintError error = e.ConstraintError;
+                    IConstraintError error = e.ConstraintError;
                     error.SetError(GcResources.Err_StopRunStageTimeTooSmall);
                 }
                 else
@@ -282,7 +282,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.GcComponen
         /// Append new time step row
         /// </summary>
         /// <param name="stage">The stage</param>
-        private void AddNewTimeRow(Mivotor.Chromeleon.Symbols.IStage stage)
+        private void AddNewTimeRow(IStage stage)
         {
             if (stage != null
                 && stage.Name != s_InitialState
@@ -438,7 +438,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.GcComponen
             m_ListOfBusinessItemCollection = new GcRampBusinessItemCollection(parentComponent, numberOfRetentionTimeItems, numberOfNumericItems, m_GradientCalculator, this);
 
             // Initialize the grid and its events
-            Init(parentComponent);
+            Init(parentComponent, m_Property);
             AllowSelection = GridSelectionFlags.Row | GridSelectionFlags.Shift | GridSelectionFlags.Keyboard | GridSelectionFlags.AlphaBlend;
             SelectionChanged += GridSelectionChanged;
             CurrentCellMoved += GridCurrentCellMoved;
@@ -814,7 +814,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.GcComponen
             UpdateProperties();
         }
 
-        private void OnNewRowInput(IVirtualItem sender, int rowIndex, Mivotor.Chromeleon.Symbols.IStage stage)
+        private void OnNewRowInput(IVirtualItem sender, int rowIndex, IStage stage)
         {
             if (sender is Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.GridItems.AddNewRowItem &&
                 m_ListOfBusinessItemCollection != null &&
@@ -990,7 +990,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.GcComponen
                 FillNewRow(row);
                 // Business items are indexed without the header and stage rows, so inserting at
                 // grid row 4 inserts item 2.
-                m_ListOfBusinessItemCollection.InsertElement(index - OffsetOfRowsForInsertAndDelete, row);
+                m_ListOfBusinessItemCollection.InsertElement(index - OffsetOfRowsForInsertAndDelete, row, null);
             }
         }
         private void AppendRowCore()
@@ -1002,7 +1002,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.GcComponen
                 // RowCount is 7 and the new row lands at 6.
                 IVirtualItem[] row = InsertNewRow(RowCount - NoOfFixedColumns + 1);
                 FillNewRow(row);
-                m_ListOfBusinessItemCollection.AddElement(row);
+                m_ListOfBusinessItemCollection.AddElement(row, null);
             }
         }
 
@@ -1119,7 +1119,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.GcComponen
             }
         }
 
-        private bool HasStageSupportedSymbolSteps(Mivotor.Chromeleon.Symbols.IStage stage)
+        private bool HasStageSupportedSymbolSteps(IStage stage)
         {
             foreach (var timeStep in stage.TimeSteps)
             {

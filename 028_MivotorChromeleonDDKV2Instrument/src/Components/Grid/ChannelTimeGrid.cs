@@ -6,7 +6,6 @@ using System.Linq;
 using Syncfusion.Windows.Forms.Grid;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Properties;
-using Mivotor.HelpManager;
 using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Mivotor.Common.Utilities;
 

@@ -3,7 +3,6 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
 	using System;
 	using System.Collections.Generic;
 	using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Properties;
-	using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.MethodChanges;
 	using Mivotor.Chromeleon.DDK.V2.Symbols;
 	using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 

@@ -1,6 +1,5 @@
 namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
 {
-	using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.InstrumentMethodWizard;
 
 	using System.Drawing;
 

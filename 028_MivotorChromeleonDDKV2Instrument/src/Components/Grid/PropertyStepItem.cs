@@ -16,7 +16,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
   /// cell, or null when the cell is empty. m_OddSteps holds further steps the lookup reports; while
   /// any remain, the cell shows a warning icon and lists them in its tooltip.
   /// </summary>
-  internal class PropertyStepItem : IPropertyStepItem
+  internal class PropertyStepItem : IPropertyStepItem, IVirtualItem, IIconableItem, IConstraintErrorItem, IApplyDefaultValue
   {
     #region Public Methods
     /// <summary>

@@ -9,6 +9,12 @@ using Syncfusion.Windows.Forms.Grid;
 namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.GridItems {
 
     /// <summary>
+    /// Event handler for the value changed event.
+    /// </summary>
+    /// <param name="value">New changed value.</param>
+    internal delegate void NumericDisplayItemValueChangedEvent(double? value, RampItem ri);
+
+    /// <summary>
     /// Display item which has a symbol value associated. It
     /// provides the support for editing the associated symbol value.
     /// </summary>

@@ -1,5 +1,6 @@
 #region Using directives
 
+using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 using System.Collections.Generic;
 

@@ -1,7 +1,5 @@
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid;
-using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Util;
-using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.IMGenerator;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Properties;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 using Syncfusion.Windows.Forms.Grid;

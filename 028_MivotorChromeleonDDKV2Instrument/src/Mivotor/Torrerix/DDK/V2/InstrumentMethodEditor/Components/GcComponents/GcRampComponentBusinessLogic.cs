@@ -1,14 +1,14 @@
-namespace Mivotor.Torrerix.DDK.V2.InstrumentMethodEditor.Components.GcComponents
+namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.GcComponents
 {
   #region Using Directives
 
-  using Mivotor.Torrerix.DDK.V2.Symbols;
-  using Mivotor.Torrerix.DDK.V2.Symbols.Client;
+  using Mivotor.Chromeleon.DDK.V2.Symbols;
+  using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
   using System;
   using System.Collections.Generic;
   using System.Linq;
-  using Mivotor.Torrerix.DDK.V2.InstrumentMethodEditor.InternalComponents.GcComponents;
-  using Mivotor.Torrerix.DDK.V2.InstrumentMethodEditor.InternalComponents.Grid.GcRampGrid;
+  using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.GcComponents;
+  using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Grid.GcRampGrid;
 
   #endregion
 

@@ -1,0 +1,1 @@
+namespace Syncfusion.Windows.Forms.Grid { }  namespace Syncfusion.Windows.Forms.Tools { } namespace Syncfusion.Drawing { }
