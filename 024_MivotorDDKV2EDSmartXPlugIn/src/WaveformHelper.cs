@@ -42,9 +42,9 @@ namespace Mivotor.DDK.V2.ED.SmartXPlugIn
     {
       get
       {
-        // The trailing backslash is required because callers append the name directly, e.g.
-        // "...\WaveformTemplates\" + "X" + ".wfm".
-        return Path.Combine(Application.StartupPath, @"WaveformTemplates\");
+        // The trailing separator (a backslash on Windows) is required because callers append the
+        // name directly, e.g. "...\WaveformTemplates\" + "X" + ".wfm".
+        return Path.Combine(Application.StartupPath, @"WaveformTemplates\".Replace('\\', Path.DirectorySeparatorChar));
       }
     }
 
@@ -52,7 +52,7 @@ namespace Mivotor.DDK.V2.ED.SmartXPlugIn
     {
       get 
       {
-        return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"Mivotor\Chromeleon\Waveforms\");
+        return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"Mivotor\Chromeleon\Waveforms\".Replace('\\', Path.DirectorySeparatorChar));
       }
     }
 

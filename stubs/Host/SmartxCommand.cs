@@ -8,6 +8,7 @@
 //   tree                         print the three settings trees (each node with its number #n)
 //   select #<n> on|off           select / unselect a device or category node
 //   set #<n> = <value>           enter a value of a property, parameter or choice node
+//   method <Path> = <value>      another base method: this initial value changed (or added)
 //   program                      print the startup, shutdown and standby programs
 //   quit                         close the window (also at the end of the input)
 // On close it prints the settings trees and the three programs.
@@ -117,6 +118,12 @@ namespace Host
                 return session.DescribeTree();
             if (command == "program")
                 return Programs(session);
+            if (command.StartsWith("method "))
+            {
+                try { session.SetBaseMethod(((BaseMethod)session.BaseMethod).WithInitialValue(command.Substring(7))); }
+                catch (FormatException ex) { return "Method: " + ex.Message; }
+                return "Base method changed: " + command.Substring(7).Trim();
+            }
             string[] words = command.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 3 && (words[0] == "select" || words[0] == "set"))
             {
@@ -138,7 +145,7 @@ namespace Host
                 }
                 return error ?? "  #" + node.Id + " " + node.Describe();
             }
-            return "Unknown command '" + command + "' (tree | select #<n> on|off | set #<n> = <value> | program | quit).";
+            return "Unknown command '" + command + "' (tree | select #<n> on|off | set #<n> = <value> | method <Path> = <value> | program | quit).";
         }
     }
 

@@ -41,17 +41,29 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         /// method's initial value, with: a time table step); '#' starts a comment line. A symbol that
         /// is no property, or a value its type refuses, gives a FormatException "file:line: message".
         /// </summary>
-        public static BaseMethod Load(ISymbolTable table, string file)
+        public static BaseMethod Load(ISymbolTable table, string file) => Parse(table, File.ReadAllLines(file), Path.GetFileName(file));
+
+        /// <summary>A copy of this method with one more line (`Path = value`): the same property's initial value is replaced.</summary>
+        public BaseMethod WithInitialValue(string line)
+        {
+            string path = line.Split('=')[0].Trim();
+            var lines = GetAllSymbolSteps().Where(s => !(s.TimeStep.Stage.Stage == EditMethod.InitialStage && s.Symbol.Path == path))
+                .Select(s => (s.TimeStep.Stage.Stage == EditMethod.InitialStage ? "" : s.TimeStep.Time + " ") + s.ToString()).ToList();
+            lines.Add(line);
+            return Parse(SymbolTable, lines, "method");
+        }
+
+        static BaseMethod Parse(ISymbolTable table, IEnumerable<string> lines, string source)
         {
             var method = new BaseMethod(table);
             int number = 0;
-            foreach (string raw in File.ReadAllLines(file))
+            foreach (string raw in lines)
             {
                 number++;
                 string line = raw.Trim();
                 if (line.Length == 0 || line.StartsWith("#"))
                     continue;
-                string where = Path.GetFileName(file) + ":" + number + ": ";
+                string where = source + ":" + number + ": ";
                 int eq = line.IndexOf('=');
                 if (eq < 0)
                     throw new FormatException(where + "expected '[minutes] Path = value'.");
