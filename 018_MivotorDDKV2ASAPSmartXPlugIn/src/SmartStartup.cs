@@ -1,6 +1,5 @@
 using System;
 using Mivotor.ASAP.SmartXPlugIn.Properties;
-using Mivotor.Chromeleon.DDK.V2.Driver.Shared;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.SmartX;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.SmartX.Components;
