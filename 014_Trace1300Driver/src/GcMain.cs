@@ -1920,7 +1920,7 @@ namespace Trace1300.Driver
                         // just in "single" (not dual) mode ...
                         if (context.Dual == null || !context.Dual.Value)
                         {
-                            if (this.Driver.OperationMode == OperationMode.Simulation)
+                            if (this.Driver.OperationMode == OperationMode.Record)
                             {
                                 this.Driver.PrepareToWriteDemoFile(context.Acquisition);
                             }
@@ -1929,7 +1929,7 @@ namespace Trace1300.Driver
                         else if (!context.TransferedToRun && context.Other != null && !context.Other.TransferedToRun)
                         {
                             // find and combine the data acquisition sources from both inlets
-                            if (this.Driver.OperationMode == OperationMode.Simulation)
+                            if (this.Driver.OperationMode == OperationMode.Record)
                             {
                                 TraceRunContext.AcqInfo[] combinedAcquisition = new TraceRunContext.AcqInfo[GcConstants.DataChannelCount];
 

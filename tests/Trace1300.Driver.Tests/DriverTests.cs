@@ -1,0 +1,109 @@
+using System;
+using System.IO;
+using System.Linq;
+using Mivotor.Chromeleon.DDK;
+using Mivotor.Chromeleon.DDK.InProcess;
+using Mivotor.Chromeleon.Symbols;
+using Xunit;
+
+namespace Trace1300.Driver.Tests
+{
+    public class DriverTests
+    {
+        [Fact]
+        public void InitBuildsTheSymbolTreeOfTheConfiguredGc()
+        {
+            using (Session s = new Session(connect: false))
+            {
+                string[] devices = s.Ddk.Devices.Select(d => d.Name).ToArray();
+                Assert.Equal(new[] { "GC", "FrontInlet", "BackInlet", "FID", "TransferLine", "Relay1", "Relay2", "Valve1", "Valve2" }, devices);
+                Assert.Single(s.Ddk.Channels);
+                Assert.NotNull(s.Ddk.Find("GC.Temperature.Nominal"));
+                Assert.NotNull(s.Ddk.Find("FrontInlet.Temperature.Nominal"));
+                Assert.NotNull(s.Ddk.Find("FID.Autozero"));
+                Assert.Equal(new[] { "TRACE_1300.Run1", "TRACE_1300.Run2" }, s.Ddk.Ports.Keys.ToArray());
+            }
+        }
+
+        [Fact]
+        public void ModulesWithTheSameNameAreRefused()
+        {
+            string xml = Session.DefaultConfiguration.Replace("ModuleName=\"BackInlet\"", "ModuleName=\"FrontInlet\"");
+            using (Session s = new Session(xml, connect: false))
+            {
+                Assert.True(s.Audited("[Error]"));
+                Assert.Empty(s.Ddk.Devices);
+            }
+        }
+
+        [Fact]
+        public void ANonNumericAddressOutsideSimulationFailsInit()
+        {
+            string xml = Session.DefaultConfiguration.Replace("OperationMode=\"Simulation\"", "OperationMode=\"Normal\"").Replace("127.0.0.1", "gc.local");
+            Assert.ThrowsAny<Exception>(() => new Session(xml, connect: false));
+        }
+
+        [Fact]
+        public void SimulatedGcAnswersStatusPolling()
+        {
+            using (Session s = new Session())
+                Assert.True(Session.WaitFor(() => s.Int("GC.RunState") != null));
+        }
+
+        [Fact]
+        public void CommandsRunOnTheSimulatedGc()
+        {
+            using (Session s = new Session())
+            {
+                s.Run("GC.GetMaintenanceItems");
+                s.Run("GC.CoolAllDown");
+                s.Run("FID.Autozero");
+                Assert.True(s.Audited("GC: No messages."));
+                Assert.True(s.Audited("GC: CoolAllDown"));
+                Assert.True(s.Audited("FID: Autozero"));
+            }
+        }
+
+        [Fact]
+        public void ASetPointNeedsItsControllerOn()
+        {
+            using (Session s = new Session())
+            {
+                Assert.Equal(1, s.Preflight(s.At(0, "GC.TempCtrl", "Off"), s.At(0, "GC.Temperature.Nominal", "100")));
+                Assert.True(s.Audited("GC.Temperature.Nominal is set while GC.TempCtrl is not 1."));
+                Assert.Equal(0, s.Preflight(s.At(0, "GC.TempCtrl", "On"), s.At(0, "GC.Temperature.Nominal", "100")));
+            }
+        }
+
+        [Fact]
+        public void NoAssignmentAtANegativeTime()
+        {
+            using (Session s = new Session())
+                Assert.Equal(1, s.Preflight(s.At(0, "GC.TempCtrl", "On"), s.At(-1, "GC.Temperature.Nominal", "50")));
+        }
+
+        [Fact]
+        public void TheFlameNeedsItsGasesAndHeater()
+        {
+            using (Session s = new Session())
+            {
+                s.Preflight(s.At(0, "FID.Flame", "On"));
+                Assert.True(s.Audited("GC.FID.Flame = 1 needs GC.FID.H2FlowCtrl = On."));
+            }
+        }
+
+        [Fact]
+        public void LoggingWritesADumpFileBesideTheDriver()
+        {
+            string dir = Path.GetDirectoryName(typeof(Trace1300.Driver.Driver).Assembly.Location);
+            foreach (string old in Directory.GetFiles(dir, "*.dmp"))
+                File.Delete(old);
+            using (new Session(Session.DefaultConfiguration.Replace("EnableLogging=\"false\"", "EnableLogging=\"true\"")))
+            {
+            }
+            string dump = Directory.GetFiles(dir, "Trace1300*.dmp").Single();
+            Assert.Contains("Driver created", File.ReadAllText(dump));
+            File.Delete(dump);
+        }
+    }
+}
