@@ -701,12 +701,12 @@ namespace TRACE1110Utils
         {
             switch (type)
             {
-                case GcUtils.Defines.GasType.Nitrogen: return ConfigCompareMessages.HID_Nitrogen;
-                case GcUtils.Defines.GasType.Hydrogen: return ConfigCompareMessages.HID_Hydrogen;
-                case GcUtils.Defines.GasType.Helium: return ConfigCompareMessages.HID_Helium;
-                case GcUtils.Defines.GasType.Air: return ConfigCompareMessages.HID_Air;
-                case GcUtils.Defines.GasType.Argon: return ConfigCompareMessages.HID_Argon;
-                case GcUtils.Defines.GasType.ArgonMethane: return ConfigCompareMessages.HID_ArgonMethane;
+                case GcUtils.Defines.GasType.GasType_NITROGEN: return ConfigCompareMessages.HID_Nitrogen;
+                case GcUtils.Defines.GasType.GasType_HYDROGEN: return ConfigCompareMessages.HID_Hydrogen;
+                case GcUtils.Defines.GasType.GasType_HELIUM: return ConfigCompareMessages.HID_Helium;
+                case GcUtils.Defines.GasType.GasType_AIR: return ConfigCompareMessages.HID_Air;
+                case GcUtils.Defines.GasType.GasType_ARGON: return ConfigCompareMessages.HID_Argon;
+                case GcUtils.Defines.GasType.GasType_ARGON_METHANE: return ConfigCompareMessages.HID_ArgonMethane;
                 default: return ConfigCompareMessages.HID_Unknown;
             }
         }
@@ -715,8 +715,8 @@ namespace TRACE1110Utils
         {
             switch (edge)
             {
-                case GcUtils.Defines.EdgeSignal.LowToHigh: return ConfigCompareMessages.HID_LowToHigh;
-                case GcUtils.Defines.EdgeSignal.HighToLow: return ConfigCompareMessages.HID_HighToLow;
+                case GcUtils.Defines.EdgeSignal.EdgeSignal_RISE: return ConfigCompareMessages.HID_LowToHigh;
+                case GcUtils.Defines.EdgeSignal.EdgeSignal_FALL: return ConfigCompareMessages.HID_HighToLow;
                 default: return ConfigCompareMessages.HID_Unknown;
             }
         }
@@ -725,9 +725,9 @@ namespace TRACE1110Utils
         {
             switch (level)
             {
-                case GcUtils.Defines.LevelSignal.WhenHigh: return ConfigCompareMessages.HID_WhenHigh;
-                case GcUtils.Defines.LevelSignal.WhenLow: return ConfigCompareMessages.HID_WhenLow;
-                case GcUtils.Defines.LevelSignal.None: return ConfigCompareMessages.HID_None;
+                case GcUtils.Defines.LevelSignal.LevelSignal_HIGH: return ConfigCompareMessages.HID_WhenHigh;
+                case GcUtils.Defines.LevelSignal.LevelSignal_LOW: return ConfigCompareMessages.HID_WhenLow;
+                case GcUtils.Defines.LevelSignal.LevelSignal_UNAVAILABLE: return ConfigCompareMessages.HID_None;
                 default: return ConfigCompareMessages.HID_Unknown;
             }
         }
