@@ -4,7 +4,6 @@ using System.ComponentModel.Design;
 using System.ComponentModel;
 using System.Globalization;
 using System.Resources;
-using Mivotor.DDK.V2.Driver.Symbols;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 using Mivotor.Chromeleon.DDK.V2.Driver;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components;

@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 using Mivotor.Chromeleon.Help;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components;
-using Mivotor.DDK.V2.Driver.Symbols;
 using Mivotor.Chromeleon.DDK.V2.Driver;
 using Mivotor.DDK.V2.Helpers;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;

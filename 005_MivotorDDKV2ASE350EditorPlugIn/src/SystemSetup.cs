@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Mivotor.Chromeleon.DDK.V2.Driver.Methods.ReadOnly;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Extensions;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;

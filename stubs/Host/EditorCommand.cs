@@ -5,6 +5,7 @@
 // its wizard pages and editor views in a window. When standard input is redirected it reads lines:
 //   page <n>               show page n of the list (leaves the old page, enters the new one)
 //   <SymbolPath> = <text>  type <text> into the control bound to that symbol on the shown page
+//   click <ControlName>    click a plain control of the shown page (check box, radio button, button)
 //   show                   print every bound control of the shown page (text, enabled, error)
 //   method                 print the method as it stands
 //   injector <n>|none      select the n-th injector of the system (or none); prints the pages' state
@@ -106,7 +107,7 @@ namespace Host
                 if (!int.TryParse(command.Substring(5), out int n) || n < 1 || n > session.Pages.Count)
                     return "No page '" + command.Substring(5) + "': 1.." + session.Pages.Count + ".";
                 window.ShowPage(n - 1);
-                return "Page " + n + ": " + session.Pages[n - 1].Key;
+                return "Page " + n + ": " + session.Pages[n - 1].Key + (session.Pages[n - 1].Value.Visible ? "" : " (hidden)");
             }
             if (command == "method")
                 return session.Describe();
@@ -117,10 +118,12 @@ namespace Host
                 return "No page shown (use: page <n>).";
             List<ISymbolBoundControl> controls = EditorSession.BoundControls(page.Control).ToList();
             if (command == "show")
-                return string.Join(Environment.NewLine, controls.Select(c => "  " + c.Describe()));
+                return string.Join(Environment.NewLine, controls.Select(c => "  " + c.Describe() + (((Control)c).Visible ? "" : " (hidden)")));
+            if (command.StartsWith("click "))
+                return Click(page, command.Substring(6).Trim());
             int eq = command.IndexOf('=');
             if (eq < 0)
-                return "Unknown command '" + command + "' (page <n> | <SymbolPath> = <text> | show | method | injector <n>|none | quit).";
+                return "Unknown command '" + command + "' (page <n> | <SymbolPath> = <text> | click <ControlName> | show | method | injector <n>|none | quit).";
             string path = command.Substring(0, eq).Trim();
             ISymbolBoundControl control = controls.FirstOrDefault(c => string.Equals(c.SymbolPath, path, StringComparison.OrdinalIgnoreCase) && !(c is Label));
             if (control == null)
@@ -129,6 +132,26 @@ namespace Host
                 return "  " + control.Describe() + "  (the control is disabled: input ignored)";
             control.EnterText(command.Substring(eq + 1).Trim());
             return "  " + control.Describe();
+        }
+
+        /// <summary>Clicks a plain control of the page by its Name: toggles a check box, checks a radio button, presses a button.</summary>
+        static string Click(Page page, string name)
+        {
+            Control target = page.Control.Controls.Find(name, true).FirstOrDefault();
+            if (target == null)
+                return "No control named '" + name + "' on page '" + page.Caption + "'.";
+            if (!target.Enabled)
+                return "  " + name + " is disabled: click ignored";
+            if (target is CheckBox box)
+                box.Checked = !box.Checked;
+            else if (target is RadioButton radio)
+                radio.Checked = true;
+            else if (target is Button button)
+                button.PerformClick();
+            else
+                return "'" + name + "' is a " + target.GetType().Name + ", not a check box, radio button or button.";
+            string state = target is CheckBox c ? (c.Checked ? "checked" : "unchecked") : target is RadioButton r ? (r.Checked ? "checked" : "unchecked") : "pressed";
+            return "  " + name + " '" + target.Text + "': " + state;
         }
 
         static string SelectInjector(EditorSession session, string which)
@@ -158,7 +181,7 @@ namespace Host
             Text = "Instrument method editor - " + driverId + " (" + session.Method.Mode + " mode)";
             Size = new System.Drawing.Size(940, 420);
             foreach (var page in session.Pages)
-                m_List.Items.Add(page.Key);
+                m_List.Items.Add(page.Key + (page.Value.Visible ? "" : " (hidden)"));
             m_List.SelectedIndexChanged += (s, e) => ShowPage(m_List.SelectedIndex);
             Controls.Add(m_Host);
             Controls.Add(m_List);

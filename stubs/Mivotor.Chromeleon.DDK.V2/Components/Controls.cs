@@ -17,12 +17,13 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
 {
     /// <summary>
     /// Binds a control to a property: SymbolValue is the value of the property's step in the method's
-    /// initial stage, which stays in the method while it holds a value and EditorComponent is enabled.
+    /// initial stage (or the stage its Stage attribute names), which stays in the method while it holds a value and EditorComponent is enabled.
     /// </summary>
     public class PropertyStepController
     {
         readonly EditMethod m_Method;
         readonly IPropertyStep m_Step;
+        readonly SeparationMethodStage m_Stage;
 
         public PropertyStepController(IEditorComponent parentComponent, Control control, IProperty property)
         {
@@ -30,7 +31,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
             Property = property ?? throw new ArgumentNullException(nameof(property));
             EditorComponent = parentComponent.CreateComponent(property);
             m_Method = (EditMethod)parentComponent.EditMethod;
-            m_Step = m_Method.StepFor(property, EditorComponent, EditMethod.InitialStage);
+            // A property whose driver names a stage (attribute Stage, e.g. Wash) has its step there.
+            m_Stage = Enum.TryParse(property.GetAttribute("Stage"), out SeparationMethodStage stage) ? stage : EditMethod.InitialStage;
+            m_Step = m_Method.StepFor(property, EditorComponent, m_Stage);
             string initial = property is INumericProperty numeric ? numeric.DataType.ToString(numeric.Value, FormatInfo.DefaultFormat)
                 : (property as IStringProperty)?.Value;
             if (m_Step.TimeStep == null && !string.IsNullOrEmpty(initial) && !SymbolValue.ReadOnly)
@@ -58,7 +61,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         {
             bool keep = Hosting.EditorComponent.IsEffectivelyEnabled(EditorComponent) && !SymbolValue.ReadOnly;
             bool wasConnected = m_Step.TimeStep != null;
-            m_Method.Keep(m_Step, EditMethod.InitialStage, keep && !string.IsNullOrEmpty(SymbolValue.BindingValue));
+            m_Method.Keep(m_Step, m_Stage, keep && !string.IsNullOrEmpty(SymbolValue.BindingValue));
             if (!wasConnected && m_Step.TimeStep != null)
                 PropertyStepConnected?.Invoke(this, EventArgs.Empty);
         }
