@@ -432,6 +432,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
     {
         bool m_UseMethodValue, m_UseOnlineValue, m_UserValue;
         double? m_DefaultValue;
+        string m_Source;
 
         internal SmartXPropertyNode(SmartXSession session, IProperty property, string caption, double? defaultValue) : base(session, caption)
         {
@@ -469,14 +470,23 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             if (m_UserValue)
                 return;
             string text = null;
+            m_Source = null;
             if (UseMethodValue)
-                text = ((BaseMethod)Session.BaseMethod).LastInitialStep(Property)?.SymbolValue.BindingValue;
-            if (string.IsNullOrEmpty(text) && UseOnlineValue)
-                text = Property is INumericProperty n ? Format(n.OnlineValue) : (Property as IStringProperty)?.OnlineValue;
-            if (string.IsNullOrEmpty(text))
-                text = Format(DefaultValue);
-            if (!string.IsNullOrEmpty(text))
+                text = Source(((BaseMethod)Session.BaseMethod).LastInitialStep(Property)?.SymbolValue.BindingValue, "method value");
+            if (text == null && UseOnlineValue)
+                text = Source(Property is INumericProperty n ? Format(n.OnlineValue) : (Property as IStringProperty)?.OnlineValue, "instrument value");
+            if (text == null)
+                text = Source(Format(DefaultValue), "default");
+            if (text != null)
                 Value.BindingValue = text;
+        }
+
+        string Source(string text, string source)
+        {
+            if (string.IsNullOrEmpty(text))
+                return null;
+            m_Source = source;
+            return text;
         }
 
         string Format(double? value) => value.HasValue && Property is INumericProperty n
@@ -484,7 +494,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
 
         protected override string Text() =>
             Caption + " = " + (string.IsNullOrEmpty(Value.BindingValue) ? "(none)" : Value.BindingValue)
-            + (m_UserValue ? "" : UseMethodValue ? "  (method value)" : UseOnlineValue ? "  (instrument value)" : DefaultValue.HasValue ? "  (default)" : "")
+            + (m_UserValue || m_Source == null ? "" : "  (" + m_Source + ")")
             + "  [" + Property.Path + "]";
 
         public override string Enter(string text)
