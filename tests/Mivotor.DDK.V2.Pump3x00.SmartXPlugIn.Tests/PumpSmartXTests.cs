@@ -102,6 +102,22 @@ namespace PumpSmartXTests
             Assert.Equal(new[] { "DGP.PumpLeft.Flow = 1.000", "DGP.PumpRight.Flow = 0.400" }, Steps(session.Startup, "Equilibration"));
         }
 
+        [Fact]
+        public void VanquishPurge_ThroughTheSamplerNeedsFlowAndTime_ThroughTheValvePortWarnsBeforeAndAfter()
+        {
+            SmartXSession session = Open("Brimerel.Vanquish.QuaternaryPump");
+            Assert.Equal(new[] { "Pump.Purge = On", "Wait Condition=Pump.Purge = Off" }, Steps(session.Startup, "Method"));
+            Assert.Null(Node(session.Startup, "Purge Flow").Enter("4"));
+            Assert.Null(Node(session.Startup, "Purge Time").Enter("45"));
+            SmartXMethod program = session.Startup.Generate();
+            Assert.Equal(new[] { "Pump.PurgeFlow = 4.000", "Pump.PurgeTime = 45", "Pump.Purge = On", "Wait Condition=Pump.Purge = Off" }, program.StepsOf("Method"));
+            Assert.Contains("Stage MethodStage (starts 0.083 min after the stage before)", program.Describe());   // 5 s later: the purge composition
+            Assert.Equal(new[] { "Pump.%B = 30.0" }, program.StepsOf("MethodStage"));
+            SmartXSession manual = Open("Brimerel.Vanquish.QuaternaryPump", "VanquishQuaternary-manual.symbols", "Brimerel.Vanquish.QuaternaryPump");
+            Assert.Equal(new[] { "Pump.PurgeFlow = 3.000", "Pump.PurgeTime = 60", "Message Text=Make sure, the selected valve port is open", "Pump.Purge = On",
+                "Wait Condition=Pump.Purge = Off", "Message Text=Make sure, the selected valve port is blocked" }, Steps(manual.Startup, "Method"));
+        }
+
         // --- rules and error paths ---
 
         [Fact]
