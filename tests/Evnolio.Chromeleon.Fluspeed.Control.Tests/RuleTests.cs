@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Threading;
+using CmHelpers;
+using Evnolio.Chromeleon.Fluspeed.Shared;
+using Evnolio.Rheos.Driver;
+using Mivotor.Chromeleon.DDK.InProcess;
+using Mivotor.Chromeleon.Symbols;
+using Xunit;
+
+namespace Evnolio.Chromeleon.Fluspeed.Control.Tests
+{
+    /// <summary>The rules the jobs rest on: configuration XML, the send/receive envelope, the unlock
+    /// codes, unit conversion of differences and the flow ramp handler.</summary>
+    public class RuleTests
+    {
+        [Fact]
+        public void Configuration_xml_keeps_every_setting()
+        {
+            ConfigurationSettings settings = ConfigurationSettingsHelper.GetDefaultConfigurationSettings();
+            settings.DeviceInfo.ConnectionInfo.CommType = new CommType(CommTypeCode.Tcp);
+            settings.PressureUnits = "MPa";
+            settings.HomeTriggerSignalDuration = TimeSpan.FromSeconds(1.5);
+            ConfigurationSettings back = ConfigurationSettingsHelper.LoadConfigurationSettings(ConfigurationSettingsHelper.SaveConfigurationSettings(null, settings));
+            Assert.Equal(CommTypeCode.Tcp, back.DeviceInfo.ConnectionInfo.CommType.Code);
+            Assert.Equal(PumpTypeCode.Lpg3400Xrs, back.DeviceInfo.HardwareCapabilities.PumpType.Code);
+            Assert.Equal("MPa", back.PressureUnits);
+            Assert.Equal(1500, back.HomeTriggerSignalDuration.TotalMilliseconds);
+            Assert.Equal(new[] { 1, 3 }, back.InputPorts.ConvertAll(p => p.Index).ToArray());
+            Assert.Equal(Definitions.PressureChannelId, back.Channels[0].Id);
+            Assert.Throws<InvalidOperationException>(() => ConfigurationSettingsHelper.LoadConfigurationSettings("<Settings/>"));
+        }
+
+        [Fact]
+        public void Envelope_is_gzip_base64_and_bad_text_is_refused()
+        {
+            string xml = ObjectSerializer.Serialize(new HardwareCapabilitiesRequest { ConnectionInfo = new ConnectionInfo { Id = "/dev/ttyS1" } });
+            string packed = StringCompressor.Compress(xml);
+            Assert.Equal(xml, StringCompressor.Decompress(packed));
+            Assert.Equal("/dev/ttyS1", ObjectSerializer.Deserialize<HardwareCapabilitiesRequest>(StringCompressor.Decompress(packed)).ConnectionInfo.Id);
+            Assert.Throws<FormatException>(() => StringCompressor.Decompress("not base64!"));
+        }
+
+        [Fact]
+        public void Unlock_codes_pair_bytes_of_neighbouring_seeds()
+        {
+            MethodInfo code1 = typeof(Driver).GetMethod("Code1FromSeed", BindingFlags.NonPublic | BindingFlags.Static);
+            MethodInfo code2 = typeof(Driver).GetMethod("Code2FromSeed", BindingFlags.NonPublic | BindingFlags.Static);
+            object[] seeds = { 0x1234u, 0x5678u, 0x9ABCu, 0xDEF0u };
+            Assert.Equal(0xDEBC5634u, (uint)code1.Invoke(null, seeds));
+            Assert.Equal(0x9A7812F0u, (uint)code2.Invoke(null, seeds));
+        }
+
+        [Fact]
+        public void A_difference_converts_without_the_zero_offset()
+        {
+            UnitConversion conversion = new UnitConversion();
+            Assert.Equal(145.04, conversion.PhysUnitConvertDiff(UnitConversion.PhysUnitEnum.Bar, UnitConversion.PhysUnitEnum.PSI, 10.0), 2);
+            Assert.Equal(18.0, conversion.PhysUnitConvertDiff(UnitConversion.PhysUnitEnum.Celsius, UnitConversion.PhysUnitEnum.Fahrenheit, 10.0), 6);
+            Assert.Equal(50.0, conversion.PhysUnitConvert(UnitConversion.PhysUnitEnum.Celsius, UnitConversion.PhysUnitEnum.Fahrenheit, 10.0), 6);
+        }
+
+        [Fact]
+        public void Flow_ramp_handler_reports_the_ramp_only_while_connected()
+        {
+            Ddk ddk = new Ddk();
+            Device device = (Device)ddk.CreateDevice("Pump", "");
+            IFlowHandler flow = device.CreateFlowHandler(ddk.CreateDouble(0, 10000, 3), 4, 1);
+            FlowRampHandler.UpdateInterval = TimeSpan.FromMilliseconds(50);
+            IFlowRampHandler handler = FlowRampHandler.CreateFlowRampHandler(flow, 4, 0);
+            handler.UpdateFlowNominal = true;
+            List<double> reported = new List<double>();
+            handler.FlowValuesUpdated += (s, e) => { lock (reported) reported.Add(e.FlowNominal); };
+            Property nominal = (Property)flow.FlowNominalProperty;
+
+            nominal.SetRamp(100.0, 200.0, RunContext.Manual(), new RetentionTime(0), new RetentionTime(0.005));
+            Thread.Sleep(400);
+            Assert.Empty(reported);
+
+            handler.Connect();
+            nominal.SetRamp(100.0, 200.0, RunContext.Manual(), new RetentionTime(0), new RetentionTime(0.005));
+            Thread.Sleep(700);
+            lock (reported)
+            {
+                Assert.True(reported.Count >= 3, reported.Count.ToString());
+                Assert.InRange(reported[0], 100.0, 120.0);
+                Assert.Equal(200.0, reported[reported.Count - 1]);
+                for (int i = 1; i < reported.Count; i++) Assert.True(reported[i] >= reported[i - 1]);
+            }
+            handler.Disconnect();
+        }
+    }
+}
