@@ -1,0 +1,145 @@
+// Example of part 028 (the method editor's component library): an editor plug-in for the GC of
+// ComponentsExample.symbols whose pages are made of the part's grids and controllers, so the Host's
+// `editor ComponentsExample` starts every job the way a device plug-in does.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Mivotor.Chromeleon.DDK.V2.Driver;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.GcComponents;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Grid;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Grid.PeakDetectionGrid;
+using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
+
+namespace ComponentsExample
+{
+    [DriverID("ComponentsExample")]
+    public class ComponentsExamplePlugIn : IInitEditorPlugIn
+    {
+        public void Initialize(IEditorPlugIn plugIn)
+        {
+            var gc = (IDevice)plugIn.Symbol;
+            IDeviceModel model = plugIn.DeviceModels.Add(gc, DeviceIcon.Generic);
+            IInjectorDevice injector = plugIn.System.InjectorSubsystem.InjectorDevices.Add(gc);
+            new InjectCommandHandler(injector, model.Component, "Volume=1.0");
+
+            IEditorDeviceView view = model.EditorDeviceViews.Add(EditorViewOrder.Primary);
+            var pages = new List<IPage>
+            {
+                model.CreatePage(new PumpPage(), "Pump gradient", gc),
+                model.CreatePage(new GcOvenPage(gc), "Oven", gc),
+                model.CreatePage(new MethodPage(gc), "Method", gc),
+                model.CreatePage(new RunTimeRangePage(), "Run time ranges", gc),
+                model.CreatePage(new PeakDetectionPage(gc), "Peak detection", gc),
+            };
+            foreach (IPage page in pages)
+            {
+                model.WizardPages.Add(page, WizardPageOrder.Primary);
+                view.Pages.Add(page);
+            }
+        }
+    }
+
+    /// <summary>The pump's gradient table and the equilibration stage button.</summary>
+    public class PumpPage : UserControl, IInitPage
+    {
+        readonly PumpGradientGridControl m_Grid = new PumpGradientGridControl { Name = "PumpGrid", Location = new Point(0, 30), Size = new Size(620, 300) };
+        readonly Button m_EqStage = new Button { Name = "EqStage", Location = new Point(0, 0), Size = new Size(140, 24) };
+
+        public PumpPage()
+        {
+            Size = new Size(640, 340);
+            // A new separation method starts with the default gradient (equilibration, gradient, isocratic).
+            m_Grid.CreateDefaultGradient = true;
+            Controls.Add(m_EqStage);
+            Controls.Add(m_Grid);
+            Controls.Add(new PageDriver());
+        }
+
+        public void Initialize(IPage page, IEditMethod editMethod)
+        {
+            IPumpDescription pump = page.Component.SystemComponent.PumpSubsystem.Pumps.FirstOrDefault();
+            if (pump != null)
+                m_Grid.Init(page.Component, pump);
+            new EqStageController(page.Component, m_EqStage).Update();
+        }
+    }
+
+    /// <summary>Run time, an Autozero command at the start, the split ratio as an expression.</summary>
+    public class MethodPage : UserControl, IInitPage
+    {
+        readonly IDevice m_Device;
+        readonly TextBox m_RunTime = new TextBox { Name = "RunTime", Location = new Point(120, 5), Size = new Size(80, 20) };
+        readonly Label m_RunTimeRange = new Label { Name = "RunTimeRange", Location = new Point(210, 8), AutoSize = true };
+        readonly CheckBox m_Autozero = new CheckBox { Name = "Autozero", Text = "Autozero at start", Location = new Point(5, 35), AutoSize = true };
+        readonly TextBox m_SplitRatio = new TextBox { Name = "SplitRatio", Location = new Point(120, 65), Size = new Size(80, 20) };
+
+        public MethodPage(IDevice device)
+        {
+            m_Device = device;
+            Size = new Size(640, 340);
+            Controls.Add(new Label { Text = "Run time:", Location = new Point(5, 8), AutoSize = true });
+            Controls.Add(m_RunTime);
+            Controls.Add(m_RunTimeRange);
+            Controls.Add(m_Autozero);
+            Controls.Add(new Label { Text = "Split ratio:", Location = new Point(5, 68), AutoSize = true });
+            Controls.Add(m_SplitRatio);
+            Controls.Add(new PageDriver());
+        }
+
+        public void Initialize(IPage page, IEditMethod editMethod)
+        {
+            new MethodRuntimeController(page.Component, m_RunTime, m_RunTimeRange);
+            new CommandStepController(page.Component, m_Autozero, m_Device.Child("Autozero") as ICommand);
+            new PropertyValueExpressionController(page.Component, m_SplitRatio, m_Device.Child("SplitRatio"));
+        }
+    }
+
+    /// <summary>A list of run time ranges (start / end).</summary>
+    public class RunTimeRangePage : UserControl, IInitPage
+    {
+        readonly RunTimeRangeGridControl m_Ranges = new RunTimeRangeGridControl { Name = "Ranges", Location = new Point(0, 0), Size = new Size(500, 250) };
+
+        public RunTimeRangePage()
+        {
+            Size = new Size(640, 340);
+            Controls.Add(m_Ranges);
+            Controls.Add(new PageDriver());
+        }
+
+        public void Initialize(IPage page, IEditMethod editMethod) => m_Ranges.Initialize(page.Component);
+    }
+
+    /// <summary>Peak detection settings per detection channel.</summary>
+    public class PeakDetectionPage : UserControl, IInitPage, IFractionCollectionLogic
+    {
+        readonly IDevice m_Device;
+        readonly PeakDetectionGrid m_Grid = new PeakDetectionGrid { Name = "PeakGrid", Location = new Point(0, 0), Size = new Size(600, 200) };
+
+        public PeakDetectionPage(IDevice device)
+        {
+            m_Device = device;
+            Size = new Size(640, 340);
+            Controls.Add(m_Grid);
+            Controls.Add(new PageDriver());
+        }
+
+        public void Initialize(IPage page, IEditMethod editMethod) =>
+            m_Grid.Init(page.Component, m_Device, this, new List<PeakDetectionGridRowInfo>
+            {
+                new PeakDetectionGridRowInfo("PeakWidth", "Peak width", false),
+                new PeakDetectionGridRowInfo("Threshold", "Threshold", false),
+            }, false);
+
+        public IList<ISymbol> GetDetectionChannelSymbols() => m_Device.ChildrenOfType(Mivotor.Chromeleon.DDK.V2.Symbols.SymbolType.Channel).ToList();
+        public string ChannelName(ISymbol detectionChannelSymbol) => detectionChannelSymbol.Name;
+        public IList<string> GetAvailableChannels() => GetDetectionChannelSymbols().Select(s => s.Name).ToList();
+        public OffsetMode EvaluateOffsetMode() => OffsetMode.Time;
+        public double? CalculateOffsetTime(ISymbol detectionChannelSymbol) => 0;
+        public double? CalculateOffsetVolume(ISymbol detectionChannelSymbol) => null;
+    }
+}

@@ -1,0 +1,113 @@
+// Lets the Host's `editor` command drive a page of the example from standard input as a user would
+// (the Host binds controls by SymbolPath; this one answers to "ui"):
+//   ui = R,C text        type text into cell (row R, column C) of the page's grid and leave the cell
+//   ui = select R[-R2]   select whole rows of the grid          ui = delete   press Delete in the grid
+//   ui = type NAME text  type text into the text box NAME and leave it (its Validating runs)
+//   show                 prints the page's controls and the grid's rows
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting;
+using Syncfusion.Windows.Forms.Grid;
+
+namespace ComponentsExample
+{
+    public class PageDriver : Control, ISymbolBoundControl
+    {
+        public PageDriver() { Visible = false; Name = "ui"; }
+
+        public string SymbolPath => "ui";
+        public bool IsBound { get; private set; }
+        public void Bind(IEditorComponent pageComponent) => IsBound = true;
+
+        GridControlBase Grid => FindAll<GridControlBase>(Parent).FirstOrDefault();
+
+        static IEnumerable<T> FindAll<T>(Control parent) where T : Control
+        {
+            foreach (Control child in parent.Controls)
+            {
+                if (child is T found)
+                    yield return found;
+                foreach (T inner in FindAll<T>(child))
+                    yield return inner;
+            }
+        }
+
+        public void EnterText(string text)
+        {
+            Result = null;
+            string[] words = text.Split(new[] { ' ' }, 2);
+            GridControlBase grid = Grid;
+            if (words[0] == "type" && words.Length == 2)
+            {
+                string[] parts = words[1].Split(new[] { ' ' }, 2);
+                var box = Parent.Controls.Find(parts[0], true).OfType<TextBox>().FirstOrDefault();
+                if (box == null) { Result = "no text box " + parts[0]; return; }
+                box.Text = parts.Length > 1 ? parts[1] : string.Empty;
+                ((ContainerControl)Parent).ValidateChildren();
+            }
+            else if (grid == null)
+                Result = "no grid on this page";
+            else if (words[0] == "select" && words.Length == 2)
+            {
+                string[] range = words[1].Split('-');
+                int top = int.Parse(range[0]), bottom = int.Parse(range[range.Length - 1]);
+                grid.CurrentCell.MoveTo(top, 1);
+                grid.Selections.Clear();
+                grid.Selections.Add(GridRangeInfo.Rows(top, bottom));
+            }
+            else if (words[0] == "delete")
+                grid.ClearCells(grid.Selections.GetSelectedRows(true, false));
+            else if (words[0].Contains(",") && words.Length >= 1)
+            {
+                string[] cell = words[0].Split(',');
+                int row = int.Parse(cell[0]), col = int.Parse(cell[1]);
+                if (!grid.CurrentCell.MoveTo(row, col)) { Result = "the grid keeps the current cell (an error must be corrected first)"; return; }
+                if (!grid.CurrentCell.BeginEdit()) { Result = "cell " + row + "," + col + " is read-only"; return; }
+                GridCellRendererBase renderer = grid.CurrentCell.Renderer;
+                string value = words.Length > 1 ? words[1] : string.Empty;
+                if (renderer is GridCheckBoxCellRenderer)
+                {
+                    renderer.ControlValue = value;
+                    grid.CurrentCell.IsModified = true;
+                }
+                else
+                    renderer.ControlText = value;
+                grid.CurrentCell.EndEdit();
+            }
+            else
+                Result = "unknown input '" + text + "'";
+        }
+
+        string Result { get; set; }
+
+        public string Describe()
+        {
+            var text = new StringBuilder(Result == null ? "" : "ui: " + Result + Environment.NewLine);
+            foreach (Control control in FindAll<Control>(Parent).Where(c => c is TextBox || c is CheckBox || c is Button || (c is Label && c.Text.Length > 0)))
+                if (!(control.Parent is GridControlBase))
+                    text.AppendLine("  " + control.Name + " '" + control.Text + "'" + (control is CheckBox box ? (box.Checked ? " checked" : " unchecked") : "")
+                        + (control.Enabled ? "" : " (disabled)") + (control.Visible ? "" : " (hidden)"));
+            GridControlBase grid = Grid;
+            if (grid != null)
+            {
+                for (int row = 0; row <= grid.RowCount; row++)
+                {
+                    var cells = new List<string>();
+                    for (int col = 0; col <= grid.ColCount; col++)
+                        if (grid.ColWidths[col] > 0)
+                            cells.Add(grid[row, col].Text);
+                    if (grid.RowHeights[row] > 0)
+                        text.AppendLine("  | " + string.Join(" | ", cells) + " |");
+                }
+                if (grid is GridBase own && own.HasError)
+                    text.AppendLine("  grid error: " + grid[grid.CurrentCell.RowIndex, grid.CurrentCell.ColIndex].CellTipText);
+            }
+            return text.ToString().TrimEnd();
+        }
+    }
+}
