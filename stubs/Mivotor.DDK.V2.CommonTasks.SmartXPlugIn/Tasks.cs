@@ -5,6 +5,7 @@
 using System;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.SmartX;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.SmartX.Components;
 using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 
@@ -27,12 +28,7 @@ namespace Mivotor.DDK.V2.CommonTasks.SmartXPlugIn
         public bool CanCreateSteps => m_Enabler() && !string.IsNullOrEmpty(m_Node.Value.BindingValue);
         public void OnDefineStages(SmartXDefineStageArgs args) => args.RegisterStage(m_Stage, MethodTime.Zero);
 
-        public void OnCreateSteps(SmartXCreateStepsArgs args)
-        {
-            var step = (IPropertyStep)args.Method.CreateStep(m_Node.Property);
-            step.ValueExpression.Parse(m_Node.Value.BindingValue, ExpressionParseOptions.ThrowException);
-            args.Stage.TimeSteps[0].SymbolSteps.Add(step);
-        }
+        public void OnCreateSteps(SmartXCreateStepsArgs args) => SimplePropertyTask.WriteNode(args, m_Node);
     }
 
     /// <summary>Makes the wizard's common wait also wait for a property of the device (e.g. "ED_1.Equilibration").</summary>
