@@ -427,9 +427,9 @@ namespace Mivotor.DDK.V2.CalreNix.EditorPlugIn
                 }
             }
 
-            // Stopping anywhere before the second Wait, including on an empty step, fails the
-            // match.
-            if (checkStep != CheckWashBeforeInjectStep.Complete)
+            // Stopping before NeedleUp, including on an empty step, fails the match. The second Wait
+            // may be absent: WriteWashCycle writes Home, Wait, Wash, NeedleUp without it.
+            if (checkStep != CheckWashBeforeInjectStep.Complete && checkStep != CheckWashBeforeInjectStep.NeedleUpFound)
                 bMatch = false;
             return bMatch;
         }

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components;
 using Mivotor.Common;
+using PhysicalUnits = Mivotor.Chromeleon.Common.DataTypes.PhysicalUnits;
 using Mivotor.DDK.V2.Driver;
 using Mivotor.DDK.V2.CalreNix.EditorPlugIn.Properties;
 
@@ -101,7 +102,7 @@ namespace Mivotor.DDK.V2.CalreNix.EditorPlugIn
             ((INotifyPropertyChanged)((PropertyStepController)m_ComboBoxInjectMode.Controller).SymbolValue).PropertyChanged +=
                 InjectModePropertyChanged;
 
-            if (pageEnterArgs.Context == PageEventContext.Configuration)
+            if (pageEnterArgs.Context == PageEventContext.Wizard)
             {
                 m_UpdateScriptAllowed = true;
 
@@ -151,9 +152,9 @@ namespace Mivotor.DDK.V2.CalreNix.EditorPlugIn
             // If the text differs, this raises WashTime_TextChanged, which parses and range-checks
             // it again.
             m_TextBoxWashTime.Text = m_WashTime.ToString(CultureInfo.CurrentCulture);
-            // With a max of 2, this shows "[0.0..2.0 s]" in the current culture.
+            // With a max of 2, this shows "[0.0..2.0 min]" in the current culture: the wash time is in minutes.
             m_RangeLabelWashTime.Text = string.Format("[{0:f1}..{1:f1} {2}]", 0, m_Method.MaxWashTime,
-                PhysicalUnits.GetLocalizedName(PhysicalUnits.Unit.s));
+                PhysicalUnits.GetLocalizedName(PhysicalUnits.Unit.Minute));
 
             m_ErrorProvider.Clear();
 

@@ -8,6 +8,7 @@ using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Extensions;
 using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Mivotor.Common;
+using PhysicalUnits = Mivotor.Chromeleon.Common.DataTypes.PhysicalUnits;
 using Mivotor.DDK.V2.CalreNix.EditorPlugIn.Properties;
 
 namespace Mivotor.DDK.V2.CalreNix.EditorPlugIn
@@ -107,7 +108,7 @@ namespace Mivotor.DDK.V2.CalreNix.EditorPlugIn
       ( (PropertyStepController)m_ComboBoxInjectMode.Controller ).SymbolValue.PropertyChanged += InjectModePropertyChanged;
 
       //for new methods go and set it to its default value
-      if( pageEnterArgs.Context == PageEventContext.NewObject )
+      if( pageEnterArgs.Context == PageEventContext.Wizard )
       {
         m_UpdateScriptAllowed = true;
 
@@ -124,7 +125,7 @@ namespace Mivotor.DDK.V2.CalreNix.EditorPlugIn
       }
 
       //if opened by depending element we have to read in the script there
-      if( pageEnterArgs.Context == PageEventContext.XmlDependantElement )
+      if( pageEnterArgs.Context == PageEventContext.Method )
       {
         m_UpdateScriptAllowed = false;
 
@@ -155,8 +156,8 @@ namespace Mivotor.DDK.V2.CalreNix.EditorPlugIn
       // Setting Text raises WashTime_TextChanged when the text differs, and a valid value there
       // sets m_WashCycleChanged again.
       m_TextBoxWashTime.Text = m_WashTime.ToString( CultureInfo.CurrentCulture );
-      // With MaxWashTime 2.5 this shows "[0.0..2.5 s]", using the localized unit name.
-      m_RangeLabelWashTime.Text = string.Format( "[{0:f1}..{1:f1} {2}]", 0, m_Method.MaxWashTime, PhysicalUnits.GetLocalizedName( PhysicalUnits.Unit.seconds ) );
+      // With MaxWashTime 2.5 this shows "[0.0..2.5 min]", using the localized unit name: the wash time is in minutes.
+      m_RangeLabelWashTime.Text = string.Format( "[{0:f1}..{1:f1} {2}]", 0, m_Method.MaxWashTime, PhysicalUnits.GetLocalizedName( PhysicalUnits.Unit.Minute ) );
 
       m_ErrorProvider.Clear();
       ShowHideControls();

@@ -8,6 +8,8 @@
 //   click <ControlName>    click a plain control of the shown page (check box, radio button, button)
 //   show                   print every bound control of the shown page (text, enabled, error)
 //   method                 print the method as it stands
+//   set <ControlName> = <text>  pick an item of a plain combo box (by text or number) or type into a plain text box
+//   duration <Stage> <min> give a stage of the method a length in minutes (as the method's other pages would)
 //   injector <n>|none      select the n-th injector of the system (or none); prints the pages' state
 //   quit                   close the window (also at the end of the input)
 // On close it validates the pages, ends the wizard and prints the method's steps.
@@ -68,6 +70,7 @@ namespace Host
                 }
                 Console.WriteLine("Editor plug-in {0} for device {1} ({2} mode)", type.FullName, device.Path, editMode);
                 var session = new EditorSession((IInitEditorPlugIn)Activator.CreateInstance(type), id, device, table, editMode);
+                session.Method.ChromeleonTypes.WrapSymbol = factory.GetSymbol;
                 session.Start();
                 foreach (string warning in session.Warnings)
                     Console.WriteLine("Warning: " + warning);
@@ -111,6 +114,8 @@ namespace Host
             }
             if (command == "method")
                 return session.Describe();
+            if (command.StartsWith("duration "))
+                return SetDuration(session, command.Substring(9).Trim());
             if (command.StartsWith("injector "))
                 return SelectInjector(session, command.Substring(9).Trim());
             Page page = session.CurrentPage;
@@ -119,11 +124,13 @@ namespace Host
             List<ISymbolBoundControl> controls = EditorSession.BoundControls(page.Control).ToList();
             if (command == "show")
                 return string.Join(Environment.NewLine, controls.Select(c => "  " + c.Describe() + (((Control)c).Visible ? "" : " (hidden)")));
+            if (command.StartsWith("set ") && command.Contains("="))
+                return SetPlain(page, command.Substring(4, command.IndexOf('=') - 4).Trim(), command.Substring(command.IndexOf('=') + 1).Trim());
             if (command.StartsWith("click "))
                 return Click(page, command.Substring(6).Trim());
             int eq = command.IndexOf('=');
             if (eq < 0)
-                return "Unknown command '" + command + "' (page <n> | <SymbolPath> = <text> | click <ControlName> | show | method | injector <n>|none | quit).";
+                return "Unknown command '" + command + "' (page <n> | <SymbolPath> = <text> | click <ControlName> | set <ControlName> = <text> | duration <Stage> <min> | show | method | injector <n>|none | quit).";
             string path = command.Substring(0, eq).Trim();
             ISymbolBoundControl control = controls.FirstOrDefault(c => string.Equals(c.SymbolPath, path, StringComparison.OrdinalIgnoreCase) && !(c is Label));
             if (control == null)
@@ -152,6 +159,43 @@ namespace Host
                 return "'" + name + "' is a " + target.GetType().Name + ", not a check box, radio button or button.";
             string state = target is CheckBox c ? (c.Checked ? "checked" : "unchecked") : target is RadioButton r ? (r.Checked ? "checked" : "unchecked") : "pressed";
             return "  " + name + " '" + target.Text + "': " + state;
+        }
+
+        /// <summary>Sets a plain combo box (item text or number) or text box of the page by its Name.</summary>
+        static string SetPlain(Page page, string name, string text)
+        {
+            Control target = page.Control.Controls.Find(name, true).FirstOrDefault();
+            if (target == null)
+                return "No control named '" + name + "' on page '" + page.Caption + "'.";
+            if (!target.Enabled || !target.Visible)
+                return "  " + name + " is disabled or hidden: input ignored";
+            if (target is ComboBox combo)
+            {
+                int index = combo.Items.Cast<object>().Select(i => i.ToString()).ToList().FindIndex(i => string.Equals(i, text, StringComparison.OrdinalIgnoreCase));
+                if (index < 0 && (!int.TryParse(text, out index) || index < 0 || index >= combo.Items.Count))
+                    return "No item '" + text + "' in " + name + ": " + string.Join(", ", combo.Items.Cast<object>()) + ".";
+                combo.SelectedIndex = index;
+            }
+            else if (target is TextBox box)
+                box.Text = text;
+            else
+                return "'" + name + "' is a " + target.GetType().Name + ", not a combo box or text box.";
+            // The error a page shows for the control with an ErrorProvider of its own, if any.
+            string error = page.Control.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)
+                .Where(f => typeof(ErrorProvider).IsAssignableFrom(f.FieldType)).Select(f => ((ErrorProvider)f.GetValue(page.Control))?.GetError(target))
+                .FirstOrDefault(e => !string.IsNullOrEmpty(e));
+            return "  " + name + " = '" + target.Text + "'" + (error != null ? "  error: " + error : "");
+        }
+
+        static string SetDuration(EditorSession session, string arguments)
+        {
+            string[] parts = arguments.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length != 2 || !Enum.TryParse(parts[0], true, out SeparationMethodStage stage)
+                || !double.TryParse(parts[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double minutes) || minutes < 0)
+                return "Usage: duration <Stage> <minutes>, e.g. duration InjectionCycle 5";
+            var found = (MethodStage)session.Method.Stages.GetStage(stage, true);
+            found.Duration = Mivotor.Chromeleon.DDK.V2.Symbols.MethodTime.FromMinutes(minutes);
+            return "  Stage " + stage + ": " + found.Duration.Minutes + " min";
         }
 
         static string SelectInjector(EditorSession session, string which)
@@ -205,7 +249,8 @@ namespace Host
             m_Host.Controls.Clear();
             page.Control.Location = new System.Drawing.Point(8, 8);
             m_Host.Controls.Add(page.Control);
-            m_Session.Enter(page);
+            // A wizard page works on a new method; an editor view page on the method as it stands.
+            m_Session.Enter(page, m_Session.Pages[index].Key.StartsWith("Wizard") ? PageEventContext.Wizard : PageEventContext.Method);
             m_Status.Text = " " + page.Caption + (page.TopicId != 0 ? "   Help topic: " + page.TopicId : "") + (page.Description != null ? "   " + page.Description : "");
         }
     }

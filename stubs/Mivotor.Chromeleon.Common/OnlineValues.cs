@@ -1,6 +1,6 @@
 // Stand-in for the data system's online values (Mivotor.Chromeleon.Common.DataTypes): the value a
 // symbol has in the instrument, as text and typed, raising PropertyChanged("Value") when it changes;
-// and the physical units that numeric values are converted between. Members are those part 031 calls.
+// and the physical units that numeric values are converted between. Members are those parts 031 and 035 call.
 using System;
 using System.ComponentModel;
 using System.Globalization;
@@ -63,6 +63,9 @@ namespace Mivotor.Chromeleon.Common.DataTypes
             (Unit.Minute, "min", "time", 1, 0), (Unit.Second, "s", "time", 1.0 / 60, 0),
             (Unit.Nanometer, "nm", "wavelength", 1, 0),
         };
+
+        /// <summary>The name a unit is shown with ("min", "°C", ...).</summary>
+        public static string GetLocalizedName(Unit unit) => s_Units.FirstOrDefault(u => u.Unit == unit).Name ?? string.Empty;
 
         public static Unit FindForLocalizedName(string name) => s_Units.FirstOrDefault(u => u.Name == name?.Trim()).Unit;
 

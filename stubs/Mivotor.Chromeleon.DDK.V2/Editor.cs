@@ -105,7 +105,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         NEW_METHODSETUP_EDITMODE, EDIT_CONDITIONS_EDITMODE,
     }
 
-    public enum PageEventContext { Verify, PressedOk }
+    /// <summary>Why a page is validated (Verify, PressedOk) or entered (Wizard: a new method; Method: the method being edited).</summary>
+    public enum PageEventContext { Verify, PressedOk, Wizard, Method }
 
     public class PageEventArgs : EventArgs
     {
@@ -113,7 +114,12 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         public IPage Page { get; }
     }
 
-    public class PageEnterArgs : PageEventArgs { public PageEnterArgs(IPage page) : base(page) { } }
+    public class PageEnterArgs : PageEventArgs
+    {
+        public PageEnterArgs(IPage page) : this(page, PageEventContext.Wizard) { }
+        public PageEnterArgs(IPage page, PageEventContext context) : base(page) { Context = context; }
+        public PageEventContext Context { get; }
+    }
     public class PageLeaveArgs : PageEventArgs { public PageLeaveArgs(IPage page) : base(page) { } }
 
     public class PageValidationArgs : PageEventArgs
@@ -163,6 +169,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         event EventHandler<PageLeaveArgs> PageLeaveEvent;
         event EventHandler<PageValidationArgs> PageValidationEvent;
         event EventHandler<EventArgs> WizardFinishEvent;
+        /// <summary>Sets Enabled; with updateScript false the component's steps stay in the method as they are until its next change.</summary>
+        void SetEnabled(bool enabled, bool updateScript);
         event EventHandler EnabledChanged;
     }
 
@@ -180,12 +188,13 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         InitialEventMethod, TimeTable, Prepare, Startup, SystemSetup, Wash, Setup, MethodEndEquilibration,
         MethodInit2Detector, MethodStartSample,
         InstrumentSetup, Initial, Equilibration, EquilibrationTable, Inject, GradientOverInject, OverlapInjectGradient,
-        OverlapInjectHold, Isocratic, Gradient, Hold, FinalTime, StopRun, PostRun, CustomScript, Device,
+        OverlapInjectHold, Gradient, Isocratic, Hold, FinalTime, StopRun, PostRun, CustomScript, Device,
         ID_INIT, InitDataSourceV1, PostAnalyzeV1, Custom3,
+        Preinjection, InjectionCycle, PreWashing, PostWashing, Loading, NeedleUp, EndHome,
     }
 
     [Flags]
-    public enum ExpressionParseOptions { None = 0, Default = 0, ForceAscii = 1, RequireNumeric = 2, AllowEmpty = 4, ThrowException = 8, ValidateConstraints = 16 }
+    public enum ExpressionParseOptions { None = 0, Default = 0, ForceAscii = 1, RequireNumeric = 2, AllowEmpty = 4, ThrowException = 8, ValidateConstraints = 16, Expression = 32 }
 
     [Flags]
     public enum ExpressionFormatOptions { None = 0, IncludeUnit = 1 }
@@ -212,7 +221,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         IStage GetStage(SeparationMethodStage stage);
         IStage GetStage(SeparationMethodStage stage, bool createMissing);
         ITimeStep GetFirstTimeStepOfStage(SeparationMethodStage stage, bool create);
-        /// <summary>The first time step of the stage, created (with the stage) when missing.</summary>
+        /// <summary>The first time step of the stage, or null when the method has no such stage.</summary>
         ITimeStep GetFirstTimeStepOfStage(SeparationMethodStage stage);
         void RemoveStage(IStage stage);
         void RemoveStage(SeparationMethodStage stage);
@@ -228,6 +237,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         /// <summary>Start time of the stage (setting it moves its time steps along).</summary>
         MethodTime Time { get; set; }
         ITimeStepCollection TimeSteps { get; }
+        /// <summary>Length of the stage (the last time step's time after the stage start, unless set longer).</summary>
+        MethodTime Duration { get; }
     }
 
     public interface ITimeStepCollection : IEnumerable<ITimeStep>

@@ -9,6 +9,7 @@ namespace Mivotor.Chromeleon.Help
         TSP_FL_3000_ChannelPage, TSP_FL_TimeTableChannelPage, Detector_TimeTablePage, SybelorDetectorChannels,
         SybelorDetectorTimeTable, System_WP_InjectorSelectionPage, ColumnPage, GeneralPage, ICS_ShowAuxPsPage_ID,
         TRPPPmmmTRpgmpnl_Auxiliary, TRPPPmmmTRpgmpnl_ECD_1noColumn,
+        MethodEditorXL215OptionsGeneralOptions, Injectors_Options_215,
     }
 
     public enum HelpTopics

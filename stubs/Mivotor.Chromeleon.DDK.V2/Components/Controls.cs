@@ -70,6 +70,12 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
     /// <summary>Binds a plain text control to a numeric property like PropertyStepTextBox does.</summary>
     public class PropertyStepTextController : PropertyStepController
     {
+        /// <summary>Binds to the property at an absolute path (or one below the component's symbol).</summary>
+        public PropertyStepTextController(IEditorComponent parentComponent, Control control, string symbolPath)
+            : this(parentComponent, control, (parentComponent.EditMethod.SymbolTable?.Child(symbolPath) ?? parentComponent.Symbol?.Child(symbolPath)) as IProperty)
+        {
+        }
+
         public PropertyStepTextController(IEditorComponent parentComponent, Control control, IProperty property)
             : base(parentComponent, control, property)
         {
@@ -182,7 +188,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
             string state = m_Control.Enabled ? "" : " (disabled)";
             if (Controller != null && Controller.EditorComponent.IsActive != true)
                 state += " (no step)";
-            return symbolPath + " = '" + m_Control.Text + "'" + state + (Error != null ? "  error: " + Error : "");
+            string constraint = Controller != null && Controller.SymbolValue.ConstraintError.HasError ? Controller.SymbolValue.ConstraintError.ErrorMessage : null;
+            return symbolPath + " = '" + m_Control.Text + "'" + state + (Error != null ? "  error: " + Error : "") + (constraint != null ? "  constraint: " + constraint : "");
         }
     }
 

@@ -52,6 +52,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         /// <summary>Calls the plug-in's Initialize, then binds and initialises every page once.</summary>
         public void Start()
         {
+            // The instrument's pumps are known to the editor before any plug-in starts.
+            if (PlugIn.SystemComponent.PumpSubsystem is PumpSubsystem pumps && pumps.PumpList.Count == 0)
+                pumps.PumpList.AddRange(PumpDescription.FindPumps(Method.SymbolTable));
             ((IInitEditorPlugIn)PlugIn.Instance).Initialize(PlugIn);
             foreach (DeviceModel model in PlugIn.Models)
             {
@@ -67,8 +70,6 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
                 (page.Control as IInitPage)?.Initialize(page, Method);
                 BindControls(page);
             }
-            if (PlugIn.SystemComponent.PumpSubsystem is PumpSubsystem pumps && pumps.PumpList.Count == 0)
-                pumps.PumpList.AddRange(PumpDescription.FindPumps(Method.SymbolTable));
             // The user now edits the method's devices: a device-view session is open until Finish.
             Method.IsDeviceViewSessionOpen = true;
             foreach (DeviceModel model in PlugIn.Models)
@@ -98,14 +99,21 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
 
         public Page CurrentPage => m_Current;
 
-        /// <summary>Leaves the current page (PageLeaveEvent) and enters `page` (PageEnterEvent).</summary>
-        public void Enter(Page page)
+        /// <summary>
+        /// Leaves the current page (PageLeaveEvent) and enters `page` (PageEnterEvent) in a context: Wizard
+        /// for a page of the new-method wizard, Method for a page of the editor on the method as it stands.
+        /// The same page entered in another context is left first.
+        /// </summary>
+        public void Enter(Page page, PageEventContext context = PageEventContext.Wizard)
         {
-            if (m_Current != null && m_Current != page)
+            if (m_Current != null && (m_Current != page || m_CurrentContext != context))
                 m_Current.Component.RaiseLeave(new PageLeaveArgs(m_Current));
             m_Current = page;
-            page.Component.RaiseEnter(new PageEnterArgs(page));
+            m_CurrentContext = context;
+            page.Component.RaiseEnter(new PageEnterArgs(page, context));
         }
+
+        PageEventContext m_CurrentContext;
 
         /// <summary>Raises PageValidationEvent on every page; returns "caption: message" of each that failed.</summary>
         public IList<string> Validate(PageEventContext context)
@@ -122,9 +130,13 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             return failures;
         }
 
-        /// <summary>Ends the wizard: leaves the current page and raises WizardFinishEvent.</summary>
+        /// <summary>
+        /// Ends the session: leaves the current page and, unless the session ends on a page of the
+        /// editor (context Method) rather than of the wizard, raises WizardFinishEvent.
+        /// </summary>
         public void Finish()
         {
+            bool wizard = m_Current == null || m_CurrentContext == PageEventContext.Wizard;
             if (m_Current != null)
                 m_Current.Component.RaiseLeave(new PageLeaveArgs(m_Current));
             m_Current = null;
@@ -135,8 +147,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
                 Method.IsDeviceViewSessionOpen = false;
             }
             // A page's component is a child of its device model's component: it is reached from there.
-            foreach (DeviceModel model in PlugIn.Models)
-                model.Component.RaiseWizardFinish();
+            if (wizard)
+                foreach (DeviceModel model in PlugIn.Models)
+                    model.Component.RaiseWizardFinish();
         }
 
         /// <summary>The method and the system registrations, as printed when the editor closes.</summary>
@@ -324,6 +337,14 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         }
 
         public ISymbolStep CreateStep(ISymbol symbol) => Method.CreateStep(symbol, this);
+
+        public void SetEnabled(bool enabled, bool updateScript)
+        {
+            if (updateScript)
+                Enabled = enabled;
+            else
+                m_Enabled = enabled;
+        }
 
         public IEditorComponent CreateComponent(ISymbol symbol)
         {

@@ -15,7 +15,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
     public class EditMethod : IEditMethod, IEditMethodExtensions
     {
         /// <summary>Stage that holds the method's initial property values (written by the bound controls).</summary>
-        public const SeparationMethodStage InitialStage = SeparationMethodStage.PreAcquisitionParameters;
+        public const SeparationMethodStage InitialStage = SeparationMethodStage.Initial;
 
         public EditMethod(ISymbolTable symbolTable, EditMode mode)
         {
@@ -116,7 +116,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         {
             if (!m_Stages.TryGetValue(stage, out MethodStage found) && create)
             {
+                // A new stage starts with its first time step (at the stage's start).
                 m_Stages[stage] = found = new MethodStage(stage);
+                found.GetOrCreateTimeStep(found.Time);
                 m_Method.SetModified();
             }
             return found;
@@ -132,7 +134,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             return found.TimeSteps[0];
         }
 
-        public ITimeStep GetFirstTimeStepOfStage(SeparationMethodStage stage) => GetFirstTimeStepOfStage(stage, true);
+        /// <summary>The first time step of an existing stage (a stage has one at its start time), or null without the stage.</summary>
+        public ITimeStep GetFirstTimeStepOfStage(SeparationMethodStage stage) => GetStage(stage) == null ? null : GetFirstTimeStepOfStage(stage, true);
 
         public void RemoveStage(SeparationMethodStage stage) => RemoveStage(GetStage(stage));
 
@@ -174,6 +177,20 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         }
 
         public ITimeStepCollection TimeSteps => this;
+
+        MethodTime m_Duration = MethodTime.Zero;
+
+        /// <summary>The length set for the stage, at least up to its last time step.</summary>
+        public MethodTime Duration
+        {
+            get
+            {
+                double last = m_TimeSteps.Where(t => !t.Time.IsInitial).Select(t => t.Time.Minutes - m_Time.Minutes).DefaultIfEmpty(0).Max();
+                return MethodTime.FromMinutes(Math.Max(last, m_Duration.Minutes));
+            }
+            set => m_Duration = value;
+        }
+
         ITimeStep ITimeStepCollection.this[int index] => m_TimeSteps[index];
         int ITimeStepCollection.Count => m_TimeSteps.Count;
         public int IndexOf(ITimeStep timeStep) => m_TimeSteps.IndexOf(timeStep as TimeStep);
