@@ -19,6 +19,7 @@
 //      status 0 shut down, 2 equilibrating, 3 ready, 4.. running step 1.., 23.. holding step 1..,
 //      61 pressure above the high limit (the pump stops)
 // The pressure is the flow times a back pressure that grows with the organic part (%B..%D).
+// A pump switched off (stdin "off", "on" again) reads commands and answers none.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -61,6 +62,9 @@ namespace LC200PumpSim
         double m_HeldRunMinutes;
 
         public TextWriter Log { get; set; }
+
+        /// <summary>While set, commands are read and left unanswered (the pump is switched off).</summary>
+        public bool SwitchedOff { get; set; }
 
         /// <summary>Back pressure in psi per ml/min for a mix (water 800, organic up to 1400).</summary>
         public static double PsiPerFlow(double[] parts) => 800 + 6 * (parts[1] + parts[2] + parts[3]);
@@ -264,7 +268,7 @@ namespace LC200PumpSim
                     }
                     string command = Encoding.ASCII.GetString(line.ToArray()).Trim('\r', '\0', ' ');
                     line.Clear();
-                    if (command.Length == 0)
+                    if (command.Length == 0 || SwitchedOff)
                         continue;
                     string reply = Answer(command);
                     byte[] bytes = Encoding.ASCII.GetBytes(reply + "\n");
@@ -283,7 +287,7 @@ namespace LC200PumpSim
         {
             if (args.Length != 1)
             {
-                Console.Error.WriteLine("usage: LC200PumpSim.exe <pty>   (serves until killed or 'quit' on stdin; 'status' prints the pump status)");
+                Console.Error.WriteLine("usage: LC200PumpSim.exe <pty>   (serves until killed or 'quit' on stdin; 'off' / 'on' switch it off / on, any other line prints the status)");
                 return 1;
             }
             PumpSimulator pump = new PumpSimulator { Log = Console.Out };
@@ -293,7 +297,11 @@ namespace LC200PumpSim
             Console.WriteLine("LC200 pump on {0}", args[0]);
             string input;
             while ((input = Console.ReadLine()) != null && input.Trim() != "quit")
-                Console.WriteLine(pump.Answer("e"));
+            {
+                if (input.Trim() == "off" || input.Trim() == "on")
+                    pump.SwitchedOff = input.Trim() == "off";
+                Console.WriteLine(pump.SwitchedOff ? "switched off" : pump.Answer("e"));
+            }
             if (input == null)
                 serve.Join();
             return 0;

@@ -1,0 +1,111 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using LC200PumpSim;
+using Xunit;
+
+namespace GalleVan.LC200Series.PELC200Pump.Tests
+{
+    /// <summary>The COM path: Host.exe drives the pump stand-in over a socat pty pair.</summary>
+    public class SerialTests
+    {
+        static readonly string Repo = FindRepo();
+
+        static string FindRepo()
+        {
+            string dir = Path.GetDirectoryName(typeof(SerialTests).Assembly.Location);
+            while (!File.Exists(Path.Combine(dir, "Directory.Build.props")))
+                dir = Path.GetDirectoryName(dir);
+            return dir;
+        }
+
+        /// <summary>
+        /// Starts a pty pair with the pump stand-in on one end, runs `mono bin/Host.exe driver ...` on
+        /// the other as a user does (with the pty modem-line shim), feeding it the input lines; the
+        /// pump is switched off at the input line "#off" (after the lines before it had 10 s).
+        /// </summary>
+        static string Host(string module, params string[] input)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "lc200pump-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string drv = Path.Combine(dir, "drv"), dev = Path.Combine(dir, "dev"), config = Path.Combine(dir, "pump.xml");
+            File.WriteAllText(config, Session.DefaultConfiguration.Replace(">true<", ">false<").Replace(">COM1<", ">" + drv + "<")
+                .Replace(">Quarternary<", ">" + module + "<"));
+            Process socat = Process.Start(new ProcessStartInfo("socat",
+                string.Format("pty,raw,echo=0,link={0} pty,raw,echo=0,link={1}", drv, dev)) { UseShellExecute = false });
+            try
+            {
+                Assert.True(Session.WaitFor(() => File.Exists(drv) && File.Exists(dev)));
+                FileStream port = new FileStream(dev, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
+                PumpSimulator pump = new PumpSimulator();
+                new Thread(() => { try { pump.Run(port); } catch (IOException) { } }) { IsBackground = true }.Start();
+
+                ProcessStartInfo start = new ProcessStartInfo("mono",
+                    string.Format("\"{0}\" driver Mivotor.GalleVan.LC200.Pump \"{1}\"", Path.Combine(Repo, "bin", "Host.exe"), config))
+                {
+                    UseShellExecute = false,
+                    RedirectStandardInput = true,
+                    RedirectStandardOutput = true,
+                };
+                start.EnvironmentVariables["LD_PRELOAD"] = Path.Combine(Repo, "bin", "libptymodem.so");
+                using (Process host = Process.Start(start))
+                {
+                    foreach (string line in input)
+                    {
+                        if (line == "#off")
+                        {
+                            Thread.Sleep(10000);
+                            pump.SwitchedOff = true;
+                        }
+                        host.StandardInput.WriteLine(line);
+                    }
+                    host.StandardInput.Close();
+                    string output = host.StandardOutput.ReadToEnd();
+                    Assert.True(host.WaitForExit(60000));
+                    return output;
+                }
+            }
+            finally
+            {
+                if (!socat.HasExited)
+                    socat.Kill();
+                Directory.Delete(dir, true);
+            }
+        }
+
+        static void Has(string output, string text) => Assert.True(output.Contains(text), "missing: " + text + "\n" + output);
+
+        [Fact]
+        public void GradientProgramIsDownloadedAndRunWhileStatusIsConverted()
+        {
+            string output = Host("Binary",
+                "Pump.Flow.Nominal = 1.0", "wait 3", "get Pump.Pressure",
+                "sequence start", "program sample",
+                "0 Pump.Flow.Nominal = ramp 1.0 1.0 0.2", "0 Pump.%B = ramp 10 60 0.1", "0 broadcast INJECT", "0 broadcast RUN",
+                "end", "wait 12", "get Pump", "sequence end", "quit");
+            Has(output, "Connected Mivotor.GalleVan.LC200.Pump");
+            Has(output, "FirmwareVersion = 2.31");
+            // 800 psi at 1 ml/min of water, shown in bar.
+            Has(output, "Pump.Pressure {Value = 55.2 bar");
+            Has(output, "=====> [A,0.0,1.00,90.0,10.0,0.0,0.0,10]");
+            Has(output, "=====> [A,0.1,1.00,40.0,60.0,0.0,0.0,10]");
+            Has(output, "=====> [B,0.0,5801.5,999.9]");
+            Has(output, "=====> [j]");
+            Has(output, "%B = 60 %");
+            Has(output, "Disconnected.");
+        }
+
+        [Fact]
+        public void PressureAboveTheLimitAndAPumpThatStopsAnsweringAreReported()
+        {
+            string output = Host("Binary",
+                "Pump.Pressure.UpperLimit = 60", "Pump.Flow.Nominal = 1.0", "wait 3", "Pump.%B = 60", "wait 2",
+                "#off", "wait 10", "get Pump");
+            Has(output, "=====> [B,0.0,870.2,999.9]");
+            Has(output, "[Error] Pump: Pressure outside range");
+            Has(output, "[Error] Pump: Pump shutting down from error status");
+            Has(output, "The driver disconnected itself.");
+        }
+    }
+}
