@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Mivotor.Chromeleon.DDK;
+using Mivotor.Chromeleon.DDK.InProcess;
+using Mivotor.Chromeleon.Symbols;
+using Trace1300GcSim;
+using Xunit;
+
+namespace Trace1300.Driver.Tests
+{
+    /// <summary>The LAN path: the driver talks to the GC stand-in on a loopback port.</summary>
+    public class LanTests
+    {
+        static string ParameterFile => Path.Combine(Path.GetDirectoryName(typeof(GcSimulator).Assembly.Location), "gc-parameters.txt");
+
+        /// <summary>The default configuration in Normal mode, pointed at the stand-in.</summary>
+        static string LanConfiguration(int port) =>
+            Session.DefaultConfiguration.Replace("OperationMode=\"Simulation\"", "OperationMode=\"Normal\"").Replace("TCPPort=\"4000\"", "TCPPort=\"" + port + "\"");
+
+        [Fact]
+        public void ConnectChecksTheInstrumentAndPollsItsStatus()
+        {
+            using (GcSimulator gc = new GcSimulator(0, ParameterFile))
+            using (Session s = new Session(LanConfiguration(gc.Port)))
+            {
+                Assert.True(Session.WaitFor(() => s.Int("GC.RunState") == 8));
+                Assert.Equal("7.5.0", ((StringProperty)s.Ddk.Find("GC.FirmwareVersion")).Value);
+            }
+        }
+
+        [Fact]
+        public void AnotherCarrierGasOnTheGcRefusesTheConnection()
+        {
+            using (GcSimulator gc = new GcSimulator(0, ParameterFile))
+            {
+                gc[0x20, 0x07] = new byte[] { 1 };
+                Exception ex = Assert.ThrowsAny<Exception>(() => new Session(LanConfiguration(gc.Port)));
+            }
+        }
+
+        [Fact]
+        public void ARunAcquiresDetectorData()
+        {
+            using (GcSimulator gc = new GcSimulator(0, ParameterFile))
+            using (Session s = new Session(LanConfiguration(gc.Port)))
+            {
+                RunContext context = new RunContext { IsSample = true };
+                context.ProgramSteps.Add(s.At(0, "GC.TempCtrl", "On"));
+                context.ProgramSteps.Add(new CommandStep(0, s.Ddk.Channels[0].AcquisitionOnCommand));
+                context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.ZeroCross));
+                context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.MethodDownload));
+                context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.RetentionZeroCrossed));
+                context.ProgramSteps.Add(new CommandStep(0.05, s.Ddk.Channels[0].AcquisitionOffCommand));
+                Assert.Equal(0, s.Ddk.Preflight(context));
+                s.Ddk.Run(context);
+                Assert.True(Session.WaitFor(() => s.Int("GC.RunState") == 0x10));
+                Assert.True(Session.WaitFor(() => s.Ddk.Channels[0].Data.Length > 0));
+                Assert.Equal(new byte[] { 0x10 }, gc[0x7F, 0x08]);
+            }
+        }
+
+        [Fact]
+        public void TheConfigurationDialogTestsTheLanAndReadsTheGc()
+        {
+            using (GcSimulator gc = new GcSimulator(0, ParameterFile))
+            using (Session s = new Session(LanConfiguration(gc.Port), connect: false))
+            {
+                Trace1300Utils.SendReceiveHelper helper = new Trace1300Utils.SendReceiveHelper();
+                Trace1300Utils.Trace1300Config config = new Trace1300Utils.ConfigHelper().ExtractConfiguration(LanConfiguration(gc.Port));
+                string reply;
+                ((IDriverSendReceive)s.Driver).OnSendReceive(s.Ddk, helper.Serialize(new Trace1300Utils.SendReceiveRequest { RequestType = Trace1300Utils.SendReceiveRequestType.LanTest, Config = config }), out reply);
+                Assert.True(helper.Deserialize(reply).Success);
+                ((IDriverSendReceive)s.Driver).OnSendReceive(s.Ddk, helper.Serialize(new Trace1300Utils.SendReceiveRequest { RequestType = Trace1300Utils.SendReceiveRequestType.GetConfigFromGc, Config = config }), out reply);
+                Trace1300Utils.SendReceiveRequest answer = helper.Deserialize(reply);
+                Assert.True(answer.Success);
+                Assert.Equal(GcUtils.Defines.InletType.PTV, answer.Config.InstalledInletConfigs.Single(i => i.Location == GcUtils.Defines.Location.Back).Type);
+            }
+        }
+    }
+}
