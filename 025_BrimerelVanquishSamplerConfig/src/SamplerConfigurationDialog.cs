@@ -14,6 +14,8 @@ using Brimerel.Vanquish.Utils;
 using Brimerel.Vanquish.Utils.Controls;
 using Brimerel.Vanquish.Sampler.Config.Properties;
 using ConfigHelpers;
+using PropertyData = Mivotor.CoronaVeo.Config.PropertyData;
+using PropertyRepository = Mivotor.CoronaVeo.Config.PropertyRepository;
 
 namespace Brimerel.Vanquish.Sampler.Config
 {

@@ -48,11 +48,9 @@ namespace Brimerel.Vanquish.Sampler.Config {
       connectionConfigCtrl.OnHasUpdatedBrowseConnection += OnNewUSBConnection;
       connectionConfigCtrl.OnHasUpdatedVirtualDeviceType += OnVirtualDeviceTypeChanged;
 
-      ParentConfigPageArguments pageArgs;
+      ParentConfigPageArguments pageArgs = new ParentConfigPageArguments();
       pageArgs.ParentTabControl = null;
       pageArgs.ParentPage = null;
-      // pageArgs is a struct declared without new, so every field must be assigned before it is
-      // passed on.
       pageArgs.IsDebugMode = cde.DebugMode;
       pageArgs.ErrorProvider = this.errorProvider;
       pageArgs.ConfigParser = m_cfg;
@@ -192,7 +190,7 @@ namespace Brimerel.Vanquish.Sampler.Config {
 
           XmlNode barcodeReaderInstalledNode = requestDoc.SelectSingleNode(ConfigurationParser.STR_SendReceiveResponse + "/" + ConfigurationParser.STR_GetConfig + "/" + ConfigurationParser.STR_BarcodeReader);
           if (barcodeReaderInstalledNode != null && !string.IsNullOrEmpty(barcodeReaderInstalledNode.InnerText)) {
-            XmlNode xmlNode = m_cfg.GetDeviceParameterNode(ConfigurationParser.STR_MainDevice, ConfigurationParser.STR_BarcodeReader);
+            XmlNode xmlNode = m_cfg.GetDeviceParameterNode(ConfigurationParser.STR_MainDevice, "BarcodeSupport");
             if (xmlNode != null) {
               xmlNode.InnerText = barcodeReaderInstalledNode.InnerText;
             }

@@ -20,7 +20,7 @@
 //   doubleclick <grid>[<row>,<column>]   double-click a grid cell
 //   <propertygrid>[<property>] = <text>  type a value into a property grid; reset <propertygrid>[<property>]
 //   wait <milliseconds>     let the dialog run on (timers, background work)
-//   quit                    cancel the dialog (also at the end of the input)
+//   quit                    cancel the dialog, by its Cancel button if it has one (also at the end of the input)
 // Message boxes that a step opens are printed and closed with their first button.
 using System;
 using System.ComponentModel;
@@ -254,7 +254,19 @@ namespace Host
                 }
                 while (!Open() && line != null && (line = NextLine(input)) != null && line != "quit");
                 if (Open())
-                    Do(() => m_Dialog.Close());
+                    Do(Cancel);
+            }
+
+            /// <summary>As the user cancels: the dialog's Cancel button (it takes the focus), else the dialog result.</summary>
+            void Cancel()
+            {
+                if (m_Dialog.CancelButton is Control cancel && cancel.Visible && cancel.Enabled)
+                {
+                    Reach(cancel);
+                    m_Dialog.CancelButton.PerformClick();
+                }
+                if (Open())
+                    m_Dialog.DialogResult = DialogResult.Cancel;
             }
 
             void Perform(string line)
@@ -397,7 +409,19 @@ namespace Host
                     throw new InvalidOperationException(control.Name + " is not shown.");
                 if (!control.Enabled)
                     throw new InvalidOperationException(control.Name + " is disabled.");
+                Control left = m_Dialog.ActiveControl;
                 m_Dialog.ActiveControl = control;
+                if (left != null && left != control && m_Dialog.ActiveControl == left)
+                    throw new InvalidOperationException("The focus stays on " + left.Name + Error(left) + ".");
+            }
+
+            /// <summary>The error an error provider of the dialog shows at the control: ": text", or "".</summary>
+            string Error(Control control)
+            {
+                string error = Controls(m_Dialog).Prepend(m_Dialog).SelectMany(c => c.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Where(f => f.FieldType == typeof(ErrorProvider)).Select(f => (ErrorProvider)f.GetValue(c)))
+                    .Where(p => p != null).Select(p => p.GetError(control)).FirstOrDefault(e => !string.IsNullOrEmpty(e));
+                return error == null ? "" : ": " + error;
             }
 
             void Set(Control control, string text)
@@ -417,6 +441,8 @@ namespace Host
                     else
                         throw new ArgumentException(control.Name + " has no item " + text + ".");
                 }
+                else if (control is NumericUpDown number)
+                    number.Text = text;
                 else if (control is ListBox list)
                 {
                     int index = list.Items.Cast<object>().Select(list.GetItemText).ToList().IndexOf(text);
@@ -478,8 +504,16 @@ namespace Host
                     grid.NotifyCurrentCellDirty(true);
                 }
                 else
+                {
                     grid.EditingControl.Text = text;
-                grid.EndEdit();
+                    grid.NotifyCurrentCellDirty(true);
+                }
+                // As on .NET, the edited cell counts as dirty until the edit is committed (Mono keeps no such state).
+                FieldInfo dirty = typeof(DataGridView).GetField("isCurrentCellDirty", BindingFlags.NonPublic | BindingFlags.Instance);
+                dirty?.SetValue(grid, true);
+                if (!grid.EndEdit())
+                    throw new InvalidOperationException("The grid keeps the edit: " + grid.Rows[row].ErrorText);
+                dirty?.SetValue(grid, false);
             }
 
             static System.Collections.Generic.IEnumerable<Control> Controls(Control parent)
@@ -506,10 +540,13 @@ namespace Host
                         m_Output.WriteLine("  {0}: ({1}) {2}{3}", control.Name, radio.Checked ? "x" : " ", radio.Text, state);
                     else if (control is DataGridView grid)
                         foreach (DataGridViewRow row in grid.Rows)
-                            m_Output.WriteLine("  {0}[{1}]: {2}{3}", control.Name, row.Index, string.Join(" | ", row.Cells.Cast<DataGridViewCell>().Select(c => c.FormattedValue)), state);
+                            m_Output.WriteLine("  {0}[{1}]: {2}{3}{4}", control.Name, row.Index, string.Join(" | ", row.Cells.Cast<DataGridViewCell>().Select(c => c.FormattedValue)), state,
+                                string.IsNullOrEmpty(row.ErrorText) ? "" : " error: " + row.ErrorText);
                     else if (control is ComboBox combo)
-                        m_Output.WriteLine("  {0}: \"{1}\" of ({2}){3}", control.Name, combo.SelectedItem,
+                        m_Output.WriteLine("  {0}: \"{1}\" of ({2}){3}", control.Name, combo.SelectedItem ?? combo.Text,
                             string.Join("|", combo.Items.Cast<object>()), state);
+                    else if (control is NumericUpDown number)
+                        m_Output.WriteLine("  {0}: {1}{2}", control.Name, number.Text, state);
                     else if (control is ListBox list)
                         m_Output.WriteLine("  {0}: \"{1}\" of ({2}){3}", control.Name, list.GetItemText(list.SelectedItem),
                             string.Join("|", list.Items.Cast<object>().Select(list.GetItemText)), state);
