@@ -12,7 +12,9 @@
 //   duration <Stage> <min> give a stage of the method a length in minutes (as the method's other pages would)
 //   injector <n>|none      select the n-th injector of the system (or none); prints the pages' state
 //   quit                   close the window (also at the end of the input)
-// On close it validates the pages, ends the wizard and prints the method's steps.
+// On close it validates the pages, ends the wizard (unless an editor view page was shown: the method
+// was then edited, not created) and prints the method's steps. Wizard pages are entered in context
+// Wizard (a new method), editor view pages in context Method (the method as it stands).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -141,10 +143,12 @@ namespace Host
             return "  " + control.Describe();
         }
 
-        /// <summary>Clicks a plain control of the page by its Name: toggles a check box, checks a radio button, presses a button.</summary>
+        /// <summary>Clicks a plain control of the page by its Name (Parent.Name where names repeat): toggles a check box, checks a radio button, presses a button.</summary>
         static string Click(Page page, string name)
         {
-            Control target = page.Control.Controls.Find(name, true).FirstOrDefault();
+            Control target = page.Control;
+            foreach (string part in name.Split('.'))
+                target = target?.Controls.Find(part, true).FirstOrDefault();
             if (target == null)
                 return "No control named '" + name + "' on page '" + page.Caption + "'.";
             if (!target.Enabled)

@@ -12,9 +12,14 @@ namespace Mivotor.Chromeleon.Help
         MethodEditorXL215OptionsGeneralOptions, Injectors_Options_215,
     }
 
-    public enum HelpTopics
+    /// <summary>Further topic ids, named as the pages set them (IPageHelpSupport.TopicId takes a HelpTopicId).</summary>
+    public static class HelpTopics
     {
-        None = 0,
-        InstrumentInverseGradient = 2001, TFixedFlow_6_Valveswitching_03,
+        public const HelpTopicId InstrumentInverseGradient = (HelpTopicId)2001, TFixedFlow_6_Valveswitching_03 = (HelpTopicId)2002;
+    }
+
+    public static class HelpTopicIds
+    {
+        public const HelpTopicId PTTranslateUltimate = (HelpTopicId)2003;
     }
 }

@@ -68,6 +68,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             {
                 BindControls(page);
                 (page.Control as IInitPage)?.Initialize(page, Method);
+                // Parts of a page that are pages themselves (e.g. a timed events table) are initialized with it.
+                foreach (IInitPage part in Descendants(page.Control).OfType<IInitPage>().ToList())
+                    part.Initialize(page, Method);
                 BindControls(page);
             }
             // The user now edits the method's devices: a device-view session is open until Finish.
@@ -83,6 +86,16 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
                 control.Bind(page.Component);
                 if (!control.IsBound)
                     Warnings.Add("Page '" + page.Caption + "': no symbol '" + control.SymbolPath + "' below '" + page.Component.Symbol?.Path + "'.");
+            }
+        }
+
+        static IEnumerable<Control> Descendants(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control inner in Descendants(child))
+                    yield return inner;
             }
         }
 
@@ -110,10 +123,12 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
                 m_Current.Component.RaiseLeave(new PageLeaveArgs(m_Current));
             m_Current = page;
             m_CurrentContext = context;
+            m_EditorUsed |= context == PageEventContext.Method;
             page.Component.RaiseEnter(new PageEnterArgs(page, context));
         }
 
         PageEventContext m_CurrentContext;
+        bool m_EditorUsed;
 
         /// <summary>Raises PageValidationEvent on every page; returns "caption: message" of each that failed.</summary>
         public IList<string> Validate(PageEventContext context)
@@ -131,12 +146,12 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         }
 
         /// <summary>
-        /// Ends the session: leaves the current page and, unless the session ends on a page of the
-        /// editor (context Method) rather than of the wizard, raises WizardFinishEvent.
+        /// Ends the session: leaves the current page and, unless a page was entered in the editor
+        /// (context Method) rather than in the wizard only, raises WizardFinishEvent.
         /// </summary>
         public void Finish()
         {
-            bool wizard = m_Current == null || m_CurrentContext == PageEventContext.Wizard;
+            bool wizard = !m_EditorUsed;
             if (m_Current != null)
                 m_Current.Component.RaiseLeave(new PageLeaveArgs(m_Current));
             m_Current = null;
