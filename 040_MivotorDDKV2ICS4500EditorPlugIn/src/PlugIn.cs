@@ -6,6 +6,7 @@ using Mivotor.DDK.V2.CommonPages.TemperaturesPage;
 using Mivotor.DDK.V2.ICS4500.EditorPlugIn.Properties;
 using Mivotor.DDK.V2.CommonPages.SuppressorPage;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
+using Mivotor.Chromeleon.DDK.V2.Symbols;
 using System.Linq;
 using Mivotor.DDK.V2.CommonPages.EGPage;
 using Brimerel.IC.InstrumentMethod;
@@ -100,8 +101,8 @@ namespace Mivotor.DDK.V2.ICS4500.EditorPlugIn
                 foreach (ISymbol suppressorSymbol in suppressorSymbols)
                 {
                     // A PowerMode value of 0 is read as current mode, and the options page is then
-                    // given the VoltageSet symbol name; any other value passes CurrentSet.
-                    bool isCurrentMode = ((suppressorSymbol.Child(m_PowerModeSymbolName) as INumericProperty).Value.Value == 0);
+                    // given the VoltageSet symbol name; any other value (or no PowerMode) passes CurrentSet.
+                    bool isCurrentMode = ((suppressorSymbol.Child(m_PowerModeSymbolName) as INumericProperty)?.Value == 0);
 
                     INumericProperty powerModeSymbol = suppressorSymbol.Child("PowerMode") as INumericProperty;
                     

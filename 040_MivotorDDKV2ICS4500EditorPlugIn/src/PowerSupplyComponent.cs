@@ -5,6 +5,7 @@ using System.Globalization;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Extensions;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components;
 using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Mivotor.DDK.V2.Helpers;
 using System.Diagnostics;
