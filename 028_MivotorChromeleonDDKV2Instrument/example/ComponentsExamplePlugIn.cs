@@ -13,6 +13,7 @@ using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.GcComponents;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Grid;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Grid.PeakDetectionGrid;
+using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 
 namespace ComponentsExample
@@ -24,23 +25,41 @@ namespace ComponentsExample
         {
             var gc = (IDevice)plugIn.Symbol;
             IDeviceModel model = plugIn.DeviceModels.Add(gc, DeviceIcon.Generic);
+            // The GC's method template: the run stops at 20 min, then the post-run stage follows.
+            IEditMethod method = model.Component.EditMethod;
+            method.Stages.GetStage(SeparationMethodStage.StopRun, true).Time = MethodTime.FromMinutes(20);
+            method.Stages.GetStage(SeparationMethodStage.PostRun, true).Time = MethodTime.FromMinutes(20);
+            // ... and sets the inlet's split ratio (the method page edits it as an expression).
+            method.CreateStepLink(gc.Child("SplitRatio"), model.Component, SeparationMethodStage.InitDataSourceV1).PropertySymbolValue.BindingValue = "10";
             IInjectorDevice injector = plugIn.System.InjectorSubsystem.InjectorDevices.Add(gc);
             new InjectCommandHandler(injector, model.Component, "Volume=1.0");
 
+            IDetector detector = new BasicDetectorComponent(model, true).Detector;
+            foreach (ISymbol channel in gc.ChildrenOfType(SymbolType.Channel))
+                detector.Channels.Add(channel).InitiallyActivated = channel.Name == "FID";
             IEditorDeviceView view = model.EditorDeviceViews.Add(EditorViewOrder.Primary);
             var pages = new List<IPage>
             {
                 model.CreatePage(new PumpPage(), "Pump gradient", gc),
-                model.CreatePage(new GcOvenPage(gc), "Oven", gc),
+                model.CreatePage(WithDriver(new GcOvenPage(gc)), "Oven", gc),
                 model.CreatePage(new MethodPage(gc), "Method", gc),
                 model.CreatePage(new RunTimeRangePage(), "Run time ranges", gc),
                 model.CreatePage(new PeakDetectionPage(gc), "Peak detection", gc),
+                model.CreatePage(new TimeTablePage(gc), "Time table", gc),
+                model.CreatePage(new ChannelPage(detector), "Channels", gc),
+                model.CreatePage(WithDriver(new UserControl { Controls = { new GcTimedEventsPage(gc, new List<string> { "Valve", "SplitRatio" }) { Dock = DockStyle.Fill } } }), "Timed events", gc),
             };
             foreach (IPage page in pages)
             {
                 model.WizardPages.Add(page, WizardPageOrder.Primary);
                 view.Pages.Add(page);
             }
+        }
+
+        static Control WithDriver(Control page)
+        {
+            page.Controls.Add(new PageDriver());
+            return page;
         }
     }
 
@@ -141,5 +160,72 @@ namespace ComponentsExample
         public OffsetMode EvaluateOffsetMode() => OffsetMode.Time;
         public double? CalculateOffsetTime(ISymbol detectionChannelSymbol) => 0;
         public double? CalculateOffsetVolume(ISymbol detectionChannelSymbol) => null;
+    }
+
+    /// <summary>A time table of the valve and the split ratio, with add / insert / remove / sort buttons (as a valve plug-in has).</summary>
+    public class TimeTablePage : UserControl, IInitPage
+    {
+        readonly IDevice m_Device;
+        readonly TimeGridControl m_Table = new TimeGridControl { Name = "TimeTable", Location = new Point(0, 30), Size = new Size(600, 250) };
+        readonly Button m_Add = new Button { Name = "Add", Text = "Add", Location = new Point(0, 0) };
+        readonly Button m_Insert = new Button { Name = "Insert", Text = "Insert", Location = new Point(80, 0) };
+        readonly Button m_Remove = new Button { Name = "Remove", Text = "Remove", Location = new Point(160, 0) };
+        readonly Button m_Sort = new Button { Name = "Sort", Text = "Sort", Location = new Point(240, 0) };
+
+        public TimeTablePage(IDevice device)
+        {
+            m_Device = device;
+            Size = new Size(640, 340);
+            Controls.AddRange(new Control[] { m_Add, m_Insert, m_Remove, m_Sort, m_Table, new PageDriver() });
+            m_Add.Click += (s, e) => m_Table.AddRow();
+            m_Insert.Click += (s, e) => m_Table.InsertRowAtSelection();
+            m_Remove.Click += (s, e) => m_Table.RemoveSelectedRows();
+            m_Sort.Click += (s, e) => m_Table.Sort();
+            m_Table.SelectionChanged += (s, e) => UpdateButtons();
+            m_Table.HasErrorChanged += (s, e) => UpdateButtons();
+        }
+
+        public void Initialize(IPage page, IEditMethod editMethod)
+        {
+            m_Table.Init(page.Component, new[]
+            {
+                new TimeGridColumnInfo { Property = m_Device.Child("Valve"), DisplayName = "Valve" },
+                new TimeGridColumnInfo { Property = m_Device.Child("SplitRatio"), DisplayName = "Split ratio" },
+            });
+            UpdateButtons();
+        }
+
+        void UpdateButtons()
+        {
+            m_Remove.Enabled = m_Table.CanRemoveSelectedRows;
+            m_Insert.Enabled = m_Table.CanInsertRowAtSelection;
+            m_Add.Enabled = m_Sort.Enabled = m_Table.DataValid;
+        }
+    }
+
+    /// <summary>The detector's channels: activation, acquisition times, range and peak width per channel.</summary>
+    public class ChannelPage : UserControl, IInitPage
+    {
+        readonly IDetector m_Detector;
+        readonly ChannelGridControl m_Channels = new ChannelGridControl { Name = "Channels", Location = new Point(0, 0), Size = new Size(620, 200) };
+        readonly Label m_LastChange = new Label { Name = "LastChange", Location = new Point(0, 210), AutoSize = true };
+
+        public ChannelPage(IDetector detector)
+        {
+            m_Detector = detector;
+            Size = new Size(640, 340);
+            Controls.AddRange(new Control[] { m_Channels, m_LastChange, new PageDriver() });
+        }
+
+        public void Initialize(IPage page, IEditMethod editMethod)
+        {
+            m_Channels.Init(page.Component, m_Detector.Channels.ToList(), new List<ChannelGridColumnInfo>
+            {
+                new ChannelGridColumnInfo("Range", "Range", false),
+                new ChannelGridColumnInfo("PeakWidth", "Peak width"),
+            });
+            m_Channels.AcquisitionTimesVisible = true;
+            m_Channels.CellValueChanged += (s, e) => m_LastChange.Text = "Peak width of FID: " + m_Channels.GetSymbolValue("PeakWidth", 0)?.BindingValue;
+        }
     }
 }

@@ -367,7 +367,7 @@ namespace Syncfusion.Windows.Forms.Grid
     }
 
     /// <summary>The grid control itself (cell layout, drawing, mouse and keys).</summary>
-    public class GridControlBase : Control
+    public class GridControlBase : Control, ISupportInitialize
     {
         readonly Dictionary<GridCellModelBase, GridCellRendererBase> m_Renderers = new Dictionary<GridCellModelBase, GridCellRendererBase>();
         readonly ToolTip m_ToolTip = new ToolTip();
@@ -519,6 +519,9 @@ namespace Syncfusion.Windows.Forms.Grid
         }
 
         public void ResetBaseStylesMap() => BaseStylesMap.Clear();
+
+        void ISupportInitialize.BeginInit() { }
+        void ISupportInitialize.EndInit() => Invalidate();
 
         internal GridCellRendererBase GetRenderer(GridStyleInfo style)
         {

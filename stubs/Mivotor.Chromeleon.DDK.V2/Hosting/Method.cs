@@ -92,6 +92,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         {
             var text = new StringBuilder();
             text.AppendLine("Method (" + Mode + " mode" + (Modified ? ", modified" : "") + "):");
+            if (((MethodRuntimeEditor)RuntimeEditor).IsSet)
+                text.AppendLine("  Run time " + RuntimeEditor.CurrentRunTime + " min");
             foreach (IStage stage in Stages)
             {
                 text.AppendLine("  Stage " + stage.Stage);

@@ -172,6 +172,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         }
 
         public bool AllowRemoveExistingTimeSteps { get; set; }
+        /// <summary>True once a run time was set (the method then lists it).</summary>
+        public bool IsSet { get; private set; }
         public event EventHandler MinimumRunTimeChanged;
 
         public MethodTime MinimumRunTime
@@ -194,6 +196,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
                     foreach (ITimeStep step in m_Method.Stages.GetStage(SeparationMethodStage.TimeTable).TimeSteps.Where(t => t.Time > value).ToList())
                         step.Remove();
                 m_RunTime = value;
+                IsSet = true;
                 m_Method.SetModified();
             }
         }
