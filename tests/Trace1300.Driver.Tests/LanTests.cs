@@ -78,5 +78,77 @@ namespace Trace1300.Driver.Tests
                 Assert.Equal(GcUtils.Defines.InletType.PTV, answer.Config.InstalledInletConfigs.Single(i => i.Location == GcUtils.Defines.Location.Back).Type);
             }
         }
+        [Fact]
+        public void AnAlarmOfTheGcIsShownAndAudited()
+        {
+            using (GcSimulator gc = new GcSimulator(0, ParameterFile))
+            using (Session s = new Session(LanConfiguration(gc.Port)))
+            {
+                gc[0x7F, 0x6C] = new byte[] { 0x02, 0x01 };
+                Assert.True(Session.WaitFor(() => (((StringProperty)s.Ddk.Find("GC.GeneralAlarm")).Value ?? "").StartsWith("FID Front")));
+                Assert.True(s.Audited("[Result] GC: Fid front"));
+            }
+        }
+
+        [Fact]
+        public void CoolDownIsSentToTheGc()
+        {
+            using (GcSimulator gc = new GcSimulator(0, ParameterFile))
+            using (Session s = new Session(LanConfiguration(gc.Port)))
+            {
+                s.Run("GC.CoolAllDown");
+                Assert.NotNull(gc[0x7F, 0x78]);
+                Assert.Contains(gc[0x7F, 0x78], b => b != 0);
+            }
+        }
+
+        [Fact]
+        public void AnAutosamplerCommandPassesThroughTheGc()
+        {
+            using (GcSimulator gc = new GcSimulator(0, ParameterFile))
+            using (Session s = new Session(LanConfiguration(gc.Port)))
+            {
+                GenericPort port = (GenericPort)s.Ddk.Ports["SerialAsPort"];
+                string reply = port.PortCall(new Trace1300Utils.AsRoutingProtocol(true, "INJ") .Serialize());
+                Trace1300Utils.AsRoutingProtocol answer = Trace1300Utils.AsRoutingProtocol.Deserialize(reply);
+                Assert.True(answer.Success);
+                Assert.Equal("OK INJ", answer.Data);
+                Assert.Equal(new[] { "INJ" }, gc.AutosamplerCommands);
+                Assert.Equal(Trace1300Utils.ErrorCode.RequestTooLong, Trace1300Utils.AsRoutingProtocol.Deserialize(port.PortCall(new Trace1300Utils.AsRoutingProtocol(true, "TOOLONG").Serialize())).Error);
+            }
+        }
+
+        [Fact]
+        public void RecordModeWritesTheDataToADemoFile()
+        {
+            string dir = Path.GetDirectoryName(typeof(Trace1300.Driver.Driver).Assembly.Location);
+            string file = Path.Combine(dir, "Recorded.demo");
+            File.Delete(file);
+            using (GcSimulator gc = new GcSimulator(0, ParameterFile))
+            {
+                string xml = LanConfiguration(gc.Port).Replace("OperationMode=\"Normal\"", "OperationMode=\"Record\"").Replace("SelectedSimulationFileName=\"Demo\"", "SelectedSimulationFileName=\"Recorded\"");
+                using (Session s = new Session(xml))
+                {
+                    RunContext context = new RunContext { IsSample = true };
+                    context.ProgramSteps.Add(s.At(0, "GC.TempCtrl", "On"));
+                    context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.SampleStart));
+                    context.ProgramSteps.Add(new CommandStep(0, s.Ddk.Channels[0].AcquisitionOnCommand));
+                    context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.ZeroCross));
+                    context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.MethodDownload));
+                    context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.RetentionZeroCrossed));
+                    context.ProgramSteps.Add(new CommandStep(0.05, s.Ddk.Channels[0].AcquisitionOffCommand));
+                    context.ProgramSteps.Add(new BroadcastStep(0.05, Broadcast.MethodEnd));
+                    Assert.Equal(0, s.Ddk.Preflight(context));
+                    s.Ddk.Run(context);
+                    Assert.True(Session.WaitFor(() => s.Ddk.Channels[0].Data.Length > 0));
+                    Assert.True(Session.WaitFor(() => gc[0x7F, 0x08][0] == 0x08));
+                    Assert.True(s.Audited("Preparing to write 1 channels of data to simulation file"));
+                }
+            }
+            Assert.True(new FileInfo(file).Length > 3);
+            using (Session replay = new Session(Session.DefaultConfiguration.Replace("SelectedSimulationFileName=\"Demo\"", "SelectedSimulationFileName=\"Recorded\"")))
+                Assert.NotNull(replay.Ddk.Find("FID"));
+            File.Delete(file);
+        }
     }
 }

@@ -24,6 +24,8 @@ namespace Trace1300GcSim
             GetPowerLineFrequency = 0x6B, SendAutosamplerCommand = 0x6D, StartRun = 0x70, StopRun = 0x71, StartAcquisition = 0x72,
             StopAcquisition = 0x73, GetSampleRates = 0x80, GetDataChannelDefinitions = 0x81, GetStandardMaintenanceItem = 0x91,
             GetCustomMaintenanceLog = 0x93, GetHermesRunLog = 0x95;
+        // The Stop key of the GC's keypad (SendKeyPress).
+        const byte StopKey = 0x67;
         // Reason given for a parameter the GC does not have.
         const byte UnknownParameter = 0x07;
 
@@ -171,13 +173,17 @@ namespace Trace1300GcSim
                             m_Parameters[Key(0x7F, 0x08)] = new byte[] { 0x10 };
                     }
                     return new[] { AckHeader, cmd1 };
+                case SendKeyPress:
+                    if (cmd2 != StopKey)
+                        return new[] { AckHeader, cmd1 };
+                    goto case StopRun;
                 case StopRun:
                 case StopAcquisition:
                     lock (m_Lock)
                     {
                         m_AcquisitionStart = null;
                         m_Parameters[Key(0x7F, 0x39)] = new byte[] { 0 };
-                        if (cmd1 == StopRun)
+                        if (cmd1 != StopAcquisition)
                             m_Parameters[Key(0x7F, 0x08)] = new byte[] { 0x08 };
                     }
                     return new[] { AckHeader, cmd1 };
