@@ -76,6 +76,10 @@ namespace Trace1300.Driver.Tests
                 Trace1300Utils.SendReceiveRequest answer = helper.Deserialize(reply);
                 Assert.True(answer.Success);
                 Assert.Equal(GcUtils.Defines.InletType.PTV, answer.Config.InstalledInletConfigs.Single(i => i.Location == GcUtils.Defines.Location.Back).Type);
+                answer.Config.InstalledInletConfigs[0].UsedGasType = GcUtils.Defines.GasType.GasType_NITROGEN;
+                ((IDriverSendReceive)s.Driver).OnSendReceive(s.Ddk, helper.Serialize(new Trace1300Utils.SendReceiveRequest { RequestType = Trace1300Utils.SendReceiveRequestType.SendConfigToGc, Config = answer.Config }), out reply);
+                Assert.True(helper.Deserialize(reply).Success);
+                Assert.Equal(new byte[] { 3 }, gc[0x86, 0x20]);
             }
         }
         [Fact]
