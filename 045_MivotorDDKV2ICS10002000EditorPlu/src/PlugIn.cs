@@ -5,6 +5,7 @@ using Mivotor.DDK.V2.ICS1000_2000.EditorPlugIn.Properties;
 using Mivotor.Chromeleon.DDK.V2.Driver;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
+using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Mivotor.DDK.V2.CommonPages;
 using Mivotor.DDK.V2.CommonPages.Channels;
 using Mivotor.DDK.V2.CommonPages.EGPage;

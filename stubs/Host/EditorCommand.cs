@@ -156,7 +156,7 @@ namespace Host
             if (target is CheckBox box)
                 box.Checked = !box.Checked;
             else if (target is RadioButton radio)
-                radio.Checked = true;
+                radio.PerformClick();
             else if (target is Button button)
                 button.PerformClick();
             else

@@ -53,7 +53,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
     {
         ISymbol Symbol { get; }
         bool Selected { get; set; }
-        event EventHandler SelectedChanged;
+        event EventHandler<EventArgs> SelectedChanged;
         IChannelDescriptionCollection Channels { get; }
     }
 
@@ -306,7 +306,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         internal Detector(ISymbol symbol, bool selected) { Symbol = symbol; m_Selected = selected; }
         public ISymbol Symbol { get; }
         public IChannelDescriptionCollection Channels { get; } = new ChannelDescriptionCollection();
-        public event EventHandler SelectedChanged;
+        public event EventHandler<EventArgs> SelectedChanged;
 
         public bool Selected
         {
