@@ -35,7 +35,7 @@ namespace Trace1300.Driver.Tests
         public void UsedModulesAreListed()
         {
             List<string> names = new ConfigHelper().GetModulesFromConfiguration(Default(), true).Select(m => m.ModuleName).ToList();
-            Assert.Equal(new[] { "FrontInlet", "BackInlet", "FID", "GC", "TransferLine", "ValveOven", "Relay1", "Relay2" }, names);
+            Assert.Equal(new[] { "FrontInlet", "BackInlet", "FID", "FrontColumn", "GC", "TransferLine", "ValveOven", "Relay1", "Relay2" }, names);
         }
 
         [Fact]

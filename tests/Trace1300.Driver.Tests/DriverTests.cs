@@ -16,7 +16,7 @@ namespace Trace1300.Driver.Tests
             using (Session s = new Session(connect: false))
             {
                 string[] devices = s.Ddk.Devices.Select(d => d.Name).ToArray();
-                Assert.Equal(new[] { "GC", "FrontInlet", "BackInlet", "FID", "TransferLine", "Relay1", "Relay2", "Valve1", "Valve2" }, devices);
+                Assert.Equal(new[] { "GC", "FrontInlet", "BackInlet", "FrontColumn", "FID", "TransferLine", "Relay1", "Relay2", "Valve1", "Valve2" }, devices);
                 Assert.Single(s.Ddk.Channels);
                 Assert.NotNull(s.Ddk.Find("GC.Temperature.Nominal"));
                 Assert.NotNull(s.Ddk.Find("FrontInlet.Temperature.Nominal"));

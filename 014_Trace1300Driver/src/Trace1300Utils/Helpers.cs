@@ -95,7 +95,7 @@ namespace Trace1300Utils
             return config;
         }
 
-        /// <summary>All modules of the configuration (only the used ones when inUseOnly): inlets, detectors, oven, heaters, aux modules, valve oven, relays.</summary>
+        /// <summary>All modules of the configuration (only the used ones when inUseOnly): inlets, detectors, columns, oven, heaters, aux modules, valve oven, relays.</summary>
         public List<ModuleConfig> GetModulesFromConfiguration(Trace1300Config config, bool inUseOnly)
         {
             List<ModuleConfig> modules = new List<ModuleConfig>();
@@ -111,6 +111,7 @@ namespace Trace1300Utils
             }
             Add(config.InstalledInletConfigs);
             Add(config.InstalledDetectorConfigs);
+            Add(config.InstalledColumnConfigs);
             if (config.OvenConfig != null)
                 Add(new ModuleConfig[] { config.OvenConfig });
             Add(config.InstalledAuxTempConfigs);
