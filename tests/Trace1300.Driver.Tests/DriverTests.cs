@@ -105,5 +105,18 @@ namespace Trace1300.Driver.Tests
             Assert.Contains("Driver created", File.ReadAllText(dump));
             File.Delete(dump);
         }
+
+        [Fact]
+        public void TheConfigurationDialogListsTheDemoFiles()
+        {
+            using (Session s = new Session(connect: false))
+            {
+                string reply;
+                ((IDriverSendReceive)s.Driver).OnSendReceive(s.Ddk, "<SendReceiveRequest><RequestType>GetDemoFiles</RequestType><Success>false</Success></SendReceiveRequest>", out reply);
+                Assert.Contains("<string>Demo</string>", reply);
+                ((IDriverSendReceive)s.Driver).OnSendReceive(s.Ddk, "<SendReceiveRequest><RequestType>LanTest</RequestType><Success>false</Success></SendReceiveRequest>", out reply);
+                Assert.Contains("<ErrorId>EmptyInputConfiguration</ErrorId>", reply);
+            }
+        }
     }
 }
