@@ -48,7 +48,7 @@ namespace Mivotor.DDK.V2.CommonPages.Channels
             int top = 0;
             foreach (ISymbol channel in page.Component.Symbol.Children.Where(c => c.Type == SymbolType.DataFile || c.Type == SymbolType.Channel))
             {
-                var box = new CheckBox { Name = "m_Channel_" + channel.Name, Text = channel.Name, Tag = channel, Location = new Point(100, top), AutoSize = true, Enabled = !m_NoDetector };
+                var box = new CheckBox { Name = "m_Channel_" + channel.Name, Text = channel.Name, Tag = channel, Location = new Point(100, top), AutoSize = true, UseMnemonic = false, Enabled = !m_NoDetector };
                 box.Checked = AcqOnStep(channel) != null;
                 m_Boxes.Add(box);
                 Controls.Add(box);

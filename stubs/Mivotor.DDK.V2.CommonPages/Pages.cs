@@ -38,7 +38,7 @@ namespace Mivotor.DDK.V2.CommonPages
         /// <summary>A row: caption, then the control (left at 170), then an optional range label.</summary>
         protected void AddRow(string caption, Control field, Control range = null)
         {
-            Controls.Add(new Label { Text = caption, Location = new Point(12, m_Top + 3), AutoSize = true, Name = "m_Label" + field.Name });
+            Controls.Add(new Label { Text = caption, Location = new Point(12, m_Top + 3), AutoSize = true, UseMnemonic = false, Name = "m_Label" + field.Name });
             field.Location = new Point(170, m_Top);
             field.Width = field is CheckBox ? 300 : 110;
             Controls.Add(field);
@@ -68,7 +68,7 @@ namespace Mivotor.DDK.V2.CommonPages
 
         protected void AddNote(string text, string name)
         {
-            Controls.Add(new Label { Text = text, Name = name, Location = new Point(12, m_Top + 3), AutoSize = true });
+            Controls.Add(new Label { Text = text, Name = name, Location = new Point(12, m_Top + 3), AutoSize = true, UseMnemonic = false });
             m_Top += 28;
         }
     }

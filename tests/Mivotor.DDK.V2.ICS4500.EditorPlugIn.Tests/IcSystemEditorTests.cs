@@ -31,6 +31,28 @@ namespace IcSystemEditorTests
         static T Named<T>(Page page, string component, string name) where T : Control =>
             (T)page.Control.Controls.Find(component, true).Single().Controls.Find(name, true).Single();
 
+        // Types a value into a plain control and leaves it, as the user does (the controller commits on Validating).
+        static void Type(Control control, string text)
+        {
+            control.Text = text;
+            typeof(Control).GetMethod("OnValidating", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(control, new object[] { new System.ComponentModel.CancelEventArgs() });
+        }
+
+        [Fact]
+        public void PowerSupply_SetPointOutOfRange_IsHeldAtTheSymbolsLimit()
+        {
+            EditorSession session = Open(EditMode.Page);
+            Page page = PageNamed(session, "Wizard: Aux Power Supply");
+            session.Enter(page);
+            Named<RadioButton>(page, "powerSupplyComponent1", "radioOn").Checked = true;
+            var box = Named<NumericUpDown>(page, "powerSupplyComponent1", "parameterBox");
+            Type(box, "500");
+            Assert.Equal(200m, box.Maximum);
+            session.Enter(session.Pages[0].Value);
+            Assert.Contains("AuxPS_1.CurrentSet = 200.0", Steps(session, SeparationMethodStage.InstrumentSetup));
+        }
+
         static CheckBox Gradient(EditorSession session) =>
             (CheckBox)PageNamed(session, "Wizard: EGC_1 Eluent Generator").Control.Controls.Find("m_CheckBoxGradient", true).Single();
 
@@ -61,9 +83,10 @@ namespace IcSystemEditorTests
             session.Enter(page);
             Assert.True(Named<RadioButton>(page, "powerSupplyComponent1", "radioOff").Checked);
             Named<RadioButton>(page, "powerSupplyComponent1", "radioOn").Checked = true;
+            Type(Named<NumericUpDown>(page, "powerSupplyComponent1", "parameterBox"), "80");
             Named<RadioButton>(page, "powerSupplyComponent2", "radioOn").Checked = true;
             session.Enter(session.Pages[0].Value);
-            Assert.Equal(new[] { "AuxPS_1.Mode = On", "AuxPS_1.CurrentSet = 50.0", "AuxPS_2.Mode = On", "AuxPS_2.VoltageSet = 12.00" },
+            Assert.Equal(new[] { "AuxPS_1.Mode = On", "AuxPS_1.CurrentSet = 80.0", "AuxPS_2.Mode = On", "AuxPS_2.VoltageSet = 12.00" },
                 Steps(session, SeparationMethodStage.InstrumentSetup));
             Assert.Equal("[0.0..200.0 mA]", Named<Label>(page, "powerSupplyComponent1", "range").Text);
 
