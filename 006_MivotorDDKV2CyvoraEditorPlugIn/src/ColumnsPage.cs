@@ -71,11 +71,11 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                         break;
                     }
                 }
-                if (m_EditMethod.Mode == EditMode.Sequence)
+                if (m_EditMethod.Mode == EditMode.Experiment)
                 {
                     m_CheckBox.Checked = found;
                 }
-                if (m_EditMethod.Mode == EditMode.SingleRun)
+                if (m_EditMethod.Mode == EditMode.SingleMethod)
                 {
                     m_Panel.Visible = found;
                     m_LegalValuesPropertyControl.Enabled = found;
@@ -250,7 +250,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
         /// </summary>
         private void PageEnterEvent(object sender, PageEnterArgs e)
         {
-            if (m_EditMethod.Mode == EditMode.SingleRun)
+            if (m_EditMethod.Mode == EditMode.SingleMethod)
             {
                 foreach (var panel in m_Panels)
                 {

@@ -5,6 +5,7 @@ using System.Linq;
 using Mivotor.Chromeleon.DDK.V2.Driver;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.GcComponents;
+using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 using IDevice = Mivotor.Chromeleon.DDK.V2.Symbols.Client.IDevice;
 using Res = Mivotor.DDK.V2.Cyvora.EditorPlugIn.Properties.Resources;
@@ -222,7 +223,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
         /// Each sampler page is enabled only while its own injector is selected. Every page is
         /// recomputed on each selection change, not just the changed one.
         /// </summary>
-        private void InjectorDevice_OnApplyDeviceSelection(object sender, DeviceSelectionChangeArgs e)
+        private void InjectorDevice_OnApplyDeviceSelection(object sender, InjectorSelectionChangeArgs e)
         {
             foreach (var page in m_SamplerPages)
             {

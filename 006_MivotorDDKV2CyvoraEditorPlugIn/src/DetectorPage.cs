@@ -169,7 +169,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
             m_AutoZeroCmd = m_Channel.Child(DetectorProperties.Autozero);
 
             // init data acquisition panel
-            if (editMethod.Mode == EditMode.OnMethod)
+            if (editMethod.Mode == EditMode.Method)
             {
                 // In method mode the detector is added to data acquisition unselected, and later
                 // changes to its selection switch the page on and off.
@@ -179,11 +179,11 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                 InitDataAcqPanel();
                 // An Autozero step that is already in the method is reused instead of creating a
                 // second one.
-                AdvancedControlsHelper.TryToGetSymbolStep(m_AutoZeroCmd, editMethod, ref m_AutozeroStep);
+                AdvancedControlsHelper.TryToGetSymbolStep(m_AutoZeroCmd, editMethod, out m_AutozeroStep);
             }
             // In device mode the acquisition panel is removed, a channel editor is built directly,
             // and the Autozero step is created at once.
-            if (editMethod.Mode == EditMode.OnDevice)
+            if (editMethod.Mode == EditMode.Device)
             {
                 m_SignalPanel.Controls.Remove(m_AcqParamPanel);
                 m_SignalPanel.Hide();
@@ -618,7 +618,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
         {
             // In device mode the editor is activated on entry. In method mode the page is active
             // only if the method already holds steps for this device.
-            if (m_EditorComponent.EditMethod.Mode == EditMode.OnDevice)
+            if (m_EditorComponent.EditMethod.Mode == EditMode.Device)
             {
                 m_Editor.Activated = true;
             }
@@ -725,7 +725,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
         private void OnDetectorSelectionChanged(object sender, EventArgs e)
         {
             if (m_EditorComponent.EditMethod != null &&
-                m_EditorComponent.EditMethod.Mode == EditMode.OnMethod)
+                m_EditorComponent.EditMethod.Mode == EditMode.Method)
             {
                 // Selection changes switch the page only in method mode.
                 ActivateDeactivatePage(m_Detector.Selected);

@@ -7,12 +7,10 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
-using Mivotor.Chromeleon.DDK.V2.Driver.Address;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Extensions;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.GcComponents;
-using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Subsystems;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 using Mivotor.Chromeleon.Help;
 using Mivotor.DDK.V2.Cyvora.EditorPlugIn.Properties;

@@ -3,6 +3,7 @@ using Mivotor.Chromeleon.Help;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Extensions;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Grid.GcRampGrid;
+using GcRampGrid = Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Grid.GcRampGrid;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.GcComponents;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 using Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls;
@@ -95,11 +96,11 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
             // These values stand for off and on in the temperature controller property.
             gcRampDescription.ControllerPropertyOffValue = 0;
             gcRampDescription.ControllerPropertyOnValue = 1;
-            gcRampDescription.AddSupportedRampMode(GcRampGrid.RampTypes.None, Properties.Resources.UseCurrentSettings);
-            gcRampDescription.AddSupportedRampMode(GcRampGrid.RampTypes.Rate, Properties.Resources.RampedTemperature);
-            gcRampDescription.AddSupportedRampMode(GcRampGrid.RampTypes.HoldPost, Properties.Resources.ConstantTemperature);
+            gcRampDescription.AddSupportedRampMode(GcRampGrid.RampTypes.UseCurrentSettings, Properties.Resources.UseCurrentSettings);
+            gcRampDescription.AddSupportedRampMode(GcRampGrid.RampTypes.Ramped, Properties.Resources.RampedTemperature);
+            gcRampDescription.AddSupportedRampMode(GcRampGrid.RampTypes.Constant, Properties.Resources.ConstantTemperature);
             // A new method made in the wizard starts with a constant oven temperature.
-            gcRampDescription.DefaultWizardRampType = GcRampGrid.RampTypes.HoldPost;
+            gcRampDescription.DefaultWizardRampType = GcRampGrid.RampTypes.Constant;
             GcOvenPage gcOvenPage = new GcOvenPage(m_Device, gcRampDescription);
 
             gcOvenPage.Dock = DockStyle.Fill;

@@ -94,7 +94,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
             //We create a new editor view for the sampler devices if at least one sampler pane is visible.
             if (numVisiblePanels > 0)
             {
-                m_EditorViewSampler = deviceModel.EditorDeviceViews.Add(EditorViewOrder.GC_AUTO_SAMPLER);
+                m_EditorViewSampler = deviceModel.EditorDeviceViews.Add(EditorViewOrder.Primary);
             }
 
             //Add the Sampler nodes.
@@ -115,7 +115,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                         brimerelGcSamplerPage,
                         string.Format(Properties.Resources.PageCaption, samplerDevice.Name),
                         samplerDevice);
-                    deviceModel.WizardPages.Add(newSamplerTreePage, WizardPageOrder.INJECTORS);
+                    deviceModel.WizardPages.Add(newSamplerTreePage, WizardPageOrder.Primary);
                     m_EditorViewSampler.Pages.Add(newSamplerTreePage); 
                 }
             }
@@ -157,7 +157,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
             //We create a new editor view for the inlet devices if at least one inlet pane is visible.
             if (numVisiblePanels > 0)
             {
-                m_EditorViewInlet = deviceModel.EditorDeviceViews.Add(EditorViewOrder.GC_INLET);
+                m_EditorViewInlet = deviceModel.EditorDeviceViews.Add(EditorViewOrder.Center);
             }
 
             //Add the Inlet nodes.
@@ -297,7 +297,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                             string.Format(Properties.Resources.PageCaption, inletDevice.Name),
                             inletDevice); 
                     m_EditorViewInlet.Pages.Add(newInletTreePage);
-                    deviceModel.WizardPages.Add(newInletTreePage, WizardPageOrder.OVENS);
+                    deviceModel.WizardPages.Add(newInletTreePage, WizardPageOrder.General);
 
                     // The gradient page is registered after its master page, so it follows the
                     // master page in both the wizard and the tree view.
@@ -339,7 +339,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                                 brimerelGcGradientPage,
                                 gradPaneCaption,
                                 inletDevice); 
-                        deviceModel.WizardPages.Add(newGradientTreePage, WizardPageOrder.OVENS);
+                        deviceModel.WizardPages.Add(newGradientTreePage, WizardPageOrder.General);
 
                         m_EditorViewInlet.Pages.Add(newGradientTreePage);
 
@@ -375,7 +375,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
             deviceModel.DeviceName = deviceModel.DeviceName + " " + Properties.Resources.DetectorsPostFix;
 
             //Get the editor detector view for the device. Create a new one if it doesn't exist already
-            IEditorDeviceView editorDetectorView = deviceModel.EditorDeviceViews.Add(EditorViewOrder.GC_OTHER);
+            IEditorDeviceView editorDetectorView = deviceModel.EditorDeviceViews.Add(EditorViewOrder.Detector);
 
             foreach ( IChannel detectorDevice in detectorChannels )
             {
@@ -388,7 +388,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                         brimerelGcDetectorPage,
                         string.Format(Properties.Resources.PageCaption, detectorDevice.Name),
                         m_PlugIn.Symbol); // Pass in the editor plugin symbol since it is the one containing the command pipe
-                deviceModel.WizardPages.Add(newDetectorTreePage, WizardPageOrder.DETECTORS);
+                deviceModel.WizardPages.Add(newDetectorTreePage, WizardPageOrder.Detector);
 
                 editorDetectorView.Pages.Add(newDetectorTreePage);
 
@@ -410,7 +410,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                             brimerelGcDetectorTimedEventsPage,
                             string.Format(Properties.Resources.PageCaptionEvent, detectorDevice.Name),
                             m_PlugIn.Symbol);
-                    deviceModel.WizardPages.Add(newDetectorTreeEventPage, WizardPageOrder.DETECTORS);
+                    deviceModel.WizardPages.Add(newDetectorTreeEventPage, WizardPageOrder.Detector);
                     editorDetectorView.Pages.Add(newDetectorTreeEventPage);
 
                     // Links the timed-events page to its detector page as a sub-page.
@@ -443,7 +443,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                 deviceModel.DeviceName = Properties.Resources.Valves;
 
                 //Get the editor valve view for the device.
-                IEditorDeviceView editorValveView = deviceModel.EditorDeviceViews.Add(EditorViewOrder.GC_TIMED_EVENTS);
+                IEditorDeviceView editorValveView = deviceModel.EditorDeviceViews.Add(EditorViewOrder.Devices);
 
                 TimedEventsPage brimerelGcTimedEventsPage = new TimedEventsPage(valveDevices);
                 IPage newValveTimedEventsTreePage = deviceModel.CreatePage(
@@ -451,7 +451,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                        Properties.Resources.RelayPageCaption,
                        m_PlugIn.Symbol);
 
-                deviceModel.WizardPages.Add(newValveTimedEventsTreePage, WizardPageOrder.GC_TIMED_EVENTS);
+                deviceModel.WizardPages.Add(newValveTimedEventsTreePage, WizardPageOrder.Last);
 
                 editorValveView.Pages.Add(newValveTimedEventsTreePage);
 
@@ -505,7 +505,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                 deviceModel.DeviceName = Properties.Resources.Valves;
 
                 //Get the editor valve view for the device.
-                IEditorDeviceView editorValveView = deviceModel.EditorDeviceViews.Add(EditorViewOrder.GC_TIMED_EVENTS);
+                IEditorDeviceView editorValveView = deviceModel.EditorDeviceViews.Add(EditorViewOrder.Devices);
 
 
                 // Pages are added in the order switching, split, sampling, others. A group with no
@@ -518,7 +518,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                            Properties.Resources.PageCaptionValvesSwitching,
                            m_PlugIn.Symbol);
 
-                    deviceModel.WizardPages.Add(newValveOnTreePage, WizardPageOrder.GC_TIMED_EVENTS);
+                    deviceModel.WizardPages.Add(newValveOnTreePage, WizardPageOrder.Last);
 
                     editorValveView.Pages.Add(newValveOnTreePage);
                 }
@@ -531,7 +531,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                            Properties.Resources.PageCaptionValvesSplit,
                            m_PlugIn.Symbol);
 
-                    deviceModel.WizardPages.Add(newValveInjectTreePage, WizardPageOrder.GC_TIMED_EVENTS);
+                    deviceModel.WizardPages.Add(newValveInjectTreePage, WizardPageOrder.Last);
 
                     editorValveView.Pages.Add(newValveInjectTreePage);
                 }
@@ -545,7 +545,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                            Properties.Resources.PageCaptionValvesSampling,
                            m_PlugIn.Symbol);
 
-                    deviceModel.WizardPages.Add(newValveSampleTreePage, WizardPageOrder.GC_TIMED_EVENTS);
+                    deviceModel.WizardPages.Add(newValveSampleTreePage, WizardPageOrder.Last);
 
                     editorValveView.Pages.Add(newValveSampleTreePage);
                 }
@@ -559,7 +559,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                            Properties.Resources.PageCaptionValvesOthers,
                            m_PlugIn.Symbol);
 
-                    deviceModel.WizardPages.Add(newValveOtherTreePage, WizardPageOrder.GC_TIMED_EVENTS);
+                    deviceModel.WizardPages.Add(newValveOtherTreePage, WizardPageOrder.Last);
 
                     editorValveView.Pages.Add(newValveOtherTreePage);
                 }
@@ -581,7 +581,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
             deviceModel.DeviceName = deviceModel.DeviceName + " " + Properties.Resources.ColumnsPostfix;
 
             //Get the editor column view for the device.
-            IEditorDeviceView editorColumnView = deviceModel.EditorDeviceViews.Add(EditorViewOrder.GC_COLUMN);
+            IEditorDeviceView editorColumnView = deviceModel.EditorDeviceViews.Add(EditorViewOrder.ColumnCompartment);
 
             ColumnsPage brimerelGcTimedEventsPage = new ColumnsPage(columns);
             IPage newColumnTimedEventsTreePage = deviceModel.CreatePage(
@@ -589,7 +589,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                     string.Format(Properties.Resources.ColumnsPage),
                     m_PlugIn.Symbol);
 
-            deviceModel.WizardPages.Add(newColumnTimedEventsTreePage, WizardPageOrder.GC_COLUMN);
+            deviceModel.WizardPages.Add(newColumnTimedEventsTreePage, WizardPageOrder.ColumnCompartment);
 
             editorColumnView.Pages.Add(newColumnTimedEventsTreePage);
             
@@ -610,7 +610,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
             deviceModel.DeviceName = deviceModel.DeviceName + " " + Properties.Resources.HeatersPostFix;
 
             //Get the editor heater view for the device.
-            IEditorDeviceView editorHeaterView = deviceModel.EditorDeviceViews.Add(EditorViewOrder.GC_HEATER);
+            IEditorDeviceView editorHeaterView = deviceModel.EditorDeviceViews.Add(EditorViewOrder.Last);
 
             HeatersPage heatersPage = new HeatersPage(heaters);
             IPage newHeaterTimedEventsTreePage = deviceModel.CreatePage(
@@ -618,7 +618,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                     string.Format(Properties.Resources.HeatersPage),
                     m_PlugIn.Symbol);
 
-            deviceModel.WizardPages.Add(newHeaterTimedEventsTreePage, WizardPageOrder.GC_HEATER);
+            deviceModel.WizardPages.Add(newHeaterTimedEventsTreePage, WizardPageOrder.Auxiliary);
 
             editorHeaterView.Pages.Add(newHeaterTimedEventsTreePage);
 

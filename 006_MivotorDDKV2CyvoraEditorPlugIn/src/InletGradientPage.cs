@@ -160,12 +160,12 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                                           ControllerPropertyOnValue = 1,
                                       };
 
-                tempDescription.AddSupportedRampMode(RampTypes.Isotherm, Properties.InletLabels.Off);
-                tempDescription.AddSupportedRampMode(RampTypes.Current, Properties.InletLabels.UseCurrentSettings);
-                tempDescription.AddSupportedRampMode(RampTypes.Gradient, Properties.InletLabels.RampedTemperature);
-                tempDescription.AddSupportedRampMode(RampTypes.ConstantStep, Properties.InletLabels.ConstantTemperature);
+                tempDescription.AddSupportedRampMode(RampTypes.Disabled, Properties.InletLabels.Off);
+                tempDescription.AddSupportedRampMode(RampTypes.UseCurrentSettings, Properties.InletLabels.UseCurrentSettings);
+                tempDescription.AddSupportedRampMode(RampTypes.Ramped, Properties.InletLabels.RampedTemperature);
+                tempDescription.AddSupportedRampMode(RampTypes.Constant, Properties.InletLabels.ConstantTemperature);
 
-                tempDescription.DefaultWizardRampType = RampTypes.ConstantStep;
+                tempDescription.DefaultWizardRampType = RampTypes.Constant;
                 gradientDescriptions.Add(tempDescription);
             }
 
@@ -199,11 +199,11 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                 {
                     var flowDescription = new GcRampDescription(m_Device, PropertiesInlet.Flow, "there_is_no_symbol_defined", PropertiesInlet.FlowNominal);
 
-                    flowDescription.AddSupportedRampMode(RampTypes.Current, Properties.InletLabels.UseCurrentSettings);
-                    flowDescription.AddSupportedRampMode(RampTypes.Gradient, Properties.InletLabels.RampedFlow);
-                    flowDescription.AddSupportedRampMode(RampTypes.ConstantStep, Properties.InletLabels.ModeConstantFlow);
+                    flowDescription.AddSupportedRampMode(RampTypes.UseCurrentSettings, Properties.InletLabels.UseCurrentSettings);
+                    flowDescription.AddSupportedRampMode(RampTypes.Ramped, Properties.InletLabels.RampedFlow);
+                    flowDescription.AddSupportedRampMode(RampTypes.Constant, Properties.InletLabels.ModeConstantFlow);
 
-                    flowDescription.DefaultWizardRampType = RampTypes.ConstantStep;
+                    flowDescription.DefaultWizardRampType = RampTypes.Constant;
 
                     gradientDescriptions.Add(flowDescription);
                 }
@@ -219,11 +219,11 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                                                                         "there_is_no_symbol_defined",
                                                                         PropertiesInlet.PressureNominal);
 
-                        pressureDescription.AddSupportedRampMode(RampTypes.Current, Properties.InletLabels.UseCurrentSettings);
-                        pressureDescription.AddSupportedRampMode(RampTypes.Gradient, Properties.InletLabels.RampedPressure);
-                        pressureDescription.AddSupportedRampMode(RampTypes.ConstantStep, Properties.InletLabels.ConstantPressure);
+                        pressureDescription.AddSupportedRampMode(RampTypes.UseCurrentSettings, Properties.InletLabels.UseCurrentSettings);
+                        pressureDescription.AddSupportedRampMode(RampTypes.Ramped, Properties.InletLabels.RampedPressure);
+                        pressureDescription.AddSupportedRampMode(RampTypes.Constant, Properties.InletLabels.ConstantPressure);
 
-                        pressureDescription.DefaultWizardRampType = RampTypes.ConstantStep;
+                        pressureDescription.DefaultWizardRampType = RampTypes.Constant;
 
                         gradientDescriptions.Add(pressureDescription);
 
@@ -235,7 +235,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                                                                     PropertiesInlet.FlowNominal);
 
                         // Under Type4 flow offers only ConstantStep, so it cannot be ramped.
-                        flowDescription.AddSupportedRampMode(RampTypes.ConstantStep, Properties.InletLabels.ModeConstantFlow);
+                        flowDescription.AddSupportedRampMode(RampTypes.Constant, Properties.InletLabels.ModeConstantFlow);
 
                         gradientDescriptions.Add(flowDescription);
                     }

@@ -8,16 +8,13 @@ using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Extensions;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.GcComponents;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Grid;
-using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.SeparationMethod;
+using GcRampGrid = Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Grid.GcRampGrid;
 using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
-using Mivotor.Chromeleon.DDK.V2.Symbols.Collections;
-using Mivotor.Chromeleon.DDK.V2.Symbols.Utility;
 using Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls;
 using Mivotor.DDK.V2.Cyvora.EditorPlugIn.Properties;
 using Mivotor.Chromeleon.Help;
 using GC_EDIT_Helper;
-using EDIT_Helper;
 
 namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
 {
@@ -158,7 +155,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
         private void PageEnterEvent(object sender, PageEnterArgs e)
         {
             // In separation-method mode the use-inlet checkbox is hidden.
-            if (this.m_EditMethod.Mode == EditMode.EditSeparationMethod)
+            if (this.m_EditMethod.Mode == EditMode.SeparationMethod)
             {
                 this.checkBoUseInlet.Visible = false;
             }
@@ -312,7 +309,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
             {
                 bool state = false;
 
-                foreach (ITimeStep item in m_EditMethod.Stages.GetStage(SeparationMethodStage.Run).TimeSteps)
+                foreach (ITimeStep item in m_EditMethod.Stages.GetStage(SeparationMethodStage.TimeTable).TimeSteps)
                 {
                     foreach (ISymbolStep symbStep in item.SymbolSteps)
                     {
@@ -591,8 +588,8 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                         string.Empty,
                         MasterInletPage.PropertiesInlet.PressureNominal, MasterInletPage.PropertiesInlet.ConstantFlowMode);
                     pressureDesc.AddSupportedRampMode(GcRampGrid.RampTypes.Disabled, InletLabels.UseCurrentSettings);
-                    pressureDesc.AddSupportedRampMode(GcRampGrid.RampTypes.Single, InletLabels.RampedPressure, Convert.ToInt32(this.m_ConstantFlowModeOff));
-                    pressureDesc.AddSupportedRampMode(GcRampGrid.RampTypes.Constant, InletLabels.ConstantPressure, Convert.ToInt32(this.m_ConstantFlowModeOff));
+                    pressureDesc.AddSupportedRampMode(GcRampGrid.RampTypes.Ramped, InletLabels.RampedPressure, Convert.ToInt32(this.m_ConstantFlowModeOff), null);
+                    pressureDesc.AddSupportedRampMode(GcRampGrid.RampTypes.Constant, InletLabels.ConstantPressure, Convert.ToInt32(this.m_ConstantFlowModeOff), null);
                     pressureDesc.DefaultWizardRampType = GcRampGrid.RampTypes.Constant;
                     gcRampDescriptions.Add(pressureDesc);
 
@@ -602,9 +599,9 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                        string.Empty,
                        MasterInletPage.PropertiesInlet.ConstantFlow, MasterInletPage.PropertiesInlet.ConstantFlowMode, constantFlow);
                     // Constant steps of this row are restricted to the Run stage.
-                    constantFlowDesc.AddSupportedRampMode(GcRampGrid.RampTypes.Constant, InletLabels.ModeConstantFlow, Convert.ToInt32(this.m_ConstantFlowModeOn));
+                    constantFlowDesc.AddSupportedRampMode(GcRampGrid.RampTypes.Constant, InletLabels.ModeConstantFlow, Convert.ToInt32(this.m_ConstantFlowModeOn), null);
                     constantFlowDesc.AddSupportedRampMode(GcRampGrid.RampTypes.Disabled, InletLabels.UseCurrentSettings);
-                    constantFlowDesc.SetStagesOfConstantRampSteps(SeparationMethodStage.Run);
+                    constantFlowDesc.SetStagesOfConstantRampSteps(SeparationMethodStage.TimeTable);
                     gcRampDescriptions.Add(constantFlowDesc);
                 }
             }
@@ -617,7 +614,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                     GcRampGrid.GcRampDescription flowDesc = new GcRampGrid.GcRampDescription(this.m_Device, MasterInletPage.PropertiesInlet.Flow, "there_is_no_symbol_defined",
                         MasterInletPage.PropertiesInlet.FlowNominal);
                     flowDesc.AddSupportedRampMode(GcRampGrid.RampTypes.Disabled, InletLabels.UseCurrentSettings);
-                    flowDesc.AddSupportedRampMode(GcRampGrid.RampTypes.Single, InletLabels.RampedFlow);
+                    flowDesc.AddSupportedRampMode(GcRampGrid.RampTypes.Ramped, InletLabels.RampedFlow);
                     flowDesc.AddSupportedRampMode(GcRampGrid.RampTypes.Constant, InletLabels.ModeConstantFlow);
                     flowDesc.DefaultWizardRampType = GcRampGrid.RampTypes.Constant;
                     gcRampDescriptions.Add(flowDesc);
@@ -632,7 +629,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                     GcRampGrid.GcRampDescription pressureDesc = new GcRampGrid.GcRampDescription(this.m_Device, MasterInletPage.PropertiesInlet.Pressure, "there_is_no_symbol_defined",
                         MasterInletPage.PropertiesInlet.PressureNominal);
                     pressureDesc.AddSupportedRampMode(GcRampGrid.RampTypes.Disabled, InletLabels.UseCurrentSettings);
-                    pressureDesc.AddSupportedRampMode(GcRampGrid.RampTypes.Single, InletLabels.RampedPressure);
+                    pressureDesc.AddSupportedRampMode(GcRampGrid.RampTypes.Ramped, InletLabels.RampedPressure);
                     pressureDesc.AddSupportedRampMode(GcRampGrid.RampTypes.Constant, InletLabels.ConstantPressure);
                     pressureDesc.DefaultWizardRampType = GcRampGrid.RampTypes.Constant;
                     gcRampDescriptions.Add(pressureDesc);
@@ -676,9 +673,9 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                     ControllerPropertyOffValue = 0,
                     ControllerPropertyOnValue = 1
                 };
-                temperatureDesc.AddSupportedRampMode(GcRampGrid.RampTypes.Turnoff, InletLabels.Off);
+                temperatureDesc.AddSupportedRampMode(GcRampGrid.RampTypes.Disabled, InletLabels.Off);
                 temperatureDesc.AddSupportedRampMode(GcRampGrid.RampTypes.Disabled, InletLabels.UseCurrentSettings);
-                temperatureDesc.AddSupportedRampMode(GcRampGrid.RampTypes.Single, InletLabels.RampedTemperature);
+                temperatureDesc.AddSupportedRampMode(GcRampGrid.RampTypes.Ramped, InletLabels.RampedTemperature);
                 temperatureDesc.AddSupportedRampMode(GcRampGrid.RampTypes.Constant, InletLabels.ConstantTemperature);
                 temperatureDesc.DefaultWizardRampType = GcRampGrid.RampTypes.Constant;
                 gcRampDescriptions.Add(temperatureDesc);

@@ -15,6 +15,18 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
     {
         IAuxiliaryChannelCollection Channels { get; }
         IDetectorCollection Detectors { get; }
+        /// <summary>A description of a channel for a page's own acquisition controls (its AcqOn / AcqOff commands; times within the range).</summary>
+        IChannelDescription CreateChannelDescription(ISymbol channel);
+        IChannelDescription CreateChannelDescription(ISymbol channel, ICommand acquisitionOn, ICommand acquisitionOff, MethodTimeRange range);
+    }
+
+    /// <summary>A range of method times.</summary>
+    public struct MethodTimeRange
+    {
+        public MethodTimeRange(MethodTime start, MethodTime end) { Start = start; End = end; }
+        public MethodTime Start { get; }
+        public MethodTime End { get; }
+        public bool Contains(MethodTime time) => time.CompareTo(Start) >= 0 && time.CompareTo(End) <= 0;
     }
 
     public interface IChannelDescription
@@ -167,6 +179,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
     {
         public IAuxiliaryChannelCollection Channels { get; } = new AuxiliaryChannelCollection();
         public IDetectorCollection Detectors { get; } = new DetectorCollection();
+        public IChannelDescription CreateChannelDescription(ISymbol channel) => new ChannelDescription(channel);
+        public IChannelDescription CreateChannelDescription(ISymbol channel, ICommand acquisitionOn, ICommand acquisitionOff, MethodTimeRange range) =>
+            new ChannelDescription(channel) { AcquisitionOn = acquisitionOn, AcquisitionOff = acquisitionOff, Range = range };
     }
 
     public class ChannelDescription : IChannelDescription, IChannelDescriptionExtensions
@@ -177,6 +192,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         public string Name => Symbol.Name;
         public ISymbol Symbol { get; }
         public bool InitiallyActivated { get; set; }
+        internal ICommand AcquisitionOn, AcquisitionOff;
+        internal MethodTimeRange? Range;
         public event EventHandler OnChannelEditorCreated;
 
         /// <summary>The channel's editor (made once; later calls return the same editor).</summary>
@@ -205,8 +222,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             {
                 Component = parent.CreateComponent(description.Symbol);
                 Component.Enabled = m_Activated;
-                AcquisitionOnEditor = AcquisitionStepEditor.Create(Component, description.Symbol.Child("AcqOn") as ICommand);
-                AcquisitionOffEditor = AcquisitionStepEditor.Create(Component, description.Symbol.Child("AcqOff") as ICommand);
+                AcquisitionOnEditor = AcquisitionStepEditor.Create(Component, description.AcquisitionOn ?? description.Symbol.Child("AcqOn") as ICommand, description.Range);
+                AcquisitionOffEditor = AcquisitionStepEditor.Create(Component, description.AcquisitionOff ?? description.Symbol.Child("AcqOff") as ICommand, description.Range);
             }
         }
 
@@ -251,10 +268,12 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             AcquisitionTimeValue.PropertyChanged += (s, e) => Apply();
         }
 
-        internal static IAcquisitionStepEditor Create(IEditorComponent component, ICommand command)
+        MethodTimeRange? m_Range;
+
+        internal static IAcquisitionStepEditor Create(IEditorComponent component, ICommand command, MethodTimeRange? range = null)
         {
             var retention = component.EditMethod?.SymbolTable?.Child("System.Retention") as INumericProperty;
-            return command == null || retention == null ? null : new AcquisitionStepEditor(component, command, retention);
+            return command == null || retention == null ? null : new AcquisitionStepEditor(component, command, retention) { m_Range = range };
         }
 
         public ICommand Command { get; }
@@ -274,6 +293,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         {
             double? minutes = (AcquisitionTimeValue as INumericSymbolValue)?.Value;
             if (m_Setting || !minutes.HasValue || AcquisitionTimeValue.ValidationState.Failed)
+                return;
+            // A time outside the page's range (CreateChannelDescription) puts no step.
+            if (m_Range.HasValue && !m_Range.Value.Contains(MethodTime.FromMinutes(minutes.Value)))
                 return;
             m_Step?.Remove();
             m_Step = m_Component.CreateStep(Command);

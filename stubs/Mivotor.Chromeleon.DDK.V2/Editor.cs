@@ -391,6 +391,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         IInjectorDevice Add(ISymbol device);
         int Count { get; }
         IInjectorDevice this[int index] { get; }
+        /// <summary>The selected injector, or null.</summary>
+        IInjectorDevice SelectedInjector { get; }
         event EventHandler InjectorSelectionChanged;
         event EventHandler<InjectorSelectionChangeArgs> OnApplyInjectorSelection;
     }

@@ -67,10 +67,15 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             foreach (Page page in Pages.Select(p => p.Value).Distinct())
             {
                 BindControls(page);
-                (page.Control as IInitPage)?.Initialize(page, Method);
-                // Parts of a page that are pages themselves (e.g. a timed events table) are initialized with it.
-                foreach (IInitPage part in Descendants(page.Control).OfType<IInitPage>().ToList())
-                    part.Initialize(page, Method);
+                InitializingPageComponent = page.Component;
+                try
+                {
+                    (page.Control as IInitPage)?.Initialize(page, Method);
+                    // Parts of a page that are pages themselves (e.g. a timed events table) are initialized with it.
+                    foreach (IInitPage part in Descendants(page.Control).OfType<IInitPage>().ToList())
+                        part.Initialize(page, Method);
+                }
+                finally { InitializingPageComponent = null; }
                 BindControls(page);
             }
             // The user now edits the method's devices: a device-view session is open until Finish.
@@ -78,6 +83,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             foreach (DeviceModel model in PlugIn.Models)
                 model.Component.RaiseSessionEnter(new SessionEventArgs(Method.Mode));
         }
+
+        /// <summary>The component of the page whose Initialize runs: controls made there may bind to it at once.</summary>
+        [ThreadStatic] public static IEditorComponent InitializingPageComponent;
 
         void BindControls(Page page)
         {
@@ -456,6 +464,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
 
         public int Count => m_Devices.Count;
         public IInjectorDevice this[int index] => m_Devices[index];
+        public IInjectorDevice SelectedInjector => m_Devices.FirstOrDefault(d => d.Selected);
         public event EventHandler InjectorSelectionChanged;
         public event EventHandler<InjectorSelectionChangeArgs> OnApplyInjectorSelection;
 
