@@ -7,10 +7,13 @@
 //   <SymbolPath> = <text>  type <text> into the control bound to that symbol on the shown page
 //   click <ControlName>    click a plain control of the shown page (check box, radio button, button)
 //   show                   print every bound control of the shown page (text, enabled, error)
+//   grid R,C = <text> | grid select R[-R2] | grid show   drive the page's grid (see EditorGrid.cs)
 //   method                 print the method as it stands
-//   set <ControlName> = <text>  pick an item of a plain combo box (by text or number) or type into a plain text box
+//   set <ControlName> = <text>  pick an item of a plain combo box or list box (by text or number), type into an editable combo box or a
+//                          plain text box; for a checked list box: the items to check (comma-separated, or none)
 //   duration <Stage> <min> give a stage of the method a length in minutes (as the method's other pages would)
 //   injector <n>|none      select the n-th injector of the system (or none); prints the pages' state
+//   validate [<button>]    validate every page now; a message box a page shows is printed and answered with that button (default OK)
 //   quit                   close the window (also at the end of the input)
 // On close it validates the pages, ends the wizard (unless an editor view page was shown: the method
 // was then edited, not created) and prints the method's steps. Wizard pages are entered in context
@@ -64,13 +67,14 @@ namespace Host
             {
                 var table = (ISymbolTable)factory.GetSymbol(coTable);
                 List<ISymbol> devices = table.Children.Where(s => s is IDevice).ToList();
-                ISymbol device = devices.FirstOrDefault(d => d.GetAttribute("DriverID") == id) ?? (devices.Count == 1 ? devices[0] : null);
+                // A plug-in for the whole system gets the symbol table itself (the instrument line carries the DriverID).
+                ISymbol device = table.GetAttribute("DriverID") == id ? table : devices.FirstOrDefault(d => d.GetAttribute("DriverID") == id) ?? (devices.Count == 1 ? devices[0] : null);
                 if (device == null)
                 {
                     Console.Error.WriteLine("'{0}' has no device with @DriverID={1}.", file, id);
                     return 1;
                 }
-                Console.WriteLine("Editor plug-in {0} for device {1} ({2} mode)", type.FullName, device.Path, editMode);
+                Console.WriteLine("Editor plug-in {0} for device {1} ({2} mode)", type.FullName, device == table ? table.Name : device.Path, editMode);
                 var session = new EditorSession((IInitEditorPlugIn)Activator.CreateInstance(type), id, device, table, editMode);
                 session.Method.ChromeleonTypes.WrapSymbol = factory.GetSymbol;
                 session.Start();
@@ -83,7 +87,7 @@ namespace Host
                         new Thread(() => ReadCommands(window, session)) { IsBackground = true }.Start();
                     Application.Run(window);
                 }
-                foreach (string failure in session.Validate(PageEventContext.PressedOk))
+                foreach (string failure in Answering("OK", () => session.Validate(PageEventContext.PressedOk)))
                     Console.WriteLine("Page not valid: " + failure);
                 session.Finish();
                 Console.Write(session.Describe());
@@ -100,9 +104,21 @@ namespace Host
                 string command = line.Trim();
                 if (command.Length == 0 || command.StartsWith("#"))
                     continue;
+                WaitForIdle(window);
                 window.Invoke((Action)(() => Console.WriteLine(Execute(window, session, command))));
             }
+            WaitForIdle(window);
             window.Invoke((Action)window.Close);
+        }
+
+        /// <summary>Waits until the window has handled its pending work (controls refilled on idle), as a user sees it before acting.</summary>
+        static void WaitForIdle(EditorWindow window)
+        {
+            var idle = new ManualResetEvent(false);
+            EventHandler handler = null;
+            handler = (s, e) => { Application.Idle -= handler; idle.Set(); };
+            window.Invoke((Action)(() => Application.Idle += handler));
+            idle.WaitOne(2000);
         }
 
         static string Execute(EditorWindow window, EditorSession session, string command)
@@ -120,6 +136,11 @@ namespace Host
                 return SetDuration(session, command.Substring(9).Trim());
             if (command.StartsWith("injector "))
                 return SelectInjector(session, command.Substring(9).Trim());
+            if (command == "validate" || command.StartsWith("validate "))
+            {
+                IList<string> failures = Answering(command.Length > 9 ? command.Substring(9).Trim() : "OK", () => session.Validate(PageEventContext.Verify));
+                return failures.Count == 0 ? "  All pages valid." : string.Join(Environment.NewLine, failures.Select(f => "  Page not valid: " + f));
+            }
             Page page = session.CurrentPage;
             if (page == null)
                 return "No page shown (use: page <n>).";
@@ -130,9 +151,11 @@ namespace Host
                 return SetPlain(page, command.Substring(4, command.IndexOf('=') - 4).Trim(), command.Substring(command.IndexOf('=') + 1).Trim());
             if (command.StartsWith("click "))
                 return Click(page, command.Substring(6).Trim());
+            if (command.StartsWith("grid "))
+                return EditorGrid.Execute(page, command.Substring(5).Trim());
             int eq = command.IndexOf('=');
             if (eq < 0)
-                return "Unknown command '" + command + "' (page <n> | <SymbolPath> = <text> | click <ControlName> | set <ControlName> = <text> | duration <Stage> <min> | show | method | injector <n>|none | quit).";
+                return "Unknown command '" + command + "' (page <n> | <SymbolPath> = <text> | click <ControlName> | set <ControlName> = <text> | duration <Stage> <min> | show | method | injector <n>|none | validate [<button>] | grid ... | quit).";
             string path = command.Substring(0, eq).Trim();
             ISymbolBoundControl control = controls.FirstOrDefault(c => string.Equals(c.SymbolPath, path, StringComparison.OrdinalIgnoreCase) && !(c is Label));
             if (control == null)
@@ -176,20 +199,117 @@ namespace Host
             if (target is ComboBox combo)
             {
                 int index = combo.Items.Cast<object>().Select(i => i.ToString()).ToList().FindIndex(i => string.Equals(i, text, StringComparison.OrdinalIgnoreCase));
-                if (index < 0 && (!int.TryParse(text, out index) || index < 0 || index >= combo.Items.Count))
-                    return "No item '" + text + "' in " + name + ": " + string.Join(", ", combo.Items.Cast<object>()) + ".";
-                combo.SelectedIndex = index;
+                if (index < 0 && combo.DropDownStyle != ComboBoxStyle.DropDownList && !int.TryParse(text, out _))
+                {
+                    // Typed into an editable combo box and left, as a user would.
+                    combo.Text = text;
+                    Raise(combo, "OnValidated");
+                }
+                else
+                {
+                    if (index < 0 && (!int.TryParse(text, out index) || index < 0 || index >= combo.Items.Count))
+                        return "No item '" + text + "' in " + name + ": " + string.Join(", ", combo.Items.Cast<object>()) + ".";
+                    combo.SelectedIndex = index;
+                    Raise(combo, "OnSelectionChangeCommitted");
+                }
+            }
+            else if (target is CheckedListBox checks)
+            {
+                // The named items (comma-separated, or none) end up checked, the others unchecked, as clicks would leave them.
+                target.Focus();
+                string[] names = text == "none" ? new string[0] : text.Split(',').Select(t => t.Trim()).ToArray();
+                for (int i = 0; i < checks.Items.Count; i++)
+                    checks.SetItemChecked(i, names.Contains(checks.GetItemText(checks.Items[i]), StringComparer.OrdinalIgnoreCase));
+                return "  " + name + " checked: " + string.Join(", ", checks.CheckedItems.Cast<object>().Select(checks.GetItemText));
+            }
+            else if (target is ListBox list)
+            {
+                int index = list.Items.Cast<object>().Select(i => i.ToString()).ToList().FindIndex(i => string.Equals(i, text, StringComparison.OrdinalIgnoreCase));
+                if (index < 0 && (!int.TryParse(text, out index) || --index < 0 || index >= list.Items.Count))
+                    return "No item '" + text + "' in " + name + ": " + string.Join(", ", list.Items.Cast<object>()) + ".";
+                target.Focus();
+                list.SelectedIndex = index;
+                return "  " + name + " = '" + list.SelectedItem + "'";
             }
             else if (target is TextBox box)
+            {
                 box.Text = text;
+                string refused = Leave(box);
+                if (refused != null)
+                    return "  " + name + " = '" + box.Text + "'  error: " + refused;
+            }
             else
-                return "'" + name + "' is a " + target.GetType().Name + ", not a combo box or text box.";
+                return "'" + name + "' is a " + target.GetType().Name + ", not a combo box, list box or text box.";
             // The error a page shows for the control with an ErrorProvider of its own, if any.
             string error = page.Control.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)
                 .Where(f => typeof(ErrorProvider).IsAssignableFrom(f.FieldType)).Select(f => ((ErrorProvider)f.GetValue(page.Control))?.GetError(target))
                 .FirstOrDefault(e => !string.IsNullOrEmpty(e));
             return "  " + name + " = '" + target.Text + "'" + (error != null ? "  error: " + error : "");
         }
+
+        /// <summary>Raises a control's event the way a user's action does (e.g. OnValidated when the focus leaves it).</summary>
+        static void Raise(Control control, string method) =>
+            control.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)
+                .Invoke(control, new object[] { EventArgs.Empty });
+
+        /// <summary>
+        /// Validates a text box as the focus leaving it does (Validating, then Validated unless cancelled); returns
+        /// the message of a PageValidationException a handler throws (the editor shows it), else null.
+        /// </summary>
+        static string Leave(TextBox box)
+        {
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            var leaving = new System.ComponentModel.CancelEventArgs();
+            try
+            {
+                typeof(Control).GetMethod("OnValidating", flags).Invoke(box, new object[] { leaving });
+                if (!leaving.Cancel)
+                    typeof(Control).GetMethod("OnValidated", flags).Invoke(box, new object[] { EventArgs.Empty });
+                return leaving.Cancel ? "input refused" : null;
+            }
+            catch (System.Reflection.TargetInvocationException ex) when (ex.InnerException is PageValidationException)
+            {
+                return ex.InnerException.Message;
+            }
+        }
+
+        /// <summary>Runs an action that may show message boxes: each one is printed and answered with the named button (e.g. OK, Cancel), as a user would.</summary>
+        static T Answering<T>(string button, Func<T> action)
+        {
+            bool done = false;
+            var answerer = new Thread(() =>
+            {
+                while (!Volatile.Read(ref done))
+                {
+                    Form box = null;
+                    try { box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible); }
+                    catch (InvalidOperationException) { }
+                    if (box == null)
+                    {
+                        Thread.Sleep(50);
+                        continue;
+                    }
+                    Thread.Sleep(200);
+                    box.Invoke((Action)(() =>
+                    {
+                        object text = box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(box);
+                        Console.WriteLine("  Message box \"{0}\": {1}  -> {2}", box.Text, text, button);
+                        List<Button> buttons = Descendants(box).OfType<Button>().OrderBy(b => b.Left).ToList();
+                        Button answer = buttons.FirstOrDefault(b => string.Equals(b.Text.Replace("&", ""), button, StringComparison.OrdinalIgnoreCase)) ?? buttons.FirstOrDefault();
+                        if (answer != null)
+                            answer.PerformClick();
+                        else
+                            box.Close();
+                    }));
+                }
+            }) { IsBackground = true };
+            answerer.Start();
+            try { return action(); }
+            finally { Volatile.Write(ref done, true); }
+        }
+
+        static IEnumerable<Control> Descendants(Control parent) =>
+            parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
         static string SetDuration(EditorSession session, string arguments)
         {

@@ -21,7 +21,8 @@ namespace Mivotor.Chromeleon.Common.Symbols.Interfaces
     public enum AuditLevel
     {
         Debug = 0, Basic = 1, Normal = 1, Regular = 2, ElectronicSignature = 4, System = 8,
-        ApplicationUpdate = 16, ApplicationAdministrator = 32,
+        ApplicationUpdate = 16, ApplicationAdministrator = 32, ClientOnlyRO = 64, ClientOnlyRW = 128, Identity = 256,
+        RestrictedROC = 512, RestrictedRW = 1024,
     }
 
     public enum ChannelEvaluationType { All, Delta, ScanData }

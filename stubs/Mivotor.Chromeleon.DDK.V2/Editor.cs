@@ -51,14 +51,14 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
 
     public enum WizardPageOrder
     {
-        Generic = 100, Primary = 200, Center = 300, Detector = 400, General = 500, ColumnCompartment = 600,
+        VeryFirst = 50, Generic = 100, Primary = 200, Center = 300, Detector = 400, General = 500, ColumnCompartment = 600,
         Suppressor = 700, EluentGenerator = 800, SystemPage = 900, Auxiliary = 1000, ECDLamp = 1100,
         ECDPower = 1200, ECDRinseDesalter = 1300, Last = 10000,
     }
 
     public enum EditorViewOrder
     {
-        Default = 100, Primary = 200, Center = 300, Detector = 400, Method = 500, Devices = 600,
+        VeryFirst = 50, Default = 100, Primary = 200, Center = 300, Detector = 400, Method = 500, Devices = 600,
         ColumnCompartment = 700, Suppressor = 800, EluentGenerator = 900, ECDConductivity = 1000, ECDLamp = 1100,
         ECDPower = 1200, ECDRinseDesalter = 1300, Last = 10000,
     }
@@ -105,8 +105,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         NEW_METHODSETUP_EDITMODE, EDIT_CONDITIONS_EDITMODE,
     }
 
-    /// <summary>Why a page is validated (Verify, PressedOk) or entered (Wizard: a new method; Method: the method being edited).</summary>
-    public enum PageEventContext { Verify, PressedOk, Wizard, Method }
+    /// <summary>Why a page is validated (Verify, PressedOk) or entered (Wizard: a new method; Method: the method being edited),
+    /// or left in a wizard (Next, Back).</summary>
+    public enum PageEventContext { Verify, PressedOk, Wizard, Method, Next, Back }
 
     public class PageEventArgs : EventArgs
     {
@@ -120,7 +121,12 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         public PageEnterArgs(IPage page, PageEventContext context) : base(page) { Context = context; }
         public PageEventContext Context { get; }
     }
-    public class PageLeaveArgs : PageEventArgs { public PageLeaveArgs(IPage page) : base(page) { } }
+    public class PageLeaveArgs : PageEventArgs
+    {
+        public PageLeaveArgs(IPage page) : this(page, PageEventContext.Next) { }
+        public PageLeaveArgs(IPage page, PageEventContext context) : base(page) { Context = context; }
+        public PageEventContext Context { get; }
+    }
 
     public class PageValidationArgs : PageEventArgs
     {
@@ -191,6 +197,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         OverlapInjectHold, Gradient, Isocratic, Hold, FinalTime, StopRun, PostRun, CustomScript, Device,
         ID_INIT, InitDataSourceV1, PostAnalyzeV1, Custom3,
         Preinjection, InjectionCycle, PreWashing, PostWashing, Loading, NeedleUp, EndHome,
+        General, DriverQuarantinedStartup,
     }
 
     [Flags]
@@ -209,7 +216,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         bool IsDeviceViewSessionOpen { get; }
         ISymbolStep CreateStep(ISymbol symbol, IEditorComponent component);
         IStepLink CreateStepLink(ISymbol symbol, IEditorComponent component, SeparationMethodStage stage);
-        /// <summary>The time step of the time table at that time (time zero for null).</summary>
+        /// <summary>The time step of the time table at that time (time zero for null); a negative time is before the injection, in the end equilibration stage.</summary>
         ITimeStep GetOrCreateTimeStep(MethodTime? time);
         IMethodVisualization MethodVisualization { get; }
         IChromeleonTypes ChromeleonTypes { get; }
@@ -291,6 +298,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         bool IsValid { get; }
         /// <summary>The value when the expression is a number (a numeric symbol's value), else null.</summary>
         double? ValueAsConstantDouble { get; set; }
+        /// <summary>The value's text when the expression is a constant.</summary>
+        string ValueAsConstantString { get; }
         /// <summary>Checks a text as Parse would, without taking it.</summary>
         ExpressionValidationResult Validate(string text, ExpressionParseOptions options);
         string ErrorMessage { get; }

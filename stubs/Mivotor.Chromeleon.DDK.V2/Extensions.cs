@@ -43,6 +43,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Extensions.CommonPlug
         KnownKeys KnownKeys { get; }
         /// <summary>The object stored under the key, or null when there is none (or it is no T).</summary>
         T TryGetObject<T>(CommonPlugInDataKey key) where T : class;
+        bool ContainsData(CommonPlugInDataKey key);
     }
 
     /// <summary>Two pumps run as one: the analytical gradient and its inverse.</summary>
@@ -73,5 +74,6 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Extensions.CommonPlug
         public void Set(CommonPlugInDataKey key, object value) => m_Objects[key.Name] = value;
         public T TryGetObject<T>(CommonPlugInDataKey key) where T : class =>
             key != null && m_Objects.TryGetValue(key.Name, out object value) ? value as T : null;
+        public bool ContainsData(CommonPlugInDataKey key) => key != null && m_Objects.ContainsKey(key.Name);
     }
 }

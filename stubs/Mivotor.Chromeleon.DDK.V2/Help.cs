@@ -10,6 +10,7 @@ namespace Mivotor.Chromeleon.Help
         SybelorDetectorTimeTable, System_WP_InjectorSelectionPage, ColumnPage, GeneralPage, ICS_ShowAuxPsPage_ID,
         TRPPPmmmTRpgmpnl_Auxiliary, TRPPPmmmTRpgmpnl_ECD_1noColumn,
         MethodEditorXL215OptionsGeneralOptions, Injectors_Options_215,
+        HID_dlg_pages_method_methodeditorinjectpage,
         // GC editor pages
         HardwareSetupPageGuidePeltetec_3800BooleanInputWorkflowsForHardwareSetup = 1101, DetectorPage, MIMPageKey_DetectorPage,
         MIMPageKey_ColumnsPage, Peltetec, MIMPageKey_HeatersPage, PID_inlet_f, ColumnConfigurationPage, GC_Setup_Fluidic,

@@ -104,6 +104,12 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
     {
         /// <summary>True when the channel is acquired in the method (its channel editor is activated).</summary>
         bool IsChannelActivated(IChannelDescription channel);
+        /// <summary>The highest value the method's steps give the property, or null when no step sets it.</summary>
+        double? GetMaxValue(INumericProperty property);
+        /// <summary>True when the method has a step of the symbol at the initial time (or in its initial-values stage).</summary>
+        bool HasInitialSteps(ISymbol symbol);
+        /// <summary>True when the method has a step of the symbol at a run time.</summary>
+        bool HasTimedSteps(ISymbol symbol);
     }
 
     /// <summary>Edits the acquisition on / off step of a channel: a time, or the default time.</summary>

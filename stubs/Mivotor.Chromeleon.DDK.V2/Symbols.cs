@@ -17,7 +17,9 @@ namespace Mivotor.Chromeleon.DDK.V2.Symbols
     {
         Unknown = 0, SymbolTable = 1, Device = 2, Channel = 3, Struct = 4, Structure = 4, NumericProperty = 5,
         StringProperty = 6, Command = 7, NumericParameter = 8, StringParameter = 9, ReferenceParameter = 10,
-        DetectionChannel = 11, DataFile = 12, Collection = 13,
+        DetectionChannel = 11, DataFile = 12, Collection = 13, Assembly = 14, Module = 15,
+        /// <summary>A property group (the struct type, as the transfer modules name it).</summary>
+        Boolean = 4,
     }
 
     /// <summary>Audit level of a symbol (flags, compared with &gt;=); same values as the common model's enum.</summary>
@@ -25,7 +27,11 @@ namespace Mivotor.Chromeleon.DDK.V2.Symbols
     public enum AuditLevel
     {
         Debug = 0, Basic = 1, Normal = 1, Regular = 2, ElectronicSignature = 4, System = 8,
-        ApplicationUpdate = 16, ApplicationAdministrator = 32,
+        ApplicationUpdate = 16, ApplicationAdministrator = 32, ClientOnlyRO = 64, ClientOnlyRW = 128, Identity = 256,
+        RestrictedROC = 512, RestrictedRW = 1024, DeviceStartAcquisition = 2048, DeviceStopAcquisition = 4096,
+        DeviceUpdateAcquisition = 8192, ChromeleonFull = 16383,
+        /// <summary>Levels of a method transfer message.</summary>
+        Warning = 16384, Error = 32768,
     }
 
     public enum ChannelEvaluationType { All, Delta, ScanData }

@@ -56,6 +56,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         public IEditorComponent EditorComponent { get; }
         public ISymbolValue SymbolValue => m_Step.SymbolValue;
         public double? ValueAsDouble => (SymbolValue as INumericSymbolValue)?.Value;
+        /// <summary>Whether the control shows the property's help text as its tool tip bubble.</summary>
+        public bool ShowHelpBubble { get; set; } = true;
 
         void Sync()
         {
@@ -147,9 +149,15 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
             Controller.SymbolValue.PropertyChanged += (s, e) => Show();
             Controller.SymbolValue.OnValidation += (s, e) => ShowError(e.Result.Failed ? e.Result.ErrorMessage : null);
             m_ToolTip.SetToolTip(m_Control, property.HelpText);
-            Show();
+            if (Deferred != null)
+                Deferred.Add(this);
+            else
+                Show();
             return true;
         }
+
+        /// <summary>While the editor binds a page before its Initialize, the values are shown only after it (see EditorSession.Start).</summary>
+        [ThreadStatic] internal static List<ControlBinder> Deferred;
 
         internal void Show()
         {

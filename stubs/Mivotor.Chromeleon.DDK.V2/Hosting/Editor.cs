@@ -55,6 +55,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             // The instrument's pumps are known to the editor before any plug-in starts.
             if (PlugIn.SystemComponent.PumpSubsystem is PumpSubsystem pumps && pumps.PumpList.Count == 0)
                 pumps.PumpList.AddRange(PumpDescription.FindPumps(Method.SymbolTable));
+            SystemRoles.Register(PlugIn.SystemComponent, Method);
             ((IInitEditorPlugIn)PlugIn.Instance).Initialize(PlugIn);
             foreach (DeviceModel model in PlugIn.Models)
             {
@@ -66,7 +67,10 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             }
             foreach (Page page in Pages.Select(p => p.Value).Distinct())
             {
-                BindControls(page);
+                // The controls get their controllers before the page's Initialize, and show their values after it.
+                var deferred = Components.ControlBinder.Deferred = new List<Components.ControlBinder>();
+                try { BindControls(page); }
+                finally { Components.ControlBinder.Deferred = null; }
                 InitializingPageComponent = page.Component;
                 try
                 {
@@ -76,6 +80,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
                         part.Initialize(page, Method);
                 }
                 finally { InitializingPageComponent = null; }
+                deferred.ForEach(binder => binder.Show());
                 BindControls(page);
             }
             // The user now edits the method's devices: a device-view session is open until Finish.
@@ -191,7 +196,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             foreach (IEluentGeneratorDescription generator in system.PumpSubsystem.EluentGenerators)
                 text.AppendLine("Eluent generator " + generator.DeviceSymbol.Path + ": gradient " + generator.Gradient?.Property.Path + ", curve " + generator.Gradient?.Curve?.Property.Path);
             if (acquisition.Channels.Any())
-                text.AppendLine("Data acquisition channels: " + string.Join(", ", acquisition.Channels.Select(c => c.ChannelDescription.Symbol.Path)));
+                text.AppendLine("Data acquisition channels: " + string.Join(", ", acquisition.Channels.Select(c => c.ChannelDescription.Symbol.Path
+                    + (((IChannelDescriptionExtensions)c.ChannelDescription).GetChannelEditor()?.Activated == true ? " (on)" : ""))));
             return text.ToString();
         }
     }

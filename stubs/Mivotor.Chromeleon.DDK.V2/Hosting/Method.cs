@@ -24,7 +24,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             Stages = new StageCollection(this);
             MethodVisualization = new MethodVisualization(this);
             ChromeleonTypes = new ChromeleonTypes();
-            Queries = new MethodQueries();
+            Queries = new MethodQueries(this);
             RuntimeEditor = new MethodRuntimeEditor(this);
         }
 
@@ -38,7 +38,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         public EditMode Mode { get; }
         public IStageCollection Stages { get; }
         public ISymbolTable SymbolTable { get; }
-        public bool Modified { get; private set; }
+        public bool Modified { get; internal set; }
         /// <summary>Marks the method modified and raises Changed (plots and the run time follow it).</summary>
         public void SetModified()
         {
@@ -67,8 +67,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             return new StepLink(this, property, component, stage);
         }
 
-        public ITimeStep GetOrCreateTimeStep(MethodTime? time) =>
-            Stages.GetStage(SeparationMethodStage.TimeTable, true).TimeSteps.GetOrCreateTimeStep(time ?? MethodTime.Zero);
+        /// <summary>A time before the injection (negative) is in the method's end equilibration stage, which runs before the next injection; the initial time is the initial stage's first time step.</summary>
+        public ITimeStep GetOrCreateTimeStep(MethodTime? time) => time?.IsInitial == true ? Stages.GetFirstTimeStepOfStage(InitialStage, true) :
+            Stages.GetStage(time < MethodTime.Zero ? SeparationMethodStage.MethodEndEquilibration : SeparationMethodStage.TimeTable, true).TimeSteps.GetOrCreateTimeStep(time ?? MethodTime.Zero);
 
         /// <summary>The property step for a symbol in a time step, or null.</summary>
         internal static IPropertyStep FindStep(ITimeStep timeStep, ISymbol symbol) =>
@@ -349,6 +350,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
 
         public string Text => m_Value.BindingValue;
         public bool IsValid => m_Value.ValidationState.Success && !string.IsNullOrEmpty(m_Value.BindingValue);
+
+        public string ValueAsConstantString => m_Value.BindingValue;
 
         public double? ValueAsConstantDouble
         {

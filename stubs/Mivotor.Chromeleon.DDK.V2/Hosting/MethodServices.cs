@@ -143,6 +143,21 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
 
     public class MethodQueries : IMethodQueries
     {
+        readonly IEditMethod m_Method;
+
+        public MethodQueries(IEditMethod method) { m_Method = method; }
+
+        public double? GetMaxValue(INumericProperty property) =>
+            property == null ? null : m_Method.Stages.SelectMany(s => s.TimeSteps).SelectMany(t => t.SymbolSteps).OfType<IPropertyStep>()
+                .Where(p => p.Symbol.Path == property.Path).Select(p => p.ValueExpression.ValueAsConstantDouble).Max();
+
+        public bool HasInitialSteps(ISymbol symbol) => TimeStepsOf(symbol).Any(t => t.Time.IsInitial || t.Stage.Stage == EditMethod.InitialStage || t.Stage.Stage == SeparationMethodStage.General);
+
+        public bool HasTimedSteps(ISymbol symbol) => TimeStepsOf(symbol).Any(t => !t.Time.IsInitial && t.Stage.Stage != EditMethod.InitialStage && t.Stage.Stage != SeparationMethodStage.General);
+
+        IEnumerable<ITimeStep> TimeStepsOf(ISymbol symbol) =>
+            symbol == null ? Enumerable.Empty<ITimeStep>() : m_Method.Stages.SelectMany(s => s.TimeSteps).Where(t => t.SymbolSteps.Any(s => s.Symbol.Path == symbol.Path));
+
         public bool IsChannelActivated(IChannelDescription channel)
         {
             IChannelEditor editor = (channel as IChannelDescriptionExtensions)?.GetChannelEditor();

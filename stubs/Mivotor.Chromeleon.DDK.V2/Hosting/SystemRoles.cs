@@ -1,0 +1,44 @@
+// Stand-in part of the instrument method editor: when it runs one plug-in alone, it registers with the
+// system what the instrument's other plug-ins would (detectors with their channels, injectors,
+// auxiliary channels), as the symbols file marks them: attribute SystemRole = Detector |
+// UnselectedDetector | Injector | AuxiliaryChannel (see stubs/Mivotor.Chromeleon.Common/SymbolFileLoader.cs).
+// Those plug-ins also fill the method's stages of the sample start (injectors) and of the detectors'
+// initialisation (detectors): a method of such an instrument has them from the start.
+using System.Collections.Generic;
+using System.Linq;
+using Mivotor.Chromeleon.DDK.V2.Symbols;
+using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
+
+namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
+{
+    static class SystemRoles
+    {
+        internal static void Register(SystemComponent system, EditMethod method)
+        {
+            ISymbol table = method.SymbolTable;
+            foreach (ISymbol symbol in Descendants(table))
+            {
+                string role = symbol.GetAttribute("SystemRole");
+                if (role == "Detector" || role == "UnselectedDetector")
+                {
+                    IDetector detector = system.DataAcquisition.Detectors.Add(symbol, role == "Detector");
+                    foreach (ISymbol channel in symbol.Children.Where(c => c.Type == SymbolType.Channel))
+                        detector.Channels.Add(channel);
+                }
+                else if (role == "Injector")
+                    system.InjectorDevices.Add(symbol);
+                else if (role == "AuxiliaryChannel")
+                    system.DataAcquisition.Channels.Add(symbol);
+            }
+            bool modified = method.Modified;
+            if (system.InjectorDevices.Count > 0)
+                method.Stages.GetStage(InstrumentMethodEditor.SeparationMethodStage.MethodStartSample, true);
+            if (system.DataAcquisition.Detectors.Count > 0)
+                method.Stages.GetStage(InstrumentMethodEditor.SeparationMethodStage.MethodInit2Detector, true);
+            method.Modified = modified;
+        }
+
+        static IEnumerable<ISymbol> Descendants(ISymbol parent) =>
+            parent.Children.SelectMany(child => new[] { child }.Concat(Descendants(child)));
+    }
+}
