@@ -11,6 +11,7 @@ using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Extensions;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
+using Mivotor.Chromeleon.DDK.V2.Symbols;
 
 using ColumnPageStrings = Mivotor.DDK.V2.TCC100.EditorPlugIn.Properties.Resources;
 
@@ -150,7 +151,7 @@ namespace Mivotor.DDK.V2.TCC100.EditorPlugIn
         private void InitializeCustomComboBoxes()
         {
             bool first = true;
-            foreach (ISymbol columnSymbol in m_Page.Component.Symbol.ChildrenOfType(SymbolType.Collection))
+            foreach (ISymbol columnSymbol in m_Page.Component.Symbol.ChildrenOfType(SymbolType.Device))
             {
                 ISymbol pressureProperty = columnSymbol.Child(SymbolName.SystemPressure);
                 if (pressureProperty != null)
