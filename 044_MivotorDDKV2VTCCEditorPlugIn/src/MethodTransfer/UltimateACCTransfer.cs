@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodTransfer;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
+using Mivotor.Chromeleon.DDK.V2.Symbols;
 
 namespace Mivotor.DDK.V2.VTCC.EditorPlugIn.MethodTransfer
 {

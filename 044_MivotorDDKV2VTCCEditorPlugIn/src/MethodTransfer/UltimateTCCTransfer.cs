@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodTransfer;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
+using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Mivotor.DDK.V2.VTCC.EditorPlugIn.Properties;
 
 namespace Mivotor.DDK.V2.VTCC.EditorPlugIn.MethodTransfer 

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Extensions;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
+using Mivotor.Chromeleon.DDK.V2.Symbols;
 
 using Resources = Mivotor.DDK.V2.VTCC.EditorPlugIn.Properties.Resources;
 
