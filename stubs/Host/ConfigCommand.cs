@@ -1,10 +1,11 @@
-// Host command `config <DriverID> [config-file] [--debug] [--instruments=A,B] [--ports=Driver\Port,...]`:
+// Host command `config <DriverID> [config-file] [--debug] [--instruments=A,B] [--attached=mask] [--ports=Driver\Port,...]`:
 // the configuration program for one device.
 // Creates the configuration plug-in carrying that DriverID, gives it the configuration (the file, else
 // the default configuration of the driver with that id when one is built, else an empty one), attaches
-// a plug-in for shared instruments to instrument 1 (the installation's instruments: --instruments, names
-// of instrument 1, 2, ...; default one, Instrument1; the ports other drivers offer: --ports), opens its dialog (--debug: in debug mode) and, on
-// OK, prints the configuration XML, the report, ConnectInfo and InstrumentInfo it returns.
+// a plug-in for shared instruments to instruments (--attached, bit mask, default 1: instrument 1; the
+// installation's instruments: --instruments, names of instrument 1, 2, ...; default one, Instrument1;
+// the ports other drivers offer: --ports), opens its dialog (--debug: in debug mode) and, on OK, prints
+// the configuration XML, the report, ConnectInfo and InstrumentInfo (per instrument) it returns.
 // The dialog's send/receive requests go to the driver with that DriverID when one is built (created,
 // configured and initialized, then its OnSendReceive), else to the stand-in of that driver's answers
 // (a class marked [DriverStandIn(id)]); each request and reply is printed.
@@ -62,7 +63,7 @@ namespace Host
                 if (shared != null)
                 {
                     shared.InstrumentConfiguration = new Instruments(Option(args, "--instruments=", "Instrument1").Split(','));
-                    shared.AttachedTo = (long)InstrumentID.InstrumentID1;
+                    shared.AttachedTo = long.Parse(Option(args, "--attached=", "1"));
                 }
 
                 Application.EnableVisualStyles();
@@ -88,7 +89,8 @@ namespace Host
                 if (descriptors != null)
                 {
                     Console.WriteLine("ConnectInfo: " + descriptors.ConnectInfo);
-                    Console.WriteLine("InstrumentInfo(InstrumentID1): " + descriptors.InstrumentInfo(InstrumentID.InstrumentID1));
+                    for (int i = 0; i < Option(args, "--instruments=", "Instrument1").Split(',').Length; i++)
+                        Console.WriteLine("InstrumentInfo(InstrumentID{0}): {1}", i + 1, descriptors.InstrumentInfo((InstrumentID)(1 << i)));
                 }
                 if (shared != null)
                     Console.WriteLine("AttachedTo: " + shared.AttachedTo);
@@ -411,7 +413,7 @@ namespace Host
                     throw new InvalidOperationException(control.Name + " is disabled.");
                 Control left = m_Dialog.ActiveControl;
                 m_Dialog.ActiveControl = control;
-                if (left != null && left != control && m_Dialog.ActiveControl == left)
+                if (left != null && m_Dialog.ActiveControl != control && !control.Contains(m_Dialog.ActiveControl))
                     throw new InvalidOperationException("The focus stays on " + left.Name + Error(left) + ".");
             }
 
@@ -428,7 +430,7 @@ namespace Host
             {
                 Reach(control);
                 if (control is CheckBox check)
-                    check.Checked = bool.Parse(text);
+                    check.CheckState = bool.Parse(text) ? CheckState.Checked : CheckState.Unchecked; // as a click: both change events
                 else if (control is RadioButton radio)
                     radio.Checked = bool.Parse(text);
                 else if (control is ComboBox combo)
