@@ -68,12 +68,20 @@ namespace ComponentsExample
     {
         readonly PumpGradientGridControl m_Grid = new PumpGradientGridControl { Name = "PumpGrid", Location = new Point(0, 30), Size = new Size(620, 300) };
         readonly Button m_EqStage = new Button { Name = "EqStage", Location = new Point(0, 0), Size = new Size(140, 24) };
+        readonly Button m_Insert = new Button { Name = "InsertRow", Text = "Insert row", Location = new Point(150, 0), Size = new Size(100, 24), Enabled = false };
+        readonly Button m_Delete = new Button { Name = "DeleteRows", Text = "Delete rows", Location = new Point(260, 0), Size = new Size(100, 24), Enabled = false };
 
         public PumpPage()
         {
             Size = new Size(640, 340);
             // A new separation method starts with the default gradient (equilibration, gradient, isocratic).
             m_Grid.CreateDefaultGradient = true;
+            m_Insert.Click += (s, e) => m_Grid.InsertRow();
+            m_Delete.Click += (s, e) => m_Grid.DeleteRows();
+            m_Grid.CanInsertRowChanged += (s, e) => m_Insert.Enabled = m_Grid.CanInsertRow;
+            m_Grid.CanDeleteRowsChanged += (s, e) => m_Delete.Enabled = m_Grid.CanDeleteRows;
+            Controls.Add(m_Insert);
+            Controls.Add(m_Delete);
             Controls.Add(m_EqStage);
             Controls.Add(m_Grid);
             Controls.Add(new PageDriver());
@@ -96,6 +104,9 @@ namespace ComponentsExample
         readonly Label m_RunTimeRange = new Label { Name = "RunTimeRange", Location = new Point(210, 8), AutoSize = true };
         readonly CheckBox m_Autozero = new CheckBox { Name = "Autozero", Text = "Autozero at start", Location = new Point(5, 35), AutoSize = true };
         readonly TextBox m_SplitRatio = new TextBox { Name = "SplitRatio", Location = new Point(120, 65), Size = new Size(80, 20) };
+        readonly Button m_EditInject = new Button { Name = "EditInject", Text = "Inject parameters", Location = new Point(5, 95), Size = new Size(130, 24) };
+        readonly CommandStepPropertyGrid m_InjectParameters = new CommandStepPropertyGrid { Name = "InjectParameters", Location = new Point(5, 125), Size = new Size(320, 180) };
+        IEditMethod m_Method;
 
         public MethodPage(IDevice device)
         {
@@ -107,11 +118,21 @@ namespace ComponentsExample
             Controls.Add(m_Autozero);
             Controls.Add(new Label { Text = "Split ratio:", Location = new Point(5, 68), AutoSize = true });
             Controls.Add(m_SplitRatio);
+            Controls.Add(m_EditInject);
+            Controls.Add(m_InjectParameters);
             Controls.Add(new PageDriver());
+            // Shows the parameters of the method's Inject step (there is one while the GC is the selected injector).
+            m_EditInject.Click += (s, e) =>
+            {
+                ICommandStep inject = m_Method.Stages.GetAllTimeSteps().SelectMany(t => t.SymbolSteps).OfType<ICommandStep>().FirstOrDefault(c => c.Symbol.Name == "Inject");
+                if (inject != null)
+                    m_InjectParameters.Parameters = inject.Parameters;
+            };
         }
 
         public void Initialize(IPage page, IEditMethod editMethod)
         {
+            m_Method = editMethod;
             new MethodRuntimeController(page.Component, m_RunTime, m_RunTimeRange);
             new CommandStepController(page.Component, m_Autozero, m_Device.Child("Autozero") as ICommand);
             new PropertyValueExpressionController(page.Component, m_SplitRatio, m_Device.Child("SplitRatio"));

@@ -2,7 +2,7 @@
 // (the Host binds controls by SymbolPath; this one answers to "ui"):
 //   ui = R,C text        type text into cell (row R, column C) of the page's grid and leave the cell
 //   ui = select R[-R2]   select whole rows of the grid          ui = delete   press Delete in the grid
-//   ui = type NAME text  type text into the text box NAME and leave it (its Validating runs)
+//   ui = type NAME text  type text into the text box NAME and leave it (its Validating runs; a refusal is shown)
 //   show                 prints the page's controls and the grid's rows
 using System;
 using System.Collections.Generic;
@@ -48,7 +48,16 @@ namespace ComponentsExample
                 var box = Parent.Controls.Find(parts[0], true).OfType<TextBox>().FirstOrDefault();
                 if (box == null) { Result = "no text box " + parts[0]; return; }
                 box.Text = parts.Length > 1 ? parts[1] : string.Empty;
-                ((ContainerControl)Parent).ValidateChildren();
+                // Leaving the box runs its Validating handlers; a refused value comes back as the editor's message.
+                var leaving = new System.ComponentModel.CancelEventArgs();
+                try { Raise(box, "OnValidating", leaving); }
+                catch (System.Reflection.TargetInvocationException ex) when (ex.InnerException is PageValidationException)
+                {
+                    Result = "refused: " + ex.InnerException.Message;
+                    return;
+                }
+                if (!leaving.Cancel)
+                    Raise(box, "OnValidated", EventArgs.Empty);
             }
             else if (grid == null)
                 Result = "no grid on this page";
@@ -84,6 +93,9 @@ namespace ComponentsExample
         }
 
         string Result { get; set; }
+
+        static void Raise(Control control, string method, EventArgs args) =>
+            typeof(Control).GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(control, new object[] { args });
 
         public string Describe()
         {

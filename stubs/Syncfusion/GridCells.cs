@@ -112,8 +112,7 @@ namespace Syncfusion.Windows.Forms.Grid
                 : style.HorizontalAlignment == GridHorizontalAlignment.Right ? TextFormatFlags.Right : TextFormatFlags.Left;
             flags |= style.VerticalAlignment == GridVerticalAlignment.Top ? TextFormatFlags.Top
                 : style.VerticalAlignment == GridVerticalAlignment.Bottom ? TextFormatFlags.Bottom : TextFormatFlags.VerticalCenter;
-            using (Font font = style.GdipFont)
-                TextRenderer.DrawText(g, text, font, inner, style.Enabled ? style.TextColor : SystemColors.GrayText, flags);
+            TextRenderer.DrawText(g, text, style.GdipFont, inner, style.Enabled ? style.TextColor : SystemColors.GrayText, flags);
         }
 
         internal int HitTest(int rowIndex, int colIndex, MouseEventArgs e) => OnHitTest(rowIndex, colIndex, e, null);
@@ -151,8 +150,15 @@ namespace Syncfusion.Windows.Forms.Grid
             Control = null;
             if (control != null)
             {
+                // The grid takes the focus back before the editing control goes; the control is
+                // disposed once the pending window messages are handled.
+                if (control.ContainsFocus && Grid.CanFocus)
+                    Grid.Focus();
                 Grid.Controls.Remove(control);
-                control.Dispose();
+                if (Grid.IsHandleCreated)
+                    Grid.BeginInvoke((Action)control.Dispose);
+                else
+                    control.Dispose();
             }
         }
 

@@ -189,8 +189,23 @@ namespace Syncfusion.Windows.Forms.Grid
         public bool IsActive => HasCurrentCell;
         public GridRangeInfo RangeInfo => HasCurrentCell ? GridRangeInfo.Cell(RowIndex, ColIndex) : GridRangeInfo.Empty;
 
-        /// <summary>The renderer of the current cell's type (null without a current cell).</summary>
-        public GridCellRendererBase Renderer => HasCurrentCell ? m_Grid.GetRenderer(m_Grid.GetViewStyleInfo(RowIndex, ColIndex)) : null;
+        bool m_QueryingRenderer;
+
+        /// <summary>
+        /// The renderer of the current cell's type (null without a current cell, and while the cell's own
+        /// style query, which may ask for it, is running).
+        /// </summary>
+        public GridCellRendererBase Renderer
+        {
+            get
+            {
+                if (!HasCurrentCell || m_QueryingRenderer)
+                    return null;
+                m_QueryingRenderer = true;
+                try { return m_Grid.GetRenderer(m_Grid.GetViewStyleInfo(RowIndex, ColIndex)); }
+                finally { m_QueryingRenderer = false; }
+            }
+        }
 
         public bool MoveTo(GridRangeInfo range) => range != null && !range.IsEmpty && MoveTo(range.Top, range.Left);
         public bool MoveTo(int rowIndex, int colIndex) => MoveTo(rowIndex, colIndex, GridSetCurrentCellOptions.None);

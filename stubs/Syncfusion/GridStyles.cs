@@ -73,13 +73,24 @@ namespace Syncfusion.Windows.Forms.Grid
         public bool Italic { get; set; }
         public bool Underline { get; set; }
 
+        static readonly Dictionary<string, Font> s_Fonts = new Dictionary<string, Font>();
+
+        /// <summary>The font (one shared instance per face, size and style; callers do not dispose it).</summary>
         public Font GdipFont
         {
             get
             {
                 Font basic = System.Windows.Forms.Control.DefaultFont;
                 FontStyle style = (Bold ? FontStyle.Bold : 0) | (Italic ? FontStyle.Italic : 0) | (Underline ? FontStyle.Underline : 0);
-                return new Font(string.IsNullOrEmpty(Facename) ? basic.FontFamily.Name : Facename, Size > 0 ? Size : basic.Size, style);
+                string face = string.IsNullOrEmpty(Facename) ? basic.FontFamily.Name : Facename;
+                float size = Size > 0 ? Size : basic.Size;
+                string key = face + "|" + size + "|" + style;
+                lock (s_Fonts)
+                {
+                    if (!s_Fonts.TryGetValue(key, out Font font))
+                        s_Fonts[key] = font = new Font(face, size, style);
+                    return font;
+                }
             }
         }
 

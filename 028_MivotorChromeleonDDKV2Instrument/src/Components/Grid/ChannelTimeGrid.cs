@@ -184,7 +184,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
 
 			//The session has been opened, get all script steps for this channel and remove them
 			var stepsToRemove = new List<ISymbolStep>();
-			var timeSteps = sessionEdit.Stages.GetStage(SeparationMethodStage.CustomScript, false).TimeSteps;
+			var timeSteps = sessionEdit.Stages.GetStage(SeparationMethodStage.CustomScript, false)?.TimeSteps;
 			if (timeSteps == null || timeSteps.Count == 0)
 			{
 				//Channel has no script steps, return

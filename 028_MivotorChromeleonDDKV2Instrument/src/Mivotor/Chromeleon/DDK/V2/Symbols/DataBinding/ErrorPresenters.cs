@@ -212,6 +212,8 @@ namespace Mivotor.Chromeleon.DDK.V2.Symbols.DataBinding {
         public SymbolValueTextBinding(ISymbolValue symbolValue, UserInformationType informationType)
             : base("Text", symbolValue, "BindingValue", true, DataSourceUpdateMode.OnValidation) {
             InformationType = informationType;
+            // The text follows the value's changes (Mono's Binding does not listen to PropertyChanged).
+            symbolValue.PropertyChanged += (s, e) => { if (e.PropertyName == "BindingValue" && Control != null && Control.BindingContext != null) ReadValue(); };
         }
 
         public UserInformationType InformationType { get; private set; }

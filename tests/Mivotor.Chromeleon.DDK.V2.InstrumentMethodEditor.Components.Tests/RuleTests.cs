@@ -1,0 +1,64 @@
+using System.Linq;
+using System.Windows.Forms;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
+using Xunit;
+
+namespace ComponentsTests
+{
+    // Rules the jobs rest on.
+    [Collection("editor")]
+    public class RuleTests
+    {
+        [Fact]
+        public void PumpGrid_NewRowTimeOutOfOrder_IsRefusedAndBlocksOtherCells()
+        {
+            using (var editor = new Editor(EditMode.SeparationMethod).Page(1))
+            {
+                string grid = editor.Ui("3,1 2");
+                Assert.Contains("grid error: The value entered is above the valid maximum", grid);
+                Assert.Contains("the grid keeps the current cell", editor.Ui("2,2 0.5"));
+                Assert.DoesNotContain("Pump.Flow = 0.500", editor.Method);
+            }
+        }
+
+        [Fact]
+        public void PumpGrid_InsertAndDeleteRowsButtons_FollowTheSelection()
+        {
+            using (var editor = new Editor(EditMode.SeparationMethod).Page(1))
+            {
+                editor.Ui("10,1 2");
+                editor.Ui("10,3 40");
+                editor.Ui("select 10");
+                Assert.True(editor.Find<Button>("DeleteRows").Enabled);
+                editor.Click("DeleteRows");
+                Assert.DoesNotContain("Pump.%B = 40.0", editor.Method);
+            }
+        }
+
+        [Fact]
+        public void GcRamp_TargetAboveRange_IsAnError_AndModeListFollowsTheDescription()
+        {
+            using (var editor = new Editor().Page(2))
+            {
+                ComboBox mode = editor.Find<ComboBox>("m_SelectedGradientComboBox");
+                Assert.Equal(new[] { "Not Controlled", "Use Current Settings", "Const. Temp.", "Ramped Temp." }, mode.Items.Cast<object>().Select(o => o.ToString()));
+                mode.SelectedIndex = 3;
+                Editor.Idle();
+                Assert.Contains("grid error:", editor.Ui("2,3 500"));
+            }
+        }
+
+        [Fact]
+        public void GcRamp_UseCurrentSettings_WritesNoNominalStep()
+        {
+            using (var editor = new Editor().Page(2))
+            {
+                ComboBox mode = editor.Find<ComboBox>("m_SelectedGradientComboBox");
+                mode.SelectedIndex = 1;
+                Editor.Idle();
+                Assert.DoesNotContain("GC.Temperature.Nominal", editor.Method);
+                Assert.False(editor.Find<TextBox>("m_TextBoxNominalValue").Visible);
+            }
+        }
+    }
+}
