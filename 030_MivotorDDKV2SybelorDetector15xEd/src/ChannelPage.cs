@@ -270,7 +270,7 @@ namespace Mivotor.DDK.V2.Sybelor.Detector_15x.EditorPlugIn
             // Steps are collected first and removed afterwards, so the collections are not changed
             // while being enumerated.
             List<ISymbolStep> toBeRemovedSymbolSteps = new List<ISymbolStep>();
-            ITimeStepCollection timeSteps = m_EditorMethod.Stages.GetStage(SeparationMethodStage.TimeTable, false).TimeSteps;
+            ITimeStepCollection timeSteps = m_EditorMethod.Stages.GetStage(SeparationMethodStage.TimeTable, false)?.TimeSteps;
             if (timeSteps == null || timeSteps.Count == 0)
             {
                 return 0;

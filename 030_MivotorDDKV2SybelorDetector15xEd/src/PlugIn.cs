@@ -6,6 +6,7 @@ using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Extensions;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
+using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Mivotor.Chromeleon.DDK.V2.Driver;
 
 using UserResources = Mivotor.DDK.V2.Sybelor.Detector_15x.EditorPlugIn.Properties.Resources;
@@ -75,7 +76,7 @@ namespace Mivotor.DDK.V2.Sybelor.Detector_15x.EditorPlugIn
 	        bool activateState = true;
 	        IEnumerable<ISymbol> channelSymbols =
 	            plugIn.Symbol.ChildrenOfType(SymbolType.Channel).Where(
-	                symbol => symbol.AuditLevel >= Chromeleon.DDK.V2.InstrumentMethodEditor.AuditLevel.Regular);
+	                symbol => symbol.AuditLevel >= Chromeleon.DDK.V2.Symbols.AuditLevel.Regular);
 	        foreach (var symbol in channelSymbols)
 	        {
 	            if (IsDetectionChannel(symbol))
