@@ -8,7 +8,7 @@
 //            | numericparameter | stringparameter | referenceparameter      (case-insensitive)
 //     path:  dotted path from the symbol table, e.g. Oven.LeftTemperature.Nominal. The parent
 //            must be declared on an earlier line; a device or channel may sit at the top level.
-//            `instrument <name>` (optional, first) names the symbol table (default "Instrument").
+//            `instrument <name> [@attributes]` (optional, first) names the symbol table (default "Instrument").
 //   - Options are `key=value` or a bare flag; a value holding blanks is written in double quotes
 //     (key="two words"). Options:
 //       range=MIN..MAX    numeric types: allowed range        digits=N   decimals shown
@@ -23,8 +23,11 @@
 //       help=TEXT         help text                         audit=LEVEL (AuditLevel name)   ramp  (ramp syntax)
 //       @NAME=TEXT        attribute in category User        @CATEGORY:NAME=TEXT  attribute in that category
 //   - The Host's `editor <DriverID>` picks the device whose attribute DriverID equals the id (or the
-//     only device). Without a file argument it reads bin/symbols/<DriverID>.symbols; a part ships its
-//     own file by copying it there from its project (None Include + CopyToOutputDirectory).
+//     only device; the symbol table itself when the instrument line carries it: a plug-in for the
+//     whole system). The editor stand-in registers with the system what the instrument's other
+//     plug-ins would: @SystemRole=Detector|UnselectedDetector|Injector|AuxiliaryChannel. Without a
+//     file argument it reads bin/symbols/<DriverID>.symbols; a part ships its own file by copying it
+//     there from its project (None Include + CopyToOutputDirectory).
 //   Any error stops the load with a FormatException "<file>:<line>: <message>".
 using System;
 using System.Collections.Generic;
@@ -64,6 +67,7 @@ namespace Mivotor.Chromeleon.Common.Symbols.InMemory
                         if (table != null)
                             throw new FormatException("'instrument' must come first and only once.");
                         table = new SymbolTable(tokens[1]);
+                        Attributes(table, ParseOptions(tokens.Skip(2)), kind);
                         continue;
                     }
                     if (table == null)
@@ -153,6 +157,13 @@ namespace Mivotor.Chromeleon.Common.Symbols.InMemory
             if (audit != null)
                 symbol.AuditLevel = ParseEnum<AuditLevel>(audit, "audit");
             symbol.IsRampSyntax = TakeFlag(options, "ramp");
+            Attributes(symbol, options, kind);
+            parent.Add(symbol);
+        }
+
+        /// <summary>Sets the @attributes of the options on the symbol; any other option left is an error.</summary>
+        static void Attributes(Symbol symbol, Dictionary<string, string> options, string kind)
+        {
             foreach (string key in options.Keys.Where(k => k.StartsWith("@")).ToList())
             {
                 string attribute = key.Substring(1);
@@ -162,7 +173,6 @@ namespace Mivotor.Chromeleon.Common.Symbols.InMemory
             }
             if (options.Count > 0)
                 throw new FormatException("option '" + options.Keys.First() + "' does not fit a " + kind + ".");
-            parent.Add(symbol);
         }
 
         static void PropertyFlags(Property property, Dictionary<string, string> options)

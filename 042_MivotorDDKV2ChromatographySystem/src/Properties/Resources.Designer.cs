@@ -238,7 +238,7 @@ namespace Mivotor.DDK.V2.ChromatographySystem.EditorPlugIn.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The value must be greater than or equal to {0}..
+        ///   Looks up a localized string similar to The value must be greater than or equal to {2} {3}..
         /// </summary>
         internal static string Value_MustBeGreaterOrEqualToMin {
             get {
@@ -247,7 +247,7 @@ namespace Mivotor.DDK.V2.ChromatographySystem.EditorPlugIn.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The value must be lower than or equal to {0}..
+        ///   Looks up a localized string similar to The value must be lower than or equal to {2} {3}..
         /// </summary>
         internal static string Value_MustBeLowerOrEqualToMax {
             get {
