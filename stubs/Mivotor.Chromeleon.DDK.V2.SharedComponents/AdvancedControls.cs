@@ -76,7 +76,7 @@ namespace Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls
         /// <summary>Raised after the value changed (by the user or by the method).</summary>
         public event EventHandler ValueChanged;
 
-        public string SymbolPath => Property.Name;
+        public string SymbolPath => Property.Path;
         internal bool? RequestedEnabled;
         bool ISymbolBoundControl.IsBound => Controller != null;
 
