@@ -209,6 +209,8 @@ namespace Syncfusion.Windows.Forms.Grid
             };
             if (style.ChoiceList != null)
                 box.Items.AddRange(style.ChoiceList.Cast<string>().ToArray());
+            else if (style.DataSource is System.Collections.IEnumerable items && style.DisplayMember != null)
+                box.Items.AddRange(items.Cast<object>().Select(i => GridStyleInfo.Display(i, style.DisplayMember)).ToArray());
             string text = style.Text;
             if (box.DropDownStyle == ComboBoxStyle.DropDownList)
                 box.SelectedIndex = box.Items.IndexOf(text);

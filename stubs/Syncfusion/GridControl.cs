@@ -277,7 +277,7 @@ namespace Syncfusion.Windows.Forms.Grid
             {
                 GridStyleInfo style = m_Grid.GetViewStyleInfo(RowIndex, ColIndex);
                 GridCellRendererBase renderer = m_Grid.GetRenderer(style);
-                style.CellValue = renderer.ControlValue;
+                style.CellValue = style.ItemOfText(renderer.ControlValue);
                 IsModified = false;
                 m_Grid.RaiseSaveCellInfo(new GridSaveCellInfoEventArgs(RowIndex, ColIndex, style));
                 m_Grid.RaiseCurrentCellValidated();

@@ -165,10 +165,22 @@ namespace Syncfusion.Windows.Forms.Grid
                 object value = CellValue;
                 if (value == null)
                     return string.Empty;
+                if (DisplayMember != null && !(value is string))
+                    return Display(value, DisplayMember);
                 return value is IFormattable f ? f.ToString(Format, CultureInfo.CurrentCulture) : value.ToString();
             }
             set => CellValue = value;
         }
+
+        /// <summary>The item of DataSource whose DisplayMember shows `text` (else `text` itself): what a combo box cell saves.</summary>
+        internal object ItemOfText(object text) =>
+            DataSource is System.Collections.IEnumerable items && DisplayMember != null && text is string name
+                ? System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.Cast<object>(items), i => Display(i, DisplayMember) == name) ?? text
+                : text;
+
+        /// <summary>What a list item shows: its property `member`.</summary>
+        internal static string Display(object item, string member) =>
+            Convert.ToString(System.ComponentModel.TypeDescriptor.GetProperties(item)[member]?.GetValue(item) ?? item);
 
         public string Format { get => Get<string>("Format", null); set => Set("Format", value); }
         public string Description { get => Get<string>("Description", null); set => Set("Description", value); }
