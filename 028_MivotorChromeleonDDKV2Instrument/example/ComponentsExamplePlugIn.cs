@@ -92,7 +92,9 @@ namespace ComponentsExample
             IPumpDescription pump = page.Component.SystemComponent.PumpSubsystem.Pumps.FirstOrDefault();
             if (pump != null)
                 m_Grid.Init(page.Component, pump);
-            new EqStageController(page.Component, m_EqStage).Update();
+            var eqStage = new EqStageController(page.Component, m_EqStage);
+            eqStage.EqStageChanged += (s, e) => m_Grid.UpdateGrid();
+            eqStage.Update();
         }
     }
 

@@ -51,19 +51,21 @@ namespace Syncfusion.Windows.Forms
 
 namespace Syncfusion.Windows.Forms.Tools
 {
-    /// <summary>Two panels side by side (Orientation.Vertical: one above the other), split at SplitterDistance.</summary>
+    /// <summary>Two panels split at SplitterDistance (Orientation.Vertical: side by side; Horizontal: one above the other).</summary>
     public class SplitContainerAdv : Control, System.ComponentModel.ISupportInitialize
     {
-        Orientation m_Orientation = Orientation.Horizontal;
+        Orientation m_Orientation = Orientation.Vertical;
         int m_SplitterDistance = 100;
         int m_SplitterWidth = 4;
 
         public SplitContainerAdv()
         {
             Panel1 = new SplitterPanelAdv();
-            Panel2 = new SplitterPanelAdv();
-            Controls.Add(Panel1);
+            Panel2 = new SplitterPanelAdv { Dock = DockStyle.Fill };
+            // Docking lays out the last added control first: Panel1 takes its side, Panel2 the rest.
             Controls.Add(Panel2);
+            Controls.Add(Panel1);
+            Arrange();
         }
 
         public SplitterPanelAdv Panel1 { get; }
@@ -75,31 +77,24 @@ namespace Syncfusion.Windows.Forms.Tools
         public Color HotExpandLine { get; set; }
         public bool IgnoreThemeBackground { get; set; }
         public Enums.Style Style { get; set; }
-        /// <summary>Horizontal: Panel1 left of Panel2; Vertical: Panel1 above Panel2.</summary>
-        public Orientation Orientation { get => m_Orientation; set { m_Orientation = value; PerformLayout(); } }
-        public int SplitterDistance { get => m_SplitterDistance; set { m_SplitterDistance = value; PerformLayout(); } }
-        public int SplitterWidth { get => m_SplitterWidth; set { m_SplitterWidth = value; PerformLayout(); } }
+        /// <summary>Vertical (a vertical splitter): Panel1 left of Panel2; Horizontal: Panel1 above Panel2.</summary>
+        public Orientation Orientation { get => m_Orientation; set { m_Orientation = value; Arrange(); } }
+        /// <summary>Width (Vertical) or height (Horizontal) of Panel1.</summary>
+        public int SplitterDistance { get => m_SplitterDistance; set { m_SplitterDistance = value; Arrange(); } }
+        public int SplitterWidth { get => m_SplitterWidth; set { m_SplitterWidth = value; Arrange(); } }
 
-        protected override void OnLayout(LayoutEventArgs e)
+        void Arrange()
         {
-            base.OnLayout(e);
             if (Panel1 == null)
                 return;
-            Rectangle area = ClientRectangle;
-            if (m_Orientation == Orientation.Horizontal)
-            {
-                Panel1.Bounds = new Rectangle(area.X, area.Y, m_SplitterDistance, area.Height);
-                Panel2.Bounds = new Rectangle(area.X + m_SplitterDistance + m_SplitterWidth, area.Y, Math.Max(0, area.Width - m_SplitterDistance - m_SplitterWidth), area.Height);
-            }
-            else
-            {
-                Panel1.Bounds = new Rectangle(area.X, area.Y, area.Width, m_SplitterDistance);
-                Panel2.Bounds = new Rectangle(area.X, area.Y + m_SplitterDistance + m_SplitterWidth, area.Width, Math.Max(0, area.Height - m_SplitterDistance - m_SplitterWidth));
-            }
+            bool vertical = m_Orientation == Orientation.Vertical;
+            Panel1.Dock = vertical ? DockStyle.Left : DockStyle.Top;
+            if (vertical) Panel1.Width = m_SplitterDistance; else Panel1.Height = m_SplitterDistance;
+            Panel2.Padding = vertical ? new Padding(m_SplitterWidth, 0, 0, 0) : new Padding(0, m_SplitterWidth, 0, 0);
         }
 
         void System.ComponentModel.ISupportInitialize.BeginInit() { }
-        void System.ComponentModel.ISupportInitialize.EndInit() => PerformLayout();
+        void System.ComponentModel.ISupportInitialize.EndInit() => Arrange();
     }
 
     public class SplitterPanelAdv : Panel
@@ -116,8 +111,31 @@ namespace Syncfusion.Windows.Forms.Tools
         }
     }
 
-    public class TabControlAdv : TabControl { }
-    public class TabPageAdv : TabPage { public TabPageAdv() { } public TabPageAdv(string text) : base(text) { } }
+    /// <summary>Tabs on a WinForms TabControl; the designer brackets its setup with BeginInit/EndInit.</summary>
+    public class TabControlAdv : TabControl, System.ComponentModel.ISupportInitialize
+    {
+        /// <summary>Frame style as the designer sets it (the WinForms tab control draws its own frame).</summary>
+        public BorderStyle BorderStyle { get; set; } = BorderStyle.FixedSingle;
+        protected override void OnResize(EventArgs e)
+        {
+            base.OnResize(e);
+            PerformLayout();
+        }
+
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() => PerformLayout();
+    }
+
+    public class TabPageAdv : TabPage
+    {
+        public TabPageAdv() { }
+        public TabPageAdv(string text) : base(text) { }
+        /// <summary>Image shown on the tab (none here: the tab shows its text).</summary>
+        public System.Drawing.Image Image { get; set; }
+        public System.Drawing.Size ImageSize { get; set; } = new System.Drawing.Size(16, 16);
+        public bool ShowCloseButton { get; set; }
+        public bool ThemesEnabled { get; set; }
+    }
 }
 
 namespace Syncfusion.Windows.Forms.Tools.Enums
