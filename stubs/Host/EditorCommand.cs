@@ -211,6 +211,7 @@ namespace Host
                         return "No item '" + text + "' in " + name + ": " + string.Join(", ", combo.Items.Cast<object>()) + ".";
                     combo.SelectedIndex = index;
                     Raise(combo, "OnSelectionChangeCommitted");
+                    Leave(combo);
                 }
             }
             else if (target is CheckedListBox checks)
@@ -253,10 +254,10 @@ namespace Host
                 .Invoke(control, new object[] { EventArgs.Empty });
 
         /// <summary>
-        /// Validates a text box as the focus leaving it does (Validating, then Validated unless cancelled); returns
-        /// the message of a PageValidationException a handler throws (the editor shows it), else null.
+        /// Validates a text box or combo box as the focus leaving it does (Validating, then Validated unless cancelled);
+        /// returns the message of a PageValidationException a handler throws (the editor shows it), else null.
         /// </summary>
-        static string Leave(TextBox box)
+        static string Leave(Control box)
         {
             var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
             var leaving = new System.ComponentModel.CancelEventArgs();
