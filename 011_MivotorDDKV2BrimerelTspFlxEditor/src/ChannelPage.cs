@@ -470,22 +470,18 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 			}
 
 
-			// This loop runs only after every activated channel has passed the checks above,
-			// because any failure returns early. The page symbol is used for every channel, so
-			// each pass adds or removes the same ScanAutozero step, and the last channel in the
-			// list decides the outcome.
+			// This runs only after every activated channel has passed the checks above, because
+			// any failure returns early. The ScanAutozero step belongs to the device (the page
+			// symbol), so it is added while any channel is activated and removed when none is.
+			if ( NumberOfActivatedChannels > 0 )
+				CreateScanAutozeroCommand( m_Page.Component.Symbol );
+			else
+				RemoveScanAutozeroCommand( m_Page.Component.Symbol );
 			for ( int i = 0; i < m_ChannelGridControl.ChannelsEditors.Count; i++ )
 			{
 				IChannelEditor editor = m_ChannelGridControl.ChannelsEditors[i];
-				ISymbol channelParentSymbol = m_Page.Component.Symbol;
-				if ( editor.Activated )
+				if ( !editor.Activated )
 				{
-					CreateScanAutozeroCommand( channelParentSymbol );
-				}
-				else
-				{
-					RemoveScanAutozeroCommand( channelParentSymbol );
-
 					// Only a channel that was active at page enter and is inactive now is cleaned
 					// up. A channel that was already inactive keeps whatever time table steps it
 					// has.
@@ -714,7 +710,7 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 			// Steps are collected first and removed afterwards, so the SymbolSteps collection is
 			// not changed while it is being enumerated.
 			List<ISymbolStep> stepsToBeRemoved = new List<ISymbolStep>();
-			ITimeStepCollection stages = m_EditorMethod.Stages.GetStage( SeparationMethodStage.TimeTable, false ).TimeSteps;
+			ITimeStepCollection stages = m_EditorMethod.Stages.GetStage( SeparationMethodStage.TimeTable, false )?.TimeSteps;
 			if ( stages == null || stages.Count == 0 )
 			{
 				return 0;

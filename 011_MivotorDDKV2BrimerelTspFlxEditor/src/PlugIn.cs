@@ -5,6 +5,7 @@ using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Extensions;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
+using Mivotor.Chromeleon.DDK.V2.Symbols;
 
 namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 {
@@ -65,7 +66,7 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
       bool firstChannel = true;
       // Channels with an audit level below Basic are skipped entirely and become neither detector
       // nor system channels.
-      foreach (var symbol in plugIn.Symbol.ChildrenOfType(SymbolType.DetectionChannel).Where(symbol => symbol.AuditLevel >= AuditLevel.Basic))
+      foreach (var symbol in plugIn.Symbol.ChildrenOfType(SymbolType.Channel).Where(symbol => symbol.AuditLevel >= AuditLevel.Basic))
       {
         if (IsDetectionChannel(symbol))
         {
