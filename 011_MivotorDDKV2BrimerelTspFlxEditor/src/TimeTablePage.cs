@@ -131,18 +131,18 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
               e.Fail(exc.Message);
               return;
             }
-            // Runs after each numeric value, and missing or non-positive wavelengths skip it.
-            // Equal values fail: ex 300, em 300 is rejected; ex 280, em 300 passes.
-            if (ex.HasValue && ex.Value > 0
-                && em.HasValue && em.Value > 0
-                && ex.Value >= em.Value)
-            {
-              string message = string.Format(CultureInfo.CurrentCulture,
-                  Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn.Properties.Resources.ExEmMismatch);
-              e.Fail(message);
-              return;
-            }
           }
+        }
+        // Runs once the row's values are read, and missing or non-positive wavelengths skip it.
+        // Equal values fail: ex 300, em 300 is rejected; ex 280, em 300 passes.
+        if (ex.HasValue && ex.Value > 0
+            && em.HasValue && em.Value > 0
+            && ex.Value >= em.Value)
+        {
+          string message = string.Format(CultureInfo.CurrentCulture,
+              Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn.Properties.Resources.ExEmMismatch);
+          e.Fail(message);
+          return;
         }
       }
     }

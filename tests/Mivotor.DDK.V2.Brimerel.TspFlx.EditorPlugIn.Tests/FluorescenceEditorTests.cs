@@ -256,6 +256,20 @@ namespace FluorescenceEditorTests
         // --- rules and error paths ---
 
         [Fact]
+        public void TimeTableRow_IsCheckedWithItsOwnEmission_NotThePagesOne()
+        {
+            using (var editor = new Editor("FL2000"))
+            {
+                editor.Page(2);
+                ((Button)editor.Session.Pages[1].Value.Control.Controls.Find("m_ButtonAdd", true).Single()).PerformClick();
+                editor.Cell(2, 2, 1, "2.0");
+                editor.Cell(2, 2, 3, "360");
+                editor.Cell(2, 2, 4, "460");
+                Assert.Empty(editor.Validate(PageEventContext.PressedOk).Where(f => f.StartsWith("Time table")));
+            }
+        }
+
+        [Fact]
         public void ChannelsBelowBasicAuditLevel_AreNotOffered()
         {
             using (var editor = new Editor("FL3000"))
