@@ -51,16 +51,20 @@ namespace DetectorEditorTests
             Application.DoEvents();
         }
 
-        public GridControlBase ChannelGrid => (GridControlBase)Session.Pages[0].Value.Control.Controls.Find("m_Grid", true).Single();
+        public GridControlBase ChannelGrid => Grid(1);
+
+        GridControlBase Grid(int page) => (GridControlBase)Session.Pages[page - 1].Value.Control.Controls.Find("m_Grid", true).Single();
 
         public List<string> Headers => Enumerable.Range(0, ChannelGrid.ColCount + 1).Select(c => ChannelGrid[0, c].Text).ToList();
 
         /// <summary>Types text into the channel table's cell of a channel row (1-based) and column (header text).</summary>
-        public void Cell(int row, string header, string text)
-        {
-            GridControlBase grid = ChannelGrid;
+        public void Cell(int row, string header, string text) =>
             // The channel column (activation check box) has no caption: "" names it.
-            int col = header == "" ? 1 : Headers.FindIndex(h => h.StartsWith(header));
+            Cell(1, row, header == "" ? 1 : Headers.FindIndex(h => h.StartsWith(header)), text);
+
+        public void Cell(int page, int row, int col, string text)
+        {
+            GridControlBase grid = Grid(page);
             Assert.True(grid.CurrentCell.MoveTo(row, col));
             Assert.True(grid.CurrentCell.BeginEdit());
             GridCellRendererBase renderer = grid.CurrentCell.Renderer;
@@ -99,8 +103,6 @@ namespace DetectorEditorTests
             editor.Cell(row, "Range", "0.5");
             editor.Cell(row, "Data Collection Rate", "10");
         }
-
-        static ISymbolBoundControl TimeTable(Editor editor) => editor.Field(2, "TimeTable");
 
         // --- one test per job ---
 
@@ -157,10 +159,9 @@ namespace DetectorEditorTests
                 Assert.Empty(editor.Validate());
                 Assert.Equal("Dual", editor.Field(1, "Mode").Describe().Split('\'')[1]);
                 editor.Page(2);
-                ISymbolBoundControl table = TimeTable(editor);
-                table.EnterText("add"); Editor.Idle();
-                table.EnterText("1,1 2.0"); Editor.Idle();
-                table.EnterText("1,3 300"); Editor.Idle();
+                ((Button)editor.Session.Pages[1].Value.Control.Controls.Find("m_ButtonAdd", true).Single()).PerformClick();
+                editor.Cell(2, 1, 1, "2.0");
+                editor.Cell(2, 1, 3, "300");
                 Assert.Equal(new[] { "2 UV.UV_VIS_1.Wavelength=300" }, editor.Steps(SeparationMethodStage.TimeTable));
                 editor.Page(1);
                 editor.Cell(1, "", "false");

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using System.Windows.Forms;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting;
@@ -41,8 +40,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
     /// Public wrapper of the channel time table for a detector's time table page: rows of time,
     /// channel and the channels' properties, written as steps at the row's time. The table is shown
     /// while at least one of the detector's channels is activated. The editor binds it to its page's
-    /// component like the symbol controls (SymbolPath "TimeTable"); typed input: "add" (a row),
-    /// "delete R" (row R), "R,C text" (text into the cell at row R, column C).
+    /// component like the symbol controls (SymbolPath "TimeTable"); rows are added and deleted with
+    /// its buttons, cells are typed into as in any grid.
     /// </summary>
     public class DetectorTimeTablePage : UserControl, ISymbolBoundControl
     {
@@ -51,7 +50,6 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
         private IDetector m_Detector;
         private IList<ChannelGridColumnInfo> m_Columns;
         private bool m_TableVisible = true;
-        private string m_Result;
 
         public DetectorTimeTablePage()
         {
@@ -136,49 +134,11 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
             OnVisibilityChanged?.Invoke(this, new VisibilityChangedEventArgs(visible));
         }
 
+        /// <summary>Text is typed into the table's cells, not into the table as a whole: this input is ignored.</summary>
         public void EnterText(string text)
         {
-            m_Result = null;
-            string[] words = text.Trim().Split(new[] { ' ' }, 2);
-            if (words[0] == "add")
-                m_Grid.AddRow();
-            else if (words[0] == "delete" && words.Length == 2 && int.TryParse(words[1], out int row))
-            {
-                m_Grid.Selections.Clear();
-                m_Grid.Selections.Add(Syncfusion.Windows.Forms.Grid.GridRangeInfo.Row(row));
-                m_Grid.CurrentCell.MoveTo(row, 1);
-                m_Grid.RemoveSelectedRows();
-            }
-            else if (words[0].Contains(",") && int.TryParse(words[0].Split(',')[0], out int r) && int.TryParse(words[0].Split(',')[1], out int c))
-            {
-                if (!m_Grid.CurrentCell.MoveTo(r, c))
-                    m_Result = "the table keeps the current cell (an error must be corrected first)";
-                else if (!m_Grid.CurrentCell.BeginEdit())
-                    m_Result = "cell " + r + "," + c + " is read-only";
-                else
-                {
-                    m_Grid.CurrentCell.Renderer.ControlText = words.Length > 1 ? words[1] : string.Empty;
-                    m_Grid.CurrentCell.EndEdit();
-                }
-            }
-            else
-                m_Result = "unknown input '" + text + "' (add | delete R | R,C text)";
         }
 
-        public string Describe()
-        {
-            var text = new StringBuilder("TimeTable" + (m_TableVisible ? "" : " (hidden)") + (m_Result == null ? "" : ": " + m_Result));
-            for (int row = 0; row <= m_Grid.RowCount; row++)
-            {
-                var cells = new List<string>();
-                for (int col = 0; col <= m_Grid.ColCount; col++)
-                    if (!m_Grid.Cols.Hidden[col])
-                        cells.Add(m_Grid[row, col].Text);
-                text.AppendLine().Append("    | " + string.Join(" | ", cells) + " |");
-            }
-            if (m_Grid.HasError)
-                text.AppendLine().Append("    error: " + m_Grid[m_Grid.CurrentCell.RowIndex, m_Grid.CurrentCell.ColIndex].CellTipText);
-            return text.ToString();
-        }
+        public string Describe() => "TimeTable" + (m_TableVisible ? "" : " (hidden)") + ": " + GetGridRowValues().Count + " rows";
     }
 }
