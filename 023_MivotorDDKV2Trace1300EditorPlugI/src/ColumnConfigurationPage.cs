@@ -81,7 +81,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
 
         private void UpdateAvailableColumnsBasedOnCarriers()
         {
-            if (_mEditorComp.EditMethod.Mode == EditMode.AdvancedControls)
+            if (_mEditorComp.EditMethod.Mode == EditMode.EditDevice)
             {
                 var isActive = false;
                 foreach (var g in _mGroups)
@@ -91,7 +91,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
                     if (_mColumnPageLookup.ContainsKey(g.Text))
                     {
                         // A null Enabled counts as inactive.
-                        var active = _mColumnPageLookup[g.Text].EditorComponent.Enabled.HasValue && _mColumnPageLookup[g.Text].EditorComponent.Enabled.Value;
+                        var active = _mColumnPageLookup[g.Text].EditorComponent.IsActive.HasValue && _mColumnPageLookup[g.Text].EditorComponent.IsActive.Value;
                         if (active)
                         {
                             isActive = true;
@@ -314,7 +314,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
             var editMethod = _mPage.Component.EditMethod;
             // In Method mode the controls become editable only once the method is modified. In
             // AdvancedControls mode they are always editable.
-            var allowEdit = ((editMethod.Modified && editMethod.Mode == EditMode.Method) || editMethod.Mode == EditMode.AdvancedControls);
+            var allowEdit = ((editMethod.Modified && editMethod.Mode == EditMode.Method) || editMethod.Mode == EditMode.EditDevice);
             foreach (var c in m_MainPanel.Controls.Find("chkValidateColumn", true))
             {
                 var chk = c as CheckBox;

@@ -94,13 +94,13 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
             {
                 // Either factory may return null. Only the descriptions that are built are added,
                 // so a FlowMode device can end up with zero, one or two ramps.
-                GcRampDescription descrP = GcRampDescription.CreateDefaultFlowRampDescription(m_Carrier);
+                GcRampDescription descrP = GcRampDescription.CreateDefaultFlowRampDescription(m_Carrier, 1, null);
                 if (descrP != null)
                 {
                     rampDescriptions.Add(descrP);
                 }
 
-                descrP = GcRampDescription.CreateDefaultPressureRampDescription(m_Carrier);
+                descrP = GcRampDescription.CreateDefaultPressureRampDescription(m_Carrier, 0, null);
                 if (descrP != null)
                 {
                     rampDescriptions.Add(descrP);
@@ -112,9 +112,9 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
                 // current settings, off and constant pressure.
                 GcRampDescription descrP = new GcRampDescription(m_Carrier, "Pressure",
                     m_PressCtrlPropName, "Pressure.Nominal");
-                descrP.AddSupportedRampMode(RampTypes.Initial, Properties.ColumnLabels.UseCurrentSettings);
-                descrP.AddSupportedRampMode(RampTypes.Off, Properties.ColumnLabels.Off);
-                descrP.AddSupportedRampMode(RampTypes.Ramp1, Properties.ColumnLabels.ConstantPressure);
+                descrP.AddSupportedRampMode(RampTypes.UseCurrentSettings, Properties.ColumnLabels.UseCurrentSettings);
+                descrP.AddSupportedRampMode(RampTypes.Disabled, Properties.ColumnLabels.Off);
+                descrP.AddSupportedRampMode(RampTypes.Constant, Properties.ColumnLabels.ConstantPressure);
 
                 rampDescriptions.Add(descrP);
             }
@@ -166,7 +166,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
                 // In batch mode the switch is hidden and forced on, so the column page is always
                 // active. Setting Checked raises CheckedChanged only when the value changes, so
                 // the call below applies the state either way.
-                if (m_EditorComp.EditMethod.Mode == EditMode.Batch)
+                if (m_EditorComp.EditMethod.Mode == EditMode.Experiment)
                 {
                     checkBoUseColumn.Visible = false;
                     checkBoUseColumn.Checked = true;

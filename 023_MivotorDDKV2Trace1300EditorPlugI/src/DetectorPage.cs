@@ -9,7 +9,6 @@ using System.Windows.Forms;
 
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components;
-using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Controls.Extensions;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Extensions;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.GcComponents;
 using Mivotor.Chromeleon.DDK.V2.SharedComponents;
@@ -17,7 +16,6 @@ using Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls;
 using Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls.IMEPageFactory;
 using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
-using Mivotor.Chromeleon.DDK.V2.Symbols.Controls;
 using Mivotor.Chromeleon.DDK.V2.Symbols.DataBinding;
 using Mivotor.Chromeleon.Help;
 using Mivotor.DDK.V2.Trace1300.EditorPlugIn.Properties;
@@ -124,7 +122,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
 
             // In device view the detector is registered with data acquisition and starts
             // unselected. Any autozero step already in the method is reused.
-            if (editMethod.Mode == EditMode.DeviceView)
+            if (editMethod.Mode == EditMode.Method)
             {
                 m_Detector = m_PlugIn.System.DataAcquisition.Detectors.Add(m_Channel, true);
                 m_Detector.Selected = false;
@@ -135,7 +133,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
             }
 
             // The integrator view has no acquisition panel. The autozero step is created at once.
-            if (editMethod.Mode == EditMode.IntegratorView)
+            if (editMethod.Mode == EditMode.Device)
             {
                 m_SignalPanel.Controls.Remove(m_AcqParamPanel);
                 CreateChannelEditor();
@@ -238,7 +236,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
         {
             // In integrator view the channel editor is switched on at each page entry. The
             // defaults button is shown unless the plug-in hides it.
-            if (m_EditorComponent.EditMethod.Mode == EditMode.IntegratorView)
+            if (m_EditorComponent.EditMethod.Mode == EditMode.Device)
             {
                 m_Editor.Activated = true;
                 btnSetDefaultValues.Visible = m_BrimerelGCPlugIn.HidePageSetDefaultsButtons == false;
@@ -878,7 +876,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
         private void DetectorSelectionChanged(object sender, EventArgs e)
         {
             // Selection changes matter only in device view.
-            if (m_EditorComponent.EditMethod != null && m_EditorComponent.EditMethod.Mode == EditMode.DeviceView)
+            if (m_EditorComponent.EditMethod != null && m_EditorComponent.EditMethod.Mode == EditMode.Method)
             {
                 ActivateDeactivatePage(m_Detector.Selected);
             }
@@ -889,7 +887,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
             // Default values are used in integrator view, or in device view once the method is
             // modified.
             var useDefaultVals =
-                (m_EditMethod.Modified && m_EditMethod.Mode == EditMode.DeviceView) || m_EditMethod.Mode == EditMode.IntegratorView;
+                (m_EditMethod.Modified && m_EditMethod.Mode == EditMode.Method) || m_EditMethod.Mode == EditMode.Device;
 
             foreach (var ctrl in m_FilamentRelatedControls)
             {

@@ -99,7 +99,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
 
             // Oven:
             var ovenRampDescription = Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Grid.GcRampGrid.GcRampDescription.CreateDefaultTemperatureRampDescription(m_Device);
-            ovenRampDescription.DefaultWizardRampType = Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Grid.GcRampGrid.RampTypes.SimpleRamp;
+            ovenRampDescription.DefaultWizardRampType = Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Grid.GcRampGrid.RampTypes.Ramped;
             var Oven = new GcOvenPage(m_Device,ovenRampDescription);
             Oven.Dock = DockStyle.Fill;
             // Column 0, row 1 puts the oven editor below the general settings panel, which sits at

@@ -59,7 +59,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
             deviceModel.DeviceName = deviceModel.DeviceName + " " + ueChannel.InletsPostFix;
 
             // Create a new editor device view for inlets and sub panels
-            m_EditorViewInlet = deviceModel.EditorDeviceViews.Add(EditorViewOrder.InletOrder);
+            m_EditorViewInlet = deviceModel.EditorDeviceViews.Add(EditorViewOrder.Center);
 
             foreach (IDevice device in inletDevices)
             {
@@ -84,14 +84,14 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
                 gcPages.Add(rampPage);
 
                 IPage rampPageGrid = deviceModel.CreatePage(rampPage, String.Format(ueChannel.RampPageCaption, device.Name), device);
-                deviceModel.WizardPages.Add(rampPageGrid, WizardPageOrder.InletOrder);
+                deviceModel.WizardPages.Add(rampPageGrid, WizardPageOrder.Center);
                 m_EditorViewInlet.Pages.Add(rampPageGrid);
 
                 // The ramp page is linked as a sub-page of the inlet page only after both pages
                 // are in gcPages and in the view.
                 inletPage.AddSubPages(rampPage);
 
-                deviceModel.WizardPages.Add(inletEditorPage, WizardPageOrder.InletOrder);
+                deviceModel.WizardPages.Add(inletEditorPage, WizardPageOrder.Center);
             }
             return gcPages;
         }
@@ -115,7 +115,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
             deviceModel.DeviceName = deviceModel.DeviceName + " " + ueChannel.AuxCarrierOptions;
             
             // Add a new editor device view for aux carriers and sub panels
-            IEditorDeviceView editorView = deviceModel.EditorDeviceViews.Add(EditorViewOrder.AuxOrder);
+            IEditorDeviceView editorView = deviceModel.EditorDeviceViews.Add(EditorViewOrder.Method);
             foreach (IDevice device in auxCarriers)
             {
                 ColumnPage auxPage = new ColumnPage(device, brimerelGcPlugIn);
@@ -123,7 +123,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
 
                 // Add wizard pages for the main panel
                 IPage page = deviceModel.CreatePage(auxPage, String.Format(ueChannel.PageCaption, device.Name), m_PlugIn.Symbol);
-                deviceModel.WizardPages.Add(page, WizardPageOrder.InletOrder);
+                deviceModel.WizardPages.Add(page, WizardPageOrder.Center);
                 editorView.Pages.Add(page);
                 // A timed-events sub-page is created only for aux carriers that have a TimedFlow
                 // child.
@@ -133,7 +133,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
                     gcPages.Add(timedPage);
 
                     IPage eventPageGrid = deviceModel.CreatePage(timedPage, String.Format(ueChannel.PageEventCaption, device.Name), m_PlugIn.Symbol);
-                    deviceModel.WizardPages.Add(eventPageGrid, WizardPageOrder.InletOrder);
+                    deviceModel.WizardPages.Add(eventPageGrid, WizardPageOrder.Center);
                     editorView.Pages.Add(eventPageGrid);
 
                     auxPage.AddSubPages(timedPage);
@@ -156,11 +156,11 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
 
             IDeviceModel deviceModel = m_PlugIn.DeviceModels.Add(m_PlugIn.Symbol, ueChannel.gc_column);
             
-            IEditorDeviceView editorView = deviceModel.EditorDeviceViews.Add(EditorViewOrder.ColumnConfigurationOrder);
+            IEditorDeviceView editorView = deviceModel.EditorDeviceViews.Add(EditorViewOrder.ColumnCompartment);
 
             ColumnConfigurationPage page = new ColumnConfigurationPage(columns, brimerelGcPlugin);
             IPage wizardPage = deviceModel.CreatePage(page, String.Format(ueChannel.ColumnConfigurationOptions), m_PlugIn.Symbol);
-            deviceModel.WizardPages.Add(wizardPage, WizardPageOrder.ColumnConfigurationOrder);
+            deviceModel.WizardPages.Add(wizardPage, WizardPageOrder.ColumnCompartment);
             editorView.Pages.Add(wizardPage);
 
             return page;
@@ -186,7 +186,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
             deviceModel.DeviceName = deviceModel.DeviceName + " " + ueChannel.DetectorsPostFix;
 
             // Create a new editor device view for detectors and sub panels
-            IEditorDeviceView editorView = deviceModel.EditorDeviceViews.Add(EditorViewOrder.DetectorOrder);
+            IEditorDeviceView editorView = deviceModel.EditorDeviceViews.Add(EditorViewOrder.Detector);
 
             // Add a sub-panel for each detector
             foreach (IChannel channel in detectorChannels)
@@ -212,7 +212,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
 
                 // Add wizard pages for the main panel
                 IPage subPage = deviceModel.CreatePage(detectorPage, String.Format(ueChannel.PageCaption, channel.Name), m_PlugIn.Symbol);
-                deviceModel.WizardPages.Add(subPage, WizardPageOrder.PageGenericOrder);
+                deviceModel.WizardPages.Add(subPage, WizardPageOrder.General);
                 editorView.Pages.Add(subPage);
 
                 if (timedPage != null)
@@ -221,7 +221,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
                     gcPages.Add(timedPage);
                     
                     IPage eventPageGrid = deviceModel.CreatePage(timedPage, String.Format(ueChannel.PageEventCaption, channel.Name), m_PlugIn.Symbol);
-                    deviceModel.WizardPages.Add(eventPageGrid, WizardPageOrder.PageGenericOrder);
+                    deviceModel.WizardPages.Add(eventPageGrid, WizardPageOrder.General);
                     editorView.Pages.Add(eventPageGrid);
                     detectorPage.AddSubPages(timedPage);
                 }
@@ -248,11 +248,11 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
             // inlet and detector models do.
             deviceModel.DeviceName = ueChannel.Relays;
 
-            IEditorDeviceView editorView = deviceModel.EditorDeviceViews.Add(EditorViewOrder.RelayOrder);
+            IEditorDeviceView editorView = deviceModel.EditorDeviceViews.Add(EditorViewOrder.Devices);
 
             TimedEventsPage timedValvePage = new TimedEventsPage(valveDevices, brimerelGcPlugIn);
             IPage pageTimedValveEvents = deviceModel.CreatePage(timedValvePage, ueChannel.RelayPageCaption, m_PlugIn.Symbol);
-            deviceModel.WizardPages.Add(pageTimedValveEvents, WizardPageOrder.PageGenericOrder);
+            deviceModel.WizardPages.Add(pageTimedValveEvents, WizardPageOrder.General);
             editorView.Pages.Add(pageTimedValveEvents);
             gcPages.Add(timedValvePage);
             return gcPages;
@@ -273,11 +273,11 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
              IDeviceModel deviceModel = m_PlugIn.DeviceModels.Add(m_PlugIn.Symbol, ueChannel.stopwatch);
             deviceModel.DeviceName = ueChannel.SamplingValves;
 
-            IEditorDeviceView editorView = deviceModel.EditorDeviceViews.Add(EditorViewOrder.RelayOrder);
+            IEditorDeviceView editorView = deviceModel.EditorDeviceViews.Add(EditorViewOrder.Devices);
 
             GsvValvePage gsvValvePage = new GsvValvePage(gsvValves, brimerelGcPlugIn);
             IPage pageTimedValveEvents = deviceModel.CreatePage(gsvValvePage, ueChannel.RelayPageCaption, m_PlugIn.Symbol);
-            deviceModel.WizardPages.Add(pageTimedValveEvents, WizardPageOrder.PageGenericOrder);
+            deviceModel.WizardPages.Add(pageTimedValveEvents, WizardPageOrder.General);
             editorView.Pages.Add(pageTimedValveEvents);
             
             return gsvValvePage;
@@ -295,11 +295,11 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
 
             IDeviceModel deviceModel = m_PlugIn.DeviceModels.Add(m_PlugIn.Symbol, ueChannel.gc_oven);
             deviceModel.DeviceName = deviceModel.DeviceName + " " + ueChannel.HeatersPostFix;
-            IEditorDeviceView editorView = deviceModel.EditorDeviceViews.Add(EditorViewOrder.HeatersViewOrder);
+            IEditorDeviceView editorView = deviceModel.EditorDeviceViews.Add(EditorViewOrder.Last);
 
             HeatersPage page = new HeatersPage(heaters, brimerelGcPlugIn);
             IPage wizardPage = deviceModel.CreatePage(page, String.Format(ueChannel.HeatersPage), m_PlugIn.Symbol);
-            deviceModel.WizardPages.Add(wizardPage, WizardPageOrder.PageGenericOrder);
+            deviceModel.WizardPages.Add(wizardPage, WizardPageOrder.General);
             editorView.Pages.Add(wizardPage);
 
 

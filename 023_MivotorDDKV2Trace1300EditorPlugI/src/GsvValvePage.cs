@@ -21,7 +21,7 @@ using System.Globalization;
 #endregion
 
 namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn {
-  public class GsvValvePage : UserControl, IGcPage, IInitPage, ISupportIMEPageDefaults {
+  public partial class GsvValvePage : UserControl, IGcPage, IInitPage, ISupportIMEPageDefaults {
     private const string m_ParameterName = "Duration";
 
     private readonly string[] m_CommandNames = { "On", "Off" };

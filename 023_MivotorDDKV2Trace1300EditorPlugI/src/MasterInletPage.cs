@@ -12,6 +12,7 @@ using System.Globalization;
 using System.ComponentModel;
 
 using Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls;
+using IMEPageFactory = Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls.IMEPageFactory;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.GcComponents;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components;
@@ -276,7 +277,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
         {
             // In sequence mode the use-inlet check box is hidden. In method mode it is checked
             // only when the method already holds steps for this device.
-            if (m_EditMethod.Mode == EditMode.Sequence)
+            if (m_EditMethod.Mode == EditMode.SeparationMethod)
             {
                 checkBoUseInlet.Visible = false;
                 btnDefaultMethod.Visible = !m_BrimerelGCPlugIn.HidePageSetDefaultsButtons;
@@ -416,7 +417,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
             {
                 // The bound editor components are switched only in sequence mode or once the
                 // method is modified. Otherwise only the Windows Forms Enabled flag changes.
-                var enablePropertyController = m_EditMethod.Mode == EditMode.Sequence
+                var enablePropertyController = m_EditMethod.Mode == EditMode.SeparationMethod
                                                || m_EditMethod.Modified;
 
                 var cryoPhaseCondition = m_SplitModeControl.GetSymbolValue().BindingValue;
@@ -1072,7 +1073,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
                     // As in the PTV grid, editor components are switched only in sequence mode or
                     // after the method is modified.
                     if (m_Page.Component.EditMethod.Modified ||
-                        m_Page.Component.EditMethod.Mode == EditMode.Sequence)
+                        m_Page.Component.EditMethod.Mode == EditMode.SeparationMethod)
                     {
                         m_StopPurgeForControl.EditorComponent.Enabled = m_StopPurgeForControl.Enabled;
                     }
@@ -1088,7 +1089,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
                 m_HeSaverDelayControl.Enabled = IsSplitModeAndSomethingElseEnabled(
                     m_HeSaverModeController.CheckState == CheckState.Checked ? 1 : 0);
                 if (m_Page.Component.EditMethod.Modified ||
-                    m_Page.Component.EditMethod.Mode == EditMode.Sequence)
+                    m_Page.Component.EditMethod.Mode == EditMode.SeparationMethod)
                 {
                     m_HeSaverDelayControl.EditorComponent.Enabled = m_HeSaverDelayControl.Enabled;
                 }
@@ -1547,7 +1548,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
             // Searches only the COMPONENTS stage. Within a time step the last matching step wins,
             // because the loop runs backwards. Across time steps the earliest one with a match
             // wins. Returns -1 when the symbol has no step.
-            foreach (var tStep in m_EditMethod.Stages.GetStage(SeparationMethodStage.COMPONENTS).TimeSteps)
+            foreach (var tStep in m_EditMethod.Stages.GetStage(SeparationMethodStage.Initial).TimeSteps)
             {
                 for (int i = tStep.SymbolSteps.Count - 1; i >= 0; i--)
                 {

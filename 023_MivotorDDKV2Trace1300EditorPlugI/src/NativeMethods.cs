@@ -5,6 +5,9 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
 {
     internal static class NativeMethods
     {
+        /// <summary>Edit control message: sets or clears the read-only style.</summary>
+        internal const int EM_SETREADONLY = 0x00CF;
+
         #region API-Function definition
 
         /// <summary>

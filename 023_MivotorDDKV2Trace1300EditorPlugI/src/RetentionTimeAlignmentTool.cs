@@ -460,7 +460,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
         private void OpenHelp()
         {
             var helpManager = new Chromeleon.Help.HelpManager();
-            helpManager.DisplayTopicId(this, HelpTopics.MethodEditorRetentionTimeAlignment);
+            helpManager.DisplayTopicId(this, Chromeleon.Help.HelpTopics.MethodEditorRetentionTimeAlignment);
         }
 
         /// <summary>

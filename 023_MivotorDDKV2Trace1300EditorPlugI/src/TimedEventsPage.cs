@@ -658,14 +658,14 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
 					if (origTimeStep.SymbolSteps.Count == 0)
 						origTimeStep.Remove();
                     // Add to new timestep
-                    m_EditMethod.Stages.GetStage(SeparationMethodStage.TimedEvents, true).
+                    m_EditMethod.Stages.GetStage(SeparationMethodStage.TimeTable, true).
                         TimeSteps.GetOrCreateTimeStep(MethodTime.FromMinutes(runTime.Value)).SymbolSteps.Add(m_CommandStep);
                 }
             }
             else
             {
             ITimeStep timeStep = m_EditMethod.Stages.
-                                    GetStage(SeparationMethodStage.TimedEvents, true).
+                                    GetStage(SeparationMethodStage.TimeTable, true).
                                     TimeSteps.GetOrCreateTimeStep(MethodTime.FromMinutes(runTime.Value));
             // When CreateStep does not return an ICommandStep, nothing is added to the method.
             m_CommandStep = m_EditMethod.CreateStep(m_CommandProp, m_Page.Component) as ICommandStep;

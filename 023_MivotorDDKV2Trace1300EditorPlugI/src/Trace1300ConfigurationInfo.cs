@@ -3,6 +3,8 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
     /// <summary>1300 Detector types.</summary>
     public enum Trace1300DetectorType : int
     {
+        /// <summary>The type number is not known (no DetectorType value).</summary>
+        UNKNOWN = -2,
         /// <summary>None.</summary>
         None = -1,
         /// <summary>FID - Detector</summary>
@@ -45,6 +47,8 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
     /// <summary>1300 Inlet types.</summary>
     public enum Trace1300InletType : int
     {
+        /// <summary>The type number is not known (no InletType value).</summary>
+        UNKNOWN = -2,
         /// <summary>None.</summary>
         None = -1,
         /// <summary>SSL = Split/Splitless inlet.</summary>
@@ -70,6 +74,8 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
         /// <summary>Single pressure controled packed inlet with differential mass flow control.</summary>
         SinglePackMfc = 10,
         /// <summary>Two pressure controled packed inlet with differential mass flow control.</summary>
-        DualPackMfc = 11
+        DualPackMfc = 11,
+        /// <summary>Septum-purged inlet without split (no constant septum purge setting).</summary>
+        Septum = 12
     }
 }

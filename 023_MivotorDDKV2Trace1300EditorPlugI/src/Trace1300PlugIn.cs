@@ -10,6 +10,7 @@ using Mivotor.Chromeleon.DDK.V2.Driver;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.GcComponents;
 using Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls.IMEPageFactory;
+using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 using Mivotor.DDK.V2.Trace1300.EditorPlugIn.Properties;
 using Brimerel.GCMS.GC;
@@ -92,7 +93,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
 
             var ovenDeviceView =
                 gcOvenDeviceModel.EditorDeviceViews.Add(
-                   EditorViewOrder.DetectorView);
+                   EditorViewOrder.Primary);
             // The general page goes into m_Pages first, so it is included in defaults resets and
             // in GetPages results.
             GCGeneralPage ovenDevicePage =
@@ -107,7 +108,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
                     Resources.PageCaptionOven, m_GcSystem.Name),
                 m_GcSystem);
             gcSystemDevice.WizardPages.Add(ovenPage,
-                                           WizardPageOrder.ComponentPageDefault);
+                                           WizardPageOrder.Generic);
             ovenDeviceView.Pages.Add(ovenPage);
 
             var pagefactory = new GcPageFactory(plugIn);
@@ -120,7 +121,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
                 new FluidicSetupPage(this),
                 Resources.CaptionFluidicSetup,
                 plugIn.Symbol),
-                WizardPageOrder.ConfigurationPageDefault);
+                WizardPageOrder.VeryFirst);
 
             if (m_InletDevices != null && m_InletDevices.Count > 0)
             {

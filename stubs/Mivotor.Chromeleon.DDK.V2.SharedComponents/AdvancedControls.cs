@@ -27,7 +27,7 @@ namespace Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls
             Controls = controls?.ToList() ?? new List<Control>();
         }
 
-        public Condition(Func<double, bool> predicate, params AdvancedPropertyControlDefinition[] definitions)
+        public Condition(Func<double, bool> predicate, IEnumerable<AdvancedPropertyControlDefinition> definitions)
         {
             Predicate = predicate;
             Definitions = definitions.ToList();
@@ -50,24 +50,51 @@ namespace Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls
         protected AdvancedPropertyControl(IProperty property, string label, Control valueControl)
         {
             Property = property ?? throw new ArgumentNullException(nameof(property));
+            // One row (label, value, unit) first; controls shown below it follow (see ControlledPropertyControl).
             AutoSize = true;
             WrapContents = false;
+            FlowDirection = FlowDirection.TopDown;
             Margin = new Padding(0);
-            Label = new Label { Text = label ?? property.Name, AutoSize = false, Width = 160, TextAlign = ContentAlignment.MiddleLeft, Margin = new Padding(3, 6, 3, 3) };
+            Row = new FlowLayoutPanel { AutoSize = true, WrapContents = false, Margin = new Padding(0) };
+            Controls.Add(Row);
+            Label = new Label { Name = "laPropertyName", Text = label ?? property.Name, AutoSize = false, Width = 160, TextAlign = ContentAlignment.MiddleLeft, Margin = new Padding(3, 6, 3, 3) };
             ValueControl = valueControl;
+            valueControl.Name = "PropertyValue";
             m_ToolTip.SetToolTip(valueControl, property.HelpText);
             if (!(valueControl is CheckBox))
-                Controls.Add(Label);
-            Controls.Add(valueControl);
+                Row.Controls.Add(Label);
+            Row.Controls.Add(valueControl);
             string unit = (property as INumericProperty)?.DataType.DefaultUnit;
             if (!string.IsNullOrEmpty(unit) && !(this is LegalValuesPropertyControl) && !(this is ControlledPropertyControl))
-                Controls.Add(new Label { Text = unit, AutoSize = true, Margin = new Padding(3, 6, 3, 3) });
+                Row.Controls.Add(new Label { Text = unit, AutoSize = true, Margin = new Padding(3, 6, 3, 3) });
         }
 
         public Label Label { get; }
+        /// <summary>The row of label, value control and unit.</summary>
+        public FlowLayoutPanel Row { get; }
         public Control ValueControl { get; }
         public IProperty Property { get; }
-        public PropertyStepController Controller { get; private set; }
+        PropertyStepController m_Controller;
+
+        /// <summary>The binding to the method; a control placed on a page after the editor bound the page binds when first asked.</summary>
+        public PropertyStepController Controller
+        {
+            get
+            {
+                if (m_Controller == null)
+                    for (Control parent = Parent; parent != null; parent = parent.Parent)
+                        if (parent is IInitPage && s_PageComponents.TryGetValue(parent, out IEditorComponent component))
+                        {
+                            ((ISymbolBoundControl)this).Bind(component);
+                            break;
+                        }
+                return m_Controller;
+            }
+        }
+
+        // The component of each page (IInitPage control) whose advanced controls the editor bound.
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Control, IEditorComponent> s_PageComponents = new System.Runtime.CompilerServices.ConditionalWeakTable<Control, IEditorComponent>();
+
         public IEditorComponent EditorComponent => Controller?.EditorComponent;
         public ISymbolValue SymbolValue => Controller?.SymbolValue;
         /// <summary>The value in the method as a number (null without a value, or before the editor bound the control).</summary>
@@ -78,11 +105,20 @@ namespace Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls
 
         public string SymbolPath => Property.Path;
         internal bool? RequestedEnabled;
-        bool ISymbolBoundControl.IsBound => Controller != null;
+        bool ISymbolBoundControl.IsBound => m_Controller != null;
 
         void ISymbolBoundControl.Bind(IEditorComponent pageComponent)
         {
-            Controller = new PropertyStepController(pageComponent, ValueControl, Property);
+            if (m_Controller != null)
+                return;
+            for (Control parent = Parent; parent != null; parent = parent.Parent)
+                if (parent is IInitPage)
+                {
+                    s_PageComponents.Remove(parent);
+                    s_PageComponents.Add(parent, pageComponent);
+                    break;
+                }
+            m_Controller = new PropertyStepController(pageComponent, ValueControl, Property);
             Controller.SymbolValue.PropertyChanged += (s, e) => Refresh(true);
             Controller.SymbolValue.OnValidation += (s, e) => ShowError(e.Result.Failed ? e.Result.ErrorMessage : null);
             // A control a condition or check box disabled before the editor bound it keeps its step out of the method.
@@ -91,7 +127,11 @@ namespace Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls
             m_ValueHandlers.ForEach(h => Controller.SymbolValue.PropertyChanged += h);
             m_ValueHandlers.Clear();
             OnBound();
-            Refresh(true);
+            // Bound before the page's Initialize: the value (and what it enables) is shown after it.
+            if (EditorSession.DeferredShows != null)
+                EditorSession.DeferredShows.Add(() => Refresh(true));
+            else
+                Refresh(true);
         }
 
         protected virtual void OnBound() { }
@@ -99,7 +139,7 @@ namespace Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls
         /// <summary>A control made while its page initialises binds to the page's component at once (else the editor binds it after).</summary>
         protected void BindNow()
         {
-            if (Controller == null && EditorSession.InitializingPageComponent != null)
+            if (m_Controller == null && EditorSession.InitializingPageComponent != null)
                 ((ISymbolBoundControl)this).Bind(EditorSession.InitializingPageComponent);
         }
 
@@ -265,7 +305,7 @@ namespace Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls
         {
             string range = (property as INumericProperty)?.DataType.FormatRange(FormatInfo.DefaultFormat);
             if (!string.IsNullOrEmpty(range))
-                Controls.Add(new Label { Text = range, AutoSize = true, Margin = new Padding(3, 6, 3, 3) });
+                Row.Controls.Add(new Label { Text = range, AutoSize = true, Margin = new Padding(3, 6, 3, 3) });
         }
     }
 
@@ -276,6 +316,7 @@ namespace Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls
     public class ControlledPropertyControl : AdvancedPropertyControl
     {
         readonly List<Control> m_Dependents = new List<Control>();
+        Func<double, bool> m_EnableCondition;
 
         public ControlledPropertyControl(IDevice device, string propertyName, string label)
             : this((IProperty)device.Child(propertyName), label) { }
@@ -308,6 +349,39 @@ namespace Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls
             EnableDependents();
         }
 
+        /// <summary>Dependent controls (enabled as AddControl's); with addToPanel they are also shown below the check box.</summary>
+        public void AddControlRange(IEnumerable<Control> controls, bool addToPanel)
+        {
+            List<Control> list = controls.Where(c => c != null).ToList();
+            if (addToPanel)
+                AddControlsOnlyToPanel(list);
+            foreach (Control control in list)
+                m_Dependents.Add(control);
+            EnableDependents();
+        }
+
+        /// <summary>Shows controls below the check box without making them depend on it.</summary>
+        public void AddControlsOnlyToPanel(IEnumerable<Control> controls)
+        {
+            foreach (Control control in controls.Where(c => c != null))
+            {
+                control.Margin = new Padding(20, 0, 0, 0);
+                Controls.Add(control);
+            }
+        }
+
+        /// <summary>The dependent controls are enabled while this holds for the value (instead of while the box is not unchecked).</summary>
+        public void SetEnableCondition(Func<double, bool> condition)
+        {
+            m_EnableCondition = condition;
+            EnableDependents();
+        }
+
+        public void AttachToCheckChanged(EventHandler handler) => CheckBox.CheckStateChanged += handler;
+
+        /// <summary>The nominal value's control of a check box made with one (AdvancedControlFactory.CreateControlledPropertyControl with two properties).</summary>
+        public SimpleNumericPropertyControl SimpleNumericPropertyControl { get; internal set; }
+
         protected override void ShowValue()
         {
             double? value = NumericValue;
@@ -320,8 +394,10 @@ namespace Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls
         {
             if (Controller == null)
                 return;
+            double? value = NumericValue;
+            bool enable = m_EnableCondition != null ? value.HasValue && m_EnableCondition(value.Value) : CheckBox.CheckState != CheckState.Unchecked;
             foreach (Control control in m_Dependents)
-                AdvancedControlsHelper.EnableControl(control, Enabled && CheckBox.CheckState != CheckState.Unchecked);
+                AdvancedControlsHelper.EnableControl(control, Enabled && enable);
         }
 
         protected override void OnEnabledChanged(EventArgs e)
@@ -398,18 +474,16 @@ namespace Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls
         }
 
         /// <summary>A check box for the control property and, enabled by it, a number box for the nominal value.</summary>
-        public static Control CreateControlledPropertyControl(ISymbol device, string controlPropertyName, string nominalPropertyName, string controlLabel, string nominalLabel)
+        public static ControlledPropertyControl CreateControlledPropertyControl(ISymbol device, string controlPropertyName, string nominalPropertyName, string controlLabel, string nominalLabel)
         {
             ControlledPropertyControl check = CreateControlledPropertyControl(device, controlPropertyName, controlLabel);
             SimpleNumericPropertyControl nominal = CreateSimpleNumericPropertyControl(device, nominalPropertyName, nominalLabel);
             if (check == null || nominal == null)
                 return null;
             check.ThreeState = false;
-            check.AddControl(nominal);
-            var panel = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, WrapContents = false };
-            panel.Controls.Add(check);
-            panel.Controls.Add(nominal);
-            return panel;
+            check.SimpleNumericPropertyControl = nominal;
+            check.AddControlRange(new[] { nominal }, true);
+            return check;
         }
 
         /// <summary>As CreateControlledPropertyControl, under a headline.</summary>
@@ -418,9 +492,10 @@ namespace Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls
             Control controls = CreateControlledPropertyControl(device, controlPropertyName, nominalPropertyName, controlLabel, nominalLabel);
             if (controls == null)
                 return null;
-            controls.Controls.Add(new Label { Text = headline, AutoSize = true, Font = new Font(SystemFonts.DefaultFont, FontStyle.Bold) });
-            controls.Controls.SetChildIndex(controls.Controls[controls.Controls.Count - 1], 0);
-            return controls;
+            var panel = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, WrapContents = false };
+            panel.Controls.Add(new Label { Text = headline, AutoSize = true, Font = new Font(SystemFonts.DefaultFont, FontStyle.Bold) });
+            panel.Controls.Add(controls);
+            return panel;
         }
 
         /// <summary>Makes the defined control (null without the property); a conditional one gets its conditions' controls below it.</summary>
@@ -435,6 +510,12 @@ namespace Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls
             panel.Controls.Add(control);
             foreach (Condition condition in conditional.Conditions)
             {
+                // Controls a condition was given are shown below the defining control as well.
+                foreach (Control given in condition.Controls.Where(c => c != null && c.Parent == null))
+                {
+                    given.Margin = new Padding(20, 0, 0, 0);
+                    panel.Controls.Add(given);
+                }
                 foreach (AdvancedPropertyControlDefinition inner in condition.Definitions ?? new List<AdvancedPropertyControlDefinition>())
                 {
                     Control made = TryCreate(inner, device);
@@ -465,7 +546,7 @@ namespace Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls
     {
         public void AlignControlsAccordingToLabels(Control parent)
         {
-            List<AdvancedPropertyControl> controls = Descendants(parent).OfType<AdvancedPropertyControl>().Where(c => c.Controls.Contains(c.Label)).ToList();
+            List<AdvancedPropertyControl> controls = Descendants(parent).OfType<AdvancedPropertyControl>().Where(c => c.Label.Parent != null).ToList();
             if (controls.Count == 0)
                 return;
             int width = controls.Max(c => TextRenderer.MeasureText(c.Label.Text, c.Label.Font).Width) + 8;

@@ -107,3 +107,28 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor
         }
     }
 }
+
+namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Extensions
+{
+    public static class SymbolStepExtensions
+    {
+        /// <summary>The step as a property step (null for a command step).</summary>
+        public static IPropertyStep ToIPropertyStep(this ISymbolStep step) => step as IPropertyStep;
+    }
+}
+
+namespace Mivotor.Chromeleon.Help
+{
+    /// <summary>Opens a help topic: the stand-in has no help system and reports the topic on the console.</summary>
+    public class HelpManager
+    {
+        /// <summary>The topic the last DisplayTopicId asked for (of any HelpManager).</summary>
+        public static HelpTopicId? LastTopic { get; private set; }
+
+        public void DisplayTopicId(System.Windows.Forms.Control owner, HelpTopicId topic)
+        {
+            LastTopic = topic;
+            Console.WriteLine("Help topic " + (int)topic + " (" + topic + ") requested" + (owner != null ? " by " + owner.Name : "") + ".");
+        }
+    }
+}

@@ -69,8 +69,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             {
                 // The controls get their controllers before the page's Initialize, and show their values after it.
                 var deferred = Components.ControlBinder.Deferred = new List<Components.ControlBinder>();
+                var shows = DeferredShows = new List<Action>();
                 try { BindControls(page); }
-                finally { Components.ControlBinder.Deferred = null; }
+                finally { Components.ControlBinder.Deferred = null; DeferredShows = null; }
                 InitializingPageComponent = page.Component;
                 try
                 {
@@ -81,6 +82,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
                 }
                 finally { InitializingPageComponent = null; }
                 deferred.ForEach(binder => binder.Show());
+                shows.ForEach(show => show());
                 BindControls(page);
             }
             // The user now edits the method's devices: a device-view session is open until Finish.
@@ -91,6 +93,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
 
         /// <summary>The component of the page whose Initialize runs: controls made there may bind to it at once.</summary>
         [ThreadStatic] public static IEditorComponent InitializingPageComponent;
+
+        /// <summary>While the editor binds a page's controls before its Initialize: other bound controls add here what they show (run after Initialize).</summary>
+        [ThreadStatic] public static List<Action> DeferredShows;
 
         void BindControls(Page page)
         {
