@@ -29,8 +29,8 @@ namespace Brimerel.DDK.V2.InverseGradient.EditorPlugIn
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DualGradientPage));
-            this.m_AnalyticalPlot = new Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.PumpComponents.SelectableGradientPlot();
-            this.m_InverseGradientPlot = new Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.PumpComponents.SelectableGradientPlot();
+            this.m_AnalyticalPlot = new Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.SelectableGradientPlot();
+            this.m_InverseGradientPlot = new Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.SelectableGradientPlot();
             this.m_GradientGrids = new Syncfusion.Windows.Forms.Tools.TabControlAdv();
             this.m_AnalyticalGridTab = new Syncfusion.Windows.Forms.Tools.TabPageAdv();
             this.m_InverseGradientGridTab = new Syncfusion.Windows.Forms.Tools.TabPageAdv();
@@ -126,8 +126,8 @@ namespace Brimerel.DDK.V2.InverseGradient.EditorPlugIn
 
         #endregion
 
-        private Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.PumpComponents.SelectableGradientPlot m_AnalyticalPlot;
-        private Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.PumpComponents.SelectableGradientPlot m_InverseGradientPlot;
+        private Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.SelectableGradientPlot m_AnalyticalPlot;
+        private Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.SelectableGradientPlot m_InverseGradientPlot;
         private Syncfusion.Windows.Forms.Tools.TabControlAdv m_GradientGrids;
         private Syncfusion.Windows.Forms.Tools.TabPageAdv m_AnalyticalGridTab;
         private Syncfusion.Windows.Forms.Tools.TabPageAdv m_InverseGradientGridTab;

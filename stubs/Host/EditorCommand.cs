@@ -10,7 +10,8 @@
 //   grid R,C = <text> | grid select R[-R2] | grid show   drive the page's grid (see EditorGrid.cs)
 //   method                 print the method as it stands
 //   set <ControlName> = <text>  pick an item of a plain combo box or list box (by text or number), type into an editable combo box or a
-//                          plain text box; for a checked list box: the items to check (comma-separated, or none)
+//                          plain text box; for a checked list box: the items to check (comma-separated, or none); for a
+//                          tab control: the tab to show (by text or number)
 //   duration <Stage> <min> give a stage of the method a length in minutes (as the method's other pages would)
 //   injector <n>|none      select the n-th injector of the system (or none); prints the pages' state
 //   validate [<button>]    validate every page now; a message box a page shows is printed and answered with that button (default OK)
@@ -232,6 +233,14 @@ namespace Host
                 list.SelectedIndex = index;
                 return "  " + name + " = '" + list.SelectedItem + "'";
             }
+            else if (target is TabControl tabs)
+            {
+                int index = tabs.TabPages.Cast<TabPage>().Select(t => t.Text).ToList().FindIndex(t => string.Equals(t, text, StringComparison.OrdinalIgnoreCase));
+                if (index < 0 && (!int.TryParse(text, out index) || --index < 0 || index >= tabs.TabCount))
+                    return "No tab '" + text + "' in " + name + ": " + string.Join(", ", tabs.TabPages.Cast<TabPage>().Select(t => t.Text)) + ".";
+                tabs.SelectedIndex = index;
+                return "  " + name + " shows tab '" + tabs.SelectedTab.Text + "'";
+            }
             else if (target is TextBox box)
             {
                 box.Text = text;
@@ -240,7 +249,7 @@ namespace Host
                     return "  " + name + " = '" + box.Text + "'  error: " + refused;
             }
             else
-                return "'" + name + "' is a " + target.GetType().Name + ", not a combo box, list box or text box.";
+                return "'" + name + "' is a " + target.GetType().Name + ", not a combo box, list box, tab control or text box.";
             // The error a page shows for the control with an ErrorProvider of its own, if any.
             string error = page.Control.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)
                 .Where(f => typeof(ErrorProvider).IsAssignableFrom(f.FieldType)).Select(f => ((ErrorProvider)f.GetValue(page.Control))?.GetError(target))

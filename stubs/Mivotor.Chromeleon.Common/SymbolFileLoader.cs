@@ -25,7 +25,8 @@
 //   - The Host's `editor <DriverID>` picks the device whose attribute DriverID equals the id (or the
 //     only device; the symbol table itself when the instrument line carries it: a plug-in for the
 //     whole system). The editor stand-in registers with the system what the instrument's other
-//     plug-ins would: @SystemRole=Detector|UnselectedDetector|Injector|AuxiliaryChannel. Without a
+//     plug-ins would: @SystemRole=Detector|UnselectedDetector|Injector|AuxiliaryChannel, and the
+//     inverse-gradient model of two pumps marked AnalyticalPump and InverseGradientPump. Without a
 //     file argument it reads bin/symbols/<DriverID>.symbols; a part ships its own file by copying it
 //     there from its project (None Include + CopyToOutputDirectory).
 //   Any error stops the load with a FormatException "<file>:<line>: <message>".

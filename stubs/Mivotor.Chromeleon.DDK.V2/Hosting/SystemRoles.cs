@@ -2,10 +2,13 @@
 // system what the instrument's other plug-ins would (detectors with their channels, injectors,
 // auxiliary channels), as the symbols file marks them: attribute SystemRole = Detector |
 // UnselectedDetector | Injector | AuxiliaryChannel (see stubs/Mivotor.Chromeleon.Common/SymbolFileLoader.cs).
+// Two pumps marked AnalyticalPump and InverseGradientPump run as an inverse gradient: the plug-ins find
+// its model (InverseGradient.cs) in their shared plug-in data, unless the editor's caller put one there.
 // Those plug-ins also fill the method's stages of the sample start (injectors) and of the detectors'
 // initialisation (detectors): a method of such an instrument has them from the start.
 using System.Collections.Generic;
 using System.Linq;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Extensions.CommonPlugInData;
 using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 
@@ -13,9 +16,12 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
 {
     static class SystemRoles
     {
-        internal static void Register(SystemComponent system, EditMethod method)
+        internal static void Register(EditorPlugIn plugIn)
         {
+            SystemComponent system = plugIn.SystemComponent;
+            EditMethod method = plugIn.Method;
             ISymbol table = method.SymbolTable;
+            IDevice analyticalPump = null, inverseGradientPump = null;
             foreach (ISymbol symbol in Descendants(table))
             {
                 string role = symbol.GetAttribute("SystemRole");
@@ -29,7 +35,14 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
                     system.InjectorDevices.Add(symbol);
                 else if (role == "AuxiliaryChannel")
                     system.DataAcquisition.Channels.Add(symbol);
+                else if (role == "AnalyticalPump")
+                    analyticalPump = symbol as IDevice;
+                else if (role == "InverseGradientPump")
+                    inverseGradientPump = symbol as IDevice;
             }
+            var data = plugIn.PlugInData;
+            if (analyticalPump != null && inverseGradientPump != null && data.TryGetObject<IInverseGradient>(data.KnownKeys.InverseGradient) == null)
+                data.Set(data.KnownKeys.InverseGradient, new InverseGradient(method, analyticalPump, inverseGradientPump));
             bool modified = method.Modified;
             if (system.InjectorDevices.Count > 0)
                 method.Stages.GetStage(InstrumentMethodEditor.SeparationMethodStage.MethodStartSample, true);
