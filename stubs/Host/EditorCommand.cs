@@ -177,8 +177,8 @@ namespace Host
                 return "No control named '" + name + "' on page '" + page.Caption + "'.";
             if (!target.Enabled)
                 return "  " + name + " is disabled: click ignored";
-            if (target is CheckBox box)
-                box.Checked = !box.Checked;
+            if (target is CheckBox)
+                Raise(target, "OnClick");   // as a user's click: the box toggles, then its Click runs
             else if (target is RadioButton radio)
                 radio.PerformClick();
             else if (target is Button button)

@@ -213,6 +213,21 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
             KeyDown += (s, e) => { if (e.KeyCode == Keys.Enter) m_Binder.Commit(Text); };
         }
 
+        // A picked item is the value before the page's own SelectedIndexChanged / SelectedValueChanged handlers run.
+        protected override void OnSelectedIndexChanged(EventArgs e)
+        {
+            if (SelectedIndex >= 0)
+                m_Binder.Commit(SelectedItem as string ?? Text);
+            base.OnSelectedIndexChanged(e);
+        }
+
+        protected override void OnSelectedValueChanged(EventArgs e)
+        {
+            if (SelectedIndex >= 0)
+                m_Binder.Commit(SelectedItem as string ?? Text);
+            base.OnSelectedValueChanged(e);
+        }
+
         public string SymbolPath { get; set; }
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public PropertyStepController Controller => m_Binder.Controller;
@@ -467,9 +482,13 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
         public PropertyStepCustomizableComboBoxController(IEditorComponent parentComponent, ComboBox comboBox, IEnumerable<string> items, IProperty property)
             : base(parentComponent, comboBox, property)
         {
-            comboBox.Items.Clear();
-            foreach (string item in items ?? Enumerable.Empty<string>())
-                comboBox.Items.Add(item);
+            // The page fills the box's list where it wants to; an empty list gets the controller's items when it drops down.
+            List<string> choices = (items ?? Enumerable.Empty<string>()).ToList();
+            comboBox.DropDown += (s, e) =>
+            {
+                if (comboBox.Items.Count == 0)
+                    comboBox.Items.AddRange(choices.ToArray());
+            };
             comboBox.Text = SymbolValue.BindingValue ?? string.Empty;
             SymbolValue.PropertyChanged += (s, e) => comboBox.Text = SymbolValue.BindingValue ?? string.Empty;
             EventHandler commit = (s, e) =>
@@ -481,7 +500,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components
             comboBox.Validated += commit;
             EditorComponent.PageValidationEvent += (s, e) =>
             {
-                if (FailOnConstraintError && SymbolValue.ConstraintError.HasError)
+                // A component switched off (no step in the method) is not checked.
+                if (FailOnConstraintError && EditorComponent.IsActive != false && SymbolValue.ConstraintError.HasError)
                     e.Fail(SymbolValue.ConstraintError.ErrorMessage);
             };
         }
