@@ -55,7 +55,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             // The instrument's pumps are known to the editor before any plug-in starts.
             if (PlugIn.SystemComponent.PumpSubsystem is PumpSubsystem pumps && pumps.PumpList.Count == 0)
                 pumps.PumpList.AddRange(PumpDescription.FindPumps(Method.SymbolTable));
-            SystemRoles.Register(PlugIn.SystemComponent, Method);
+            SystemRoles.Register(PlugIn);
             ((IInitEditorPlugIn)PlugIn.Instance).Initialize(PlugIn);
             foreach (DeviceModel model in PlugIn.Models)
             {
