@@ -75,7 +75,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
         SinglePackMfc = 10,
         /// <summary>Two pressure controled packed inlet with differential mass flow control.</summary>
         DualPackMfc = 11,
-        /// <summary>Septum-purged inlet without split (no constant septum purge setting).</summary>
-        Septum = 12
+        /// <summary>The septum-purged split/splitless inlet as the TRACE 1300 driver reports it (type 1).</summary>
+        Septum = SSL_EPC
     }
 }

@@ -16,6 +16,7 @@ namespace Brimerel.GCMS.Hermes.Controls
     {
         readonly TableLayoutPanel m_Table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, AutoSize = true, Padding = new Padding(8) };
         protected readonly Label Result = new Label { Name = "Result", AutoSize = true, Font = new Font(SystemFonts.DefaultFont, FontStyle.Bold) };
+        readonly Button m_Close = new Button { Name = "Close", Text = "Close", DialogResult = DialogResult.OK, Anchor = AnchorStyles.Right };
         PressureUnits m_Units;
 
         protected CalculatorDialog(string title)
@@ -25,10 +26,12 @@ namespace Brimerel.GCMS.Hermes.Controls
             MinimizeBox = MaximizeBox = false;
             ClientSize = new Size(420, 300);
             Controls.Add(m_Table);
-            var close = new Button { Name = "Close", Text = "Close", DialogResult = DialogResult.OK, Anchor = AnchorStyles.Right };
-            AcceptButton = CancelButton = close;
+            AcceptButton = CancelButton = m_Close;
+            m_Table.Controls.Add(Result);
+            m_Table.SetColumnSpan(Result, 2);
+            m_Table.Controls.Add(m_Close);
+            m_Table.SetColumnSpan(m_Close, 2);
             Shown += (s, e) => Calculate();
-            Layout += (s, e) => { if (!m_Table.Controls.Contains(Result)) { m_Table.Controls.Add(Result); m_Table.SetColumnSpan(Result, 2); m_Table.Controls.Add(close); m_Table.SetColumnSpan(close, 2); } };
         }
 
         /// <summary>The unit the pressures are entered in.</summary>
@@ -44,6 +47,7 @@ namespace Brimerel.GCMS.Hermes.Controls
             var box = new TextBox { Name = name, Text = value, Width = 100 };
             box.TextChanged += (s, e) => Calculate();
             m_Table.Controls.Add(box);
+            KeepResultLast();
             return box;
         }
 
@@ -55,7 +59,14 @@ namespace Brimerel.GCMS.Hermes.Controls
             combo.SelectedIndex = 0;
             combo.SelectedIndexChanged += (s, e) => Calculate();
             m_Table.Controls.Add(combo);
+            KeepResultLast();
             return combo;
+        }
+
+        void KeepResultLast()
+        {
+            m_Table.Controls.SetChildIndex(Result, m_Table.Controls.Count - 1);
+            m_Table.Controls.SetChildIndex(m_Close, m_Table.Controls.Count - 1);
         }
 
         protected static bool Read(TextBox box, out double value) =>
@@ -130,7 +141,7 @@ namespace Brimerel.GCMS.Hermes.Controls
             m_Diameter = Field("Diameter", "Inner diameter (mm)", "0.25");
             m_Temperature = Field("ColumnTemperature", "Oven temperature (°C)", "50");
             m_Pressure = Field("InletPressure", "Inlet pressure (gauge)", "100", true);
-            m_Outlet = Field("OutletPressure", "Outlet pressure (absolute)", "1.01325", true);
+            m_Outlet = Field("OutletPressure", "Outlet pressure (absolute, bar)", "1.01325");
         }
 
         /// <summary>Flow in ml/min of the last calculation (null when the input is not valid).</summary>
@@ -147,7 +158,7 @@ namespace Brimerel.GCMS.Hermes.Controls
                 return;
             }
             var gas = Gases[m_Gas.SelectedIndex];
-            double kelvin = celsius + 273.15, outlet = Pressure.From(outletValue, PressureUnits).Bar * 1e5;
+            double kelvin = celsius + 273.15, outlet = Pressure.FromBar(outletValue).Bar * 1e5;
             double inlet = Pressure.From(gauge, PressureUnits).Bar * 1e5 + 101325.0;
             if (inlet <= outlet)
             {

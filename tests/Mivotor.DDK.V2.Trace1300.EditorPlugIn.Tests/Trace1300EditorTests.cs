@@ -1,0 +1,194 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Brimerel.GCMS.Data.PhysicalQuantity;
+using Brimerel.GCMS.GC;
+using Brimerel.GCMS.Hermes;
+using Brimerel.GCMS.Hermes.Controls;
+using Mivotor.Chromeleon.Common.Symbols.InMemory;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting;
+using Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls;
+using Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls.IMEPageFactory;
+using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
+using Mivotor.Chromeleon.DDK.V2.Symbols.Client.Implementation;
+using Mivotor.DDK.V2.Trace1300.EditorPlugIn;
+using Xunit;
+
+namespace Trace1300EditorTests
+{
+    public class Trace1300EditorTests
+    {
+        // The editor as the Host's `editor TRACE1300Series` starts it, on the symbols file the part ships.
+        static EditorSession Open()
+        {
+            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "symbols", "TRACE1300Series.symbols");
+            var factory = new SymbolFactory();
+            var table = (ISymbolTable)factory.GetSymbol(SymbolFileLoader.Load(file));
+            var session = new EditorSession(new Trace1300PlugIn(), "TRACE1300Series", table.Child("GC"), table, EditMode.Method);
+            session.Method.ChromeleonTypes.WrapSymbol = factory.GetSymbol;
+            session.Start();
+            return session;
+        }
+
+        static Page Wizard<T>(EditorSession session, string symbol = null) =>
+            session.Pages.Where(p => p.Key.StartsWith("Wizard")).Select(p => p.Value)
+                .First(p => p.Control is T && (symbol == null || p.Component.Symbol?.Name == symbol));
+
+        static ISymbolBoundControl Field(Page page, string path) => EditorSession.BoundControls(page.Control).First(c => c.SymbolPath == path);
+
+        static void Enter(Page page, string path, string text) => Field(page, path).EnterText(text);
+
+        static bool Enabled(Page page, string path) => ((Control)Field(page, path)).Enabled;
+
+        static string Initial(EditorSession session, string path) =>
+            session.Method.Stages.GetStage(EditMethod.InitialStage).TimeSteps.SelectMany(t => t.SymbolSteps).OfType<IPropertyStep>()
+                .Where(s => s.Symbol.Path == path).Select(s => s.SymbolValue.BindingValue).FirstOrDefault();
+
+        static T Find<T>(Page page, string name) where T : Control => (T)page.Control.Controls.Find(name, true).First();
+
+        // Ticks the used devices in the fluidic setup and leaves it, as the wizard does.
+        static void Use(EditorSession session, string list, params string[] names)
+        {
+            Page fluidic = Wizard<FluidicSetupPage>(session);
+            session.Enter(fluidic);
+            var box = Find<CheckedListBox>(fluidic, list);
+            for (int i = 0; i < box.Items.Count; i++)
+                box.SetItemChecked(i, names.Contains(box.GetItemText(box.Items[i])));
+            session.Enter(Wizard<GCGeneralPage>(session));
+        }
+
+        // --- one test per job ---
+
+        [Fact]
+        public void OvenPage_GeneralSettingsAndRamp()
+        {
+            EditorSession session = Open();
+            Page oven = Wizard<GCGeneralPage>(session);
+            Enter(oven, "GC.EquilibrationTime", "1.5");
+            Assert.Equal("1.50", Initial(session, "GC.EquilibrationTime"));
+            Assert.NotNull(Find<ComboBox>(oven, "m_SelectedGradientComboBox"));
+        }
+
+        [Fact]
+        public void FluidicSetup_UnusedInletPagesAreHidden()
+        {
+            EditorSession session = Open();
+            Use(session, "m_CheckLiboInlets", "FrontInlet");
+            Assert.True(Wizard<MasterInletPage>(session, "FrontInlet").Visible);
+            Assert.False(Wizard<MasterInletPage>(session, "BackInlet").Visible);
+        }
+
+        [Fact]
+        public void InletPage_SplitModesSwitchTheirFlows()
+        {
+            EditorSession session = Open();
+            Use(session, "m_CheckLiboInlets", "FrontInlet");
+            Page inlet = Wizard<MasterInletPage>(session, "FrontInlet");
+            session.Enter(inlet);
+            Assert.True(Enabled(inlet, "GC.FrontInlet.SplitFlowCtrl"));
+            Assert.False(Enabled(inlet, "GC.FrontInlet.SplitlessTime"));
+            Enter(inlet, "GC.FrontInlet.SplitMode", "Splitless");
+            Assert.True(Enabled(inlet, "GC.FrontInlet.SplitlessTime"));
+            Enter(inlet, "GC.FrontInlet.SplitFlowCtrl", "On");
+            Enter(inlet, "GC.FrontInlet.SplitFlow.Nominal", "50");
+            Assert.Equal("50.0", Initial(session, "GC.FrontInlet.SplitFlow.Nominal"));
+            // A flow out of range is refused; the method keeps the last valid one.
+            Enter(inlet, "GC.FrontInlet.SplitFlow.Nominal", "5000");
+            Assert.Contains("not allowed", Field(inlet, "GC.FrontInlet.SplitFlow.Nominal").Describe());
+            Assert.Equal("50.0", Initial(session, "GC.FrontInlet.SplitFlow.Nominal"));
+        }
+
+        [Fact]
+        public void PtvPhaseProgram_FollowsTheInletsPhases()
+        {
+            var method = new PTVMethod
+            {
+                Temperature = Temperature.FromCelsius(50), InjectTime = TimeSpan.FromMinutes(0.5),
+                UseEvaporationPhase = true, EvapRate = TemperatureRate.FromCelsiusPerSecond(1), EvapTemperature = Temperature.FromCelsius(110), EvapTime = TimeSpan.FromMinutes(1),
+                TransferRate = TemperatureRate.FromCelsiusPerSecond(10), TransferTemperature = Temperature.FromCelsius(290), TransferTime = TimeSpan.FromMinutes(2),
+            };
+            IList<PTVMethod.ProgramPoint> points = method.TemperatureProgram();
+            Assert.Equal(new[] { 0, 0.5, 1.5, 2.5, 2.8, 4.8 }, points.Select(p => Math.Round(p.Minutes, 3)));
+            Assert.Equal(290, points.Last().Celsius);
+            using (var chart = new Brimerel.GCMS.Hermes.Controls.Method.Inlet.PTVChartDlg(method, false))
+                Assert.Equal(6, ((ListView)chart.Controls.Find("Points", true).Single()).Items.Count);
+        }
+
+        [Fact]
+        public void VapourVolumeCalculator_IdealGas()
+        {
+            using (var dlg = new VaporVolumeCalcDlg { PressureUnits = PressureUnits.kPa })
+            {
+                dlg.Calculate();
+                // 1 µl hexane at 250 °C and 100 kPa gauge: 7.6 µmol -> about 164 µl of vapour.
+                Assert.InRange(dlg.VaporVolume.Value, 160, 168);
+                ((TextBox)dlg.Controls.Find("InjectionVolume", true).Single()).Text = "-1";
+                Assert.Null(dlg.VaporVolume);
+            }
+        }
+
+        [Fact]
+        public void ColumnFlowCalculator_Poiseuille()
+        {
+            using (var dlg = new ColumnFlowCalcDlg { PressureUnits = PressureUnits.kPa })
+            {
+                dlg.Calculate();
+                // 30 m x 0.25 mm, helium at 50 °C and 100 kPa gauge: about 1.26 ml/min.
+                Assert.InRange(dlg.Flow.Value, 1.2, 1.35);
+                ((TextBox)dlg.Controls.Find("InletPressure", true).Single()).Text = "-200";
+                Assert.Null(dlg.Flow);
+            }
+        }
+
+        [Fact]
+        public void PageDefaults_ComeFromTheEditorDescription()
+        {
+            EditorSession session = Open();
+            Use(session, "m_CheckLiboInlets", "FrontInlet");
+            Page inlet = Wizard<MasterInletPage>(session, "FrontInlet");
+            session.Enter(inlet);
+            var defaults = new IMEPageDefaults();
+            ((ISupportIMEPageDefaults)inlet.Control).ApplyDefaults(defaults);
+            Assert.Contains("GC.FrontInlet.Temperature.Nominal = 250", defaults.Applied);
+            Assert.Equal("250", Initial(session, "GC.FrontInlet.Temperature.Nominal"));
+            Assert.Equal("50.0", Initial(session, "GC.FrontInlet.SplitFlow.Nominal"));
+        }
+
+        [Fact]
+        public void DetectorPage_FlowsAndFlame()
+        {
+            EditorSession session = Open();
+            Use(session, "m_CheckLiboDetectors", "FID");
+            Page fid = Wizard<DetectorPage>(session);
+            session.Enter(fid);
+            Assert.False(Enabled(fid, "GC.FID.AirFlow.Nominal"));
+            Enter(fid, "GC.FID.AirFlowCtrl", "On");
+            Enter(fid, "GC.FID.AirFlow.Nominal", "350");
+            Assert.Equal("350.0", Initial(session, "GC.FID.AirFlow.Nominal"));
+        }
+
+        [Fact]
+        public void HeatersPage_TemperatureFollowsItsControl()
+        {
+            EditorSession session = Open();
+            Page heaters = Wizard<HeatersPage>(session);
+            Assert.False(Enabled(heaters, "GC.TransferLine.Temperature.Nominal"));
+            Enter(heaters, "GC.TransferLine.TempCtrl", "On");
+            Enter(heaters, "GC.TransferLine.Temperature.Nominal", "280");
+            Assert.Equal("280", Initial(session, "GC.TransferLine.Temperature.Nominal"));
+        }
+
+        [Fact]
+        public void ColumnConfiguration_GeometryReachesTheMethod()
+        {
+            EditorSession session = Open();
+            Page columns = Wizard<ColumnConfigurationPage>(session);
+            session.Enter(columns);
+            Enter(columns, "GC.FrontColumn.Length", "30");
+            Assert.Equal("30.00", Initial(session, "GC.FrontColumn.Length"));
+        }
+    }
+}
