@@ -190,5 +190,33 @@ namespace Trace1300EditorTests
             Enter(columns, "GC.FrontColumn.Length", "30");
             Assert.Equal("30.00", Initial(session, "GC.FrontColumn.Length"));
         }
+    
+        [Fact]
+        public void RetentionTimeAlignment_NewFlowFromMeasuredAlkanes()
+        {
+            using (var tool = new RetentionTimeAlignmentTool())
+            {
+                double before = tool.CalculatedFlow;
+                // Later peaks than the defaults (3, 5, 9 min): the column needs more flow.
+                Assert.True(Type(tool, "textBoxMeasuredRetentionTimeNC8", "3.3"));
+                Assert.True(Type(tool, "textBoxMeasuredRetentionTimeNC9", "5.5"));
+                Assert.True(Type(tool, "textBoxMeasuredRetentionTimeNC10", "9.9"));
+                Assert.True(tool.CalculatedFlow > before, tool.CalculatedFlow + " <= " + before);
+                // A time out of range is refused.
+                Assert.False(Type(tool, "textBoxMeasuredRetentionTimeNC9", "-2"));
+            }
+        }
+
+        // Types into a text box of a form and leaves it; false when the form keeps the focus there (refused).
+        static bool Type(Form form, string name, string text)
+        {
+            var box = (TextBox)form.Controls.Find(name, true).Single();
+            box.Text = text;
+            var validating = new System.ComponentModel.CancelEventArgs();
+            typeof(Control).GetMethod("OnValidating", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(box, new object[] { validating });
+            if (!validating.Cancel)
+                typeof(Control).GetMethod("OnValidated", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(box, new object[] { EventArgs.Empty });
+            return !validating.Cancel;
+        }
     }
 }
