@@ -14,6 +14,7 @@ using Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls;
 using Mivotor.Chromeleon.DDK.V2.SharedComponents.AdvancedControls.IMEPageFactory;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client.Implementation;
+using Mivotor.Chromeleon.Help;
 using Mivotor.DDK.V2.Trace1300.EditorPlugIn;
 using Xunit;
 
@@ -205,6 +206,22 @@ namespace Trace1300EditorTests
                 // A time out of range is refused.
                 Assert.False(Type(tool, "textBoxMeasuredRetentionTimeNC9", "-2"));
             }
+        }
+
+        [Fact]
+        public void TimedEventPages_AuxCarrierRelaysGsvAndDetector()
+        {
+            EditorSession session = Open();
+            Assert.Equal(HelpTopicId.HID_TimedEventsInlet_Trace1300_UI, Wizard<InletTimedEventsPage>(session).TopicId);
+            Assert.Equal(HelpTopicId.UserHelpPlugInMethodEditPageTimedEvents, Wizard<TimedEventsPage>(session).TopicId);
+            Assert.Equal(HelpTopics.Trace1300_EditorPlugIn_GsvValvePage_Topic, Wizard<GsvValvePage>(session).TopicId);
+            Assert.Equal(HelpTopics.T_1300DetectorTimedEvents, Wizard<DetectorTimedEventsPage>(session).TopicId);
+            // Relay initial states are method steps of the relay page.
+            Page relays = Wizard<TimedEventsPage>(session);
+            Enter(relays, "GC.Relay1.InitialState", "On");
+            Assert.Equal("On", Initial(session, "GC.Relay1.InitialState"));
+            Assert.Equal(HelpTopicId.SharedComponents_InletPage_PTV, Wizard<MasterInletPage>(session, "BackInlet").TopicId);
+            Assert.Equal(HelpTopicId.SharedComponents_InletPage_GC, Wizard<MasterInletPage>(session, "FrontInlet").TopicId);
         }
 
         // Types into a text box of a form and leaves it; false when the form keeps the focus there (refused).
