@@ -138,7 +138,7 @@ namespace ElementFormsControlsExample
             if (show > 0)
             {
                 var timer = new Timer { Interval = show * 1000 };
-                timer.Tick += (s, e) => form.Close();
+                timer.Tick += (s, e) => Application.ExitThread(); // Close() is cancelled by the controls' validation
                 timer.Start();
                 Application.Run(form);
             }
