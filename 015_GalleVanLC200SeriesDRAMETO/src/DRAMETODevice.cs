@@ -306,6 +306,8 @@ namespace GalleVan.LC200Series.DRAMETO
             // configured.
             m_WorkerThread = new Thread(WorkerThreadBody);
             m_WorkerThread.Name = "ALDETRA worker thread";
+            // Thread condition false until disconnect
+            m_ThreadBreak = false;
             m_WorkerThread.Start();
 
             return true;
@@ -962,9 +964,6 @@ namespace GalleVan.LC200Series.DRAMETO
             // Counts down on good polls only. Ready is forced to 0 once, on the ninth good poll,
             // and UpdateStatusProperties sets it again from the status right after.
             int iInitWait = 10;
-
-            // Thread condition false until disconnect
-            m_ThreadBreak = false;
 
             while (!m_ThreadBreak)
             {

@@ -217,6 +217,7 @@ namespace GalleVan.LC200Series.PELC200Pump
             // create and start worker thread
             m_WorkerThread = new Thread(WorkerThreadBody); // run 'WorkerThreadBody' in a different thread
             m_WorkerThread.Name = "PELC200 worker thread";
+            ThreadBreak = false;
             m_WorkerThread.Start();
             // InitDevice makes the worker take over the pump's current flow and mix once the pump
             // reports a shut-down state.
@@ -361,6 +362,7 @@ namespace GalleVan.LC200Series.PELC200Pump
             double newValue = setDoublePropertyEventArgs.NewValue.Value;
 
             // determine which eluent
+            lock (m_Eluents)
             for (int i = 1; i < m_FlowHandler.ComponentProperties.Length; i++)
             {
                 if (setDoublePropertyEventArgs.Property == m_FlowHandler.ComponentProperties[i])
@@ -1271,7 +1273,6 @@ namespace GalleVan.LC200Series.PELC200Pump
         {
             int holdStatus = 0;
 
-            ThreadBreak = false;
             PELC200Method oldPumpMethod = null;
 
             double localMinimum = 0;
@@ -1282,6 +1283,7 @@ namespace GalleVan.LC200Series.PELC200Pump
             {
                 // The method copied under the lock is passed on only for the demo simulation; the
                 // real pump is queried with "e".
+                lock (m_Eluents)
                 if (GetStatus(oldPumpMethod))
                 {
                     commErrCounter = 0;

@@ -76,7 +76,7 @@ namespace GalleVan.LC200Series.PELC200Pump.Tests
             using (Session s = new Session())
             {
                 Assert.True(s.Set("Pump.Flow.Nominal", "1.5"));
-                Assert.Equal(1.5, s.Double("Pump.Flow.Value"));
+                Assert.True(Session.WaitFor(() => s.Double("Pump.Flow.Value") == 1.5));
                 // Demo pressure: flow x round((400 - 0) / 10 x 1.1) = 1.5 x 44.
                 Assert.True(Session.WaitFor(() => s.Double("Pump.Pressure.Value") == 66));
                 Assert.True(s.Audited("DownloadMethod OK"));
@@ -176,7 +176,7 @@ namespace GalleVan.LC200Series.PELC200Pump.Tests
                 s.Ddk.SendBroadcast(Broadcast.CONTINUE);
                 Assert.True(s.Audited("*** run gradient by Broadcast.Continue"));
                 s.Ddk.SendBroadcast(Broadcast.STOP);
-                Assert.Equal(0, s.Double("Pump.Flow.Value"));
+                Assert.True(Session.WaitFor(() => s.Double("Pump.Flow.Value") == 0));
                 Assert.True(Session.WaitFor(() => s.Double("Pump.Pressure.Value") == 0));
             }
         }
@@ -187,6 +187,8 @@ namespace GalleVan.LC200Series.PELC200Pump.Tests
             using (Session s = new Session())
             {
                 s.Set("Pump.Flow.Nominal", "2");
+                // The demo pump runs at 2 ml/min: 2 x 44.
+                Assert.True(Session.WaitFor(() => s.Double("Pump.Pressure.Value") == 88));
                 int downloads = s.Count("DownloadMethod OK");
                 s.Ddk.SendBroadcast(Broadcast.INJECTRESPONSE);
                 s.Ddk.SendBroadcast(Broadcast.SAMPLEARRIVEDRESPONSE);
