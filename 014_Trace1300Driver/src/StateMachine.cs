@@ -89,7 +89,7 @@ namespace Trace1300.Driver
                 { new StateTransition(InternalGcState.Equilibration, GCState.Run, StopAbortDelayTimer), InternalGcState.Running },
                 { new StateTransition(InternalGcState.Equilibration, GCState.NotReady), InternalGcState.Equilibration },
                 { new StateTransition(InternalGcState.Equilibration, GCState.Ready, StopAbortDelayTimer), InternalGcState.PrepRun },
-                { new StateTransition(InternalGcState.Equilibration, GCState.ReadyForMaintenance, null,IsPrepRunAllowed), InternalGcState.WaitingForPrepRun },
+                { new StateTransition(InternalGcState.Equilibration, GCState.StandBy, null,IsPrepRunAllowed), InternalGcState.WaitingForPrepRun },
                 { new StateTransition(InternalGcState.Equilibration, GCState.Error, ReportError), InternalGcState.Standby },
                 { new StateTransition(InternalGcState.WaitingForPrepRun, GCState.ReadyForMaintenance, StopWaitForNotReadyTimer), InternalGcState.WaitingForPrepRun },
                 { new StateTransition(InternalGcState.WaitingForPrepRun, GCState.NotReady), InternalGcState.Equilibration },

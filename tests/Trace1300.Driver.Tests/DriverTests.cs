@@ -65,6 +65,26 @@ namespace Trace1300.Driver.Tests
         }
 
         [Fact]
+        public void ASimulatedSampleRunGetsItsPrepRunAndDetectorData()
+        {
+            using (Session s = new Session())
+            {
+                RunContext context = new RunContext { IsSample = true };
+                context.ProgramSteps.Add(s.At(0, "GC.TempCtrl", "On"));
+                context.ProgramSteps.Add(new CommandStep(0, s.Ddk.Channels[0].AcquisitionOnCommand));
+                context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.ZeroCross));
+                context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.MethodDownload));
+                context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.RetentionZeroCrossed));
+                context.ProgramSteps.Add(new CommandStep(0.05, s.Ddk.Channels[0].AcquisitionOffCommand));
+                Assert.Equal(0, s.Ddk.Preflight(context));
+                s.Ddk.Run(context);
+                Assert.True(s.Audited("GC: Audit message prep run sent."));
+                Assert.True(Session.WaitFor(() => s.Int("GC.RunState") == 0x10 || s.Int("GC.RunState") == 0x40));
+                Assert.NotEmpty(s.Ddk.Channels[0].Data);
+            }
+        }
+
+        [Fact]
         public void ASetPointNeedsItsControllerOn()
         {
             using (Session s = new Session())

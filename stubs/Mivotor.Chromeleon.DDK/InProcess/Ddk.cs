@@ -157,14 +157,29 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         /// their times, each time stamp between OnLatch and OnSync of every device: assignments set
         /// their property, commands run (an Inject waits for the inject response), broadcasts go to
         /// every device, ramps go to the property's ramp handler (else they are left to the device
-        /// that took them with the program).
+        /// that took them with the program). The first sample run since the last sequence end starts
+        /// the acquisition (AcquisitionStart broadcast) before the transfer; the steps of a sample with an
+        /// injection (ZeroCross broadcast) start once every device is ready.
         /// </summary>
         public void Run(RunContext context, Func<double, bool> waitSeconds = null)
         {
             SampleAborted = false;
+            if (context.IsSample && !m_AcquisitionStarted)
+            {
+                m_AcquisitionStarted = true;
+                SendBroadcast(Broadcast.AcquisitionStart, context);
+            }
             foreach (Device device in Devices.ToArray())
                 device.RaiseTransferPreflightToRun(context);
             context.IsExecution = true;
+            // A sample with an injection (ZeroCross) starts once no device reports Ready = 0.
+            bool inject = context.IsSample && context.ProgramSteps.Any(s => (s as BroadcastStep)?.Broadcast == Broadcast.ZeroCross);
+            for (DateTime until = DateTime.UtcNow + InjectTimeout; inject && Devices.Any(d => (d.Find("Ready") as IntProperty)?.Value == 0); Thread.Sleep(100))
+                if (DateTime.UtcNow > until)
+                {
+                    Audit(AuditLevel.Abort, "Controller", "The instrument did not get ready; the sample is not injected.");
+                    return;
+                }
             DateTime start = DateTime.UtcNow;
             foreach (IGrouping<double, IProgramStep> stamp in context.ProgramSteps.OrderBy(s => s.Retention.Minutes).GroupBy(s => s.Retention.Minutes))
             {
@@ -257,7 +272,13 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         }
         SequencePreflightEventArgs m_Sequence;
         int m_SequenceCount;
-        public void SequenceEnd(RunContext context) { foreach (Device device in Devices.ToArray()) device.RaiseSequenceEnd(context); }
+        bool m_AcquisitionStarted;
+        public void SequenceEnd(RunContext context)
+        {
+            foreach (Device device in Devices.ToArray()) device.RaiseSequenceEnd(context);
+            m_AcquisitionStarted = false;
+            SendBroadcast(Broadcast.SequenceEnd, context);
+        }
 
         public void AuditMessage(AuditLevel level, string text) => Audit(level, "Driver", text);
 
