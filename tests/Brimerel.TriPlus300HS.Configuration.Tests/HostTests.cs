@@ -1,6 +1,4 @@
-using System;
-using System.Diagnostics;
-using System.IO;
+using TestSupport;
 using Xunit;
 
 namespace Brimerel.TriPlus300HS.Configuration.Tests
@@ -8,42 +6,13 @@ namespace Brimerel.TriPlus300HS.Configuration.Tests
     /// <summary>The dialog as its users start it: `mono bin/Host.exe config Brimerel.TriPlus300HS file`, steps on standard input.</summary>
     public class HostTests
     {
-        static readonly string Repo = FindRepo();
-
-        static string FindRepo()
-        {
-            string dir = Path.GetDirectoryName(typeof(HostTests).Assembly.Location);
-            while (!File.Exists(Path.Combine(dir, "Directory.Build.props")))
-                dir = Path.GetDirectoryName(dir);
-            return dir;
-        }
-
         internal const string Sample = "<Configuration><DeviceName>HS1</DeviceName><IpAddress>127.0.0.1</IpAddress><SHSSerialNumber>-</SHSSerialNumber>" +
             "<SHSFirmwareVersion>-</SHSFirmwareVersion><SamplerType>0</SamplerType><TrayCapacity>0</TrayCapacity><Barcode>false</Barcode>" +
             "<ReadyIn>0</ReadyIn><StartOut>0</StartOut><PressureUnit>0</PressureUnit><LeakTest>1</LeakTest><MissingVialTest>0</MissingVialTest>" +
             "<WrongVialSizeTest>2</WrongVialSizeTest><CarrierGasControl>0</CarrierGasControl><EnableDebugMode>false</EnableDebugMode>" +
             "<DemoModeActive>false</DemoModeActive></Configuration>";
 
-        static string Host(string input, string options = "")
-        {
-            string file = Path.Combine(Path.GetTempPath(), "triplus300hs-" + Process.GetCurrentProcess().Id + ".xml");
-            File.WriteAllText(file, Sample);
-            var start = new ProcessStartInfo("mono", string.Format("\"{0}\" config Brimerel.TriPlus300HS \"{1}\" {2}", Path.Combine(Repo, "bin", "Host.exe"), file, options))
-            {
-                UseShellExecute = false,
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-            };
-            using (Process host = Process.Start(start))
-            {
-                host.StandardInput.Write(input);
-                host.StandardInput.Close();
-                string output = host.StandardOutput.ReadToEnd();
-                Assert.True(host.WaitForExit(60000));
-                File.Delete(file);
-                return output.Replace("\r", "");
-            }
-        }
+        static string Host(string input, string options = "") => HostProcess.Config("Brimerel.TriPlus300HS", Sample, input, options);
 
         [Fact]
         public void RetrieveFillsTheDialogFromTheSampler()

@@ -1,6 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.IO;
+using TestSupport;
 using Xunit;
 
 namespace Brimerel.Vanquish.Sampler.Config.Tests
@@ -11,48 +11,17 @@ namespace Brimerel.Vanquish.Sampler.Config.Tests
     /// </summary>
     public class HostTests
     {
-        static readonly string Repo = FindRepo();
-
-        static string FindRepo()
-        {
-            string dir = Path.GetDirectoryName(typeof(HostTests).Assembly.Location);
-            while (!File.Exists(Path.Combine(dir, "Directory.Build.props")))
-                dir = Path.GetDirectoryName(dir);
-            return dir;
-        }
-
-        internal static string Sample => File.ReadAllText(Path.Combine(Repo, "stubs", "Devices", "VanquishSampler", "Configuration.xml"));
+        internal static string Sample => File.ReadAllText(Path.Combine(HostProcess.Repo, "stubs", "Devices", "VanquishSampler", "Configuration.xml"));
 
         /// <summary>A dual sampler set up before: at VAS-0815, two racks for the charger.</summary>
         internal static string Configured(string xml) => xml.Replace("\"Default Config\">true", "\"Default Config\">false").Replace(">VH-A10-A<", ">VH-A10-H<")
             .Replace("\"Address\"><", "\"Address\">VAS-0815<").Replace("\"CarouselRacksForCharger\">1", "\"CarouselRacksForCharger\">2");
 
-        static string Host(string input, Func<string, string> edit = null, string options = "")
-        {
-            string folder = Path.Combine(Path.GetTempPath(), "vanquish-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            foreach (string name in new[] { "Sampler_2.10.fw", "Sampler_2.20.fw", "Charger_1.3.fw" })
-                File.WriteAllText(Path.Combine(folder, name), "");
-            string file = Path.Combine(folder, "config.xml");
-            File.WriteAllText(file, edit == null ? Sample : edit(Sample));
-            var start = new ProcessStartInfo("mono", string.Format("\"{0}\" config Brimerel.Vanquish.Autosampler \"{1}\" --instruments=HPLC1,HPLC2 " +
-                "\"--ports=DualPump\\StrokeSyncLeft,DualPump\\StrokeSyncRight\" {2}", Path.Combine(Repo, "bin", "Host.exe"), file, options))
-            {
-                UseShellExecute = false,
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-            };
-            start.EnvironmentVariables["VANQUISH_FIRMWARE_FOLDER"] = folder;
-            using (Process host = Process.Start(start))
-            {
-                host.StandardInput.Write(input);
-                host.StandardInput.Close();
-                string output = host.StandardOutput.ReadToEnd();
-                Assert.True(host.WaitForExit(60000));
-                Directory.Delete(folder, true);
-                return output.Replace("\r", "");
-            }
-        }
+        /// <summary>Runs the Host with the firmware files Sampler_2.10.fw, Sampler_2.20.fw and Charger_1.3.fw.</summary>
+        static string Host(string input, Func<string, string> edit = null, string options = "") =>
+            HostProcess.Config("Brimerel.Vanquish.Autosampler", edit == null ? Sample : edit(Sample), input,
+                "--instruments=HPLC1,HPLC2 \"--ports=DualPump\\StrokeSyncLeft,DualPump\\StrokeSyncRight\" " + options,
+                new[] { "Sampler_2.10.fw", "Sampler_2.20.fw", "Charger_1.3.fw" }, "VANQUISH_FIRMWARE_FOLDER", null);
 
         [Fact]
         public void TheWizardTakesTheMakeUpOfTheSamplerAtTheUsbAddress()

@@ -1,8 +1,6 @@
-using System;
-using System.Diagnostics;
 using System.IO;
-using System.Threading;
 using LC200SamplerSim;
+using TestSupport;
 using Xunit;
 
 namespace GalleVan.LC200Series.CYNERIA.Tests
@@ -10,57 +8,21 @@ namespace GalleVan.LC200Series.CYNERIA.Tests
     /// <summary>The COM path: Host.exe drives the autosampler stand-in over a socat pty pair.</summary>
     public class SerialTests
     {
-        static readonly string Repo = FindRepo();
-
-        static string FindRepo()
-        {
-            string dir = Path.GetDirectoryName(typeof(SerialTests).Assembly.Location);
-            while (!File.Exists(Path.Combine(dir, "Directory.Build.props")))
-                dir = Path.GetDirectoryName(dir);
-            return dir;
-        }
-
         /// <summary>
         /// Starts a pty pair with the sampler stand-in (100-vial tray, no vial at 9) on one end and runs
         /// `mono bin/Host.exe driver ...` on the other as a user does, with the pty modem-line shim.
         /// </summary>
         static string Host(params string[] input)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "lc200as-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            string drv = Path.Combine(dir, "drv"), dev = Path.Combine(dir, "dev"), config = Path.Combine(dir, "sampler.xml");
-            File.WriteAllText(config, Session.DefaultConfiguration.Replace(">true<", ">false<").Replace(">COM1<", ">" + drv + "<"));
-            Process socat = Process.Start(new ProcessStartInfo("socat",
-                string.Format("pty,raw,echo=0,link={0} pty,raw,echo=0,link={1}", drv, dev)) { UseShellExecute = false });
-            try
+            using (PtyPair pty = new PtyPair(new SamplerSimulator(1, new[] { 9 }).Run))
             {
-                Assert.True(Session.WaitFor(() => File.Exists(drv) && File.Exists(dev)));
-                FileStream port = new FileStream(dev, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
-                SamplerSimulator sampler = new SamplerSimulator(1, new[] { 9 });
-                new Thread(() => { try { sampler.Run(port); } catch (IOException) { } }) { IsBackground = true }.Start();
-
-                ProcessStartInfo start = new ProcessStartInfo("mono",
-                    string.Format("\"{0}\" driver Mivotor.GalleVan.LC200.AS \"{1}\"", Path.Combine(Repo, "bin", "Host.exe"), config))
-                {
-                    UseShellExecute = false,
-                    RedirectStandardInput = true,
-                    RedirectStandardOutput = true,
-                };
-                start.EnvironmentVariables["LD_PRELOAD"] = Path.Combine(Repo, "bin", "libptymodem.so");
-                using (Process host = Process.Start(start))
+                string config = Path.Combine(pty.Folder, "sampler.xml");
+                File.WriteAllText(config, Session.DefaultConfiguration.Replace(">true<", ">false<").Replace(">COM1<", ">" + pty.Port + "<"));
+                return HostProcess.Driver("Mivotor.GalleVan.LC200.AS", config, w =>
                 {
                     foreach (string line in input)
-                        host.StandardInput.WriteLine(line);
-                    host.StandardInput.Close();
-                    string output = host.StandardOutput.ReadToEnd();
-                    Assert.True(host.WaitForExit(60000));
-                    return output;
-                }
-            }
-            finally
-            {
-                socat.Kill();
-                Directory.Delete(dir, true);
+                        w.WriteLine(line);
+                });
             }
         }
 

@@ -1,6 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.IO;
+using TestSupport;
 using Xunit;
 
 namespace GalleVan.LC200Series.PELC200DADConfig.Tests
@@ -8,42 +8,12 @@ namespace GalleVan.LC200Series.PELC200DADConfig.Tests
     /// <summary>The dialog as its users start it: `mono bin/Host.exe config Mivotor.GalleVan.LC200.DAD file`, steps on standard input.</summary>
     public class HostTests
     {
-        static readonly string Repo = FindRepo();
-
-        static string FindRepo()
-        {
-            string dir = Path.GetDirectoryName(typeof(HostTests).Assembly.Location);
-            while (!File.Exists(Path.Combine(dir, "Directory.Build.props")))
-                dir = Path.GetDirectoryName(dir);
-            return dir;
-        }
-
         /// <summary>Runs the Host on the sample configuration (edited by <paramref name="edit"/>) with demo files Demo, Gradient, Run1.</summary>
         static string Host(string input, string options = "", Func<string, string> edit = null)
         {
-            string folder = Path.Combine(Path.GetTempPath(), "lc200dad-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            foreach (string name in new[] { "Demo.dad", "Run1.dad", "Gradient.dad", "notes.txt" })
-                File.WriteAllText(Path.Combine(folder, name), "");
-            string file = Path.Combine(folder, "config.xml");
-            string sample = File.ReadAllText(Path.Combine(Repo, "stubs", "Devices", "LC200DAD", "Configuration.xml"));
-            File.WriteAllText(file, edit == null ? sample : edit(sample));
-            var start = new ProcessStartInfo("mono", string.Format("\"{0}\" config Mivotor.GalleVan.LC200.DAD \"{1}\" {2}", Path.Combine(Repo, "bin", "Host.exe"), file, options))
-            {
-                UseShellExecute = false,
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-            };
-            start.EnvironmentVariables["LC200DAD_DEMO_FOLDER"] = folder;
-            using (Process host = Process.Start(start))
-            {
-                host.StandardInput.Write(input);
-                host.StandardInput.Close();
-                string output = host.StandardOutput.ReadToEnd();
-                Assert.True(host.WaitForExit(60000));
-                Directory.Delete(folder, true);
-                return output.Replace("\r", "");
-            }
+            string sample = File.ReadAllText(Path.Combine(HostProcess.Repo, "stubs", "Devices", "LC200DAD", "Configuration.xml"));
+            return HostProcess.Config("Mivotor.GalleVan.LC200.DAD", edit == null ? sample : edit(sample), input, options,
+                new[] { "Demo.dad", "Run1.dad", "Gradient.dad", "notes.txt" }, "LC200DAD_DEMO_FOLDER", null);
         }
 
         [Fact]

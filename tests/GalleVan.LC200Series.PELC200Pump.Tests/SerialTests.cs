@@ -1,8 +1,7 @@
-using System;
-using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using LC200PumpSim;
+using TestSupport;
 using Xunit;
 
 namespace GalleVan.LC200Series.PELC200Pump.Tests
@@ -10,16 +9,6 @@ namespace GalleVan.LC200Series.PELC200Pump.Tests
     /// <summary>The COM path: Host.exe drives the pump stand-in over a socat pty pair.</summary>
     public class SerialTests
     {
-        static readonly string Repo = FindRepo();
-
-        static string FindRepo()
-        {
-            string dir = Path.GetDirectoryName(typeof(SerialTests).Assembly.Location);
-            while (!File.Exists(Path.Combine(dir, "Directory.Build.props")))
-                dir = Path.GetDirectoryName(dir);
-            return dir;
-        }
-
         /// <summary>
         /// Starts a pty pair with the pump stand-in on one end, runs `mono bin/Host.exe driver ...` on
         /// the other as a user does (with the pty modem-line shim), feeding it the input lines; the
@@ -27,29 +16,13 @@ namespace GalleVan.LC200Series.PELC200Pump.Tests
         /// </summary>
         static string Host(string module, params string[] input)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "lc200pump-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            string drv = Path.Combine(dir, "drv"), dev = Path.Combine(dir, "dev"), config = Path.Combine(dir, "pump.xml");
-            File.WriteAllText(config, Session.DefaultConfiguration.Replace(">true<", ">false<").Replace(">COM1<", ">" + drv + "<")
-                .Replace(">Quarternary<", ">" + module + "<"));
-            Process socat = Process.Start(new ProcessStartInfo("socat",
-                string.Format("pty,raw,echo=0,link={0} pty,raw,echo=0,link={1}", drv, dev)) { UseShellExecute = false });
-            try
+            PumpSimulator pump = new PumpSimulator();
+            using (PtyPair pty = new PtyPair(pump.Run))
             {
-                Assert.True(Session.WaitFor(() => File.Exists(drv) && File.Exists(dev)));
-                FileStream port = new FileStream(dev, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
-                PumpSimulator pump = new PumpSimulator();
-                new Thread(() => { try { pump.Run(port); } catch (IOException) { } }) { IsBackground = true }.Start();
-
-                ProcessStartInfo start = new ProcessStartInfo("mono",
-                    string.Format("\"{0}\" driver Mivotor.GalleVan.LC200.Pump \"{1}\"", Path.Combine(Repo, "bin", "Host.exe"), config))
-                {
-                    UseShellExecute = false,
-                    RedirectStandardInput = true,
-                    RedirectStandardOutput = true,
-                };
-                start.EnvironmentVariables["LD_PRELOAD"] = Path.Combine(Repo, "bin", "libptymodem.so");
-                using (Process host = Process.Start(start))
+                string config = Path.Combine(pty.Folder, "pump.xml");
+                File.WriteAllText(config, Session.DefaultConfiguration.Replace(">true<", ">false<").Replace(">COM1<", ">" + pty.Port + "<")
+                    .Replace(">Quarternary<", ">" + module + "<"));
+                return HostProcess.Driver("Mivotor.GalleVan.LC200.Pump", config, w =>
                 {
                     foreach (string line in input)
                     {
@@ -58,19 +31,9 @@ namespace GalleVan.LC200Series.PELC200Pump.Tests
                             Thread.Sleep(10000);
                             pump.SwitchedOff = true;
                         }
-                        host.StandardInput.WriteLine(line);
+                        w.WriteLine(line);
                     }
-                    host.StandardInput.Close();
-                    string output = host.StandardOutput.ReadToEnd();
-                    Assert.True(host.WaitForExit(60000));
-                    return output;
-                }
-            }
-            finally
-            {
-                if (!socat.HasExited)
-                    socat.Kill();
-                Directory.Delete(dir, true);
+                });
             }
         }
 

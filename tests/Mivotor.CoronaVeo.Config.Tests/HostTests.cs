@@ -1,7 +1,7 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Text.RegularExpressions;
+using TestSupport;
 using Xunit;
 
 namespace Mivotor.CoronaVeo.Config.Tests
@@ -9,38 +9,11 @@ namespace Mivotor.CoronaVeo.Config.Tests
     /// <summary>The configuration as its users start it: `mono bin/Host.exe config Mivotor.CoronaVeo file`, steps on standard input.</summary>
     public class HostTests
     {
-        static readonly string Repo = FindRepo();
-
-        static string FindRepo()
-        {
-            string dir = Path.GetDirectoryName(typeof(HostTests).Assembly.Location);
-            while (!File.Exists(Path.Combine(dir, "Directory.Build.props")))
-                dir = Path.GetDirectoryName(dir);
-            return dir;
-        }
-
         static string Host(string input, string detectors = null, Func<string, string> edit = null)
         {
-            string file = Path.Combine(Path.GetTempPath(), "coronaveo-" + Guid.NewGuid().ToString("N") + ".xml");
-            string sample = File.ReadAllText(Path.Combine(Repo, "stubs", "Devices", "CoronaVeo", "Configuration.xml"));
-            File.WriteAllText(file, edit == null ? sample : edit(sample));
-            var start = new ProcessStartInfo("mono", string.Format("\"{0}\" config Mivotor.CoronaVeo \"{1}\"", Path.Combine(Repo, "bin", "Host.exe"), file))
-            {
-                UseShellExecute = false,
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-            };
-            if (detectors != null)
-                start.EnvironmentVariables["CORONAVEO_DETECTORS"] = detectors;
-            using (Process host = Process.Start(start))
-            {
-                host.StandardInput.Write(input);
-                host.StandardInput.Close();
-                string output = host.StandardOutput.ReadToEnd();
-                Assert.True(host.WaitForExit(60000));
-                File.Delete(file);
-                return output.Replace("\r", "");
-            }
+            string sample = File.ReadAllText(Path.Combine(HostProcess.Repo, "stubs", "Devices", "CoronaVeo", "Configuration.xml"));
+            return HostProcess.Config("Mivotor.CoronaVeo", edit == null ? sample : edit(sample), input, "", null,
+                detectors == null ? new string[0] : new[] { "CORONAVEO_DETECTORS", detectors });
         }
 
         [Fact]
