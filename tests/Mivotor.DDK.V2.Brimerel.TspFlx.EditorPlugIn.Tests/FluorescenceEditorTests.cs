@@ -116,7 +116,7 @@ namespace FluorescenceEditorTests
             {
                 Assert.Equal(new[] { "Excitation\n[nm]", "Emission\n[nm]", "Response\n[s]", "Autozero At Wavelength Change" }, fl3000.Headers().Skip(2).Take(4));
                 fl3000.Channel(1, "270", "330", "2.0", "On");
-                Assert.Contains("-Infinity FLD.Emission_1.Response=2.0", fl3000.Steps(SeparationMethodStage.MethodEndEquilibration));
+                Assert.Contains("-Infinity FLD.Emission_1.Response=2.0", fl3000.Steps(SeparationMethodStage.Initial));
                 Assert.True(fl3000.Find("m_cboxPmtVoltage").Visible);
                 Assert.Equal(new[] { "", "400", "500", "600", "700" }, ((ComboBox)fl3000.Find("m_cboxPmtVoltage")).Items.Cast<string>());
                 Assert.Equal(new[] { "", "2", "4", "8", "16" }, ((ComboBox)fl3000.Find("m_cboxScanStepSize")).Items.Cast<string>());

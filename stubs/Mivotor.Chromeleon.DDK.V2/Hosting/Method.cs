@@ -67,9 +67,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             return new StepLink(this, property, component, stage);
         }
 
-        /// <summary>A time before the injection (negative) is in the method's end equilibration stage, which runs before the next injection; the initial time is the initial stage's first time step.</summary>
-        public ITimeStep GetOrCreateTimeStep(MethodTime? time) => time?.IsInitial == true ? Stages.GetFirstTimeStepOfStage(InitialStage, true) :
-            Stages.GetStage(time < MethodTime.Zero ? SeparationMethodStage.MethodEndEquilibration : SeparationMethodStage.TimeTable, true).TimeSteps.GetOrCreateTimeStep(time ?? MethodTime.Zero);
+        /// <summary>A time before the injection (negative) is in the method's end equilibration stage, which runs before the next injection; the initial time is a time step of the initial stage that keeps that time (grids find their initial values by it).</summary>
+        public ITimeStep GetOrCreateTimeStep(MethodTime? time) => Stages.GetStage(time?.IsInitial == true ? InitialStage
+            : time < MethodTime.Zero ? SeparationMethodStage.MethodEndEquilibration : SeparationMethodStage.TimeTable, true).TimeSteps.GetOrCreateTimeStep(time ?? MethodTime.Zero);
 
         /// <summary>The property step for a symbol in a time step, or null.</summary>
         internal static IPropertyStep FindStep(ITimeStep timeStep, ISymbol symbol) =>
