@@ -157,18 +157,22 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         /// their times, each time stamp between OnLatch and OnSync of every device: assignments set
         /// their property, commands run (an Inject waits for the inject response), broadcasts go to
         /// every device, ramps go to the property's ramp handler (else they are left to the device
-        /// that took them with the program). The first sample run since the last sequence end starts
-        /// the acquisition (AcquisitionStart broadcast) before the transfer; the steps of a sample with an
-        /// injection (ZeroCross broadcast) start once every device is ready.
+        /// that took them with the program). A sample run is framed by the AcquisitionStart broadcast
+        /// (before the transfer) and the SequenceEnd broadcast; the steps of a sample with an injection
+        /// (ZeroCross broadcast) start once every device is ready.
         /// </summary>
         public void Run(RunContext context, Func<double, bool> waitSeconds = null)
         {
-            SampleAborted = false;
-            if (context.IsSample && !m_AcquisitionStarted)
-            {
-                m_AcquisitionStarted = true;
+            if (context.IsSample)
                 SendBroadcast(Broadcast.AcquisitionStart, context);
-            }
+            RunSteps(context, waitSeconds);
+            if (context.IsSample)
+                SendBroadcast(Broadcast.SequenceEnd, context);
+        }
+
+        void RunSteps(RunContext context, Func<double, bool> waitSeconds)
+        {
+            SampleAborted = false;
             foreach (Device device in Devices.ToArray())
                 device.RaiseTransferPreflightToRun(context);
             context.IsExecution = true;
@@ -268,17 +272,11 @@ namespace Mivotor.Chromeleon.DDK.InProcess
             SequencePreflightEventArgs old = m_Sequence;
             m_Sequence = new SequencePreflightEventArgs(context, new SequencePreflight("Sequence " + (++m_SequenceCount)));
             foreach (Device device in Devices.ToArray()) device.RaiseSequenceStart(context, m_Sequence.SequencePreflight);
-            foreach (Device device in Devices.ToArray()) device.RaiseSequenceChange(old, m_Sequence);
+            if (old != null) foreach (Device device in Devices.ToArray()) device.RaiseSequenceChange(old, m_Sequence);
         }
         SequencePreflightEventArgs m_Sequence;
         int m_SequenceCount;
-        bool m_AcquisitionStarted;
-        public void SequenceEnd(RunContext context)
-        {
-            foreach (Device device in Devices.ToArray()) device.RaiseSequenceEnd(context);
-            m_AcquisitionStarted = false;
-            SendBroadcast(Broadcast.SequenceEnd, context);
-        }
+        public void SequenceEnd(RunContext context) { foreach (Device device in Devices.ToArray()) device.RaiseSequenceEnd(context, m_Sequence?.SequencePreflight); }
 
         public void AuditMessage(AuditLevel level, string text) => Audit(level, "Driver", text);
 

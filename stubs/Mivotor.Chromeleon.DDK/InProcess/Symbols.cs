@@ -135,7 +135,7 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public event BroadcastEventHandler OnBroadcast;
 
         internal void RaiseSequenceStart(IRunContext context, ISequencePreflight sequence = null) => OnSequenceStart?.Invoke(new SequencePreflightEventArgs(context, sequence));
-        internal void RaiseSequenceEnd(IRunContext context) => OnSequenceEnd?.Invoke(new SequencePreflightEventArgs(context));
+        internal void RaiseSequenceEnd(IRunContext context, ISequencePreflight sequence = null) => OnSequenceEnd?.Invoke(new SequencePreflightEventArgs(context, sequence));
         internal void RaisePreflightBegin(IRunContext context) => OnPreflightBegin?.Invoke(new PreflightEventArgs(context));
         internal void RaiseBatchPreflightSample(ISamplePreflight sample) => OnBatchPreflightSample?.Invoke(new SamplePreflightEventArgs(sample));
         internal void RaisePreflightEnd(IRunContext context) => OnPreflightEnd?.Invoke(new PreflightEventArgs(context));
