@@ -32,9 +32,8 @@ namespace Trace1300Utils
     }
 
     [Serializable]
-    public class TraceOvenConfig : ModuleConfig
+    public class TraceOvenConfig : OvenConfig
     {
-        public PropertyConfig TemperatureConfig { get; set; }
         public PropertyConfig TemperatureRate { get; set; }
         public PropertyConfig Timeout { get; set; }
         public PropertyConfig ReadyDelayTime { get; set; }
