@@ -10,8 +10,8 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
-using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting;
+using Host;
 using Syncfusion.Windows.Forms.Grid;
 
 namespace ComponentsExample
@@ -64,29 +64,14 @@ namespace ComponentsExample
             else if (words[0] == "select" && words.Length == 2)
             {
                 string[] range = words[1].Split('-');
-                int top = int.Parse(range[0]), bottom = int.Parse(range[range.Length - 1]);
-                grid.CurrentCell.MoveTo(top, 1);
-                grid.Selections.Clear();
-                grid.Selections.Add(GridRangeInfo.Rows(top, bottom));
+                GridCells.SelectRows(grid, int.Parse(range[0]), int.Parse(range[range.Length - 1]));
             }
             else if (words[0] == "delete")
                 grid.ClearCells(grid.Selections.GetSelectedRows(true, false));
             else if (words[0].Contains(",") && words.Length >= 1)
             {
                 string[] cell = words[0].Split(',');
-                int row = int.Parse(cell[0]), col = int.Parse(cell[1]);
-                if (!grid.CurrentCell.MoveTo(row, col)) { Result = "the grid keeps the current cell (an error must be corrected first)"; return; }
-                if (!grid.CurrentCell.BeginEdit()) { Result = "cell " + row + "," + col + " is read-only"; return; }
-                GridCellRendererBase renderer = grid.CurrentCell.Renderer;
-                string value = words.Length > 1 ? words[1] : string.Empty;
-                if (renderer is GridCheckBoxCellRenderer)
-                {
-                    renderer.ControlValue = value;
-                    grid.CurrentCell.IsModified = true;
-                }
-                else
-                    renderer.ControlText = value;
-                grid.CurrentCell.EndEdit();
+                Result = GridCells.Enter(grid, int.Parse(cell[0]), int.Parse(cell[1]), words.Length > 1 ? words[1] : string.Empty);
             }
             else
                 Result = "unknown input '" + text + "'";
@@ -106,19 +91,7 @@ namespace ComponentsExample
                         + (control.Enabled ? "" : " (disabled)") + (control.Visible ? "" : " (hidden)"));
             GridControlBase grid = Grid;
             if (grid != null)
-            {
-                for (int row = 0; row <= grid.RowCount; row++)
-                {
-                    var cells = new List<string>();
-                    for (int col = 0; col <= grid.ColCount; col++)
-                        if (grid.ColWidths[col] > 0)
-                            cells.Add(grid[row, col].Text);
-                    if (grid.RowHeights[row] > 0)
-                        text.AppendLine("  | " + string.Join(" | ", cells) + " |");
-                }
-                if (grid is GridBase own && own.HasError)
-                    text.AppendLine("  grid error: " + grid[grid.CurrentCell.RowIndex, grid.CurrentCell.ColIndex].CellTipText);
-            }
+                GridCells.Describe(grid, text);
             return text.ToString().TrimEnd();
         }
     }

@@ -44,19 +44,9 @@ namespace Host
                 Console.Error.WriteLine("Usage: Host.exe editor <DriverID> [symbols-file] [--mode=" + string.Join("|", Enum.GetNames(typeof(EditMode))) + "]");
                 return 2;
             }
-            string id = plain[0];
-            string file = plain.Length > 1 ? plain[1] : Path.Combine(Program.BinFolder, "symbols", id + ".symbols");
-            Type type = Program.FindStartClass(id, "IInitEditorPlugIn");
+            Type type = FindPlugIn(plain, "IInitEditorPlugIn", "editor", out string id, out string file);
             if (type == null)
-            {
-                Console.Error.WriteLine("No editor plug-in with DriverID '{0}' in {1}.", id, Program.BinFolder);
                 return 1;
-            }
-            if (!File.Exists(file))
-            {
-                Console.Error.WriteLine("No symbols file '{0}' for DriverID '{1}'.", file, id);
-                return 1;
-            }
             SymbolTable coTable;
             try { coTable = SymbolFileLoader.Load(file); }
             catch (FormatException ex)
@@ -67,14 +57,10 @@ namespace Host
             using (var factory = new SymbolFactory())
             {
                 var table = (ISymbolTable)factory.GetSymbol(coTable);
-                List<ISymbol> devices = table.Children.Where(s => s is IDevice).ToList();
                 // A plug-in for the whole system gets the symbol table itself (the instrument line carries the DriverID).
-                ISymbol device = table.GetAttribute("DriverID") == id ? table : devices.FirstOrDefault(d => d.GetAttribute("DriverID") == id) ?? (devices.Count == 1 ? devices[0] : null);
+                ISymbol device = table.GetAttribute("DriverID") == id ? table : FindDevice(table, id, file);
                 if (device == null)
-                {
-                    Console.Error.WriteLine("'{0}' has no device with @DriverID={1}.", file, id);
                     return 1;
-                }
                 Console.WriteLine("Editor plug-in {0} for device {1} ({2} mode)", type.FullName, device == table ? table.Name : device.Path, editMode);
                 var session = new EditorSession((IInitEditorPlugIn)Activator.CreateInstance(type), id, device, table, editMode);
                 session.Method.ChromeleonTypes.WrapSymbol = factory.GetSymbol;
@@ -96,15 +82,45 @@ namespace Host
             return 0;
         }
 
+        /// <summary>The plug-in and symbols file of DriverID plain[0]; null (said why) where one is missing.</summary>
+        internal static Type FindPlugIn(string[] plain, string interfaceName, string kind, out string id, out string file)
+        {
+            id = plain[0];
+            file = plain.Length > 1 ? plain[1] : Path.Combine(Program.BinFolder, "symbols", id + ".symbols");
+            Type type = Program.FindStartClass(id, interfaceName);
+            if (type == null)
+                Console.Error.WriteLine("No {0} plug-in with DriverID '{1}' in {2}.", kind, id, Program.BinFolder);
+            else if (!File.Exists(file))
+                Console.Error.WriteLine("No symbols file '{0}' for DriverID '{1}'.", file, id);
+            else
+                return type;
+            return null;
+        }
+
+        /// <summary>The device with the DriverID, else the only one; null (said so) where none.</summary>
+        internal static ISymbol FindDevice(ISymbolTable table, string id, string file)
+        {
+            List<ISymbol> devices = table.Children.Where(s => s is IDevice).ToList();
+            ISymbol device = devices.FirstOrDefault(d => d.GetAttribute("DriverID") == id) ?? (devices.Count == 1 ? devices[0] : null);
+            if (device == null)
+                Console.Error.WriteLine("'{0}' has no device with @DriverID={1}.", file, id);
+            return device;
+        }
+
+        /// <summary>Input lines up to "quit", trimmed, but blank ones and # comments.</summary>
+        internal static IEnumerable<string> CommandLines()
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+                if (line.Trim().Length > 0 && !line.Trim().StartsWith("#"))
+                    yield return line.Trim();
+        }
+
         static void ReadCommands(EditorWindow window, EditorSession session)
         {
             window.Shown.WaitOne();
-            string line;
-            while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+            foreach (string command in CommandLines())
             {
-                string command = line.Trim();
-                if (command.Length == 0 || command.StartsWith("#"))
-                    continue;
                 WaitForIdle(window);
                 window.Invoke((Action)(() => Console.WriteLine(Execute(window, session, command))));
             }

@@ -25,9 +25,7 @@ namespace Host
                 string[] range = input.Substring(7).Trim().Split('-');
                 if (!int.TryParse(range[0], out int top) || !int.TryParse(range[range.Length - 1], out int bottom) || top < 1 || bottom < top || bottom > grid.RowCount)
                     return "Usage: grid select R[-R2] with rows 1.." + grid.RowCount + ".";
-                grid.CurrentCell.MoveTo(top, 1);
-                grid.Selections.Clear();
-                grid.Selections.Add(GridRangeInfo.Rows(top, bottom));
+                GridCells.SelectRows(grid, top, bottom);
             }
             else if (input.Contains("=") && input.Substring(0, input.IndexOf('=')).Contains(","))
             {
@@ -35,22 +33,7 @@ namespace Host
                 string value = input.Substring(input.IndexOf('=') + 1).Trim();
                 if (!int.TryParse(cell[0].Trim(), out int row) || !int.TryParse(cell[1].Trim(), out int col) || row < 1 || row > grid.RowCount || col < 1 || col > grid.ColCount)
                     return "No cell " + cell[0].Trim() + "," + cell[1].Trim() + ": rows 1.." + grid.RowCount + ", columns 1.." + grid.ColCount + ".";
-                if (!grid.CurrentCell.MoveTo(row, col))
-                    result = "the grid keeps the current cell (an error must be corrected first)";
-                else if (!grid.CurrentCell.BeginEdit())
-                    result = "cell " + row + "," + col + " is read-only";
-                else
-                {
-                    GridCellRendererBase renderer = grid.CurrentCell.Renderer;
-                    if (renderer is GridCheckBoxCellRenderer)
-                    {
-                        renderer.ControlValue = value;
-                        grid.CurrentCell.IsModified = true;
-                    }
-                    else
-                        renderer.ControlText = value;
-                    grid.CurrentCell.EndEdit();
-                }
+                result = GridCells.Enter(grid, row, col, value);
             }
             else if (input != "show")
                 return "Unknown grid input '" + input + "' (grid R,C = <text> | grid select R[-R2] | grid show).";
@@ -60,18 +43,7 @@ namespace Host
         static string Describe(Control page, GridControlBase grid)
         {
             var text = new StringBuilder();
-            for (int row = 0; row <= grid.RowCount; row++)
-            {
-                var cells = new List<string>();
-                for (int col = 0; col <= grid.ColCount; col++)
-                    if (grid.ColWidths[col] > 0)
-                        cells.Add(grid[row, col].Text);
-                if (grid.RowHeights[row] > 0)
-                    text.AppendLine("  | " + string.Join(" | ", cells) + " |");
-            }
-            // The method editor's grids (part 028) tell whether a cell holds an input error; the cell's tip says which.
-            if (grid.GetType().GetProperty("HasError")?.GetValue(grid) is bool error && error)
-                text.AppendLine("  grid error: " + grid[grid.CurrentCell.RowIndex, grid.CurrentCell.ColIndex].CellTipText);
+            GridCells.Describe(grid, text);
             text.Append("  buttons:");
             foreach (Button button in All(page).OfType<Button>().Where(b => b.Visible))
                 text.Append(" " + button.Name + (button.Enabled ? "" : " (disabled)"));

@@ -38,19 +38,9 @@ namespace Host
                 Console.Error.WriteLine("Usage: Host.exe smartx <DriverID> [symbols-file] [--method=<method-file>]");
                 return 2;
             }
-            string id = plain[0];
-            string file = plain.Length > 1 ? plain[1] : Path.Combine(Program.BinFolder, "symbols", id + ".symbols");
-            Type type = Program.FindStartClass(id, "IInitSmartXPlugIn");
+            Type type = EditorCommand.FindPlugIn(plain, "IInitSmartXPlugIn", "SmartX", out string id, out string file);
             if (type == null)
-            {
-                Console.Error.WriteLine("No SmartX plug-in with DriverID '{0}' in {1}.", id, Program.BinFolder);
                 return 1;
-            }
-            if (!File.Exists(file))
-            {
-                Console.Error.WriteLine("No symbols file '{0}' for DriverID '{1}'.", file, id);
-                return 1;
-            }
             if (methodFile == null && File.Exists(Path.ChangeExtension(file, ".method")))
                 methodFile = Path.ChangeExtension(file, ".method");
             using (var factory = new SymbolFactory())
@@ -67,13 +57,9 @@ namespace Host
                     Console.Error.WriteLine("Input error: " + ex.Message);
                     return 1;
                 }
-                List<ISymbol> devices = table.Children.Where(s => s is IDevice).ToList();
-                ISymbol device = devices.FirstOrDefault(d => d.GetAttribute("DriverID") == id) ?? (devices.Count == 1 ? devices[0] : null);
+                ISymbol device = EditorCommand.FindDevice(table, id, file);
                 if (device == null)
-                {
-                    Console.Error.WriteLine("'{0}' has no device with @DriverID={1}.", file, id);
                     return 1;
-                }
                 Console.WriteLine("SmartX plug-in {0} for device {1}, base method {2}", type.FullName, device.Path, methodFile ?? "(empty)");
                 var session = new SmartXSession((IInitSmartXPlugIn)Activator.CreateInstance(type), id, device, table, method);
                 session.Start();
@@ -95,12 +81,8 @@ namespace Host
         static void ReadCommands(SmartXWindow window, SmartXSession session)
         {
             window.Shown.WaitOne();
-            string line;
-            while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+            foreach (string command in EditorCommand.CommandLines())
             {
-                string command = line.Trim();
-                if (command.Length == 0 || command.StartsWith("#"))
-                    continue;
                 window.Invoke((Action)(() =>
                 {
                     Console.WriteLine("> " + command);

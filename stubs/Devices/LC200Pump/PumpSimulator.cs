@@ -252,33 +252,11 @@ namespace LC200PumpSim
         }
 
         /// <summary>Reads LF-ended commands from the port until it ends, answering each with a line ended by LF.</summary>
-        public void Run(Stream port)
+        public void Run(Stream port) => SerialLines.Serve(port, '\n', command => SwitchedOff ? null : Answer(command), (command, reply) =>
         {
-            List<byte> line = new List<byte>();
-            byte[] buffer = new byte[256];
-            int count;
-            while ((count = port.Read(buffer, 0, buffer.Length)) > 0)
-            {
-                for (int i = 0; i < count; i++)
-                {
-                    if (buffer[i] != '\n')
-                    {
-                        line.Add(buffer[i]);
-                        continue;
-                    }
-                    string command = Encoding.ASCII.GetString(line.ToArray()).Trim('\r', '\0', ' ');
-                    line.Clear();
-                    if (command.Length == 0 || SwitchedOff)
-                        continue;
-                    string reply = Answer(command);
-                    byte[] bytes = Encoding.ASCII.GetBytes(reply + "\n");
-                    port.Write(bytes, 0, bytes.Length);
-                    port.Flush();
-                    if (command != "e")
-                        Log?.WriteLine("{0} -> {1}", command, reply);
-                }
-            }
-        }
+            if (command != "e")
+                Log?.WriteLine("{0} -> {1}", command, reply);
+        });
     }
 
     public static class Program

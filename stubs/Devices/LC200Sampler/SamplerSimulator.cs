@@ -184,33 +184,11 @@ namespace LC200SamplerSim
         }
 
         /// <summary>Reads CR-ended commands from the port until it ends, answering each with a line ended by CR.</summary>
-        public void Run(Stream port)
+        public void Run(Stream port) => SerialLines.Serve(port, '\r', Answer, (command, reply) =>
         {
-            List<byte> line = new List<byte>();
-            byte[] buffer = new byte[256];
-            int count;
-            while ((count = port.Read(buffer, 0, buffer.Length)) > 0)
-            {
-                for (int i = 0; i < count; i++)
-                {
-                    if (buffer[i] != '\r')
-                    {
-                        line.Add(buffer[i]);
-                        continue;
-                    }
-                    string command = Encoding.ASCII.GetString(line.ToArray()).Trim('\n', '\0', ' ');
-                    line.Clear();
-                    if (command.Length == 0)
-                        continue;
-                    string reply = Answer(command);
-                    byte[] bytes = Encoding.ASCII.GetBytes(reply + "\r");
-                    port.Write(bytes, 0, bytes.Length);
-                    port.Flush();
-                    if (command != "G,12" && command != "G,13" && command != "G,16")
-                        Log?.WriteLine("{0} -> {1}", command, reply);
-                }
-            }
-        }
+            if (command != "G,12" && command != "G,13" && command != "G,16")
+                Log?.WriteLine("{0} -> {1}", command, reply);
+        });
     }
 
     public static class Program
