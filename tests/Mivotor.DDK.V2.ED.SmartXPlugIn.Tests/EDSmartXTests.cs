@@ -27,30 +27,8 @@ namespace EDSmartXTests
         static SmartXNode Node(SmartXProgram program, string caption) => program.Settings.AllNodes().First(n => n.Caption.StartsWith(caption));
         static string[] Steps(SmartXProgram program, string stage) => program.Generate().StepsOf(stage).ToArray();
 
-        static readonly string Repo = FindRepo();
-
-        static string FindRepo()
-        {
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!System.IO.File.Exists(Path.Combine(dir, "Directory.Build.props")))
-                dir = Path.GetDirectoryName(dir);
-            return dir;
-        }
-
         // `mono bin/Host.exe smartx ED-3000` with commands on standard input (the waveform templates lie beside Host.exe).
-        static string Host(string input)
-        {
-            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(Repo, "bin", "Host.exe") + "\" smartx ED-3000")
-            { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
-            using (Process host = Process.Start(start))
-            {
-                host.StandardInput.Write(input);
-                host.StandardInput.Close();
-                string output = host.StandardOutput.ReadToEnd();
-                Assert.True(host.WaitForExit(60000));
-                return output.Replace("\r", "");
-            }
-        }
+        static string Host(string input) => TestSupport.HostProcess.Run("smartx ED-3000", w => w.Write(input)).Replace("\r", "");
 
         // --- one test per job ---
 

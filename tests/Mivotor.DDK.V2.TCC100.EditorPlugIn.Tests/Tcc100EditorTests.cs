@@ -112,22 +112,8 @@ namespace Tcc100EditorTests
             Assert.DoesNotContain("Page not valid", output);
         }
 
-        static string Host(string arguments, params string[] input)
-        {
-            string repo = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(repo, "bin", "Host.exe")))
-                repo = Path.GetDirectoryName(repo.TrimEnd(Path.DirectorySeparatorChar));
-            var start = new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(repo, "bin", "Host.exe") + "\" " + arguments)
-            { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
-            using (var host = System.Diagnostics.Process.Start(start))
-            {
-                host.StandardInput.Write(string.Join("\n", input) + "\nquit\n");
-                host.StandardInput.Close();
-                string output = host.StandardOutput.ReadToEnd();
-                Assert.True(host.WaitForExit(60000));
-                return output;
-            }
-        }
+        static string Host(string arguments, params string[] input) =>
+            TestSupport.HostProcess.Run(arguments, w => w.Write(string.Join("\n", input) + "\nquit\n"));
 
         // --- rules and error paths ---
 

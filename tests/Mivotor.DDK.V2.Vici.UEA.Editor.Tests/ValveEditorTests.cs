@@ -36,22 +36,8 @@ namespace ValveEditorTests
         static string Toggles(EditorSession session) =>
             string.Join(", ", session.Method.Stages.Where(s => s.TimeSteps.Any(t => t.SymbolSteps.Any(x => x.Symbol.Name == "Toggle"))).Select(s => s.Stage));
 
-        static string Host(string arguments, params string[] input)
-        {
-            string repo = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(repo, "bin", "Host.exe")))
-                repo = Path.GetDirectoryName(repo.TrimEnd(Path.DirectorySeparatorChar));
-            var start = new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(repo, "bin", "Host.exe") + "\" " + arguments)
-            { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
-            using (var host = System.Diagnostics.Process.Start(start))
-            {
-                host.StandardInput.Write(string.Join("\n", input) + "\nquit\n");
-                host.StandardInput.Close();
-                string output = host.StandardOutput.ReadToEnd();
-                Assert.True(host.WaitForExit(60000));
-                return output;
-            }
-        }
+        static string Host(string arguments, params string[] input) =>
+            TestSupport.HostProcess.Run(arguments, w => w.Write(string.Join("\n", input) + "\nquit\n"));
 
         // --- one test per job ---
 

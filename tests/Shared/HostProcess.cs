@@ -12,7 +12,7 @@ namespace TestSupport
 
         static string FindRepo()
         {
-            string dir = Path.GetDirectoryName(typeof(HostProcess).Assembly.Location);
+            string dir = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
             while (!File.Exists(Path.Combine(dir, "Directory.Build.props")))
                 dir = Path.GetDirectoryName(dir);
             return dir;
