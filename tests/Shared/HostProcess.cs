@@ -21,13 +21,18 @@ namespace TestSupport
         public static string Bin(string name) => Path.Combine(Repo, "bin", name);
 
         /// <summary>Host.exe with the arguments; <paramref name="environment"/> holds name/value pairs.</summary>
-        public static string Run(string arguments, Action<TextWriter> input, params string[] environment)
+        public static string Run(string arguments, Action<TextWriter> input, params string[] environment) =>
+            Program("Host.exe", arguments, input, environment);
+
+        /// <summary>A start program of bin/ (`mono bin/PROGRAM arguments`), run from the repository as README starts it.</summary>
+        public static string Program(string program, string arguments, Action<TextWriter> input, params string[] environment)
         {
-            var start = new ProcessStartInfo("mono", "\"" + Bin("Host.exe") + "\" " + arguments)
+            var start = new ProcessStartInfo("mono", "\"" + Bin(program) + "\" " + arguments)
             {
                 UseShellExecute = false,
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
+                WorkingDirectory = Repo,
             };
             for (int i = 0; i < environment.Length; i += 2)
                 start.EnvironmentVariables[environment[i]] = environment[i + 1];
