@@ -9,10 +9,12 @@ using System.Windows.Forms;
 using Mivotor.Chromeleon.DDK.V2.Driver;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.GcComponents;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Grid;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Grid.PeakDetectionGrid;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.PumpComponents;
 using Mivotor.Chromeleon.DDK.V2.Symbols;
 using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 
@@ -31,6 +33,9 @@ namespace ComponentsExample
             method.Stages.GetStage(SeparationMethodStage.PostRun, true).Time = MethodTime.FromMinutes(20);
             // ... and sets the inlet's split ratio (the method page edits it as an expression).
             method.CreateStepLink(gc.Child("SplitRatio"), model.Component, SeparationMethodStage.InitDataSourceV1).PropertySymbolValue.BindingValue = "10";
+            // ... the carrier gas (Helium; the options page puts it into the method on request) and the post-analysis stage.
+            method.CreateStepLink(gc.Child("CarrierGas"), model.Component, SeparationMethodStage.InitDataSourceV1).PropertySymbolValue.BindingValue = "Helium";
+            method.Stages.GetFirstTimeStepOfStage(SeparationMethodStage.PostAnalyzeV1, true);
             IInjectorDevice injector = plugIn.System.InjectorSubsystem.InjectorDevices.Add(gc);
             new InjectCommandHandler(injector, model.Component, "Volume=1.0");
 
@@ -48,7 +53,18 @@ namespace ComponentsExample
                 model.CreatePage(new TimeTablePage(gc), "Time table", gc),
                 model.CreatePage(new ChannelPage(detector), "Channels", gc),
                 model.CreatePage(WithDriver(new UserControl { Controls = { new GcTimedEventsPage(gc, new List<string> { "Valve", "SplitRatio" }) { Dock = DockStyle.Fill } } }), "Timed events", gc),
+                model.CreatePage(new OptionsPage(gc), "Options", gc),
             };
+            // A general page per pump, titled by the pump's part where pumps run in tandem or as an inverse gradient;
+            // the gradient page is for a pump on its own.
+            var solution = new PumpSystemSolutionSupport(plugIn);
+            foreach (IDevice pump in solution.AdjustFlowUnitDeviceOrder(plugIn.System.PumpSubsystem.Pumps.Select(p => p.DeviceSymbol).ToList()))
+            {
+                var general = new PumpGeneralPage(pump);
+                pages.Add(model.CreatePage(general, "Pump " + pump.Name, pump));
+                new PumpGeneralPageSystemSolutionSupport(solution, pages.Last(), () => general.EluentNames);
+            }
+            pages[0].Visible = solution.ShowGradientPage();
             foreach (IPage page in pages)
             {
                 model.WizardPages.Add(page, WizardPageOrder.Primary);
@@ -108,6 +124,7 @@ namespace ComponentsExample
         readonly TextBox m_SplitRatio = new TextBox { Name = "SplitRatio", Location = new Point(120, 65), Size = new Size(80, 20) };
         readonly Button m_EditInject = new Button { Name = "EditInject", Text = "Inject parameters", Location = new Point(5, 95), Size = new Size(130, 24) };
         readonly CommandStepPropertyGrid m_InjectParameters = new CommandStepPropertyGrid { Name = "InjectParameters", Location = new Point(5, 125), Size = new Size(320, 180) };
+        readonly Button m_InjectForm = new Button { Name = "InjectForm", Text = "Inject parameter form", Location = new Point(145, 95), Size = new Size(150, 24) };
         IEditMethod m_Method;
 
         public MethodPage(IDevice device)
@@ -122,15 +139,27 @@ namespace ComponentsExample
             Controls.Add(m_SplitRatio);
             Controls.Add(m_EditInject);
             Controls.Add(m_InjectParameters);
+            Controls.Add(m_InjectForm);
             Controls.Add(new PageDriver());
             // Shows the parameters of the method's Inject step (there is one while the GC is the selected injector).
             m_EditInject.Click += (s, e) =>
             {
-                ICommandStep inject = m_Method.Stages.GetAllTimeSteps().SelectMany(t => t.SymbolSteps).OfType<ICommandStep>().FirstOrDefault(c => c.Symbol.Name == "Inject");
-                if (inject != null)
-                    m_InjectParameters.Parameters = inject.Parameters;
+                if (InjectStep != null)
+                    m_InjectParameters.Parameters = InjectStep.Parameters;
+            };
+            // ... or in the parameter pop-up, over the page (where the Host's steps reach it) until it is closed.
+            m_InjectForm.Click += (s, e) =>
+            {
+                if (InjectStep == null)
+                    return;
+                var form = new CommandStepParameterForm { TopLevel = false, CommandStep = InjectStep, Location = new Point(330, 95) };
+                Controls.Add(form);
+                form.BringToFront();
+                form.Show();
             };
         }
+
+        ICommandStep InjectStep => m_Method.Stages.GetAllTimeSteps().SelectMany(t => t.SymbolSteps).OfType<ICommandStep>().FirstOrDefault(c => c.Symbol.Name == "Inject");
 
         public void Initialize(IPage page, IEditMethod editMethod)
         {

@@ -2,8 +2,8 @@
 // (the Host binds controls by SymbolPath; this one answers to "ui"):
 //   ui = R,C text        type text into cell (row R, column C) of the page's grid and leave the cell
 //   ui = select R[-R2]   select whole rows of the grid          ui = delete   press Delete in the grid
-//   ui = type NAME text  type text into the text box NAME and leave it (its Validating runs; a refusal is shown)
-//   show                 prints the page's controls and the grid's rows
+//   ui = type NAME text  type text into the text box or combo box NAME and leave it (its Validating runs; a refusal is shown)
+//   show                 prints the page's controls (with the error an error provider shows beside one) and the grid's rows
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -45,7 +45,7 @@ namespace ComponentsExample
             if (words[0] == "type" && words.Length == 2)
             {
                 string[] parts = words[1].Split(new[] { ' ' }, 2);
-                var box = Parent.Controls.Find(parts[0], true).OfType<TextBox>().FirstOrDefault();
+                var box = Parent.Controls.Find(parts[0], true).FirstOrDefault(c => c is TextBox || c is ComboBox);
                 if (box == null) { Result = "no text box " + parts[0]; return; }
                 box.Text = parts.Length > 1 ? parts[1] : string.Empty;
                 // Leaving the box runs its Validating handlers; a refused value comes back as the editor's message.
@@ -79,16 +79,25 @@ namespace ComponentsExample
 
         string Result { get; set; }
 
+        /// <summary>The error a SymbolValueErrorProvider of the page shows beside the control (read as the icon's tool tip is).</summary>
+        string ErrorOf(Control control)
+        {
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            string error = Parent.GetType().GetFields(flags).Where(f => f.FieldType.Name == "SymbolValueErrorProvider").Select(f => f.GetValue(Parent)).Where(p => p != null)
+                .Select(p => (p.GetType().GetField("m_ErrorProvider", flags).GetValue(p) as ErrorProvider)?.GetError(control)).FirstOrDefault(e => !string.IsNullOrEmpty(e));
+            return error == null ? "" : "  error: " + error;
+        }
+
         static void Raise(Control control, string method, EventArgs args) =>
             typeof(Control).GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(control, new object[] { args });
 
         public string Describe()
         {
             var text = new StringBuilder(Result == null ? "" : "ui: " + Result + Environment.NewLine);
-            foreach (Control control in FindAll<Control>(Parent).Where(c => c is TextBox || c is CheckBox || c is Button || (c is Label && c.Text.Length > 0)))
+            foreach (Control control in FindAll<Control>(Parent).Where(c => c is TextBox || c is ComboBox || c is CheckBox || c is Button || (c is Label && c.Text.Length > 0)))
                 if (!(control.Parent is GridControlBase))
                     text.AppendLine("  " + control.Name + " '" + control.Text + "'" + (control is CheckBox box ? (box.Checked ? " checked" : " unchecked") : "")
-                        + (control.Enabled ? "" : " (disabled)") + (control.Visible ? "" : " (hidden)"));
+                        + (control.Enabled ? "" : " (disabled)") + (control.Visible ? "" : " (hidden)") + ErrorOf(control));
             GridControlBase grid = Grid;
             if (grid != null)
                 GridCells.Describe(grid, text);

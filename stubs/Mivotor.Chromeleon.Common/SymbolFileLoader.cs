@@ -26,7 +26,8 @@
 //     only device; the symbol table itself when the instrument line carries it: a plug-in for the
 //     whole system). The editor stand-in registers with the system what the instrument's other
 //     plug-ins would: @SystemRole=Detector|UnselectedDetector|Injector|AuxiliaryChannel, and the
-//     inverse-gradient model of two pumps marked AnalyticalPump and InverseGradientPump. Without a
+//     inverse-gradient model of two pumps marked AnalyticalPump and InverseGradientPump (a tandem of
+//     AnalyticalPump and ReconditioningPump, their solvent names %A_Equate ...). Without a
 //     file argument it reads bin/symbols/<DriverID>.symbols; a part ships its own file by copying it
 //     there from its project (None Include + CopyToOutputDirectory).
 //   Any error stops the load with a FormatException "<file>:<line>: <message>".
