@@ -22,9 +22,7 @@ namespace ComponentsExample
         readonly ComboBox m_Carrier = new ComboBox { Name = "CarrierGas", Location = new Point(120, 55), Size = new Size(120, 21), Enabled = false };
         readonly TextBox m_Pressure = new TextBox { Name = "Pressure", Location = new Point(120, 85), Size = new Size(80, 20) };
         readonly Label m_Shared = new Label { Name = "SharedDevices", Location = new Point(5, 115), AutoSize = true };
-#pragma warning disable 618 // the part's older error provider, bound to the pressure's value
         SymbolValueErrorProvider m_PressureError;
-#pragma warning restore 618
 
         public OptionsPage(IDevice device)
         {
@@ -44,9 +42,7 @@ namespace ComponentsExample
             new CustomFilterStepController(carrier, m_Carrier, (IProperty)m_Device.Child("CarrierGas")).SetCustomFilter(gas => gas != "Nitrogen", "Nitrogen is too slow a carrier gas for the FID's column.");
             carrier.Enabled = false;
             m_SetCarrier.CheckedChanged += (s, e) => m_Carrier.Enabled = carrier.Enabled = m_SetCarrier.Checked;
-#pragma warning disable 618
             m_PressureError = new SymbolValueErrorProvider(m_Pressure);
-#pragma warning restore 618
             m_PressureError.BindSymbolValue(new PropertyStepTextController(page.Component, m_Pressure, (IProperty)m_Device.Child("Pressure")).SymbolValue);
             // Devices that other instruments share are taken at the start of the run and given back after it.
             m_Shared.Text = "Devices: " + string.Join(", ", m_Device.Parent.Children.Where(d => d.Child("InstalledOn") != null)
