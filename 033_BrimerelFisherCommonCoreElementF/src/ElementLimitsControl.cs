@@ -54,7 +54,7 @@ namespace BrimerelFisher.CommonCore.ElementFormsControls
         /// </summary>
         private void InitiliazeControlValues()
         {
-            // Loads the data-class defaults into the boxes: RDB -1 to 100, charge 1, Mmu and Even.
+            // Loads the data-class defaults into the boxes: RDB -1 to 100, charge 1, 100 Mmu and Even.
             this.Initialize(new ElementLimitsControlData());            
         }
 
@@ -74,6 +74,7 @@ namespace BrimerelFisher.CommonCore.ElementFormsControls
                 // data inside the wider data-class range can still throw here.
                 this.minNumericUpDown.Value = (decimal)elementLimitsControlData.MinimumRingDouble;
                 this.maxNumericUpDown.Value = (decimal)elementLimitsControlData.MaximumRingDouble;
+                this.massToleranceNumericUpDown.Value = (decimal)elementLimitsControlData.MassTolerance;
                 // The combo order is Even, None, Odd, so the indexes do not follow the enum names.
                 // This mapping has to stay in step with the one in GetData.
                 switch (elementLimitsControlData.NitrogenRule)
