@@ -109,7 +109,7 @@ public class ConnectorTests
         var injections = lc1.GetAllInjections(system.Stability.Url);
         Assert.Equal(3, injections.Count);
         var blank = injections[0];
-        Assert.Equal(("RA1", 5.0, "Blank", "TotalSuccess", 12.0), (blank.Position, blank.Volume.Value, blank.Type, blank.Status, blank.MethodRunTime.Value));
+        Assert.Equal(("RA1", 5.0, "Blank", "TotalSuccess", 12.5), (blank.Position, blank.Volume.Value, blank.Type, blank.Status, blank.MethodRunTime.Value));
         Assert.Equal(TimeSpan.FromMinutes(13), blank.EndTime - blank.StartTime);
         Assert.Null(injections[2].StartTime);
         Assert.Empty(lc1.GetAllInjections(new Uri("cmdata://local/Nothing")));

@@ -487,8 +487,7 @@ namespace Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Implementations
                     {
                         // SingleOrDefault throws when an injection has more than one audit message
                         // of a category. The catch below then logs it and rethrows, so the whole
-                        // list fails. MethodRunTime is the minutes component of the span, not its
-                        // total: 1 h 15 min gives 15.
+                        // list fails.
                         var result1 = new CmInjection(Instrument)
                         {
                             Id = injection.Id,
@@ -501,7 +500,7 @@ namespace Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Implementations
                             Volume = injection.InjectVolume.Value,
                             StartTime = injection.AuditTrail?.Messages.SingleOrDefault(m => m.Category == Mivotor.InstrumentServerInterfaces.AuditTrailMessageCategory.InjectionStarted)?.Time,
                             EndTime = injection.AuditTrail?.Messages.SingleOrDefault(m => m.Category == Mivotor.InstrumentServerInterfaces.AuditTrailMessageCategory.InjectionEnded)?.Time,
-                            MethodRunTime = injection.InstrumentMethod?.Method.GetRunTimeInfo().TimeTableRange.GetSpan().Minutes
+                            MethodRunTime = injection.InstrumentMethod?.Method.GetRunTimeInfo().TimeTableRange.GetSpan().TotalMinutes
                         };
                         injectionsToReturn.Add(result1);
                     }
