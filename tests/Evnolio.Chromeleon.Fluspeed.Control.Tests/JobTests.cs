@@ -120,9 +120,9 @@ namespace Evnolio.Chromeleon.Fluspeed.Control.Tests
             using (HostRig rig = new HostRig())
             {
                 string run = rig.Do("program", "0 Pump.Pressure.UpperLimit = 100", "0 Pump.Pressure.LowerLimit = 200",
-                    "0.1 Pump.Flow.Nominal = ramp 1000 2000 10000", "end");
+                    "0.1 Pump.Flow.Nominal = ramp 1000 2000 700", "end");
                 Assert.Contains("The upper pressure limit 100 is smaller than the lower pressure limit 200 bar.", run);
-                Assert.Contains("The ramp duration 10000 min is longer than 9999.99 min.", run);
+                Assert.Contains("The ramp duration 700 min is longer than 655.35 min.", run);
                 Assert.Contains("Preflight found 2 error(s)", run);
                 rig.Do("PumpModule.Standby = Standby");
                 Assert.True(rig.WaitFor("PumpModule.Standby", "1 (Standby)"), rig.Get("PumpModule.Standby"));

@@ -130,7 +130,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Shared
         public const int LeakSensorModePropertyValueEnabled = 1;
         public const int MaxConnectionErrorCount = 5;
         public const double MaxPressureRoundingError = 0.5;
-        public const double MaxSupportedGradientLineTime = 9999.99;
+        public const double MaxSupportedGradientLineTime = 655.35;
         public const double MinSupportedGradientLineTimeResolution = 0.01;
         public const AuditLevel MixOffsetPropertyAuditLevel = AuditLevel.Normal;
         public const int MixOffsetPropertyDigitCount = 1;
