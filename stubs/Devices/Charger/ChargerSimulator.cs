@@ -164,7 +164,7 @@ namespace ChargerSim
     }
 
     /// <summary>A Thermotor module: application (version from flash, settings, data EEPROM) or,
-    /// after command 82 or with no application in flash, its bootloader.</summary>
+    /// after command 82 or with no application in flash, its bootloader until it is started.</summary>
     public class SimModule : Device
     {
         public readonly BootloaderModule Loader = new BootloaderModule();
@@ -198,7 +198,7 @@ namespace ChargerSim
 
         public override byte[] Handle(byte[] cmd)
         {
-            if (InLoader || !HasApplication)
+            if (InLoader |= !HasApplication)
             {
                 // A flash page erase takes its time, as on the real part.
                 if (cmd[0] == 105) System.Threading.Thread.Sleep(PageEraseTime);
