@@ -13,6 +13,8 @@ namespace Mivotor.Chromeleon.DDK.InProcess
     public class Ddk : IDDK
     {
         readonly List<string> m_Audit = new List<string>();
+        /// <summary>Error/Abort audits written on this thread (a preflight counts its own, not a status poll's).</summary>
+        [ThreadStatic] static int t_Errors;
 
         /// <summary>Devices and channels in the order the driver created them.</summary>
         public List<Device> Devices { get; } = new List<Device>();
@@ -61,6 +63,8 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         public void Audit(AuditLevel level, string source, string text)
         {
             string line = string.Format("[{0}] {1}: {2}", level, source, text);
+            if (level == AuditLevel.Error || level == AuditLevel.Abort)
+                t_Errors++;
             lock (m_Audit)
                 m_Audit.Add(line);
             AuditWriter?.WriteLine("audit " + line);
@@ -87,11 +91,11 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         /// assignment is shown to the driver's preflight handler; every command step's parameters are
         /// checked and shown to the command's preflight handler; then every device gets OnPreflightEnd
         /// and, per sample of the batch, OnBatchPreflightSample. Returns the number of errors
-        /// (Error/Abort audits raised meanwhile, type errors included); 0 means it may run.
+        /// (Error/Abort audits the preflight raised on its own thread, type errors included); 0 means it may run.
         /// </summary>
         public int Preflight(RunContext context)
         {
-            int before = AuditTrail.Length;
+            int before = t_Errors;
             foreach (Device device in Devices.ToArray())
                 device.RaisePreflightBegin(context);
             RetentionTime last = null;
@@ -143,7 +147,7 @@ namespace Mivotor.Chromeleon.DDK.InProcess
                 foreach (Device device in Devices.ToArray())
                     device.RaiseBatchPreflightEnd(batch);
             }
-            return AuditTrail.Skip(before).Count(l => l.StartsWith("[" + AuditLevel.Error + "]") || l.StartsWith("[" + AuditLevel.Abort + "]"));
+            return t_Errors - before;
         }
 
         /// <summary>Set by a device that aborts the current sample; the running program stops at its next step.</summary>
