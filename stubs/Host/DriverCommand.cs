@@ -104,12 +104,12 @@ namespace Host
                 if (ddk.DisconnectRequested)
                 {
                     output.WriteLine("The driver disconnected itself.");
-                    driver.Disconnect();
                     driver.Exit();
                     return 1;
                 }
             }
-            driver.Disconnect();
+            if (!ddk.DisconnectRequested)
+                driver.Disconnect();
             driver.Exit();
             output.WriteLine("Disconnected.");
             return 0;

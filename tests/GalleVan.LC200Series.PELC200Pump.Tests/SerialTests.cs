@@ -14,7 +14,7 @@ namespace GalleVan.LC200Series.PELC200Pump.Tests
         /// the other as a user does (with the pty modem-line shim), feeding it the input lines; the
         /// pump is switched off at the input line "#off" (after the lines before it had 10 s).
         /// </summary>
-        static string Host(string module, params string[] input)
+        internal static string Host(string module, params string[] input)
         {
             PumpSimulator pump = new PumpSimulator();
             using (PtyPair pty = new PtyPair(pump.Run))

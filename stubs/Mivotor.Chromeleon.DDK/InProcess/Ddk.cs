@@ -22,7 +22,7 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         /// <summary>Where audit lines are written as they arrive (besides the trail); may be null.</summary>
         public TextWriter AuditWriter { get; set; }
 
-        /// <summary>Set when the driver asked the controller to disconnect it.</summary>
+        /// <summary>Set when the driver disconnected itself and told the controller so; it is not disconnected again.</summary>
         public bool DisconnectRequested { get; private set; }
 
         public IDevice CreateDevice(string name, string helpText) => Add(new Device(this, name, helpText));
