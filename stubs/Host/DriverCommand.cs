@@ -4,6 +4,7 @@
 // input and prints each result, audit message and error:
 //   <Device>.<Property> = <value>     set a property (manual)
 //   <Device>.<Command> [Name=value..] run a command (manual), e.g. UV_VIS.AcqOn, Sampler.Inject Position=3
+//                                     (an inject runs on while the next lines are read)
 //   get <Device>[.<Property>]         print a value or a device
 //   tree | data                       print the symbol tree | the channels' data counts
 //   send <text>                       a configuration query through IDriverSendReceive
@@ -166,7 +167,15 @@ namespace Host
             Command command = ddk.Find(word) as Command;
             if (command != null)
             {
-                ddk.RunCommand(command, RunContext.Manual(), ParseParameters(rest));
+                var parameters = ParseParameters(rest);
+                if (command == (command.Owner as Device)?.InjectHandler?.InjectCommand)
+                {
+                    // An inject runs on its own thread, so that typed lines (an abort broadcast) go on meanwhile.
+                    new Thread(() => { try { ddk.RunCommand(command, RunContext.Manual(), parameters); output.WriteLine("ok"); }
+                        catch (ArgumentException ex) { output.WriteLine("error: " + ex.Message); } }) { IsBackground = true }.Start();
+                    return;
+                }
+                ddk.RunCommand(command, RunContext.Manual(), parameters);
                 output.WriteLine("ok");
                 return;
             }

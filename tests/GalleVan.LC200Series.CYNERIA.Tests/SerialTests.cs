@@ -34,8 +34,8 @@ namespace GalleVan.LC200Series.CYNERIA.Tests
             string output = Host(
                 "Sampler.AirGap = 5", "Sampler.SampleHeight = 40", "Sampler.Position = 150", "Sampler.R1_Position = 120", "Sampler.ManualCommand = G,21",
                 "Sampler.Wash", "wait 1.5", "get Sampler.Status", "wait 3", "get Sampler.Ready",
-                "Sampler.Inject Position=7 Volume=20", "get Sampler.Volume", "wait 7",
-                "Sampler.Inject Position=9 Volume=20", "wait 1.5", "get Sampler.Status", "disconnect");
+                "Sampler.Inject Position=7 Volume=20", "wait 11", "get Sampler.Volume",
+                "Sampler.Inject Position=9 Volume=20", "wait 1.5", "get Sampler.Status", "wait 5", "disconnect");
             // Connect reads the sampler's settings: its needle level of -90 is shown as 90 %.
             Has(output, "SampleHeight = 90 %");
             Has(output, "Sampler.AirGap = 5 ul");
