@@ -89,7 +89,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control.Tests
             {
                 rig.Do("Pump.Flow.Nominal = 500", "Pump.%B = 30", "Pump.%C = 20");
                 Assert.True(rig.WaitFor("Pump.Flow.Value", "500 µl/min"), rig.Get("Pump.Flow.Value"));
-                Assert.StartsWith("50 %", rig.Get("Pump.%A"));
+                Assert.True(rig.WaitFor("Pump.%A", "50 %"), rig.Get("Pump.%A"));
                 rig.Do("Pump.Pressure.UpperLimit = 400", "Pump.Pressure.LowerLimit = 5");
                 Assert.Contains("LowerLimit = 5 bar; UpperLimit = 400 bar", rig.Do("get Pump.Pressure"));
                 Assert.Contains("Only the linear curve (5) is supported.", rig.Do("Pump.Curve = 3"));
