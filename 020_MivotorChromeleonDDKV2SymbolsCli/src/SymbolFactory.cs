@@ -76,8 +76,10 @@ namespace Mivotor.Chromeleon.DDK.V2.Symbols.Client.Implementation
                 case Common.Symbols.Interfaces.SymbolType.SymbolTable:
                     return new SymbolTable(this, coSymbol as Common.Symbols.Interfaces.ISymbolTable);
                 case Common.Symbols.Interfaces.SymbolType.Device:
+                case Common.Symbols.Interfaces.SymbolType.Module:
                     return new Device(this, coSymbol as Common.Symbols.Interfaces.IDevice);
                 case Common.Symbols.Interfaces.SymbolType.Channel:
+                case Common.Symbols.Interfaces.SymbolType.DataFile:
                     return new Channel(this, coSymbol as Common.Symbols.Interfaces.IChannel);
                 case Common.Symbols.Interfaces.SymbolType.Struct:
                     return new Struct(this, coSymbol as Common.Symbols.Interfaces.IStruct);

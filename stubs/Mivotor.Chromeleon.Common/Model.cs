@@ -142,7 +142,7 @@ namespace Mivotor.Chromeleon.Common.Symbols.InMemory
     public partial class Device : Symbol, IDevice
     {
         public Device(string name) : this(name, SymbolType.Device) { }
-        protected Device(string name, SymbolType type) : base(name, type) { }
+        public Device(string name, SymbolType type) : base(name, type) { }
         /// <summary>Names of the children that are the default get / set property.</summary>
         public string DefaultGetPropertyName { get; set; }
         public string DefaultSetPropertyName { get; set; }
@@ -152,7 +152,7 @@ namespace Mivotor.Chromeleon.Common.Symbols.InMemory
 
     public class Channel : Device, IChannel
     {
-        public Channel(string name) : base(name, SymbolType.Channel) { }
+        public Channel(string name, SymbolType type = SymbolType.Channel) : base(name, type) { }
         public bool Is3DChannel { get; set; }
         public ChannelEvaluationType EvaluationType { get; set; } = ChannelEvaluationType.All;
     }

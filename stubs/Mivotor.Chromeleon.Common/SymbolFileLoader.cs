@@ -4,10 +4,11 @@
 // SYMBOLS FILE FORMAT (UTF-8 text, one symbol per line)
 //   - Empty lines and lines starting with '#' are ignored.
 //   - A line is:  <kind> <path> [option ...]
-//     kind:  instrument | device | channel | struct | numeric | string | command
+//     kind:  instrument | device | module | channel | datafile | struct | numeric | string | command
 //            | numericparameter | stringparameter | referenceparameter      (case-insensitive)
+//            module: a device of type Module; datafile: a channel of type DataFile (a detector's data file)
 //     path:  dotted path from the symbol table, e.g. Oven.LeftTemperature.Nominal. The parent
-//            must be declared on an earlier line; a device or channel may sit at the top level.
+//            must be declared on an earlier line; a device, module, channel or datafile may sit at the top level.
 //            `instrument <name> [@attributes]` (optional, first) names the symbol table (default "Instrument").
 //   - Options are `key=value` or a bare flag; a value holding blanks is written in double quotes
 //     (key="two words"). Options:
@@ -19,7 +20,7 @@
 //       online=TEXT       the value in the instrument       default=TEXT  the default value
 //       readonly          the property is not writeable     defaultget / defaultset  flags
 //       getproperty=NAME / setproperty=NAME   device/struct: child that is its default get/set property
-//       required / byname parameters                        3d, evaluation=All|Delta|ScanData  channels
+//       required / byname parameters                        3d, evaluation=All|Delta|ScanData  channels, datafiles
 //       help=TEXT         help text                         audit=LEVEL (AuditLevel name)   ramp  (ramp syntax)
 //       @NAME=TEXT        attribute in category User        @CATEGORY:NAME=TEXT  attribute in that category
 //   - The Host's `editor <DriverID>` picks the device whose attribute DriverID equals the id (or the
@@ -95,8 +96,11 @@ namespace Mivotor.Chromeleon.Common.Symbols.InMemory
             switch (kind)
             {
                 case "device":
+                case "module":
                 case "channel":
-                    Device device = kind == "device" ? new Device(name) : new Channel(name);
+                case "datafile":
+                    Device device = kind == "device" ? new Device(name) : kind == "module" ? new Device(name, SymbolType.Module)
+                        : kind == "channel" ? new Channel(name) : new Channel(name, SymbolType.DataFile);
                     device.DefaultGetPropertyName = Take(options, "getproperty");
                     device.DefaultSetPropertyName = Take(options, "setproperty");
                     if (device is Channel channel)

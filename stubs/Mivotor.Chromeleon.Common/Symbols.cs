@@ -13,7 +13,7 @@ namespace Mivotor.Chromeleon.Common.Symbols.Interfaces
     {
         Unknown = 0, SymbolTable = 1, Device = 2, Channel = 3, Struct = 4, NumericProperty = 5,
         StringProperty = 6, Command = 7, NumericParameter = 8, StringParameter = 9, ReferenceParameter = 10,
-        DetectionChannel = 11, DataFile = 12, Collection = 13,
+        DetectionChannel = 11, DataFile = 12, Collection = 13, Assembly = 14, Module = 15,
     }
 
     /// <summary>Audit level of a symbol; same values as the DDK enum.</summary>
