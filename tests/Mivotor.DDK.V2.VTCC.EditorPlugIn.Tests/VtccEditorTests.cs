@@ -151,7 +151,7 @@ namespace VtccEditorTests
             Assert.Contains("TCC.Column2B.FormatChipCard = Extended  -> ColumnComp.ColumnRight.FormatTag = Extended", translated);
             Assert.All(transfer.Execute(), line => Assert.EndsWith(": done", line));
             Assert.Equal("ColumnChamber.Mode=ForcedAir, ColumnChamber.FanSpeed=5, PreheaterLeft.TempCtrl=On, PreheaterLeft.Temperature.Nominal=40.0, "
-                + "PreheaterRight.TempCtrl=On, PreheaterRight.Temperature.Nominal=40.0, PostColumnCooler.TempCtrl=On, PostColumnCooler.Temperature.Nominal=45.0",
+                + "PreheaterRight.TempCtrl=On, PreheaterRight.Temperature.Nominal=40.0, PostColumnCooler.TempCtrl=On, PostColumnCooler.Temperature.Nominal=55.0",
                 Startup(transfer.Target));
         }
 
