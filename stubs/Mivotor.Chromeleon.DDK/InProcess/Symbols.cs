@@ -164,6 +164,9 @@ namespace Mivotor.Chromeleon.DDK.InProcess
     public class Channel : Device, IChannel
     {
         readonly List<int> m_Data = new List<int>();
+        DateTime m_Start;
+        double? m_Latch, m_StartLatch;
+        int m_Limit = int.MaxValue;
 
         public Channel(Ddk ddk, string name, string helpText, TypeDouble signalType, long instrumentMap = 1) : base(ddk, name, helpText, instrumentMap)
         {
@@ -182,6 +185,8 @@ namespace Mivotor.Chromeleon.DDK.InProcess
             StepProperty = CreateProperty("Step", "", new TypeDouble(0, 100, 3));
             TimeStepDivisorProperty = CreateProperty("TimeStepDivisor", "", new TypeInt(1, 10000));
             TimeStepFactorProperty = CreateProperty("TimeStepFactor", "", new TypeInt(1, 10000));
+            OnLatch += args => m_Latch = args.RetentionTime.Minutes;
+            OnSync += args => m_Latch = null;
         }
 
         public TypeDouble SignalType { get; }
@@ -259,13 +264,13 @@ namespace Mivotor.Chromeleon.DDK.InProcess
             }
         }
 
-        /// <summary>Keeps the points while the acquisition is on; points outside it are dropped.</summary>
+        /// <summary>Keeps the points while the acquisition is on; points outside it (or after AcqOff) are dropped.</summary>
         public void UpdateData(int index, int[] data)
         {
             if (!Acquiring || data == null)
                 return;
             lock (m_Data)
-                m_Data.AddRange(data);
+                m_Data.AddRange(data.Take(m_Limit - m_Data.Count));
         }
 
         public void NoMoreData()
@@ -284,12 +289,25 @@ namespace Mivotor.Chromeleon.DDK.InProcess
         {
             lock (m_Data)
                 m_Data.Clear();
+            m_Start = DateTime.UtcNow;
+            m_StartLatch = m_Latch;
+            m_Limit = int.MaxValue;
             AcquisitionStateProperty.Update(1);
         }
 
-        /// <summary>AcqOff: after the driver's handler, the driver is told that the data is finished.</summary>
+        /// <summary>
+        /// AcqOff: after the driver's handler, the points up to AcqOff (by Step, in seconds; in a program
+        /// by the steps' retention times) are kept, and the driver is told that the data is finished once
+        /// they are in, or after 1.5 s (drivers fetch about once a second).
+        /// </summary>
         internal void FinishAcquisition()
         {
+            double step = StepProperty.Value.GetValueOrDefault();
+            double seconds = m_Latch.HasValue && m_StartLatch.HasValue ? (m_Latch.Value - m_StartLatch.Value) * 60 : (DateTime.UtcNow - m_Start).TotalSeconds;
+            if (step > 0)
+                m_Limit = (int)Math.Round(seconds / step);
+            for (DateTime until = DateTime.UtcNow.AddSeconds(1.5); Acquiring && Data.Length < m_Limit && DateTime.UtcNow < until; )
+                System.Threading.Thread.Sleep(50);
             if (Acquiring)
                 OnDataFinished?.Invoke(new DataFinishedEventArgs());
         }
