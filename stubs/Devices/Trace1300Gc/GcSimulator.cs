@@ -2,7 +2,8 @@
 // loopback port speaking the GC's frames (command 0x21 len(2) cmd1 cmd2 data checksum(2); answers:
 // acknowledge 0x2A cmd1, data frame 0x21 ..., error 0x3F code). Parameters (group, id) -> bytes are
 // kept in a store read from a text file; parameter groups are read and written through it. Detector
-// data is produced while acquisition is on; autosampler commands are answered as by a sampler.
+// data is produced while acquisition is on, at the sample rates the driver set; a run ends after the
+// run time of the oven method held; autosampler commands are answered as by a sampler.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -33,9 +34,9 @@ namespace Trace1300GcSim
         readonly Dictionary<int, byte[]> m_Parameters = new Dictionary<int, byte[]>();
         readonly object m_Lock = new object();
         readonly Thread m_Thread;
-        DateTime? m_AcquisitionStart;
-        // Sample intervals (ms, big-endian Int16: front/right, back/left, other) and data channel definitions, as the driver set them.
-        byte[] m_SampleIntervals = { 0, 100, 0, 100, 0, 100 };
+        DateTime? m_AcquisitionStart, m_RunEnd;
+        // Sample rates (Hz, big-endian Int16: front/right, back/left, other) and data channel definitions, as the driver set them.
+        byte[] m_SampleRates = { 0, 10, 0, 10, 0, 10 };
         byte[] m_ChannelDefinitions = { 1, 2, 0 };
         readonly int[] m_Sent = new int[5];
         volatile bool m_Stop;
@@ -148,6 +149,7 @@ namespace Trace1300GcSim
         byte[] Answer(byte cmd1, byte cmd2, byte[] data)
         {
             Log?.WriteLine("command {0:X2} {1:X2} ({2} data bytes)", cmd1, cmd2, data.Length);
+            EndRunAfterRunTime();
             switch (cmd1)
             {
                 case GetParamGroups:
@@ -164,6 +166,7 @@ namespace Trace1300GcSim
                     lock (m_Lock)
                     {
                         m_AcquisitionStart = DateTime.UtcNow;
+                        m_RunEnd = cmd1 == StartRun ? m_AcquisitionStart + TimeSpan.FromMinutes(OvenRunMinutes()) : null;
                         Array.Clear(m_Sent, 0, m_Sent.Length);
                         byte flags = 0;
                         if (m_ChannelDefinitions.Contains((byte)1)) flags |= 0x02;
@@ -181,7 +184,7 @@ namespace Trace1300GcSim
                 case StopAcquisition:
                     lock (m_Lock)
                     {
-                        m_AcquisitionStart = null;
+                        m_AcquisitionStart = m_RunEnd = null;
                         m_Parameters[Key(0x7F, 0x39)] = new byte[] { 0 };
                         if (cmd1 != StopAcquisition)
                             m_Parameters[Key(0x7F, 0x08)] = new byte[] { 0x08 };
@@ -194,13 +197,13 @@ namespace Trace1300GcSim
                 case GetPowerLineFrequency:
                     return DataFrame(cmd1, cmd2, new byte[] { 50 });
                 case SetSampleRates:
-                    lock (m_Lock) if (data.Length == 6) m_SampleIntervals = data;
+                    lock (m_Lock) if (data.Length == 6) m_SampleRates = data;
                     return new[] { AckHeader, cmd1 };
                 case SetDataChannelDefinitions:
                     lock (m_Lock) if (data.Length == 3) m_ChannelDefinitions = data;
                     return new[] { AckHeader, cmd1 };
                 case GetSampleRates:
-                    lock (m_Lock) return DataFrame(cmd1, cmd2, m_SampleIntervals);
+                    lock (m_Lock) return DataFrame(cmd1, cmd2, m_SampleRates);
                 case GetDataChannelDefinitions:
                     lock (m_Lock) return DataFrame(cmd1, cmd2, m_ChannelDefinitions);
                 case GetConfig:
@@ -257,17 +260,45 @@ namespace Trace1300GcSim
             return DataFrame(cmd1, count, Enumerable.Repeat((byte)'*', count).ToArray());
         }
 
-        /// <summary>The channel's points since the last call (at the channel's sample interval, a peak at 3 s): index of the first, then big-endian floats.</summary>
+        /// <summary>The run time of the oven method held, in minutes: initial time, then each ramp from the temperature before at its rate, and its hold.</summary>
+        double OvenRunMinutes()
+        {
+            double minutes = Number(0x84, 0x03) / 100.0, temperature = Number(0x84, 0x01) / 100.0;
+            for (int i = 0; i < Number(0x84, 0x80); i++)
+            {
+                double rate = Number(0x84, (byte)(0x81 + 4 * i)) / 100.0, target = Number(0x84, (byte)(0x82 + 4 * i)) / 100.0;
+                minutes += (rate > 0 ? Math.Abs(target - temperature) / rate : 0) + Number(0x84, (byte)(0x83 + 4 * i)) / 100.0;
+                temperature = target;
+            }
+            return minutes;
+        }
+
+        /// <summary>A parameter's bytes as a big-endian whole number (0 when the GC has no such parameter).</summary>
+        int Number(byte group, byte id) => (this[group, id] ?? new byte[0]).Aggregate(0, (n, b) => (n << 8) | b);
+
+        /// <summary>Once the run time is over, the run ends: state Ready, no detector acquiring; the points up to its end can still be fetched.</summary>
+        void EndRunAfterRunTime()
+        {
+            lock (m_Lock)
+                if (m_RunEnd <= DateTime.UtcNow && this[0x7F, 0x08]?[0] == 0x10)
+                {
+                    m_Parameters[Key(0x7F, 0x39)] = new byte[] { 0 };
+                    m_Parameters[Key(0x7F, 0x08)] = new byte[] { 0x08 };
+                }
+        }
+
+        /// <summary>The channel's points since the last call (at the channel's sample rate, up to the end of the run, a peak at 3 s): index of the first, then big-endian floats.</summary>
         byte[] Points(int channel)
         {
             lock (m_Lock)
             {
                 if (!m_AcquisitionStart.HasValue || channel < 1 || channel > 4)
                     return new byte[0];
-                int interval = (m_SampleIntervals[channel % 2 == 1 ? 0 : 2] << 8) | m_SampleIntervals[channel % 2 == 1 ? 1 : 3];
-                if (interval <= 0)
-                    interval = 100;
-                int due = (int)((DateTime.UtcNow - m_AcquisitionStart.Value).TotalMilliseconds / interval);
+                int rate = (m_SampleRates[channel % 2 == 1 ? 0 : 2] << 8) | m_SampleRates[channel % 2 == 1 ? 1 : 3];
+                if (rate <= 0)
+                    rate = 10;
+                DateTime now = DateTime.UtcNow;
+                int due = (int)(((m_RunEnd < now ? m_RunEnd.Value : now) - m_AcquisitionStart.Value).TotalSeconds * rate);
                 int first = m_Sent[channel];
                 int count = Math.Min(due - first, 300);
                 if (count <= 0)
@@ -276,7 +307,7 @@ namespace Trace1300GcSim
                 PutBigEndian(BitConverter.GetBytes(first), answer, 0);
                 for (int i = 0; i < count; i++)
                 {
-                    double t = (first + i) * interval / 1000.0;
+                    double t = (first + i) / (double)rate;
                     float value = (float)(100 * channel + 1000 * Math.Exp(-Math.Pow((t - 3) / 0.5, 2)));
                     PutBigEndian(BitConverter.GetBytes(value), answer, 4 + 4 * i);
                 }
