@@ -103,7 +103,7 @@ namespace CmHelpers
             properties.Where(p => p != null).Distinct().ToDictionary(p => p, p => GetPropertyValueAsInt(runContext, p));
 
         public static Dictionary<IProperty, string> GetPropertyValuesAsString(IRunContext runContext, IEnumerable<IProperty> properties) =>
-            properties.Where(p => p != null).Distinct().ToDictionary(p => p, p => Convert.ToString(GetPropertyValue(runContext, p), CultureInfo.InvariantCulture));
+            properties.Where(p => p != null).Distinct().ToDictionary(p => p, p => GetPropertyValue(runContext, p) is object value ? Convert.ToString(value, CultureInfo.InvariantCulture) : null);
 
         /// <summary>The value held by an assignment's value (int, double or string); null for none.</summary>
         public static object GetPropertyValue(IPropertyValue value)
