@@ -7,6 +7,7 @@
 //   get <Device>[.<Property>]         print a value or a device
 //   tree | data                       print the symbol tree | the channels' data counts
 //   send <text>                       a configuration query through IDriverSendReceive
+//   port <name> [<text>]              a call of the driver's generic port (e.g. an autosampler pass-through)
 //   broadcast <name>                  send a broadcast to every device
 //   wait <seconds>                    let time pass (status polling, data acquisition)
 //   program [sample] [emergency] [manual] ... end
@@ -143,6 +144,9 @@ namespace Host
                     sendReceive.OnSendReceive(ddk, rest, out reply);
                     output.WriteLine("reply: \"{0}\"", reply);
                     return;
+                case "port":
+                    CallPort(ddk, rest, output);
+                    return;
                 case "broadcast":
                     ddk.SendBroadcast((Broadcast)Enum.Parse(typeof(Broadcast), rest, true));
                     return;
@@ -247,6 +251,16 @@ namespace Host
             output.WriteLine("Program done.");
             foreach (Channel channel in ddk.Channels)
                 PrintData(channel, output);
+        }
+
+        /// <summary>Hands the text to a generic port of the driver, as a client of the port does, and prints the reply.</summary>
+        static void CallPort(Ddk ddk, string rest, TextWriter output)
+        {
+            string[] call = rest.Split(new[] { ' ' }, 2);
+            object port;
+            if (!ddk.Ports.TryGetValue(call[0], out port) || !(port is GenericPort))
+                throw new ArgumentException("No generic port " + call[0] + ".");
+            output.WriteLine("reply: \"{0}\"", ((GenericPort)port).PortCall(call.Length > 1 ? call[1] : ""));
         }
 
         /// <summary>An out-of-range value still goes into the program, so that preflight reports it.</summary>
