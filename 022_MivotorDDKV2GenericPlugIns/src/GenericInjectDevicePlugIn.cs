@@ -31,6 +31,9 @@ namespace Mivotor.DDK.V2.GenericPlugIns
 
             // Connect the Inject Command object of the IC/EDMI system to the injector device. 
             m_InjectCommandHandler = new InjectCommandHandler(InjectorDevice, Model.Component);
+
+            // Add the page that shows and sets the selection of this injector.
+            Model.EditorDeviceViews.Add(EditorViewOrder.Default).Pages.Add(Model.CreatePage(new GenericInjectDevicePage(), plugIn.Symbol.Name, plugIn.Symbol));
         }
 
     }

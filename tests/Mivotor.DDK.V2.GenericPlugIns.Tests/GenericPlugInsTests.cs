@@ -68,16 +68,13 @@ namespace GenericPlugInsTests
             Assert.Contains("doesn't have an inject command", ex.Message);
         }
 
-        // The page is not added by the plug-in as shipped; hosted here as a plug-in would add it.
+        // The page the plug-in adds to its editor view.
         [Fact]
         public void InjectDevicePage_CheckBoxSelectsThisInjector_AndFollowsTheSelection()
         {
             var plugIn = new GenericInjectDevicePlugIn();
             EditorSession session = Open(plugIn, "Mivotor.Generic.InjectDevice", "Injector");
-            DeviceModel model = (DeviceModel)session.PlugIn.DeviceModels.Single();
-            var control = (UserControl)Activator.CreateInstance(typeof(GenericInjectDevicePlugIn).Assembly.GetType("Mivotor.DDK.V2.GenericPlugIns.GenericInjectDevicePage"), true);
-            IPage page = model.CreatePage(control, "Injector", model.Component.Symbol);
-            ((IInitPage)control).Initialize(page, session.Method);
+            Control control = session.Pages.Single().Value.Control;
             var box = (CheckBox)control.Controls.Find("m_CheckBoxUseThis", true).Single();
             Assert.Equal("Use this injector", box.Text);
             IInjectorDevice other = session.PlugIn.System.InjectorSubsystem.InjectorDevices.Add(session.Method.SymbolTable.Child("Injector"));
