@@ -145,6 +145,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
             // ptvRampPanel
             // 
             resources.ApplyResources(this.ptvRampPanel, "ptvRampPanel");
+            this.ptvRampPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.AutoSize));
             this.ptvRampPanel.Controls.Add(this.label10, 0, 4);
             this.ptvRampPanel.Controls.Add(this.m_TextBoxCleanRate, 2, 4);
             this.ptvRampPanel.Controls.Add(this.m_TextBoxCleanTemp, 3, 4);

@@ -5,7 +5,7 @@
 // its wizard pages and editor views in a window. When standard input is redirected it reads lines:
 //   page <n>               show page n of the list (leaves the old page, enters the new one)
 //   <SymbolPath> = <text>  type <text> into the control bound to that symbol on the shown page
-//   click <ControlName>    click a plain control of the shown page (check box, radio button, button)
+//   click <ControlName>    click a plain control of the shown page (check box, radio button, button); a button also by its text
 //   show                   print every bound control of the shown page (text, enabled, error)
 //   grid R,C = <text> | grid select R[-R2] | grid show   drive the page's grid (see EditorGrid.cs)
 //   method                 print the method as it stands
@@ -15,6 +15,9 @@
 //   duration <Stage> <min> give a stage of the method a length in minutes (as the method's other pages would)
 //   injector <n>|none      select the n-th injector of the system (or none); prints the pages' state
 //   validate [<button>]    validate every page now; a message box a page shows is printed and answered with that button (default OK)
+//   answer <button>        the message box the next step shows is printed and answered with that button (e.g. Yes, No)
+//   (in a dialog)          a step that opens a dialog (e.g. a calculator) ends when it closes; meanwhile `click`, `set` and `show`
+//                          act in the dialog (show: its controls' names and texts), and `close` closes it as its close box does
 //   quit                   close the window (also at the end of the input)
 // On close it validates the pages, ends the wizard (unless an editor view page was shown: the method
 // was then edited, not created) and prints the method's steps. Wizard pages are entered in context
@@ -122,10 +125,32 @@ namespace Host
             foreach (string command in CommandLines())
             {
                 WaitForIdle(window);
-                window.Invoke((Action)(() => Console.WriteLine(Execute(window, session, command))));
+                string answer = s_Answer;
+                s_Answer = null;
+                Form dialog = Dialog(window);
+                var done = new ManualResetEvent(false);
+                window.BeginInvoke((Action)(() =>
+                {
+                    try { Console.WriteLine(answer == null ? Execute(window, session, command) : Answering(answer, () => Execute(window, session, command))); }
+                    finally { done.Set(); }
+                }));
+                // A step that opens a dialog ends when the dialog closes: meanwhile the next steps act in the dialog.
+                while (!done.WaitOne(50) && Dialog(window) == dialog) { }
             }
             WaitForIdle(window);
+            for (Form dialog; (dialog = Dialog(window)) != null; WaitForIdle(window))
+                dialog.Invoke((Action)dialog.Close);
             window.Invoke((Action)window.Close);
+        }
+
+        /// <summary>The button that answers the next step's message boxes (`answer`), if any.</summary>
+        static string s_Answer;
+
+        /// <summary>The dialog open over the editor window (not a message box), if any.</summary>
+        static Form Dialog(EditorWindow window)
+        {
+            try { return Application.OpenForms.Cast<Form>().LastOrDefault(f => f != window && f.Visible && f.Modal && f.GetType().Name != "MessageBoxForm"); }
+            catch (InvalidOperationException) { return null; }
         }
 
         /// <summary>Waits until the window has handled its pending work (controls refilled on idle), as a user sees it before acting.</summary>
@@ -158,6 +183,25 @@ namespace Host
                 IList<string> failures = Answering(command.Length > 9 ? command.Substring(9).Trim() : "OK", () => session.Validate(PageEventContext.Verify));
                 return failures.Count == 0 ? "  All pages valid." : string.Join(Environment.NewLine, failures.Select(f => "  Page not valid: " + f));
             }
+            if (command.StartsWith("answer "))
+                return "  The next message box is answered with " + (s_Answer = command.Substring(7).Trim()) + ".";
+            Form dialog = Dialog(window);
+            if (dialog != null)
+            {
+                if (command == "show")
+                    return "  Dialog \"" + dialog.Text + "\"" + string.Concat(Descendants(dialog).Where(c => c.Visible && c.Controls.Count == 0).Select(c => Environment.NewLine + "  " + (c.Name != "" ? c.Name + ": " : "")
+                        + (c is ListView list ? string.Join("; ", list.Items.Cast<ListViewItem>().Select(i => string.Join(" ", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(t => t.Text)))) : c.Text)));
+                if (command.StartsWith("set ") && command.Contains("="))
+                    return SetPlain(dialog, dialog.Text, command.Substring(4, command.IndexOf('=') - 4).Trim(), command.Substring(command.IndexOf('=') + 1).Trim());
+                if (command.StartsWith("click "))
+                    return Click(dialog, dialog.Text, command.Substring(6).Trim());
+                if (command == "close")
+                {
+                    dialog.Close();   // as its close box
+                    return "  Dialog \"" + dialog.Text + "\" closed";
+                }
+                return "In dialog '" + dialog.Text + "': click <control> | set <control> = <text> | show | close.";
+            }
             Page page = session.CurrentPage;
             if (page == null)
                 return "No page shown (use: page <n>).";
@@ -165,14 +209,14 @@ namespace Host
             if (command == "show")
                 return string.Join(Environment.NewLine, controls.Select(c => "  " + c.Describe() + (((Control)c).Visible ? "" : " (hidden)")));
             if (command.StartsWith("set ") && command.Contains("="))
-                return SetPlain(page, command.Substring(4, command.IndexOf('=') - 4).Trim(), command.Substring(command.IndexOf('=') + 1).Trim());
+                return SetPlain(page.Control, page.Caption, command.Substring(4, command.IndexOf('=') - 4).Trim(), command.Substring(command.IndexOf('=') + 1).Trim());
             if (command.StartsWith("click "))
-                return Click(page, command.Substring(6).Trim());
+                return Click(page.Control, page.Caption, command.Substring(6).Trim());
             if (command.StartsWith("grid "))
                 return EditorGrid.Execute(page, command.Substring(5).Trim());
             int eq = command.IndexOf('=');
             if (eq < 0)
-                return "Unknown command '" + command + "' (page <n> | <SymbolPath> = <text> | click <ControlName> | set <ControlName> = <text> | duration <Stage> <min> | show | method | injector <n>|none | validate [<button>] | grid ... | quit).";
+                return "Unknown command '" + command + "' (page <n> | <SymbolPath> = <text> | click <ControlName> | set <ControlName> = <text> | duration <Stage> <min> | show | method | injector <n>|none | validate [<button>] | answer <button> | grid ... | quit).";
             string path = command.Substring(0, eq).Trim();
             ISymbolBoundControl control = controls.FirstOrDefault(c => string.Equals(c.SymbolPath, path, StringComparison.OrdinalIgnoreCase) && !(c is Label));
             if (control == null)
@@ -183,14 +227,16 @@ namespace Host
             return "  " + control.Describe();
         }
 
-        /// <summary>Clicks a plain control of the page by its Name (Parent.Name where names repeat): toggles a check box, checks a radio button, presses a button.</summary>
-        static string Click(Page page, string name)
+        /// <summary>Clicks a plain control of the page (or dialog) by its Name (Parent.Name where names repeat): toggles a check box, checks a radio button, presses a button.</summary>
+        static string Click(Control root, string caption, string name)
         {
-            Control target = page.Control;
+            Control target = root;
             foreach (string part in name.Split('.'))
-                target = target?.Controls.Find(part, true).FirstOrDefault();
+                target = part.Length > 0 ? target?.Controls.Find(part, true).FirstOrDefault() : null;
+            // A button made without a Name is found by its text (without the & of its access key).
+            target = target ?? Descendants(root).OfType<ButtonBase>().FirstOrDefault(b => string.Equals(b.Text.Replace("&", ""), name, StringComparison.OrdinalIgnoreCase));
             if (target == null)
-                return "No control named '" + name + "' on page '" + page.Caption + "'.";
+                return "No control named '" + name + "' on page '" + caption + "'.";
             if (!target.Enabled)
                 return "  " + name + " is disabled: click ignored";
             if (target is CheckBox)
@@ -205,12 +251,12 @@ namespace Host
             return "  " + name + " '" + target.Text + "': " + state;
         }
 
-        /// <summary>Sets a plain combo box (item text or number) or text box of the page by its Name.</summary>
-        static string SetPlain(Page page, string name, string text)
+        /// <summary>Sets a plain combo box (item text or number) or text box of the page (or dialog) by its Name.</summary>
+        static string SetPlain(Control root, string caption, string name, string text)
         {
-            Control target = page.Control.Controls.Find(name, true).FirstOrDefault();
+            Control target = root.Controls.Find(name, true).FirstOrDefault();
             if (target == null)
-                return "No control named '" + name + "' on page '" + page.Caption + "'.";
+                return "No control named '" + name + "' on page '" + caption + "'.";
             if (!target.Enabled || !target.Visible)
                 return "  " + name + " is disabled or hidden: input ignored";
             if (target is ComboBox combo)
@@ -233,12 +279,12 @@ namespace Host
             }
             else if (target is CheckedListBox checks)
             {
-                // The named items (comma-separated, or none) end up checked, the others unchecked, as clicks would leave them.
+                // The named items (comma-separated, or none) end up checked, the others unchecked, as clicks would leave them; then the focus leaves the list.
                 target.Focus();
                 string[] names = text == "none" ? new string[0] : text.Split(',').Select(t => t.Trim()).ToArray();
                 for (int i = 0; i < checks.Items.Count; i++)
                     checks.SetItemChecked(i, names.Contains(checks.GetItemText(checks.Items[i]), StringComparer.OrdinalIgnoreCase));
-                return "  " + name + " checked: " + string.Join(", ", checks.CheckedItems.Cast<object>().Select(checks.GetItemText));
+                Leave(checks);
             }
             else if (target is ListBox list)
             {
@@ -267,10 +313,11 @@ namespace Host
             else
                 return "'" + name + "' is a " + target.GetType().Name + ", not a combo box, list box, tab control or text box.";
             // The error a page shows for the control with an ErrorProvider of its own, if any.
-            string error = page.Control.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)
-                .Where(f => typeof(ErrorProvider).IsAssignableFrom(f.FieldType)).Select(f => ((ErrorProvider)f.GetValue(page.Control))?.GetError(target))
+            string error = root.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)
+                .Where(f => typeof(ErrorProvider).IsAssignableFrom(f.FieldType)).Select(f => ((ErrorProvider)f.GetValue(root))?.GetError(target))
                 .FirstOrDefault(e => !string.IsNullOrEmpty(e));
-            return "  " + name + " = '" + target.Text + "'" + (error != null ? "  error: " + error : "");
+            string shown = target is CheckedListBox ticked ? " checked: " + string.Join(", ", ticked.CheckedItems.Cast<object>().Select(ticked.GetItemText)) : " = '" + target.Text + "'";
+            return "  " + name + shown + (error != null ? "  error: " + error : "");
         }
 
         /// <summary>Raises a control's event the way a user's action does (e.g. OnValidated when the focus leaves it).</summary>
@@ -279,7 +326,7 @@ namespace Host
                 .Invoke(control, new object[] { EventArgs.Empty });
 
         /// <summary>
-        /// Validates a text box or combo box as the focus leaving it does (Validating, then Validated unless cancelled);
+        /// Validates a text box, combo box or list as the focus leaving it does (Validating, then Validated unless cancelled);
         /// returns the message of a PageValidationException a handler throws (the editor shows it), else null.
         /// </summary>
         static string Leave(Control box)

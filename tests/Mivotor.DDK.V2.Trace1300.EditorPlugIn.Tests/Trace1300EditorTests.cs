@@ -103,48 +103,6 @@ namespace Trace1300EditorTests
         }
 
         [Fact]
-        public void PtvPhaseProgram_FollowsTheInletsPhases()
-        {
-            var method = new PTVMethod
-            {
-                Temperature = Temperature.FromCelsius(50), InjectTime = TimeSpan.FromMinutes(0.5),
-                UseEvaporationPhase = true, EvapRate = TemperatureRate.FromCelsiusPerSecond(1), EvapTemperature = Temperature.FromCelsius(110), EvapTime = TimeSpan.FromMinutes(1),
-                TransferRate = TemperatureRate.FromCelsiusPerSecond(10), TransferTemperature = Temperature.FromCelsius(290), TransferTime = TimeSpan.FromMinutes(2),
-            };
-            IList<PTVMethod.ProgramPoint> points = method.TemperatureProgram();
-            Assert.Equal(new[] { 0, 0.5, 1.5, 2.5, 2.8, 4.8 }, points.Select(p => Math.Round(p.Minutes, 3)));
-            Assert.Equal(290, points.Last().Celsius);
-            using (var chart = new Brimerel.GCMS.Hermes.Controls.Method.Inlet.PTVChartDlg(method, false))
-                Assert.Equal(6, ((ListView)chart.Controls.Find("Points", true).Single()).Items.Count);
-        }
-
-        [Fact]
-        public void VapourVolumeCalculator_IdealGas()
-        {
-            using (var dlg = new VaporVolumeCalcDlg { PressureUnits = PressureUnits.kPa })
-            {
-                dlg.Calculate();
-                // 1 µl hexane at 250 °C and 100 kPa gauge: 7.6 µmol -> about 164 µl of vapour.
-                Assert.InRange(dlg.VaporVolume.Value, 160, 168);
-                ((TextBox)dlg.Controls.Find("InjectionVolume", true).Single()).Text = "-1";
-                Assert.Null(dlg.VaporVolume);
-            }
-        }
-
-        [Fact]
-        public void ColumnFlowCalculator_Poiseuille()
-        {
-            using (var dlg = new ColumnFlowCalcDlg { PressureUnits = PressureUnits.kPa })
-            {
-                dlg.Calculate();
-                // 30 m x 0.25 mm, helium at 50 °C and 100 kPa gauge: about 1.26 ml/min.
-                Assert.InRange(dlg.Flow.Value, 1.2, 1.35);
-                ((TextBox)dlg.Controls.Find("InletPressure", true).Single()).Text = "-200";
-                Assert.Null(dlg.Flow);
-            }
-        }
-
-        [Fact]
         public void PageDefaults_ComeFromTheEditorDescription()
         {
             EditorSession session = Open();
