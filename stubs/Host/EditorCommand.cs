@@ -57,6 +57,8 @@ namespace Host
                 Console.Error.WriteLine("Symbols file error: " + ex.Message);
                 return 1;
             }
+            // A plug-in's user32 calls reach the WinForms windows (stubs/User32).
+            User32StandIn.User32Windows.Register();
             using (var factory = new SymbolFactory())
             {
                 var table = (ISymbolTable)factory.GetSymbol(coTable);
