@@ -238,17 +238,20 @@ namespace FluorescenceEditorTests
                 var add = (Button)editor.Session.Pages[1].Value.Control.Controls.Find("m_ButtonAdd", true).Single();
                 Assert.Equal(new[] { "Excitation\n[nm]", "Emission\n[nm]" }, editor.Headers(2).Skip(3));
                 add.PerformClick();
-                editor.Cell(2, 2, 1, "1.0");
-                editor.Cell(2, 2, 3, "500");
+                editor.Cell(2, 1, 1, "1.0");
+                editor.Cell(2, 1, 3, "500");
                 Assert.Equal(new[] { "Time table: Excitation wavelength cannot be greater than emission wavelength" }, editor.Validate(PageEventContext.PressedOk));
-                editor.Cell(2, 2, 3, "300");
-                for (int row = 3; row <= 9; row++)
+                editor.Cell(2, 1, 3, "300");
+                for (int row = 2; row <= 8; row++)
                 {
                     add.PerformClick();
                     editor.Cell(2, row, 1, row + ".0");
                     editor.Cell(2, row, 3, "290");
                 }
-                // With the page's own row at the start (row 1) these are nine rows.
+                Assert.Empty(editor.Validate(PageEventContext.PressedOk));
+                add.PerformClick();
+                editor.Cell(2, 9, 1, "9.0");
+                editor.Cell(2, 9, 3, "290");
                 Assert.Equal(new[] { "Time table: The detector supports only the number of excitation and emission wavelengths specified by the Maximum Wavelength Changes parameter." }, editor.Validate(PageEventContext.PressedOk));
             }
         }
@@ -262,9 +265,9 @@ namespace FluorescenceEditorTests
             {
                 editor.Page(2);
                 ((Button)editor.Session.Pages[1].Value.Control.Controls.Find("m_ButtonAdd", true).Single()).PerformClick();
-                editor.Cell(2, 2, 1, "2.0");
-                editor.Cell(2, 2, 3, "360");
-                editor.Cell(2, 2, 4, "460");
+                editor.Cell(2, 1, 1, "2.0");
+                editor.Cell(2, 1, 3, "360");
+                editor.Cell(2, 1, 4, "460");
                 Assert.Empty(editor.Validate(PageEventContext.PressedOk).Where(f => f.StartsWith("Time table")));
             }
         }

@@ -119,7 +119,7 @@ namespace DetectorEditorTests
                 editor.Field(1, "LampSaver").EnterText("On");
                 // The table writes a channel's values at the method's initial time.
                 Assert.Contains("-Infinity UV.UV_VIS_1.Wavelength=230", editor.Steps(SeparationMethodStage.Initial));
-                Assert.Contains("0 UV.LampSaver=On", editor.Steps(SeparationMethodStage.Initial));
+                Assert.Contains("-Infinity UV.LampSaver=On", editor.Steps(SeparationMethodStage.Initial));
                 Assert.Contains("Data acquisition channels: UV.Lamp_Energy", editor.Session.Describe());
                 Assert.Contains("Detector UV (selected): channels UV_VIS_1 (on), UV_VIS_2", editor.Session.Describe());
             }

@@ -103,11 +103,11 @@ namespace Tcc100EditorTests
                 "page 5", "grid show", "click m_ButtonAdd", "grid 2,1 = 2.5", "grid 2,2 = Pos2",
                 "click m_ButtonAdd", "grid 3,1 = 1.5", "grid 3,2 = Pos6", "grid 3,1 = abc", "click m_ButtonSort", "grid 3,1 = 1.5",
                 "click m_ButtonSort", "grid select 2", "click m_ButtonInsert", "grid select 3", "click m_ButtonRemove", "grid show");
-            Assert.Contains("| 1 | 0.000 | Pos1 |" + Environment.NewLine + "  buttons: m_ButtonSort m_ButtonInsert (disabled) m_ButtonRemove (disabled) m_ButtonAdd", output);
+            Assert.Contains("| 1 | Initial | Pos1 |" + Environment.NewLine + "  buttons: m_ButtonSort m_ButtonInsert (disabled) m_ButtonRemove (disabled) m_ButtonAdd", output);
             Assert.Contains("  grid error: 'abc' is not a number." + Environment.NewLine + "  buttons: m_ButtonSort (disabled) m_ButtonInsert (disabled) m_ButtonRemove (disabled) m_ButtonAdd (disabled)", output);
             Assert.Contains("m_ButtonSort is disabled: click ignored", output);
             Assert.Contains("| 2 | 1.500 | Pos6 |" + Environment.NewLine + "  | 3 | 2.500 | Pos2 |" + Environment.NewLine + "  buttons: m_ButtonSort m_ButtonInsert m_ButtonRemove m_ButtonAdd", output);
-            Assert.Contains("| 2 | 0.750 |  |" + Environment.NewLine + "  | 3 | 1.500 | Pos6 |" + Environment.NewLine + "  | 4 | 2.500 | Pos2 |", output);
+            Assert.Contains("| 2 | 0.500 |  |" + Environment.NewLine + "  | 3 | 1.500 | Pos6 |" + Environment.NewLine + "  | 4 | 2.500 | Pos2 |", output);
             Assert.Contains("  Stage TimeTable" + Environment.NewLine + "    2.500 min  TCC.MsvPosition = Pos2" + Environment.NewLine + "  Stage Initial", output);
             Assert.DoesNotContain("Page not valid", output);
         }

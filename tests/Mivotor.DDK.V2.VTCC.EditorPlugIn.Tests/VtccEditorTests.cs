@@ -112,10 +112,10 @@ namespace VtccEditorTests
         {
             // Through `Host.exe editor Brimerel.Vanquish.TCC` as a user drives it: one column per valve.
             string output = Host("editor Brimerel.Vanquish.TCC",
-                "page 6", "grid show", "click m_ButtonAdd", "grid 1,1 = 2.0", "grid 1,2 = 6_1", "grid 1,3 = 1_6", "grid 1,3 = 6_1", "grid select 1", "click m_ButtonInsert", "grid 1,3 = 6_1", "grid show");
-            Assert.Contains("|  | Time [min] | Valve | Valve |" + Environment.NewLine + "  buttons:", output);
+                "page 6", "grid show", "click m_ButtonAdd", "grid 2,1 = 2.0", "grid 2,2 = 6_1", "grid 2,3 = 1_6", "grid 2,3 = 6_1", "grid select 2", "click m_ButtonInsert", "grid 2,3 = 6_1", "grid show");
+            Assert.Contains("|  | Time [min] | Valve | Valve |" + Environment.NewLine + "  | 1 | Initial |  |  |" + Environment.NewLine + "  buttons:", output);
             Assert.Contains("grid error: '1_6' is not a number.", output);   // 1_6 is no position of the valves
-            Assert.Contains("| 1 | 1.000 |  | 6_1 |" + Environment.NewLine + "  | 2 | 2.000 | 6_1 | 6_1 |", output);
+            Assert.Contains("| 2 | 1.000 |  | 6_1 |" + Environment.NewLine + "  | 3 | 2.000 | 6_1 | 6_1 |", output);
             Assert.Contains("    1.000 min  ColumnComp.LowerValve.CurrentPosition = 6_1", output);
             Assert.Contains("    2.000 min  ColumnComp.UpperValve.CurrentPosition = 6_1", output);
         }

@@ -45,13 +45,13 @@ namespace ValveEditorTests
         public void ValveTimeProgram_AddInsertDeleteRowsWritePositionSteps()
         {
             string output = Host("editor ViciUea",
-                "grid show", "click mValveTimeGridAddButton", "grid 1,1 = 1.0", "grid 1,2 = Position4",
-                "click mValveTimeGridAddButton", "grid 2,1 = 3.0", "grid 2,2 = Position12", "grid 2,2 = Position7",
-                "grid select 2", "click mValveTimeGridAddButton", "grid 2,2 = Position2", "grid select 1", "click mValveTimeGridDeleteButton", "grid show");
-            Assert.Contains("|  | Time [min] | Position |" + Environment.NewLine + "  buttons:", output);
+                "grid show", "click mValveTimeGridAddButton", "grid 2,1 = 1.0", "grid 2,2 = Position4",
+                "click mValveTimeGridAddButton", "grid 3,1 = 3.0", "grid 3,2 = Position12", "grid 3,2 = Position7",
+                "grid select 3", "click mValveTimeGridAddButton", "grid 3,2 = Position2", "grid select 2", "click mValveTimeGridDeleteButton", "grid show");
+            Assert.Contains("|  | Time [min] | Position |" + Environment.NewLine + "  | 1 | Initial |  |" + Environment.NewLine + "  buttons:", output);
             Assert.Contains("grid error: 'Position12' is not a number.", output);
-            Assert.Contains("| 1 | 1.000 | Position4 |" + Environment.NewLine + "  | 2 | 2.000 | Position2 |" + Environment.NewLine + "  | 3 | 3.000 | Position7 |", output);
-            Assert.Contains("| 1 | 2.000 | Position2 |" + Environment.NewLine + "  | 2 | 3.000 | Position7 |" + Environment.NewLine + "  buttons:", output);
+            Assert.Contains("| 2 | 1.000 | Position4 |" + Environment.NewLine + "  | 3 | 2.000 | Position2 |" + Environment.NewLine + "  | 4 | 3.000 | Position7 |", output);
+            Assert.Contains("| 2 | 2.000 | Position2 |" + Environment.NewLine + "  | 3 | 3.000 | Position7 |" + Environment.NewLine + "  buttons:", output);
             Assert.Contains("  Stage TimeTable" + Environment.NewLine + "    2.000 min  Valve.Position = Position2" + Environment.NewLine + "    3.000 min  Valve.Position = Position7", output);
         }
 

@@ -84,6 +84,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
                 deferred.ForEach(binder => binder.Show());
                 shows.ForEach(show => show());
                 BindControls(page);
+                // The editor shows one page at a time: a page is hidden until it is entered, and again when left.
+                page.Control.Visible = false;
             }
             // The user now edits the method's devices: a device-view session is open until Finish.
             Method.IsDeviceViewSessionOpen = true;
@@ -139,6 +141,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         {
             if (m_Current != null && (m_Current != page || m_CurrentContext != context))
                 m_Current.Component.RaiseLeave(new PageLeaveArgs(m_Current));
+            if (m_Current != null)
+                m_Current.Control.Visible = false;
+            page.Control.Visible = true;
             m_Current = page;
             m_CurrentContext = context;
             m_EditorUsed |= context == PageEventContext.Method;

@@ -158,9 +158,10 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
     {
         readonly List<TimeStep> m_TimeSteps = new List<TimeStep>();
 
-        MethodTime m_Time = MethodTime.Zero;
+        MethodTime m_Time;
 
-        internal MethodStage(SeparationMethodStage stage) { Stage = stage; }
+        /// <summary>The Initial stage starts (and keeps its steps) at the initial time, every other stage at time zero.</summary>
+        internal MethodStage(SeparationMethodStage stage) { Stage = stage; m_Time = stage == EditMethod.InitialStage ? MethodTime.Initial : MethodTime.Zero; }
 
         public SeparationMethodStage Stage { get; }
         public string Name => Stage.ToString();
