@@ -158,10 +158,10 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
     {
         readonly List<TimeStep> m_TimeSteps = new List<TimeStep>();
 
-        MethodTime m_Time;
+        MethodTime m_Time = MethodTime.Zero;
 
-        /// <summary>The Initial stage starts (and keeps its steps) at the initial time, every other stage at time zero.</summary>
-        internal MethodStage(SeparationMethodStage stage) { Stage = stage; m_Time = stage == EditMethod.InitialStage ? MethodTime.Initial : MethodTime.Zero; }
+        /// <summary>The Initial stage starts at the initial time, so everything written to it shares that one time step.</summary>
+        internal MethodStage(SeparationMethodStage stage) { Stage = stage; if (stage == EditMethod.InitialStage) m_Time = MethodTime.Initial; }
 
         public SeparationMethodStage Stage { get; }
         public string Name => Stage.ToString();
