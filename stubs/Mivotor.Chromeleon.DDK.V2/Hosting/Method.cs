@@ -160,7 +160,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
 
         MethodTime m_Time = MethodTime.Zero;
 
-        internal MethodStage(SeparationMethodStage stage) { Stage = stage; }
+        /// <summary>The Initial stage starts at the initial time, so everything written to it shares that one time step.</summary>
+        internal MethodStage(SeparationMethodStage stage) { Stage = stage; if (stage == EditMethod.InitialStage) m_Time = MethodTime.Initial; }
 
         public SeparationMethodStage Stage { get; }
         public string Name => Stage.ToString();
