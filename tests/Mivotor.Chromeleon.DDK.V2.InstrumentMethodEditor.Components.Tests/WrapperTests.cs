@@ -14,18 +14,19 @@ namespace ComponentsTests
         {
             using (var editor = new Editor().Page(6))
             {
+                // Row 1 is the method's initial time (the options page's steps are there), row 2 the split ratio at 0.000.
                 editor.Click("Add");
-                editor.Ui("2,2 On");
+                editor.Ui("3,2 On");
                 editor.Click("Add");
-                editor.Ui("3,1 0.5");
-                editor.Ui("3,3 20");
+                editor.Ui("4,1 0.5");
+                editor.Ui("4,3 20");
                 editor.Click("Sort");
                 string grid = editor.Show();
                 Assert.True(grid.IndexOf("| 0.500 |") < grid.IndexOf("| 1.000 |"), grid);
                 Assert.Contains("1.000 GC.Valve = On", editor.Steps(SeparationMethodStage.TimeTable));
                 Assert.Contains("0.500 GC.SplitRatio = 20", editor.Steps(SeparationMethodStage.TimeTable));
 
-                editor.Ui("select 3");
+                editor.Ui("select 4");
                 Assert.True(editor.Find<Button>("Remove").Enabled);
                 editor.Click("Remove");
                 Assert.DoesNotContain("1.000 GC.Valve = On", editor.Steps(SeparationMethodStage.TimeTable));
@@ -52,7 +53,7 @@ namespace ComponentsTests
             using (var editor = new Editor().Page(8))
             {
                 editor.Click("m_ButtonAdd");
-                editor.Ui("2,2 On");
+                editor.Ui("3,2 On");
                 Assert.Contains("1.000 GC.Valve = On", editor.Steps(SeparationMethodStage.TimeTable));
             }
         }
