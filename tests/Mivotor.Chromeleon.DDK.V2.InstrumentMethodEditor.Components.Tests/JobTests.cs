@@ -18,9 +18,9 @@ namespace ComponentsTests
                 Assert.Contains("| 1 | 0.000 | Equilibration |", editor.Show());
                 editor.Ui("2,2 0.5");
                 Assert.Contains("0.000 Pump.Flow = 0.500", editor.Steps(SeparationMethodStage.Equilibration));
-                editor.Ui("10,1 2");
-                editor.Ui("10,3 40");
-                Assert.Contains("2.000 Pump.%B = 40.0", editor.Steps(SeparationMethodStage.Gradient));
+                editor.Ui("7,1 12");
+                editor.Ui("7,3 40");
+                Assert.Contains("12.000 Pump.%B = 40.0", editor.Steps(SeparationMethodStage.Gradient));
             }
         }
 

@@ -26,9 +26,9 @@ namespace ComponentsTests
         {
             using (var editor = new Editor(EditMode.SeparationMethod).Page(1))
             {
-                editor.Ui("10,1 2");
-                editor.Ui("10,3 40");
-                editor.Ui("select 10");
+                editor.Ui("7,1 12");
+                editor.Ui("7,3 40");
+                editor.Ui("select 7");
                 Assert.True(editor.Find<Button>("DeleteRows").Enabled);
                 editor.Click("DeleteRows");
                 Assert.DoesNotContain("Pump.%B = 40.0", editor.Method);

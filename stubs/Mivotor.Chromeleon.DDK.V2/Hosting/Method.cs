@@ -121,6 +121,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             {
                 // A new stage starts with its first time step (at the stage's start).
                 m_Stages[stage] = found = new MethodStage(stage);
+                // In a separation method the stages after the gradient start where it ends, at the method's run time.
+                if (m_Method.Mode == EditMode.SeparationMethod && stage > SeparationMethodStage.Gradient && stage <= SeparationMethodStage.PostRun)
+                    found.Time = m_Method.RuntimeEditor.CurrentRunTime;
                 found.GetOrCreateTimeStep(found.Time);
                 m_Method.SetModified();
             }

@@ -175,6 +175,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
         internal MethodRuntimeEditor(EditMethod method)
         {
             m_Method = method;
+            // The run time starts as the method's retention time (System.Retention), where the instrument has one.
+            m_RunTime = MethodTime.FromMinutes((method.SymbolTable?.Child("System.Retention") as INumericProperty)?.Value ?? 0);
             method.Changed += (s, e) =>
             {
                 MethodTime minimum = MinimumRunTime;
