@@ -33,9 +33,8 @@ namespace ComponentsExample
             method.Stages.GetStage(SeparationMethodStage.PostRun, true).Time = MethodTime.FromMinutes(20);
             // ... and sets the inlet's split ratio (the method page edits it as an expression).
             method.CreateStepLink(gc.Child("SplitRatio"), model.Component, SeparationMethodStage.InitDataSourceV1).PropertySymbolValue.BindingValue = "10";
-            // ... the carrier gas (Helium; the options page puts it into the method on request) and the post-analysis stage.
+            // ... and the carrier gas (Helium; the options page edits it).
             method.CreateStepLink(gc.Child("CarrierGas"), model.Component, SeparationMethodStage.InitDataSourceV1).PropertySymbolValue.BindingValue = "Helium";
-            method.Stages.GetFirstTimeStepOfStage(SeparationMethodStage.PostAnalyzeV1, true);
             IInjectorDevice injector = plugIn.System.InjectorSubsystem.InjectorDevices.Add(gc);
             new InjectCommandHandler(injector, model.Component, "Volume=1.0");
 

@@ -18,8 +18,7 @@ namespace ComponentsExample
         readonly ComboBox m_Pump = new ComboBox { Name = "PumpName", Location = new Point(120, 5), Size = new Size(120, 21) };
         readonly CheckBox m_Sync = new CheckBox { Name = "SyncWithPump", Text = "In step with the pump", Location = new Point(250, 5), AutoSize = true };
         readonly Label m_SelectedPump = new Label { Name = "SelectedPump", Location = new Point(5, 32), AutoSize = true };
-        readonly CheckBox m_SetCarrier = new CheckBox { Name = "SetCarrierGas", Text = "Carrier gas:", Location = new Point(5, 55), AutoSize = true };
-        readonly ComboBox m_Carrier = new ComboBox { Name = "CarrierGas", Location = new Point(120, 55), Size = new Size(120, 21), Enabled = false };
+        readonly ComboBox m_Carrier = new ComboBox { Name = "CarrierGas", Location = new Point(120, 55), Size = new Size(120, 21) };
         readonly TextBox m_Pressure = new TextBox { Name = "Pressure", Location = new Point(120, 85), Size = new Size(80, 20) };
         readonly Label m_Shared = new Label { Name = "SharedDevices", Location = new Point(5, 115), AutoSize = true };
         SymbolValueErrorProvider m_PressureError;
@@ -29,19 +28,17 @@ namespace ComponentsExample
             m_Device = device;
             Size = new Size(640, 340);
             Controls.Add(new Label { Text = "Pump:", Location = new Point(5, 8), AutoSize = true });
+            Controls.Add(new Label { Text = "Carrier gas:", Location = new Point(5, 58), AutoSize = true });
             Controls.Add(new Label { Text = "Pressure (kPa):", Location = new Point(5, 88), AutoSize = true });
-            Controls.AddRange(new Control[] { m_Pump, m_Sync, m_SelectedPump, m_SetCarrier, m_Carrier, m_Pressure, m_Shared, new PageDriver() });
+            Controls.AddRange(new Control[] { m_Pump, m_Sync, m_SelectedPump, m_Carrier, m_Pressure, m_Shared, new PageDriver() });
         }
 
         public void Initialize(IPage page, IEditMethod editMethod)
         {
             var pumps = new PumpSelectorController(page.Component, (IStringProperty)m_Device.Child("PumpName"), m_Pump, (INumericProperty)m_Device.Child("SyncWithPump"), m_Sync);
             pumps.SelectedPumpChanged += (s, e) => m_SelectedPump.Text = "Selected pump: " + (pumps.GetSelectedPump()?.DeviceSymbol.Name ?? "none");
-            // The carrier gas step (the template's) is in the method while its check box is checked; Nitrogen is refused.
-            IEditorComponent carrier = page.Component.CreateComponent(null, "CarrierGas");
-            new CustomFilterStepController(carrier, m_Carrier, (IProperty)m_Device.Child("CarrierGas")).SetCustomFilter(gas => gas != "Nitrogen", "Nitrogen is too slow a carrier gas for the FID's column.");
-            carrier.Enabled = false;
-            m_SetCarrier.CheckedChanged += (s, e) => m_Carrier.Enabled = carrier.Enabled = m_SetCarrier.Checked;
+            // The carrier gas step (the template's); Nitrogen is refused.
+            new CustomFilterStepController(page.Component, m_Carrier, (IProperty)m_Device.Child("CarrierGas")).SetCustomFilter(gas => gas != "Nitrogen", "Nitrogen is too slow a carrier gas for the FID's column.");
             m_PressureError = new SymbolValueErrorProvider(m_Pressure);
             m_PressureError.BindSymbolValue(new PropertyStepTextController(page.Component, m_Pressure, (IProperty)m_Device.Child("Pressure")).SymbolValue);
             // Devices that other instruments share are taken at the start of the run and given back after it.

@@ -18,7 +18,7 @@ namespace ComponentsTests
             {
                 Assert.Contains("SyncWithPump 'In step with the pump' unchecked", editor.Ui("type PumpName Pump2"));
                 Assert.False(editor.Find<CheckBox>("SyncWithPump").Enabled);
-                Assert.Contains("0.000 GC.PumpName = Pump2", editor.Steps(SeparationMethodStage.Initial));
+                Assert.Contains("Initial GC.PumpName = Pump2", editor.Steps(SeparationMethodStage.Initial));
                 editor.Ui("type PumpName Pump");
                 Assert.True(editor.Find<CheckBox>("SyncWithPump").Checked);
                 Assert.Contains("SelectedPump 'Selected pump: none'", editor.Ui("type PumpName Pump9"));
@@ -31,7 +31,6 @@ namespace ComponentsTests
         {
             using (var editor = new Editor().Page(9))
             {
-                editor.Find<CheckBox>("SetCarrierGas").Checked = true;
                 Assert.Equal(new[] { "Helium", "Hydrogen" }, editor.Find<ComboBox>("CarrierGas").Items.Cast<string>());
                 editor.Ui("type CarrierGas Hydrogen");
                 Assert.Contains("0.000 GC.CarrierGas = Hydrogen", editor.Steps(SeparationMethodStage.InitDataSourceV1));
@@ -60,7 +59,7 @@ namespace ComponentsTests
             {
                 Assert.Contains("Pressure '900'  error: 900.0 is not allowed; allowed: [0.0..700.0 kPa].", editor.Ui("type Pressure 900"));
                 Assert.DoesNotContain("error:", editor.Ui("type Pressure 300"));
-                Assert.Contains("0.000 GC.Pressure = 300.0", editor.Steps(SeparationMethodStage.Initial));
+                Assert.Contains("Initial GC.Pressure = 300.0", editor.Steps(SeparationMethodStage.Initial));
             }
         }
 
