@@ -121,6 +121,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             {
                 // A new stage starts with its first time step (at the stage's start).
                 m_Stages[stage] = found = new MethodStage(stage);
+                // In a separation method the stages after the gradient start where it ends, at the method's run time.
+                if (m_Method.Mode == EditMode.SeparationMethod && stage > SeparationMethodStage.Gradient && stage <= SeparationMethodStage.PostRun)
+                    found.Time = m_Method.RuntimeEditor.CurrentRunTime;
                 found.GetOrCreateTimeStep(found.Time);
                 m_Method.SetModified();
             }
@@ -443,6 +446,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             m_Step.SymbolValue.PropertyChanged += (s, e) => Sync();
             if (component != null)
                 component.EnabledChanged += (s, e) => Sync();
+            // A step already in the method (e.g. the method template's) is reported when the method is opened for editing.
+            if (component != null)
+                component.DeviceViewSessionEnterEvent += (s, e) => { if (ConnectedStep != null) StepConnected?.Invoke(this, EventArgs.Empty); };
         }
 
         public ISymbol Symbol { get; }
