@@ -151,9 +151,12 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
                 m_Method.SetModified();
         }
 
-        public IEnumerable<ITimeStep> GetAllTimeSteps() => m_Stages.Values.SelectMany(s => ((IStage)s).TimeSteps).ToList();
+        /// <summary>The stages in stage order, the Initial stage first (its time comes before every other).</summary>
+        IEnumerable<MethodStage> Ordered => m_Stages.Values.OrderBy(s => s.Stage != EditMethod.InitialStage);
 
-        public IEnumerator<IStage> GetEnumerator() => m_Stages.Values.Cast<IStage>().ToList().GetEnumerator();
+        public IEnumerable<ITimeStep> GetAllTimeSteps() => Ordered.SelectMany(s => ((IStage)s).TimeSteps).ToList();
+
+        public IEnumerator<IStage> GetEnumerator() => Ordered.Cast<IStage>().ToList().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
