@@ -108,7 +108,7 @@ namespace Tcc100EditorTests
             Assert.Contains("m_ButtonSort is disabled: click ignored", output);
             Assert.Contains("| 2 | 1.500 | Pos6 |" + Environment.NewLine + "  | 3 | 2.500 | Pos2 |" + Environment.NewLine + "  buttons: m_ButtonSort m_ButtonInsert m_ButtonRemove m_ButtonAdd", output);
             Assert.Contains("| 2 | 0.500 |  |" + Environment.NewLine + "  | 3 | 1.500 | Pos6 |" + Environment.NewLine + "  | 4 | 2.500 | Pos2 |", output);
-            Assert.Contains("  Stage TimeTable" + Environment.NewLine + "    2.500 min  TCC.MsvPosition = Pos2" + Environment.NewLine + "  Stage Initial", output);
+            Assert.Contains("  Stage TimeTable" + Environment.NewLine + "    2.500 min  TCC.MsvPosition = Pos2" + Environment.NewLine + "Ready-for-inject", output);
             Assert.DoesNotContain("Page not valid", output);
         }
 
