@@ -1,4 +1,3 @@
-using System.IO;
 using System.Text;
 using Trace1300GcSim;
 using Xunit;
@@ -11,9 +10,8 @@ namespace Trace1300.Driver.Tests
         [Fact]
         public void ADownloadKeepsTheFirmwareVersionAndSerialsOfTheGc()
         {
-            string parameters = Path.Combine(Path.GetDirectoryName(typeof(GcSimulator).Assembly.Location), "gc-parameters.txt");
-            using (GcSimulator gc = new GcSimulator(0, parameters))
-            using (Session s = new Session(Session.DefaultConfiguration.Replace("\"Simulation\"", "\"Normal\"").Replace("TCPPort=\"4000\"", "TCPPort=\"" + gc.Port + "\"")))
+            using (GcSimulator gc = new GcSimulator(0, Session.ParameterFile))
+            using (Session s = new Session(Session.LanConfiguration(gc.Port)))
             {
                 s.Set("GC.TempCtrl", "On");
                 Assert.StartsWith("7.5.0", Encoding.ASCII.GetString(gc[0x7F, 0x02]));

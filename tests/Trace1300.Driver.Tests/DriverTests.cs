@@ -69,13 +69,7 @@ namespace Trace1300.Driver.Tests
         {
             using (Session s = new Session())
             {
-                RunContext context = new RunContext { IsSample = true };
-                context.ProgramSteps.Add(s.At(0, "GC.TempCtrl", "On"));
-                context.ProgramSteps.Add(new CommandStep(0, s.Ddk.Channels[0].AcquisitionOnCommand));
-                context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.ZeroCross));
-                context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.MethodDownload));
-                context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.RetentionZeroCrossed));
-                context.ProgramSteps.Add(new CommandStep(0.05, s.Ddk.Channels[0].AcquisitionOffCommand));
+                RunContext context = s.SampleProgram(0.05, s.At(0, "GC.TempCtrl", "On"));
                 Assert.Equal(0, s.Ddk.Preflight(context));
                 s.Ddk.Run(context);
                 Assert.True(s.Audited("GC: Audit message prep run sent."));

@@ -11,10 +11,10 @@ namespace Trace1300.Driver.Tests
         [Fact]
         public void ThePortStepPassesARequestThroughTheGcAndRefusesOneTooLong()
         {
-            using (GcSimulator gc = new GcSimulator(0, Path.Combine(Path.GetDirectoryName(typeof(GcSimulator).Assembly.Location), "gc-parameters.txt")))
+            using (GcSimulator gc = new GcSimulator(0, Session.ParameterFile))
             {
                 string file = Path.GetTempFileName();
-                File.WriteAllText(file, Session.DefaultConfiguration.Replace("\"Simulation\"", "\"Normal\"").Replace("TCPPort=\"4000\"", "TCPPort=\"" + gc.Port + "\""));
+                File.WriteAllText(file, Session.LanConfiguration(gc.Port));
                 string output = HostProcess.Run("driver TRACE1300Series \"" + file + "\"", w => w.Write(
                     "port SerialAsPort <AsRoutingProtocol><Data>INJ</Data></AsRoutingProtocol>\n" +
                     "port SerialAsPort <AsRoutingProtocol><Data>INJECT1</Data></AsRoutingProtocol>\nquit\n"));

@@ -1,6 +1,4 @@
-using System.IO;
 using Mivotor.Chromeleon.DDK.InProcess;
-using Mivotor.Chromeleon.Symbols;
 using Trace1300GcSim;
 using Xunit;
 
@@ -12,19 +10,10 @@ namespace Trace1300.Driver.Tests
         [Fact]
         public void ALanRunOf6SecondsAt50HzGets300PointsAndEnds()
         {
-            string parameters = Path.Combine(Path.GetDirectoryName(typeof(GcSimulator).Assembly.Location), "gc-parameters.txt");
-            using (GcSimulator gc = new GcSimulator(0, parameters))
-            using (Session s = new Session(Session.DefaultConfiguration.Replace("\"Simulation\"", "\"Normal\"").Replace("TCPPort=\"4000\"", "TCPPort=\"" + gc.Port + "\"")))
+            using (GcSimulator gc = new GcSimulator(0, Session.ParameterFile))
+            using (Session s = new Session(Session.LanConfiguration(gc.Port)))
             {
-                RunContext context = new RunContext { IsSample = true };
-                context.ProgramSteps.Add(s.At(0, "GC.TempCtrl", "On"));
-                context.ProgramSteps.Add(s.At(0, "GC.Temperature.Nominal", "50"));
-                context.ProgramSteps.Add(s.At(0, "FID.Data_Collection_Rate", "50"));
-                context.ProgramSteps.Add(new CommandStep(0, s.Ddk.Channels[0].AcquisitionOnCommand));
-                context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.ZeroCross));
-                context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.MethodDownload));
-                context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.RetentionZeroCrossed));
-                context.ProgramSteps.Add(new CommandStep(0.1, s.Ddk.Channels[0].AcquisitionOffCommand));
+                RunContext context = s.SampleProgram(0.1, s.At(0, "GC.TempCtrl", "On"), s.At(0, "GC.Temperature.Nominal", "50"), s.At(0, "FID.Data_Collection_Rate", "50"));
                 Assert.Equal(0, s.Ddk.Preflight(context));
                 s.Ddk.Run(context);
                 Assert.True(Session.WaitFor(() => s.Int("GC.RunState") == 8));

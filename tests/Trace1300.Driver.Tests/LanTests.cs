@@ -13,17 +13,11 @@ namespace Trace1300.Driver.Tests
     /// <summary>The LAN path: the driver talks to the GC stand-in on a loopback port.</summary>
     public class LanTests
     {
-        static string ParameterFile => Path.Combine(Path.GetDirectoryName(typeof(GcSimulator).Assembly.Location), "gc-parameters.txt");
-
-        /// <summary>The default configuration in Normal mode, pointed at the stand-in.</summary>
-        static string LanConfiguration(int port) =>
-            Session.DefaultConfiguration.Replace("OperationMode=\"Simulation\"", "OperationMode=\"Normal\"").Replace("TCPPort=\"4000\"", "TCPPort=\"" + port + "\"");
-
         [Fact]
         public void ConnectChecksTheInstrumentAndPollsItsStatus()
         {
-            using (GcSimulator gc = new GcSimulator(0, ParameterFile))
-            using (Session s = new Session(LanConfiguration(gc.Port)))
+            using (GcSimulator gc = new GcSimulator(0, Session.ParameterFile))
+            using (Session s = new Session(Session.LanConfiguration(gc.Port)))
             {
                 Assert.True(Session.WaitFor(() => s.Int("GC.RunState") == 8));
                 Assert.Equal("7.5.0", ((StringProperty)s.Ddk.Find("GC.FirmwareVersion")).Value);
@@ -33,26 +27,20 @@ namespace Trace1300.Driver.Tests
         [Fact]
         public void AnotherCarrierGasOnTheGcRefusesTheConnection()
         {
-            using (GcSimulator gc = new GcSimulator(0, ParameterFile))
+            using (GcSimulator gc = new GcSimulator(0, Session.ParameterFile))
             {
                 gc[0x20, 0x07] = new byte[] { 1 };
-                Exception ex = Assert.ThrowsAny<Exception>(() => new Session(LanConfiguration(gc.Port)));
+                Exception ex = Assert.ThrowsAny<Exception>(() => new Session(Session.LanConfiguration(gc.Port)));
             }
         }
 
         [Fact]
         public void ARunAcquiresDetectorData()
         {
-            using (GcSimulator gc = new GcSimulator(0, ParameterFile))
-            using (Session s = new Session(LanConfiguration(gc.Port)))
+            using (GcSimulator gc = new GcSimulator(0, Session.ParameterFile))
+            using (Session s = new Session(Session.LanConfiguration(gc.Port)))
             {
-                RunContext context = new RunContext { IsSample = true };
-                context.ProgramSteps.Add(s.At(0, "GC.TempCtrl", "On"));
-                context.ProgramSteps.Add(new CommandStep(0, s.Ddk.Channels[0].AcquisitionOnCommand));
-                context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.ZeroCross));
-                context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.MethodDownload));
-                context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.RetentionZeroCrossed));
-                context.ProgramSteps.Add(new CommandStep(0.05, s.Ddk.Channels[0].AcquisitionOffCommand));
+                RunContext context = s.SampleProgram(0.05, s.At(0, "GC.TempCtrl", "On"));
                 Assert.Equal(0, s.Ddk.Preflight(context));
                 s.Ddk.Run(context);
                 Assert.True(Session.WaitFor(() => s.Int("GC.RunState") == 0x10));
@@ -64,11 +52,11 @@ namespace Trace1300.Driver.Tests
         [Fact]
         public void TheConfigurationDialogTestsTheLanAndReadsTheGc()
         {
-            using (GcSimulator gc = new GcSimulator(0, ParameterFile))
-            using (Session s = new Session(LanConfiguration(gc.Port), connect: false))
+            using (GcSimulator gc = new GcSimulator(0, Session.ParameterFile))
+            using (Session s = new Session(Session.LanConfiguration(gc.Port), connect: false))
             {
                 Trace1300Utils.SendReceiveHelper helper = new Trace1300Utils.SendReceiveHelper();
-                Trace1300Utils.Trace1300Config config = new Trace1300Utils.ConfigHelper().ExtractConfiguration(LanConfiguration(gc.Port));
+                Trace1300Utils.Trace1300Config config = new Trace1300Utils.ConfigHelper().ExtractConfiguration(Session.LanConfiguration(gc.Port));
                 string reply;
                 ((IDriverSendReceive)s.Driver).OnSendReceive(s.Ddk, helper.Serialize(new Trace1300Utils.SendReceiveRequest { RequestType = Trace1300Utils.SendReceiveRequestType.LanTest, Config = config }), out reply);
                 Assert.True(helper.Deserialize(reply).Success);
@@ -85,8 +73,8 @@ namespace Trace1300.Driver.Tests
         [Fact]
         public void AnAlarmOfTheGcIsShownAndAudited()
         {
-            using (GcSimulator gc = new GcSimulator(0, ParameterFile))
-            using (Session s = new Session(LanConfiguration(gc.Port)))
+            using (GcSimulator gc = new GcSimulator(0, Session.ParameterFile))
+            using (Session s = new Session(Session.LanConfiguration(gc.Port)))
             {
                 gc[0x7F, 0x6C] = new byte[] { 0x02, 0x01 };
                 Assert.True(Session.WaitFor(() => (((StringProperty)s.Ddk.Find("GC.GeneralAlarm")).Value ?? "").StartsWith("FID Front")));
@@ -97,8 +85,8 @@ namespace Trace1300.Driver.Tests
         [Fact]
         public void CoolDownIsSentToTheGc()
         {
-            using (GcSimulator gc = new GcSimulator(0, ParameterFile))
-            using (Session s = new Session(LanConfiguration(gc.Port)))
+            using (GcSimulator gc = new GcSimulator(0, Session.ParameterFile))
+            using (Session s = new Session(Session.LanConfiguration(gc.Port)))
             {
                 s.Run("GC.CoolAllDown");
                 Assert.NotNull(gc[0x7F, 0x78]);
@@ -109,8 +97,8 @@ namespace Trace1300.Driver.Tests
         [Fact]
         public void AnAutosamplerCommandPassesThroughTheGc()
         {
-            using (GcSimulator gc = new GcSimulator(0, ParameterFile))
-            using (Session s = new Session(LanConfiguration(gc.Port)))
+            using (GcSimulator gc = new GcSimulator(0, Session.ParameterFile))
+            using (Session s = new Session(Session.LanConfiguration(gc.Port)))
             {
                 GenericPort port = (GenericPort)s.Ddk.Ports["SerialAsPort"];
                 string reply = port.PortCall(new Trace1300Utils.AsRoutingProtocol(true, "INJ") .Serialize());
@@ -128,9 +116,9 @@ namespace Trace1300.Driver.Tests
             string dir = Path.GetDirectoryName(typeof(Trace1300.Driver.Driver).Assembly.Location);
             string file = Path.Combine(dir, "Recorded.demo");
             File.Delete(file);
-            using (GcSimulator gc = new GcSimulator(0, ParameterFile))
+            using (GcSimulator gc = new GcSimulator(0, Session.ParameterFile))
             {
-                string xml = LanConfiguration(gc.Port).Replace("OperationMode=\"Normal\"", "OperationMode=\"Record\"").Replace("SelectedSimulationFileName=\"Demo\"", "SelectedSimulationFileName=\"Recorded\"");
+                string xml = Session.LanConfiguration(gc.Port).Replace("OperationMode=\"Normal\"", "OperationMode=\"Record\"").Replace("SelectedSimulationFileName=\"Demo\"", "SelectedSimulationFileName=\"Recorded\"");
                 using (Session s = new Session(xml))
                 {
                     RunContext context = new RunContext { IsSample = true };

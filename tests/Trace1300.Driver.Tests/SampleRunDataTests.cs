@@ -1,5 +1,4 @@
 using Mivotor.Chromeleon.DDK.InProcess;
-using Mivotor.Chromeleon.Symbols;
 using Xunit;
 
 namespace Trace1300.Driver.Tests
@@ -12,14 +11,7 @@ namespace Trace1300.Driver.Tests
         {
             using (Session s = new Session())
             {
-                RunContext context = new RunContext { IsSample = true };
-                context.ProgramSteps.Add(s.At(0, "GC.TempCtrl", "On"));
-                context.ProgramSteps.Add(s.At(0, "FID.Data_Collection_Rate", "10"));
-                context.ProgramSteps.Add(new CommandStep(0, s.Ddk.Channels[0].AcquisitionOnCommand));
-                context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.ZeroCross));
-                context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.MethodDownload));
-                context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.RetentionZeroCrossed));
-                context.ProgramSteps.Add(new CommandStep(0.2, s.Ddk.Channels[0].AcquisitionOffCommand));
+                RunContext context = s.SampleProgram(0.2, s.At(0, "GC.TempCtrl", "On"), s.At(0, "FID.Data_Collection_Rate", "10"));
                 Assert.Equal(0, s.Ddk.Preflight(context));
                 s.Ddk.Run(context);
                 Assert.True(Session.WaitFor(() => !s.Ddk.Channels[0].Acquiring));

@@ -50,6 +50,27 @@ namespace Trace1300.Driver.Tests
 
         public PropertyAssignmentStep At(double minutes, string path, string text) => new PropertyAssignmentStep(minutes, this[path], this[path].Type.Parse(text));
 
+        /// <summary>A sample program: the settings, the first channel's AcqOn, the run's start broadcasts at 0, AcqOff at <paramref name="acqOff"/> min.</summary>
+        public RunContext SampleProgram(double acqOff, params ProgramStep[] settings)
+        {
+            RunContext context = new RunContext { IsSample = true };
+            foreach (ProgramStep step in settings)
+                context.ProgramSteps.Add(step);
+            context.ProgramSteps.Add(new CommandStep(0, Ddk.Channels[0].AcquisitionOnCommand));
+            context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.ZeroCross));
+            context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.MethodDownload));
+            context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.RetentionZeroCrossed));
+            context.ProgramSteps.Add(new CommandStep(acqOff, Ddk.Channels[0].AcquisitionOffCommand));
+            return context;
+        }
+
+        /// <summary>The GC stand-in's parameter file, beside the tests.</summary>
+        public static string ParameterFile => Path.Combine(Path.GetDirectoryName(typeof(Trace1300GcSim.GcSimulator).Assembly.Location), "gc-parameters.txt");
+
+        /// <summary>The default configuration in Normal mode, pointed at the GC stand-in's port.</summary>
+        public static string LanConfiguration(int port) =>
+            DefaultConfiguration.Replace("OperationMode=\"Simulation\"", "OperationMode=\"Normal\"").Replace("TCPPort=\"4000\"", "TCPPort=\"" + port + "\"");
+
         public static bool WaitFor(Func<bool> condition, int milliseconds = 5000)
         {
             DateTime end = DateTime.UtcNow.AddMilliseconds(milliseconds);
