@@ -124,6 +124,7 @@ namespace Host
         static void ReadCommands(EditorWindow window, EditorSession session)
         {
             window.Shown.WaitOne();
+            var running = new List<ManualResetEvent>();
             foreach (string command in CommandLines())
             {
                 WaitForIdle(window);
@@ -138,10 +139,14 @@ namespace Host
                 }));
                 // A step that opens a dialog ends when the dialog closes: meanwhile the next steps act in the dialog.
                 while (!done.WaitOne(50) && Dialog(window) == dialog) { }
+                running.Add(done);
             }
             WaitForIdle(window);
-            for (Form dialog; (dialog = Dialog(window)) != null; WaitForIdle(window))
-                dialog.Invoke((Action)dialog.Close);
+            // Dialogs left open are closed, and the window only once every step has ended: a dialog's own loop that is still running ignores the window's close.
+            foreach (ManualResetEvent step in running)
+                while (!step.WaitOne(50))
+                    if (Dialog(window) is Form dialog)
+                        dialog.Invoke((Action)dialog.Close);
             window.Invoke((Action)window.Close);
         }
 
