@@ -448,10 +448,11 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
             m_Step = method.StepFor(property, component, stage);
             m_Step.SymbolValue.PropertyChanged += (s, e) => Sync();
             if (component != null)
+            {
                 component.EnabledChanged += (s, e) => Sync();
-            // A step already in the method (e.g. the method template's) is reported when the method is opened for editing.
-            if (component != null)
+                // A step already in the method (e.g. the method template's) is reported when the method is opened for editing.
                 component.DeviceViewSessionEnterEvent += (s, e) => { if (ConnectedStep != null) StepConnected?.Invoke(this, EventArgs.Empty); };
+            }
         }
 
         public ISymbol Symbol { get; }
