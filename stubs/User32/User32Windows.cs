@@ -37,11 +37,12 @@ namespace User32StandIn
             return index < children.Count ? children[index].Handle : IntPtr.Zero;
         }
 
+        // Mono keeps a control's own parts (implicit controls) out of Controls; GetAllControls has them.
+        static readonly System.Reflection.MethodInfo s_AllControls = typeof(Control.ControlCollection).GetMethod("GetAllControls", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+
         static IEnumerable<Control> Descendants(Control parent)
         {
-            // Mono keeps a control's own parts (implicit controls) out of Controls; GetAllControls has them.
-            var all = typeof(Control.ControlCollection).GetMethod("GetAllControls", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-            IEnumerable<Control> children = all != null ? (Control[])all.Invoke(parent.Controls, null) : parent.Controls.Cast<Control>();
+            IEnumerable<Control> children = s_AllControls != null ? (Control[])s_AllControls.Invoke(parent.Controls, null) : parent.Controls.Cast<Control>();
             return children.SelectMany(c => new[] { c }.Concat(Descendants(c)));
         }
 
