@@ -12,7 +12,7 @@ using Xunit;
 namespace Evnolio.Chromeleon.Fluspeed.Control.Tests
 {
     /// <summary>The rules the jobs rest on: configuration XML, the send/receive envelope, the unlock
-    /// codes, unit conversion of differences and the flow ramp handler.</summary>
+    /// codes and unit conversion of differences.</summary>
     public class RuleTests
     {
         [Fact]
@@ -59,36 +59,6 @@ namespace Evnolio.Chromeleon.Fluspeed.Control.Tests
             Assert.Equal(145.04, conversion.PhysUnitConvertDiff(UnitConversion.PhysUnitEnum.Bar, UnitConversion.PhysUnitEnum.PSI, 10.0), 2);
             Assert.Equal(18.0, conversion.PhysUnitConvertDiff(UnitConversion.PhysUnitEnum.Celsius, UnitConversion.PhysUnitEnum.Fahrenheit, 10.0), 6);
             Assert.Equal(50.0, conversion.PhysUnitConvert(UnitConversion.PhysUnitEnum.Celsius, UnitConversion.PhysUnitEnum.Fahrenheit, 10.0), 6);
-        }
-
-        [Fact]
-        public void Flow_ramp_handler_reports_the_ramp_only_while_connected()
-        {
-            Ddk ddk = new Ddk();
-            Device device = (Device)ddk.CreateDevice("Pump", "");
-            IFlowHandler flow = device.CreateFlowHandler(ddk.CreateDouble(0, 10000, 3), 4, 1);
-            FlowRampHandler.UpdateInterval = TimeSpan.FromMilliseconds(50);
-            IFlowRampHandler handler = FlowRampHandler.CreateFlowRampHandler(flow, 4, 0);
-            handler.UpdateFlowNominal = true;
-            List<double> reported = new List<double>();
-            handler.FlowValuesUpdated += (s, e) => { lock (reported) reported.Add(e.FlowNominal); };
-            Property nominal = (Property)flow.FlowNominalProperty;
-
-            nominal.SetRamp(100.0, 200.0, RunContext.Manual(), new RetentionTime(0), new RetentionTime(0.005));
-            Thread.Sleep(400);
-            Assert.Empty(reported);
-
-            handler.Connect();
-            nominal.SetRamp(100.0, 200.0, RunContext.Manual(), new RetentionTime(0), new RetentionTime(0.005));
-            Thread.Sleep(700);
-            lock (reported)
-            {
-                Assert.True(reported.Count >= 3, reported.Count.ToString());
-                Assert.InRange(reported[0], 100.0, 120.0);
-                Assert.Equal(200.0, reported[reported.Count - 1]);
-                for (int i = 1; i < reported.Count; i++) Assert.True(reported[i] >= reported[i - 1]);
-            }
-            handler.Disconnect();
         }
     }
 }

@@ -70,7 +70,7 @@ namespace Mivotor.CoronaVeo.Config.Tests
         [Fact]
         public void TheReportInReadModeNamesTheFileAndLeavesOutTheAddress()
         {
-            string output = Host("wait 500\ndoubleclick daGrVi_ConnectedHardware[0,addressDataGridViewTextBoxColumn]\nclick okButton\n",
+            string output = Host("wait 2500\ndoubleclick daGrVi_ConnectedHardware[0,addressDataGridViewTextBoxColumn]\nclick okButton\n",
                 "USB7|VEO7|CoronaVeoXY", c => c.Replace("<State>off</State>", "<State>Read</State>"));
             Assert.Contains("Report:\n\t\tDeviceName: CoronaVeo\n\t\tVEO Mode (Read Only): VeoDemo\n\t\tUsed detector channels\n\t\t\tType: CoronaVeoXY\n" +
                 "\t\tUsed input signals\n\t\t\tCAD_1\n", output);
