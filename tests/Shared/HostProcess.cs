@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace TestSupport
@@ -40,9 +41,13 @@ namespace TestSupport
             {
                 input(host.StandardInput);
                 host.StandardInput.Close();
-                string output = host.StandardOutput.ReadToEnd();
+                Task<string> output = host.StandardOutput.ReadToEndAsync();
+                bool ended = output.Wait(300000);
+                if (!ended)
+                    host.Kill(); // a Host that hangs fails its test instead of holding up the run
+                Assert.True(ended, "the Host hung");
                 Assert.True(host.WaitForExit(60000));
-                return output;
+                return output.Result;
             }
         }
 
