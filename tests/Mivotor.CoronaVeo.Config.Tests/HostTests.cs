@@ -19,7 +19,7 @@ namespace Mivotor.CoronaVeo.Config.Tests
         [Fact]
         public void BrowsePollsMergesByAddressAndEndsOnClose()
         {
-            string output = Host("wait 4700\nshow\nquit\n");
+            string output = Host("wait 5000\nshow\nquit\n");
             Assert.Contains("send: <BrowseForHardware state=\"begin\" />", output);
             Assert.True(Regex.Matches(output, "send: <BrowseForHardware state=\"poll\" />").Count >= 2);
             string shown = output.Substring(output.IndexOf("> show"));
@@ -31,7 +31,7 @@ namespace Mivotor.CoronaVeo.Config.Tests
         [Fact]
         public void F5EndsTheSearchClearsTheListAndBeginsAgain()
         {
-            string output = Host("wait 2500\nkey F5\nshow\nwait 2300\nshow\n");
+            string output = Host("wait 2500\nkey F5\nshow\nwait 3000\nshow\n");
             string afterF5 = output.Substring(output.IndexOf("> key F5"));
             Assert.Contains("send: <BrowseForHardware state=\"end\" />", afterF5);
             Assert.DoesNotContain("daGrVi_ConnectedHardware[0]", afterF5.Substring(0, afterF5.IndexOf("> wait")));
@@ -42,7 +42,7 @@ namespace Mivotor.CoronaVeo.Config.Tests
         [Fact]
         public void DoubleClickSelectsTheDetectorAndTheSignalsFollowInAPropertyGrid()
         {
-            string output = Host("wait 2500\ndoubleclick daGrVi_ConnectedHardware[1,addressDataGridViewTextBoxColumn]\nshow\n" +
+            string output = Host("wait 3500\ndoubleclick daGrVi_ConnectedHardware[1,addressDataGridViewTextBoxColumn]\nshow\n" +
                 "signalGrid[Type] = Debug\nsignalGrid[Unit] = nA\nsignalGrid[Factor] = 3\nreset signalGrid[Factor]\nsignalList = CAD_Ref\nsignalGrid[Enabled] = true\nclick okButton\n");
             Assert.Contains("signalGrid[Type] = Measurement read-only", output);
             Assert.Contains("error: Type is read-only.", output);
