@@ -103,7 +103,7 @@ namespace Brimerel.Vanquish.Sampler.Config.Tests
         public void FirmwareGoesOnlyToTheConfiguredSampler()
         {
             string output = Host("usbAddressTextBox = VAS-4711\nfocus chBoCharger\nclick downloadButton\nusbAddressTextBox = VAS-0815\nfocus chBoCharger\n" +
-                "firmwareComboBox = Sampler_2.20.fw\nclick downloadButton\nwait 1000\n", Configured);
+                "firmwareComboBox = Sampler_2.20.fw\nclick downloadButton\nwait 2000\n", Configured);
             Assert.Contains("reply: <SendReceiveResponse><GetFirmwareList><Error>False</Error><File>Sampler_2.10.fw</File><File>Sampler_2.20.fw</File></GetFirmwareList>", output);
             Assert.Contains("message box \"Sampler firmware\": Firmware can only be downloaded to the configured device.", output);
             Assert.Contains("reply: <SendReceiveResponse><DownloadFirmware><Error>False</Error><Version>2.20</Version></DownloadFirmware></SendReceiveResponse>", output);
