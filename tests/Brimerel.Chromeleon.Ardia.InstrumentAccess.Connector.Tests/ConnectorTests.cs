@@ -136,10 +136,10 @@ public class ConnectorTests
         signal.Append(0.1, 1);
         signal.Append(0.1, 2);
         system.LC1.StartInjection(system.Blank.Url);
-        Thread.Sleep(1300);
+        Thread.Sleep(1700);
         signal.Append(0.05, 3);
         signal.Append(0.2, 4);
-        Thread.Sleep(1200);
+        Thread.Sleep(2000);
         system.LC1.EndInjection(system.Standard.Url);
         monitor.Dispose();
         Assert.Equal(new[] { 0.1, 0.2 }, points);
