@@ -94,10 +94,10 @@ namespace Brimerel.SamplerCommunication
         public bool Disconnect()
         {
             dump("Disconnect is pending");
-            _disconnectPending = true;
             // Reset so that a signal left over from an earlier disconnect does not satisfy this
-            // wait.
+            // wait; before the flag, so the timer thread's signal for this one is not reset.
             _disconnectWaitHandle.Reset();
+            _disconnectPending = true;
             return _disconnectWaitHandle.WaitOne(10000/*ms*/, false);
         } // Disconnect
 
