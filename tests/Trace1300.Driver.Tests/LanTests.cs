@@ -78,7 +78,7 @@ namespace Trace1300.Driver.Tests
             {
                 gc[0x7F, 0x6C] = new byte[] { 0x02, 0x01 };
                 Assert.True(Session.WaitFor(() => (((StringProperty)s.Ddk.Find("GC.GeneralAlarm")).Value ?? "").StartsWith("FID Front")));
-                Assert.True(s.Audited("[Result] GC: Fid front"));
+                Assert.True(Session.WaitFor(() => s.Audited("[Result] GC: Fid front"))); // audited just after the property is set
             }
         }
 
