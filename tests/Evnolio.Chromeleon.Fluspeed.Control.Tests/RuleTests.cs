@@ -1,12 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.Reflection;
-using System.Threading;
 using CmHelpers;
 using Evnolio.Chromeleon.Fluspeed.Shared;
 using Evnolio.Rheos.Driver;
-using Mivotor.Chromeleon.DDK.InProcess;
-using Mivotor.Chromeleon.Symbols;
 using Xunit;
 
 namespace Evnolio.Chromeleon.Fluspeed.Control.Tests

@@ -121,14 +121,7 @@ namespace Trace1300.Driver.Tests
                 string xml = Session.LanConfiguration(gc.Port).Replace("OperationMode=\"Normal\"", "OperationMode=\"Record\"").Replace("SelectedSimulationFileName=\"Demo\"", "SelectedSimulationFileName=\"Recorded\"");
                 using (Session s = new Session(xml))
                 {
-                    RunContext context = new RunContext { IsSample = true };
-                    context.ProgramSteps.Add(s.At(0, "GC.TempCtrl", "On"));
-                    context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.SampleStart));
-                    context.ProgramSteps.Add(new CommandStep(0, s.Ddk.Channels[0].AcquisitionOnCommand));
-                    context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.ZeroCross));
-                    context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.MethodDownload));
-                    context.ProgramSteps.Add(new BroadcastStep(0, Broadcast.RetentionZeroCrossed));
-                    context.ProgramSteps.Add(new CommandStep(0.05, s.Ddk.Channels[0].AcquisitionOffCommand));
+                    RunContext context = s.SampleProgram(0.05, s.At(0, "GC.TempCtrl", "On"), new BroadcastStep(0, Broadcast.SampleStart));
                     context.ProgramSteps.Add(new BroadcastStep(0.05, Broadcast.MethodEnd));
                     Assert.Equal(0, s.Ddk.Preflight(context));
                     s.Ddk.Run(context);
