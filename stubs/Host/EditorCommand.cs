@@ -437,7 +437,8 @@ namespace Host
             Load += (s, e) => { if (m_List.Items.Count > 0) m_List.SelectedIndex = 0; };
             base.Shown += (s, e) => Shown.Set();
             // The pages belong to the session, not to the window: the shown one is taken off before the window is disposed, so on close it is validated whole, as the others.
-            FormClosing += (s, e) => m_Host.Controls.Clear();
+            // A control of the shown page that refuses to be left does not keep the window open: the pages' checks are printed after it closes.
+            FormClosing += (s, e) => { m_Host.Controls.Clear(); e.Cancel = false; };
         }
 
         public new ManualResetEvent Shown { get; } = new ManualResetEvent(false);

@@ -48,7 +48,8 @@ namespace GenericPlugInsTests
             EditorSession session = Open(plugIn, "Mivotor.Generic.InjectDevice", "Injector");
             Assert.Equal("Sampler", ((DeviceModel)session.PlugIn.DeviceModels.Single()).Icon);
             Assert.Same(plugIn.InjectorDevice, session.PlugIn.System.InjectorSubsystem.InjectorDevices.Single());
-            Assert.Equal(0, Injects(session));
+            // The one injector is selected on opening, and the new method has its Inject step.
+            Assert.Equal(1, Injects(session));
             Injectors(session).SelectedInjectorIndex = -1;
             Assert.Equal(0, Injects(session));
             Injectors(session).SelectedInjectorIndex = 0;
@@ -77,6 +78,7 @@ namespace GenericPlugInsTests
             Control control = session.Pages.Single().Value.Control;
             var box = (CheckBox)control.Controls.Find("m_CheckBoxUseThis", true).Single();
             Assert.Equal("Use this injector", box.Text);
+            Assert.True(box.Checked);
             IInjectorDevice other = session.PlugIn.System.InjectorSubsystem.InjectorDevices.Add(session.Method.SymbolTable.Child("Injector"));
 
             Injectors(session).SetSelectedInjector(other);

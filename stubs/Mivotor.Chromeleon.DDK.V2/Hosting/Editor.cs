@@ -87,6 +87,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Hosting
                 // The editor shows one page at a time: a page is hidden until it is entered, and again when left.
                 page.Control.Visible = false;
             }
+            // As the method wizard does for a new method, the injector selected on Add is applied once the pages are initialised: its pages and steps follow it.
+            (PlugIn.SystemComponent.Injectors.SelectedInjector as InjectorDevice)?.Apply(DeviceSelectionChangeContext.Wizard);
             // The user now edits the method's devices: a device-view session is open until Finish.
             Method.IsDeviceViewSessionOpen = true;
             foreach (DeviceModel model in PlugIn.Models)
