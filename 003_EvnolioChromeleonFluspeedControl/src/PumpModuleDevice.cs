@@ -576,8 +576,8 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
 
                 lock (_driver.CommWrapperLock)
                 {
-                    // The symbol is not updated here. The next poll reflects the degasser state
-                    // once the LED status changes.
+                    // The symbol is not updated here. The next poll that reads the degasser info
+                    // reflects the new state.
                     _driver.CommWrapper.DegasserMotorStatus = new DegasserMotorStatus((DegasserMotorStatusCode)(byte)newValue);
                 }
             }
@@ -1098,10 +1098,9 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
             }
             if (current.DegasserInfo != null && previous.DegasserInfo != null)
             {
-                // Both degasser symbols are rewritten only when the LED status changes (or on the
-                // initial reading). A motor status change on its own leaves DegasserProperty as it
-                // was.
-                if (current.InitialReading || current.DegasserInfo.DegasserLedStatus.Code != previous.DegasserInfo.DegasserLedStatus.Code)
+                // Both degasser symbols are rewritten when the LED status or the motor status
+                // changes (or on the initial reading).
+                if (current.InitialReading || current.DegasserInfo.DegasserLedStatus.Code != previous.DegasserInfo.DegasserLedStatus.Code || current.DegasserInfo.DegasserMotorStatus.Code != previous.DegasserInfo.DegasserMotorStatus.Code)
                 {
                     DegasserVacuumProperty.Update(current.DegasserInfo.DegasserLedStatus.Code == DegasserLedStatusCode.PumpOnVacuumOk ? Definitions.DegasserVacuumPropertyValueOk : Definitions.DegasserVacuumPropertyValueNotOk);
                     DegasserProperty.Update(current.DegasserInfo.DegasserMotorStatus.Code == DegasserMotorStatusCode.On ? Definitions.DegasserPropertyValueOn : Definitions.DegasserPropertyValueOff);
@@ -1177,9 +1176,8 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
                         {
                             if (DegasserProperty.Value != null)
                             {
-                                // This reads the degasser symbol, which is written only when the
-                                // LED status changes. A motor change alone may therefore not yet
-                                // be reflected here.
+                                // This reads the degasser symbol, which is written earlier in the
+                                // same update when the LED or motor status changes.
                                 if (DegasserProperty.Value == Definitions.DegasserPropertyValueOn && current.DegasserInfo.DegasserLedStatus.Code != DegasserLedStatusCode.PumpOnVacuumOk)
                                 {
                                     readyFlag = false;
@@ -1317,18 +1315,30 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
 
             // Get the to-be-polled variables.
             var current = new HardwareStatus { InitialReading = true };
-            GetPriorityAData(ref current);
-            GetPriorityBData(ref current);
-            DateTime dateStampB = DateTime.Now;
-            GetPriorityCData(ref current);
-            DateTime dateStampC = DateTime.Now;
+            HardwareStatus previous = null;
+            DateTime dateStampB = DateTime.MinValue;
+            DateTime dateStampC = DateTime.MinValue;
+            try
+            {
+                GetPriorityAData(ref current);
+                GetPriorityBData(ref current);
+                dateStampB = DateTime.Now;
+                GetPriorityCData(ref current);
+                dateStampC = DateTime.Now;
 
-            // Update all variables.
-            var previous = (HardwareStatus)current.Clone();
-            UpdateProperties(current, previous);
-            // After the first update this is cleared, so later cycles write a symbol only when its
-            // hardware value changes.
-            current.InitialReading = false;
+                // Update all variables.
+                previous = (HardwareStatus)current.Clone();
+                UpdateProperties(current, previous);
+                // After the first update this is cleared, so later cycles write a symbol only when its
+                // hardware value changes.
+                current.InitialReading = false;
+            }
+            catch (Exception x)
+            {
+                // The loop below repeats all reads and keeps the initial reading pending.
+                Device.AuditMessage(AuditLevel.Warning, x.Message);
+                count++;
+            }
 
             // The loop
             while (!_threadBreak)
@@ -1353,13 +1363,14 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
                     }
 
                     // Update everything.
-                    UpdateProperties(current, previous);
+                    UpdateProperties(current, current.InitialReading ? (HardwareStatus)current.Clone() : previous);
                     // current is reused and refilled by ref on every cycle, so previous has to be
                     // a separate snapshot. Otherwise each comparison in UpdateProperties would see
                     // no change. The snapshot is taken only after a successful update, so a failed
                     // cycle is compared against the last good state.
                     previous = (HardwareStatus)current.Clone();
                     count = 0;
+                    current.InitialReading = false;
                 }
                 catch(Exception x)
                 {
