@@ -115,7 +115,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
 
             if (val == null && prop != null)
             {
-                if (prop.Value != null && this._runContext.IsReadyCheck)
+                if (prop.Value != null && this._runContext != null && this._runContext.IsReadyCheck)
                 {
                     val = prop.Value;
                 }
@@ -173,7 +173,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
 
             if (val == null && prop != null)
             {
-                if (prop.Value != null && this._runContext.IsReadyCheck)
+                if (prop.Value != null && this._runContext != null && this._runContext.IsReadyCheck)
                 {
                     val = prop.Value;
                 }
