@@ -276,8 +276,12 @@ namespace Mivotor.CoronaVeo.Config
             {
                 m_BrowseWorker.CancelAsync();
             }
-            // The end request is sent on every close, whether the dialog ended in OK or Cancel.
-            m_ShutdownWorker.RunWorkerAsync();
+            // An end request is sent, or is already running, on every close, whether the dialog
+            // ended in OK or Cancel.
+            if (!m_ShutdownWorker.IsBusy)
+            {
+                m_ShutdownWorker.RunWorkerAsync();
+            }
 
             base.OnClosed(e);
         }
