@@ -98,7 +98,7 @@ namespace Mivotor.CoronaVeo.Config
             {
                 // Compares through GetValue, so a read-only "Type" property is compared as its
                 // localized text, not as the stored value.
-                return !GetValue(component).Equals(prop.DefaultValue);
+                return !Equals(GetValue(component), prop.DefaultValue);
             }
         }
         
