@@ -95,7 +95,10 @@ namespace Mivotor.DDK.V2.ASE350.EditorPlugIn
 		// Use this opportunity to save the configuration of your page.
 		private void OnWizardFinish(object sender, System.EventArgs e)
 		{	
-            WriteRinseCommands();
+			if (m_CheckBoxRinse.Checked)
+			{
+                WriteRinseCommands();
+			}
 		}
 
 		private void OnPageValidation(object sender, PageValidationArgs e)
