@@ -546,19 +546,19 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
             }
 
             // PFPD, MTCD and any other type name are shown as the raw name.
-            if (m_DetectorTypeName.Equals(TypeFid))
+            if (string.Equals(m_DetectorTypeName, TypeFid))
             {
                 laActiveDetectorType.Text = Properties.DetectorLabels.FID;
             }
-            else if (m_DetectorTypeName.Equals(TypeEcd))
+            else if (string.Equals(m_DetectorTypeName, TypeEcd))
             {
                 laActiveDetectorType.Text = Properties.DetectorLabels.ECD;
             }
-            else if (m_DetectorTypeName.Equals(TypeTcd))
+            else if (string.Equals(m_DetectorTypeName, TypeTcd))
             {
                 laActiveDetectorType.Text = Properties.DetectorLabels.TCD;
             }
-            else if (m_DetectorTypeName.Equals(TypeTsd))
+            else if (string.Equals(m_DetectorTypeName, TypeTsd))
             {
                 laActiveDetectorType.Text = Properties.DetectorLabels.TSD;
             }
