@@ -381,7 +381,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                 m_PagesToShow.Add(page);
             }
 
-            if (m_CheckLiboColumns.CheckedItems.Count > 0)
+            if (m_CheckLiboColumns.CheckedItems.Count > 0 && m_PagesColumns.Count > 0)
             {
                 // All columns share the single first columns page. It is shown when at least one
                 // column is ticked.
