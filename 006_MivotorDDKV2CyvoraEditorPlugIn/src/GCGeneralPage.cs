@@ -73,15 +73,15 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
             var cryoTimeoutControl = AdvancedControlFactory.CreateSimpleNumericPropertyControl(m_Device, PropertiesGeGeneral.CryoTimeout, Properties.Resources.CryoTimeout);
             var thresholdControl = AdvancedControlFactory.CreateSimpleNumericPropertyControl(m_Device, PropertiesGeGeneral.CryoThreshold, Properties.Resources.CryoThreshold);
 
-            // The timeout and threshold controls are added, and registered with the cryo switch,
-            // only when the threshold control was created.
+            // The timeout and threshold controls are added only when the threshold control was created,
+            // and registered with the cryo switch only when that switch exists as well.
             if (thresholdControl != null)
             {
                 m_GeneralSettingsFlowLayoutPanel.Controls.Add(cryoTimeoutControl);
-                cryoControl.AddControl(cryoTimeoutControl);
+                if (cryoControl != null) cryoControl.AddControl(cryoTimeoutControl);
 
                 m_GeneralSettingsFlowLayoutPanel.Controls.Add(thresholdControl);
-                cryoControl.AddControl(thresholdControl);
+                if (cryoControl != null) cryoControl.AddControl(thresholdControl);
             }
 
             AdvancedControlsLayoutManager alm = new AdvancedControlsLayoutManager();
