@@ -446,6 +446,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                 IEditorDeviceView editorValveView = deviceModel.EditorDeviceViews.Add(EditorViewOrder.Devices);
 
                 TimedEventsPage brimerelGcTimedEventsPage = new TimedEventsPage(valveDevices);
+                pages.Add(brimerelGcTimedEventsPage);
                 IPage newValveTimedEventsTreePage = deviceModel.CreatePage(
                        brimerelGcTimedEventsPage,
                        Properties.Resources.RelayPageCaption,
@@ -513,6 +514,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                 if (valveOn.Count > 0)
                 {
                     TimedEventsPage brimerelGcTimedEventsOnPage = new TimedEventsPage(valveOn);
+                    pages.Add(brimerelGcTimedEventsOnPage);
                     IPage newValveOnTreePage = deviceModel.CreatePage(
                            brimerelGcTimedEventsOnPage,
                            Properties.Resources.PageCaptionValvesSwitching,
@@ -526,6 +528,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                 if (valveSplit.Count > 0)
                 {
                     TimedEventsPage brimerelGcTimedEventsSplitPage = new TimedEventsPage(valveSplit);
+                    pages.Add(brimerelGcTimedEventsSplitPage);
                     IPage newValveInjectTreePage = deviceModel.CreatePage(
                            brimerelGcTimedEventsSplitPage,
                            Properties.Resources.PageCaptionValvesSplit,
@@ -540,6 +543,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                 if (valveInject.Count > 0)
                 {
                     TimedEventsPage brimerelGcTimedEventsSamplingPage = new TimedEventsPage(valveInject);
+                    pages.Add(brimerelGcTimedEventsSamplingPage);
                     IPage newValveSampleTreePage = deviceModel.CreatePage(
                            brimerelGcTimedEventsSamplingPage,
                            Properties.Resources.PageCaptionValvesSampling,
@@ -554,6 +558,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                 if (valveAll.Count > 0)
                 {
                     TimedEventsPage brimerelGcTimedEventsOtherPage = new TimedEventsPage(valveAll);
+                    pages.Add(brimerelGcTimedEventsOtherPage);
                     IPage newValveOtherTreePage = deviceModel.CreatePage(
                            brimerelGcTimedEventsOtherPage,
                            Properties.Resources.PageCaptionValvesOthers,
