@@ -621,7 +621,7 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                         m_ListDualControls = new List<Control>()
                                                        {
                                                            separatorLineDualInjection,
-                                                           AdvancedControlFactory.CreateLegalValuesPropertyControl(m_Sampler, NameDual.SecondInjectionVolume, SamplerLabels.SecondInjectionVolume),
+                                                           AdvancedControlFactory.CreateSimpleNumericPropertyControl(m_Sampler, NameDual.SecondInjectionVolume, SamplerLabels.SecondInjectionVolume),
                                                            AdvancedControlFactory.CreateSimpleNumericPropertyControl(m_Sampler, NameDual.Speed_1, SamplerLabels.Speed_1),
                                                            AdvancedControlFactory.CreateSimpleNumericPropertyControl(m_Sampler, NameDual.Depth_1, SamplerLabels.Depth_1),
                                                            AdvancedControlFactory.CreateSimpleNumericPropertyControl(m_Sampler, NameDual.Speed_2, SamplerLabels.Speed_2),
