@@ -68,11 +68,14 @@ namespace Brimerel.Chromeleon.Instruments.AutoConfiguration.WCF
                 _channelFactory = new DuplexChannelFactory<IWcfHardwareMonitoring>(this, binding, new EndpointAddress(@"net.pipe://localhost/Chromeleon/AutoConfiguration/HardwareMonitoringServicePipe"));
                 _proxy = _channelFactory.CreateChannel();
 
-                // Faulted, Closed and Closing all clear IsConnected, so the flag drops as soon as
-                // a close begins, not only when it ends.
+                // Faulted, Closed and Closing of the factory, and Faulted and Closed of the channel,
+                // all clear IsConnected, so the flag drops as soon as a close begins, not only when
+                // it ends, and also when the service side goes away.
                 _channelFactory.Faulted += OnChannelFactory_Closed;
                 _channelFactory.Closed += OnChannelFactory_Closed;
                 _channelFactory.Closing += OnChannelFactory_Closed;
+                ((ICommunicationObject)_proxy).Faulted += OnChannelFactory_Closed;
+                ((ICommunicationObject)_proxy).Closed += OnChannelFactory_Closed;
                 // The subscription is the last step of the try block. IsConnected becomes true
                 // only after it returns, and any earlier failure is logged and leaves the flag
                 // false.
