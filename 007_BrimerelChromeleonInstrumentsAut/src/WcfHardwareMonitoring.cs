@@ -59,6 +59,7 @@ namespace Brimerel.Chromeleon.Instruments.AutoConfiguration
                         {
                             _log.Error($"Exception while sending WCF message to Service Manager: {eventArgs.Title}, {eventArgs.Message}");
                             _log.Error("Exception", ex);
+                            _subscriber = null;
                             // The failed notice has already been dequeued and is lost. The
                             // remaining notices stay queued for the next attempt.
                             break;
