@@ -46,7 +46,7 @@ public class ReportInjectionChannels
     /// <summary>
     /// Projected lazily, so it is evaluated again on each enumeration.
     /// </summary>
-    public IEnumerable<string> ChannelNames => Channels.Select(c => c.Name);
+    public IEnumerable<string> ChannelNames => Channels.Select(c => c?.Name);
 
     public int DefaultSortOrderIndex { get; }
 
