@@ -546,8 +546,8 @@ namespace Trace1300.Driver.Communication
                     }
                 }
 
-                // No data or partial data after 50 idle polls gives null and an audit entry.
-                if (attemptsLeft <= 0 && (receivedCount < size)) //reached max retry attempts but didn't receive the packet...
+                // No data or partial data after 50 idle polls or at the deadline gives null and an audit entry.
+                if (receivedCount < size) //reached max retry attempts or the deadline but didn't receive the packet...
                 {
                     string dumpString = string.Format("ComTrace: TCPInstIO: Error receiving data, {0} data received.", receivedCount == 0 ? "No" : "Partial");
                     m_DriverInfo.DumpWithTime(dumpString);
