@@ -3294,7 +3294,7 @@ namespace Trace1300.Driver
                 if (m_Configuration != null && !string.IsNullOrEmpty(m_Configuration.SelectedSimulationFileName))
                 {
                     // E.g. a simulation file name "Run1" gives "<assembly folder>\Run1.demo".
-                    string path = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).AbsolutePath);
+                    string path = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
                     fullname = string.Format("{0}{2}{1}.demo", path, m_Configuration.SelectedSimulationFileName, Path.DirectorySeparatorChar);
                 }
 
