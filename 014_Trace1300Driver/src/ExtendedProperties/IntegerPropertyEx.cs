@@ -76,7 +76,7 @@ namespace Trace1300.Driver.ExtendedProperties
                 return;
             }
 
-            var integerValue = step as IIntPropertyValue;
+            var integerValue = step.Value as IIntPropertyValue;
             if (integerValue == null || !integerValue.Value.HasValue)
             {
                 return;
