@@ -21,12 +21,11 @@ namespace Trace1300.Driver.MethodParameters
     }
 
     /// <summary>
-    /// Only enum values 0..2 are sent as they are. Any larger value is sent as 0, so a value read
-    /// as 4 goes back out as 0.
+    /// Enum values 0..5 are sent as they are. Any larger value is sent as 0.
     /// </summary>
     protected override byte ToByte(AdcFullScale fullScale)
     {
-      return (byte) fullScale <= 2 ? (byte) fullScale : (byte) 0;
+      return (byte) fullScale <= 5 ? (byte) fullScale : (byte) 0;
     }
   }
 }
