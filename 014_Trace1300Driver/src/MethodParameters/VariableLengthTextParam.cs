@@ -31,6 +31,8 @@ namespace Trace1300.Driver.MethodParameters
         public override bool Read(Stream stream, int length, Driver driver)
         {
             var curLength = stream.ReadByte();
+            if (curLength < 0)
+                return false;
             if (length != (curLength + 1))
             {
                 driver.DumpWithTime("ParamTrace: VariableLengthTextParam.Read for param {1}," +
