@@ -533,7 +533,7 @@ namespace Trace1300.Driver.MethodParameters
         /// <summary>Initializes a new instance of the <see cref="DetMethod_FPD_FlameOn"/> class.</summary>
         internal DetMethod_FPD_FlameOn(Location loc)
             : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.DetMethod_Front),
-                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), (ParamID)0x30)
+                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), (ParamID)0x70)
         {
         }
     }
@@ -958,9 +958,12 @@ namespace Trace1300.Driver.MethodParameters
                 // prep-run event had before it was written are not recovered; for example, 2.5
                 // minutes written as a prep run reads back as 0.0 with IsPrepRun true.
                 InnerValue = 0.0;
-                // Read only ever sets this flag to true. A value that is not the sentinel leaves
-                // IsPrepRun as it was before the read.
                 IsPrepRun = true;
+            }
+            else if (isSuccessful)
+            {
+                // A successful read of any other value clears this flag instead.
+                IsPrepRun = false;
             }
 
             // The base result is passed through unchanged; finding the sentinel does not affect
