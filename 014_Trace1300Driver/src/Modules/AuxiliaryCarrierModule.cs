@@ -126,6 +126,8 @@ namespace Trace1300.Driver.Modules
 						// The rule pairs below keep the ramps and the flow mode apart. A pressure
 						// ramp On excludes a flow ramp On. A flow ramp On excludes PressureCtrl
 						// mode. A pressure ramp On excludes FlowCtrl mode.
+						if (m_CarrierModeModule.PressureRampModule != null && m_CarrierModeModule.FlowRampModule != null)
+						{
 						ConstraintController.IncompatiblePropertiesController pressureRampPropertyContr = new ConstraintController.IncompatiblePropertiesController(m_CarrierModeModule.PressureRampModule.Controller.CmProperty, Defines.OnOff.On,
 							new KeyValuePair<IProperty, object>(m_CarrierModeModule.FlowRampModule.Controller.CmProperty, Defines.OnOff.On));
 						ConstraintController.IncompatiblePropertiesController flowRampPropertyContr = new ConstraintController.IncompatiblePropertiesController(m_CarrierModeModule.FlowRampModule.Controller.CmProperty, Defines.OnOff.On,
@@ -155,6 +157,7 @@ namespace Trace1300.Driver.Modules
 						ConstraintControllers.Add(flowModeNominalConstraintFlow);
 						ConstraintControllers.Add(flowModeNominalConstraintPressure);
 						ConstraintControllers.Add(flowFlowPressureControlContr);
+						}
 					}
 					else if (m_AuxCarrierConfig.PressureConfig != null)
 					{
