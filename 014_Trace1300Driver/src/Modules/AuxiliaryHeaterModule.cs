@@ -101,7 +101,7 @@ namespace Trace1300.Driver.Modules
             WaitCondition waitCondition = new WaitCondition();
             if (update != null && update.IsGcStateValid)
             {
-                if (m_ParentIsValveOven)
+                if (!m_ParentIsValveOven)
                 {
                     if (m_Config.Index == 0)
                         waitCondition = update.TransferLine1NotReadyCause;
