@@ -238,7 +238,7 @@ namespace Trace1300.Driver.Modules
                 // the client factor. Example: raw 2.5, factor 4, conversion 1, offset 1 and client
                 // factor 1 give (10 + 1) * 1 = 11. The result is clamped to the bounds the caller
                 // passes.
-                double destValue = (dataPoints[arrayIndex + numIgnored] * userScalingFactor + signalCfg.Offset) * clientScalingFactor;
+                double destValue = (dataPoints[arrayIndex + numIgnored] * userScalingFactor + (signalCfg != null ? signalCfg.Offset : 0)) * clientScalingFactor;
                 if (destValue > maxValue)
                     destValue = maxValue;
                 else if (destValue < minValue)
@@ -401,14 +401,18 @@ namespace Trace1300.Driver.Modules
             // spacing of 1 ns.
             long deltaTInNs = (deltaT.HasValue && deltaT.Value > 0.5) ? Convert.ToInt64((1.0 / deltaT.Value) * 1e9) : 1;
 
+            long numPendingPoints = 0;
+            foreach (var pending in m_PendingData64)
+                numPendingPoints += pending.Length;
+
             Mivotor.Chromeleon.Symbols.DataPointInt64[] dataPointsCopy = ScaleRawDataPoints(GetInt64SignalConfig(), 
                 data.RawSignalValues, numPtsToIgnore, long.MaxValue, long.MinValue, 
                 (Mivotor.Chromeleon.Symbols.DataPointInt64[] buffer, int index, double value) =>
                 {
                     //add 1 at the end because the driver's internal dcr is not yet applied
-                    long newTime = AcqOnRetentionTimeNs + deltaTInNs * (m_NumDataPointsStored + index + 1);
-                    // The timestamp uses the stored count from before this packet, plus the index,
-                    // plus 1. Example: AcqOnRetentionTimeNs 0, deltaTInNs 10,000,000 and 200
+                    long newTime = AcqOnRetentionTimeNs + deltaTInNs * (m_NumDataPointsStored + numPendingPoints + index + 1);
+                    // The timestamp uses the stored count plus the queued points from before this
+                    // packet, plus the index, plus 1. Example: AcqOnRetentionTimeNs 0, deltaTInNs 10,000,000 and 200
                     // points already stored put index 0 at 2,010,000,000 ns.
                     buffer[index] = new Mivotor.Chromeleon.Symbols.DataPointInt64(newTime, Convert.ToInt64(value));
                 });
