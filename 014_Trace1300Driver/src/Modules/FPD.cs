@@ -240,9 +240,9 @@ namespace Trace1300.Driver.Modules
         private void CreateCellTemperatureStruct()
         {
             var temperatureNominalReadParam = new FPD_CellTemperatureSet(DetectorConfig.Location, m_FpdConfig.CellTemperature.UserDefinedUnit);
-            // The cell temperature setpoint is always written in Celsius. The nominal and actual
-            // readbacks use the unit configured for the cell temperature.
-            var temperatureNominalWriteParam = new DetMethod_FPD_CellTemperatureSet(DetectorConfig.Location, PhysUnitEnum.Celsius);
+            // The cell temperature setpoint, the nominal and the actual readbacks all use the
+            // unit configured for the cell temperature.
+            var temperatureNominalWriteParam = new DetMethod_FPD_CellTemperatureSet(DetectorConfig.Location, m_FpdConfig.CellTemperature.UserDefinedUnit);
             var temperatureValueReadParam = new FPD_CellTemperatureAct(DetectorConfig.Location, m_FpdConfig.CellTemperature.UserDefinedUnit);
             CreateStructProperty("DetTemp", temperatureNominalReadParam, temperatureNominalWriteParam, temperatureValueReadParam, m_FpdConfig.CellTemperature);
         }
