@@ -52,6 +52,10 @@ namespace Trace1300.Driver.Modules
                 {
                     FlowModule.ApplyDefaultValuesToLimitProperties(FlowPropCfg);
                 }
+                else
+                {
+                    return;
+                }
 
 
                 //create master properties
@@ -242,7 +246,7 @@ namespace Trace1300.Driver.Modules
                         flowTimeSetpoint.Value = rc.GetProgramTimeInMinutes();
                         parameters.Add(flowTimeSetpoint);
                     }
-                    else if (rc.RunContext.IsManual)
+                    else if (rc.RunContext.IsManual && !controllerValueSet)
                     {
                         parameters.Add(new InletMethod_ColumnFlowOn(m_InletConfig.Location, OnOff.OnByTime));
                     }
@@ -480,7 +484,7 @@ namespace Trace1300.Driver.Modules
                         pressureTimeSetpoint.Value = rc.GetProgramTimeInMinutes();
                         parameters.Add(pressureTimeSetpoint);
                     }
-                    else if (rc.RunContext.IsManual)
+                    else if (rc.RunContext.IsManual && !controllerValueSet)
                     {
                         parameters.Add(new InletMethod_PressureOn(m_InletConfig.Location, OnOff.OnByTime));
                     }
