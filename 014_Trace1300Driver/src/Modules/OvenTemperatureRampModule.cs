@@ -286,10 +286,6 @@ namespace Trace1300.Driver.Modules
                         it.Value = rc.GetProgramTimeInMinutes();
                         rampParameters.Add(it);
                     }
-                    else // RunContext.IsManual == true
-                    {
-                        rampParameters.Add(new OvenMethod_TemperatureOn(OnOff.On));
-                    }
                     // Zero ramps tells the instrument the run is isothermal.
                     rampParameters.Add(new OvenMethod_NumberRamps(0));
                 }
