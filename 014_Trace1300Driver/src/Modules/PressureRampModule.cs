@@ -228,7 +228,7 @@ namespace Trace1300.Driver.Modules
     /// </summary>
     public bool Connect()
     {
-      if (PressureModule.Connect())
+      if (PressureModule != null && PressureModule.Connect())
       {
         if (Controller != null)
         {
@@ -257,7 +257,7 @@ namespace Trace1300.Driver.Modules
     }
     public bool Disconnect()
     {
-      return PressureModule.Disconnect();
+      return PressureModule != null && PressureModule.Disconnect();
     }
     public void ExecuteRunTimeChecks(IRunContext runContext)
     {
