@@ -244,7 +244,7 @@ namespace Trace1300.Driver.Modules
                 0.0,
                 59999.901,
                 2);
-            durType.Unit = UnitConversionEx.PhysUnitName(CmHelpers.UnitConversion.PhysUnitEnum.Minutes);
+            durType.Unit = UnitConversionEx.PhysUnitName(CmHelpers.UnitConversion.PhysUnitEnum.Seconds);
             cmd = DDKDevice.CreateCommand("Off", PropertyHelpText.HID_TimedEventOff);
             param = cmd.AddParameter("Duration", PropertyHelpText.HID_TimedEventDurationParameter, durType);
         }
@@ -260,7 +260,7 @@ namespace Trace1300.Driver.Modules
                 0.0,
                 59999.901,
                 2);
-            durType.Unit = UnitConversionEx.PhysUnitName(CmHelpers.UnitConversion.PhysUnitEnum.Minutes);
+            durType.Unit = UnitConversionEx.PhysUnitName(CmHelpers.UnitConversion.PhysUnitEnum.Seconds);
             cmd = DDKDevice.CreateCommand("On", PropertyHelpText.HID_TimedEventOn);
             param = cmd.AddParameter("Duration", PropertyHelpText.HID_TimedEventDurationParameter, durType);
         }
