@@ -749,6 +749,8 @@ namespace Trace1300.Driver.Modules
 						// shifted indices afterwards.
 						foreach (IEventsMethodParam item in traceCtx.Other.TimedEventParameters[m_ownerDevice])
 							item.Index += parameter.Value; // update the index according to append #
+						if (!traceCtx.TimedEventParameters.ContainsKey(m_ownerDevice))
+							traceCtx.TimedEventParameters[m_ownerDevice] = new List<IParam>();
 						traceCtx.TimedEventParameters[m_ownerDevice].AddRange(traceCtx.Other.TimedEventParameters[m_ownerDevice]);
 						var otherParam = traceCtx.Other.NumberOfEventsParameter as EventsMethod_NumberEvents;
 						if (otherParam != null)
