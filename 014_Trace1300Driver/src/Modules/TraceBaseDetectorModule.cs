@@ -1314,7 +1314,13 @@ namespace Trace1300.Driver.Modules
                 interval = dcr.HasValue && dcr.Value >= dcrThreshold ? 250 : 1000; // in milliseconds
                 // Same polling rule as in StartGettingData: 250 ms at 300 Hz and above, otherwise
                 // 1000 ms.
-                m_PeriodicDataRequest = Driver.CreateAndAddGetDataRequest(Location, OnGetData, interval) as ITimedRequest;
+                if (m_PeriodicDataRequest != null)
+                {
+                    m_PeriodicDataRequest.Cancel();
+                }
+                m_PeriodicDataRequest = UseInt64Interface
+                    ? Driver.CreateAndAddGetDataExRequest(Location, OnGetData, interval) as ITimedRequest
+                    : Driver.CreateAndAddGetDataRequest(Location, OnGetData, interval) as ITimedRequest;
             }
         }
 
@@ -1441,7 +1447,7 @@ namespace Trace1300.Driver.Modules
             // The current DCR is seeded into the run context before any step is checked, so a
             // method without a DCR step still carries a rate. A DCR step replaces it in
             // OnPreflightDataCollectionRate.
-            if (m_DcrProperty.Value != null)
+            if (m_DcrProperty != null && m_DcrProperty.Value != null)
             {
                 var runContext = args.RunContext.CustomData as TraceRunContext;
                 if (runContext != null)
