@@ -396,6 +396,8 @@ namespace Trace1300.Driver.Modules
                 validationOrderProperties.Add(m_BackflushCustomDuration.CmProperty);
                 validationOrderProperties.Add(m_BackflushCustomDurationControl.CmProperty);
             }
+            if (m_InletMode != null && m_InletMode.PressureRampModule != null && m_InletMode.FlowRampModule != null)
+            {
             // Pressure ramp On and flow ramp On may not be combined.
             var ploadFlowController = new IncompatiblePropertiesController(
                                        m_InletMode.PressureRampModule.Controller.CmProperty, GcUtils.Defines.OnOff.On,
@@ -434,6 +436,7 @@ namespace Trace1300.Driver.Modules
             ConstraintControllers.Add(floadFlowController);
             ConstraintControllers.Add(floadPressController);
             ConstraintControllers.Add(floadPressCtrlController);
+            }
             ConstraintControllers.Add(new PropertyStepsReadyForDownloadController(validationOrderProperties.ToArray()) { AllowSingleFormulaAssignment = true });
 
         }
