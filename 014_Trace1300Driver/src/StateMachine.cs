@@ -79,8 +79,8 @@ namespace Trace1300.Driver
             // timer, and a later Ready or Run stops it.
             this.m_SampleTransitions = new Dictionary<StateTransition, InternalGcState>()
             {                
-                { new StateTransition(InternalGcState.Standby, GCState.Run, StopAbortDelayTimer), InternalGcState.Running },
-                { new StateTransition(InternalGcState.Standby, GCState.PostRun, StopAbortDelayTimer), InternalGcState.Running },
+                { new StateTransition(InternalGcState.Standby, GCState.Run, StopWaitForNotReadyAndAbortDelayTimer), InternalGcState.Running },
+                { new StateTransition(InternalGcState.Standby, GCState.PostRun, StopWaitForNotReadyAndAbortDelayTimer), InternalGcState.Running },
                 { new StateTransition(InternalGcState.Standby, GCState.Ready, StopAbortDelayTimer), InternalGcState.PrepRun },
                 { new StateTransition(InternalGcState.Standby, GCState.PrepRun,StopAbortDelayTimer), InternalGcState.PrepRun },
                 { new StateTransition(InternalGcState.Standby, GCState.ReadyForMaintenance, StartWaitForNotReadyTimer), InternalGcState.Standby },
