@@ -1064,10 +1064,13 @@ namespace Trace1300.Driver.Utils
                     IsUsed = true,
                 };
 
-                // When a valve oven is reported, ValveOvenConfig must already be set on entry,
-                // since it is dereferenced here.
-                updatedConfig.ValveOvenConfig.SupportedAuxTempConfigs = previousValveOvenConfig.SupportedAuxTempConfigs;
-                updatedConfig.ValveOvenConfig.SupportedRelayConfigs = previousValveOvenConfig.SupportedRelayConfigs;
+                // The Supported lists are carried over only when a previous valve oven config
+                // exists.
+                if (previousValveOvenConfig != null)
+                {
+                    updatedConfig.ValveOvenConfig.SupportedAuxTempConfigs = previousValveOvenConfig.SupportedAuxTempConfigs;
+                    updatedConfig.ValveOvenConfig.SupportedRelayConfigs = previousValveOvenConfig.SupportedRelayConfigs;
+                }
                 updatedConfig.ValveOvenConfig.InstalledAuxTempConfigs = new List<Trace1300AuxTemperatureConfig>();
 
                 lstParams.Clear();
