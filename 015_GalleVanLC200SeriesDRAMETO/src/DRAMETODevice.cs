@@ -798,8 +798,9 @@ namespace GalleVan.LC200Series.DRAMETO
                 return true;
 
             // Expects nine fields with 0 in the first; fields 2 and 7 are not used.
+            int firstField;
             if ((token.Length != 9) ||
-                (Convert.ToInt32(token[0]) != 0))
+                !int.TryParse(token[0], out firstField) || (firstField != 0))
                 return false;
 
             // Parse
