@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 
@@ -129,20 +130,20 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
                     _writeHeader = false;
                 }
                 writeStr = gp_no.ToString() + ",";
-                writeStr += gp_left_x.ToString() + ",";
-                writeStr += gp_left_y.ToString() + ",";
-                writeStr += gp_right_x.ToString() + ",";
-                writeStr += gp_right_y.ToString() + ",";
-                writeStr += pk_gp_curv.ToString() + ",";
+                writeStr += gp_left_x.ToString(CultureInfo.InvariantCulture) + ",";
+                writeStr += gp_left_y.ToString(CultureInfo.InvariantCulture) + ",";
+                writeStr += gp_right_x.ToString(CultureInfo.InvariantCulture) + ",";
+                writeStr += gp_right_y.ToString(CultureInfo.InvariantCulture) + ",";
+                writeStr += pk_gp_curv.ToString(CultureInfo.InvariantCulture) + ",";
                 // Writes the enum's text form: the member name when one matches, otherwise the
                 // number.
                 writeStr += features.ToString() + ",";
                 writeStr += start_pk.ToString() + ",";
                 writeStr += end_pk.ToString() + ",";
-                writeStr += curv_left_x.ToString() + ",";
-                writeStr += curv_left_y.ToString() + ",";
-                writeStr += curv_right_x.ToString() + ",";
-                writeStr += curv_right_y.ToString();
+                writeStr += curv_left_x.ToString(CultureInfo.InvariantCulture) + ",";
+                writeStr += curv_left_y.ToString(CultureInfo.InvariantCulture) + ",";
+                writeStr += curv_right_x.ToString(CultureInfo.InvariantCulture) + ",";
+                writeStr += curv_right_y.ToString(CultureInfo.InvariantCulture);
                 strmWrite.WriteLine(writeStr);
             }
             catch (Exception ex)
