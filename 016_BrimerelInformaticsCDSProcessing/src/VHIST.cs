@@ -118,21 +118,21 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
                 line.Clear();
                 //construct line
                 line.AppendFormat("\"{0}\",", String.Format("{0:hh:mm tt zzz dd MMMM yyyy}", this.Date));
-                line.AppendFormat("\"{0}\",", this.Who.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                line.AppendFormat("\"{0}\",", this.From.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                line.AppendFormat("\"{0}\",", this.Who.ToString(System.Globalization.CultureInfo.InvariantCulture).Replace("\"", "\"\""));
+                line.AppendFormat("\"{0}\",", this.From.ToString(System.Globalization.CultureInfo.InvariantCulture).Replace("\"", "\"\""));
                 // Change is stored as an int and cast to the history change type, so the export
                 // shows its display name rather than the number.
                 line.AppendFormat("\"{0}\",", this.GetChangeDisplayName((cfs_vhist_data.HistoryChangeType)this.Change));
-                line.AppendFormat("\"{0}\",", this.TableId.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                line.AppendFormat("\"{0}\",", this.TableId.ToString(System.Globalization.CultureInfo.InvariantCulture).Replace("\"", "\"\""));
                 line.AppendFormat("\"{0}\",", this.Row.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 line.AppendFormat("\"{0}\",", this.ToRow.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                line.AppendFormat("\"{0}\",", this.Field.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                line.AppendFormat("\"{0}\",", this.NewValue.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                line.AppendFormat("\"{0}\",", this.OldValue.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                line.AppendFormat("\"{0}\",", this.TransDataId.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                line.AppendFormat("\"{0}\",", this.TransUserName.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                line.AppendFormat("\"{0}\",", this.Description.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                line.AppendFormat("\"{0}\"", this.MethodId.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                line.AppendFormat("\"{0}\",", this.Field.ToString(System.Globalization.CultureInfo.InvariantCulture).Replace("\"", "\"\""));
+                line.AppendFormat("\"{0}\",", this.NewValue.ToString(System.Globalization.CultureInfo.InvariantCulture).Replace("\"", "\"\""));
+                line.AppendFormat("\"{0}\",", this.OldValue.ToString(System.Globalization.CultureInfo.InvariantCulture).Replace("\"", "\"\""));
+                line.AppendFormat("\"{0}\",", this.TransDataId.ToString(System.Globalization.CultureInfo.InvariantCulture).Replace("\"", "\"\""));
+                line.AppendFormat("\"{0}\",", this.TransUserName.ToString(System.Globalization.CultureInfo.InvariantCulture).Replace("\"", "\"\""));
+                line.AppendFormat("\"{0}\",", this.Description.ToString(System.Globalization.CultureInfo.InvariantCulture).Replace("\"", "\"\""));
+                line.AppendFormat("\"{0}\"", this.MethodId.ToString(System.Globalization.CultureInfo.InvariantCulture).Replace("\"", "\"\""));
                 strmWrite.WriteLine(line.ToString());
             }
             catch (Exception ex)
