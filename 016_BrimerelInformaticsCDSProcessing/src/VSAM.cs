@@ -52,17 +52,15 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
                     break;
                 case "rf_update_mode":
 
-                    // Convert.ToInt32 is used here instead of StringConverter, so empty or
-                    // non-numeric text throws FormatException. Nothing in this class catches it,
-                    // so it leaves ReadValues and the whole table load. The enum cast accepts any
-                    // integer, whether or not it is a defined member.
-                    this.rf_update_mode = (ResponseFactorUpdateMode)Convert.ToInt32(fieldValue);
+                    // StringConverter reads the text, as for the other integer columns. The enum
+                    // cast accepts any integer, whether or not it is a defined member.
+                    this.rf_update_mode = (ResponseFactorUpdateMode)StringConverter.SetIntValue(fieldValue);
                     break;
                 case "inj_vol":
                     this.inj_vol = StringConverter.SetDoubleValue(fieldValue);
                     break;
                 case "rt_update_mode":
-                    this.rt_update_mode = (RTUpdateModeType)Convert.ToInt32(fieldValue);
+                    this.rt_update_mode = (RTUpdateModeType)StringConverter.SetIntValue(fieldValue);
                     break;
                 case "sup1":
                     this.sup1 = StringConverter.SetDoubleValue(fieldValue);
@@ -74,7 +72,7 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
                     this.bad_inj_mask = StringConverter.SetIntValue(fieldValue);
                     break;
                 case "brack_type":
-                   AtlasStandardPatternType stdPatternType = (AtlasStandardPatternType)Convert.ToInt32(fieldValue);
+                   AtlasStandardPatternType stdPatternType = (AtlasStandardPatternType)StringConverter.SetIntValue(fieldValue);
                     // The column is brack_type, but the value lands in std_pattern_type after
                     // passing through INJData.CheckBracketType. The stored pattern can therefore
                     // differ from the raw number.
