@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using System.Globalization;
 using System.Collections.Generic;
 using Brimerel.Informatics.CDS.Processing.CDSDataDefinitions;
 
@@ -143,21 +144,21 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
                     strmWrite.WriteLine(line);
                     retVal = false;
                 }
-                // Values are not quoted. Numbers use the current culture, enums are written by
+                // Values are not quoted. Doubles use the invariant culture, enums are written by
                 // member name (or the number when undefined), and bools as True or False.
-                line = this.start_thresh.ToString() + ",";
-                line += this.end_thresh.ToString() + ",";
+                line = this.start_thresh.ToString(CultureInfo.InvariantCulture) + ",";
+                line += this.end_thresh.ToString(CultureInfo.InvariantCulture) + ",";
                 line += this.start_trend.ToString() + ",";
                 line += this.end_trend.ToString() + ",";
                 line += this.bunch_size.ToString() + ",";
                 line += this.skim_type.ToString() + ",";
-                line += this.skim_sens.ToString() + ",";
-                line += this.skim_curv.ToString() + ",";
-                line += this.shld_sens.ToString() + ",";
+                line += this.skim_sens.ToString(CultureInfo.InvariantCulture) + ",";
+                line += this.skim_curv.ToString(CultureInfo.InvariantCulture) + ",";
+                line += this.shld_sens.ToString(CultureInfo.InvariantCulture) + ",";
                 line += this.suppress.ToString() + ",";
-                line += this.reject_width.ToString() + ",";
-                line += this.reject_area.ToString() + ",";
-                line += this.reject_hght.ToString() + ",";
+                line += this.reject_width.ToString(CultureInfo.InvariantCulture) + ",";
+                line += this.reject_area.ToString(CultureInfo.InvariantCulture) + ",";
+                line += this.reject_hght.ToString(CultureInfo.InvariantCulture) + ",";
                 line += this.negative.ToString() + ",";
                 line += this.force_base.ToString() + ",";
                 line += this.fit_maxima.ToString() + ",";
