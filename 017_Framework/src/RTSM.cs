@@ -175,12 +175,13 @@ namespace Framework
             m_running = false;
 			lock (m_ThreadSyncObject)
 			{
-				if (m_WorkerThread != null)
+				Thread worker = m_WorkerThread;
+				if (worker != null)
 				{
-                    m_WorkerThread.Join(1000);
-                    if (m_WorkerThread.IsAlive)
+                    worker.Join(1000);
+                    if (worker.IsAlive)
                     {
-                        m_WorkerThread.Abort();
+                        worker.Abort();
                     }
                     m_WorkerThread = null;
 				}
