@@ -403,6 +403,7 @@ namespace Mivotor.DDK.V2.ASAP.SmartXPlugIn
 		public void OnDefineStages(SmartXDefineStageArgs args)
 		{
 			args.RegisterStage(SmartStartupStage.AcquireAccess, MethodTime.FromMinutes(0));
+			args.RegisterStage(SmartStartupStage.ReleaseAccess, MethodTime.FromMinutes(0));
 
 			ICommonWaitTask task = args.SystemTasks.Find(SystemTaskId.CommonWait) as ICommonWaitTask;
 			INumericProperty ready = DeviceSymbol.Child("Ready") as INumericProperty;
