@@ -120,15 +120,15 @@ namespace Brimerel.DataImport.ChemStationImportPlugin
             foreach (var folderNodeInfo in folderNodeInfos)
                 BuildListOfFilesToProcess (processfiles, folderNodeInfo);
 
-            // Tasks are grouped by sequence folder name only, and each group's destination is
-            // taken from its first file.
+            // Tasks are grouped by the full path of the sequence folder, and each group's
+            // destination is taken from its first file.
             return processfiles.Where (x => !x.Value.FullSequence)
-                               .GroupBy (y => y.Value.SequenceName)
+                               .GroupBy (y => y.Value.SequenceFileInfo.Directory.Parent.FullName)
                                .Select ((sequenceFileGroup) =>
                                          new ChemStationImportTask (plugin,
                                                                     sequenceFileGroup.FirstOrDefault ().Value.Destination,
                                                                     sequenceFileGroup.Select (x => x.Value.SequenceFileInfo.FullName).ToArray (),
-                                                                    sequenceFileGroup.Key) as ImportTask).ToList ();
+                                                                    sequenceFileGroup.FirstOrDefault ().Value.SequenceName) as ImportTask).ToList ();
         }
 
         void BuildListOfFilesToProcess(Dictionary<string, SequenceFile> processfiles, FolderNodeInfo folderNodeInfo)
