@@ -200,7 +200,7 @@ namespace Brimerel.DataImport.ChemStationImportPlugin
                         string methodDirectoryName = methodDir.EnumerateDirectories().FirstOrDefault(x => Regex.IsMatch(x.Name, searchPattern, RegexOptions.IgnoreCase))?.FullName;
                         if (!String.IsNullOrEmpty(methodDirectoryName))
                         {
-                            processingMethod = new ProcessingMethod(methodName);
+                            processingMethod = new ProcessingMethod(methodName, m_Sequence);
                             m_CsImporter.ImportQuantMethod(methodDirectoryName);
                             AddProcessingMethodData(processingMethod);
                         }
@@ -418,7 +418,6 @@ namespace Brimerel.DataImport.ChemStationImportPlugin
                 {
                     var creationData = new SpectrumCreationData();
                     creationData.TimeUnit = "Min";
-                    creationData.TimeUnit = "1/100sec";
                     creationData.SignalAxisUnit = csLibSpectrum.Dimension;
                     creationData.Comment = csLibSpectrum.Comment;
                     // Retention times arrive in hundredths of a second. For example, 9000 / 6000.0
