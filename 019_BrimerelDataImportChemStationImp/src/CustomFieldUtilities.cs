@@ -83,7 +83,7 @@ namespace Brimerel.DataImport.ChemStationImportPlugin
                         propertyType, out customField);
                     // Only double properties are widened to six digits, so 0.0056 keeps its value.
                     // Other numeric property types keep the default precision.
-                    if (customField.TypeDefinition is TypeNumeric && (propertyType == typeof(double)))
+                    if (customField != null && customField.TypeDefinition is TypeNumeric && (propertyType == typeof(double)))
                     {
                         // By default, Chromeleon stores these as digits "2", meaning 0.01 for a value of 0.0056
                         (customField.TypeDefinition as TypeNumeric).Digits = 6;
