@@ -48,7 +48,7 @@ namespace Mivotor.Chromeleon.DDK.V2.Symbols.Client.Implementation
         public DiscreteValueCollection(d.IDiscreteValueCollection<T> coDiscreteValueCollection)
         {
             m_DiscreteValues = new List<s.IDiscreteValue<T>>();
-            m_HasNamedValuesOnly = false;
+            m_HasNamedValuesOnly = true;
 
             // Every source entry is wrapped in source order, so Count, ToArray and enumeration
             // keep that order.
@@ -56,8 +56,8 @@ namespace Mivotor.Chromeleon.DDK.V2.Symbols.Client.Implementation
             while (eValues.MoveNext())
             {
                 m_DiscreteValues.Add(new DiscreteValue<T>(eValues.Current));
-                if (eValues.Current.Name != null)
-                    m_HasNamedValuesOnly = true;
+                if (eValues.Current.Name == null)
+                    m_HasNamedValuesOnly = false;
             }
         }
 
@@ -257,7 +257,10 @@ namespace Mivotor.Chromeleon.DDK.V2.Symbols.Client.Implementation
             m_CoType = coType;
             // Discrete values are captured once here; later changes to the source collection are
             // not reflected.
-            m_DiscreteValues = new DiscreteValueCollection<double>(coType.DiscreteValues);
+            if (coType.DiscreteValues != null)
+                m_DiscreteValues = new DiscreteValueCollection<double>(coType.DiscreteValues);
+            else
+                m_DiscreteValues = new DiscreteValueCollection<double>();
             m_UserInterfaceHelper = new UserInterfaceHelper(m_CoType.UserInterfaceHelper);
             
             // A type without a range keeps m_Range null, so Range returns null rather than an
@@ -453,7 +456,7 @@ namespace Mivotor.Chromeleon.DDK.V2.Symbols.Client.Implementation
         /// <value>The discrete values.</value>
         public IDiscreteValueCollection<double> DiscreteValues
         {
-            get { return m_DiscreteValues; }
+            get { return (m_CoType != null && m_CoType.DiscreteValues == null) ? null : (IDiscreteValueCollection<double>)m_DiscreteValues; }
         }
 
         /// <summary>
