@@ -23,6 +23,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
     {
         private readonly List<PropertyStepTextBox> _mDescriptionControls = new List<PropertyStepTextBox>();
         private readonly List<CheckBox> _mCheckBoxes = new List<CheckBox>();
+        private readonly List<Chromeleon.DDK.V2.Symbols.Client.IDevice> _mCheckBoxColumns = new List<Chromeleon.DDK.V2.Symbols.Client.IDevice>();
         private readonly List<GroupBox> _mGroups = new List<GroupBox>();
         private readonly Trace1300PlugIn _mBrimerelGCPlugIn = null;
         private readonly IList<Chromeleon.DDK.V2.Symbols.Client.IDevice> _mAllColumns = null;
@@ -166,9 +167,9 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
                     propertyStepTextBox.Controller.SymbolValue.AllowNullValue = true;
                 }
 
-                for (var i = 0; i < _mAllColumns.Count; i++)
+                for (var i = 0; i < _mCheckBoxColumns.Count; i++)
                 {
-                    var chkValidateColumn = AdvancedControlsHelper.CheckMethodForSymbolStepsOfDevice(_mAllColumns[i], _mPage.Component.EditMethod);
+                    var chkValidateColumn = AdvancedControlsHelper.CheckMethodForSymbolStepsOfDevice(_mCheckBoxColumns[i], _mPage.Component.EditMethod);
                     // Outside Method mode only a false result is written, so a box the user ticked
                     // stays ticked while the method has no steps for that column yet.
                     if (!chkValidateColumn || _mEditorComp.EditMethod.Mode == EditMode.Method)
@@ -247,6 +248,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
                     };
                     chk.CheckedChanged += ValidateColumnCheckedChanged;
                     _mCheckBoxes.Add(chk);
+                    _mCheckBoxColumns.Add(column);
                     panel.Controls.Add(chk);
 
                     var descriptionControl = CreateDescriptionControl(column);
