@@ -1547,7 +1547,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
         {
             // Searches only the COMPONENTS stage. Within a time step the last matching step wins,
             // because the loop runs backwards. Across time steps the earliest one with a match
-            // wins. Returns -1 when the symbol has no step.
+            // wins. Returns -1 when the symbol has no step or its step holds no value.
             foreach (var tStep in m_EditMethod.Stages.GetStage(SeparationMethodStage.Initial).TimeSteps)
             {
                 for (int i = tStep.SymbolSteps.Count - 1; i >= 0; i--)
@@ -1557,7 +1557,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
                     {
                         double? value =
                             ((INumericSymbolValue)symbolStep.ToIPropertyStep().SymbolValue).Value;
-                        return value.Value;
+                        return value ?? -1;
                     }
                 }
             }
