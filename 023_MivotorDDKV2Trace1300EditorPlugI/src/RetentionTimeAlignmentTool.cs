@@ -103,14 +103,14 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
 			{
 				bool changed = false;
 				double val = double.Parse(Control.Text);
-				if (Math.Abs(Value-val) >= Math.Pow(10,-Unit.Digits))
+				if (Math.Abs(Value * Unit.Factor - val) >= Math.Pow(10,-Unit.Digits))
 				{
 					SetValue(val);
 					changed = true;
 				}
 				else
 				{
-					SetValue(Value);
+					SetRawValue(Value);
 				}
 				// True tells the caller to recalculate.
 				return changed;
@@ -542,7 +542,8 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
             }
             var str = Mivotor.DDK.V2.Trace1300.EditorPlugIn.Properties.Resources.CongruenceVerificationError;
             // Outside measured mode, a box whose own text failed is null here, so the parse or
-            // range error set above is kept.
+            // range error set above is kept; in measured mode only NC10 is shown, and its own
+            // error is kept likewise.
             if (nc8 != null || m_Method == Method.Measured)
             {
                 SetError(textBoxMeasuredRetentionTimeNC8, changed21 ? str : string.Empty);
@@ -551,7 +552,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
             {
                 SetError(textBoxMeasuredRetentionTimeNC9, changed32 ? str : string.Empty);
             }
-            if (nc10 != null || m_Method == Method.Measured)
+            if (nc10 != null || (m_Method == Method.Measured && textBox != textBoxMeasuredRetentionTimeNC10))
             {
                 SetError(textBoxMeasuredRetentionTimeNC10, changed31 ? str : string.Empty);
             }
