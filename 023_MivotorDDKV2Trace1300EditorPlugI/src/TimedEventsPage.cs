@@ -634,8 +634,8 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
             }
             double? duration = GetDurationInSec;
             // An existing step found on page entry is updated in place; a new step is created only
-            // when none was found.
-            if ((m_ParameterProp != null) && (m_CommandStep != null))
+            // when none was found or the found step was removed.
+            if ((m_ParameterProp != null) && (m_CommandStep != null) && !m_CommandStep.Removed)
             {
                 // An unparsable duration is written as an empty binding value rather than keeping
                 // the old one.
@@ -737,6 +737,10 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
         void teboParamValue_TextChanged(object sender, EventArgs e)
         {
             double? value;
+            if (m_NumType == null)
+            {
+                return;
+            }
             // Parsing through the parameter's numeric type reports its own range and format
             // errors. GetDurationInSec parses the text separately with no range check.
             Mivotor.Chromeleon.DDK.V2.Symbols.ParseResult result = m_NumType.TryParse(teboParamValue.Text,
