@@ -86,6 +86,9 @@ namespace Mivotor.DDK.V2.ED.SmartXPlugIn
     {
       // Registered at minute zero because all startup time steps are relative and aligned to zero.
       args.RegisterStage(SmartStartupStage.PreEquilibration, MethodTime.FromMinutes(0.0));
+      args.RegisterStage(SmartStartupStage.AcquisitionStart, MethodTime.FromMinutes(0.0));
+      args.RegisterStage(SmartStartupStage.Equilibration, MethodTime.FromMinutes(0.0));
+      args.RegisterStage(SmartStartupStage.AcquisitionStop, MethodTime.FromMinutes(0.0));
     }
   }
 }
