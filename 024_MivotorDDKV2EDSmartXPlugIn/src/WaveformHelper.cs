@@ -248,7 +248,7 @@ namespace Mivotor.DDK.V2.ED.SmartXPlugIn
 
     /// <summary>
     /// Parameters are time, voltage, last-step flag, ramp, gain and integrate, in that order. Any
-    /// exception silently drops only this step, and later steps are still added.
+    /// exception shows the message and drops only this step, and later steps are still added.
     /// </summary>
     private void GetWaveformStepCommand(SmartXCreateStepsArgs args, ITimeStep timeStep, WaveformStep steps, bool lastStep)
     {
@@ -282,8 +282,9 @@ namespace Mivotor.DDK.V2.ED.SmartXPlugIn
 
         timeStep.SymbolSteps.Add(waveformCommandStep);
       }
-      catch (Exception)
+      catch (Exception ex)
       {
+        MessageBox.Show(ex.Message, Assembly.GetExecutingAssembly().GetName().Name, MessageBoxButtons.OK, MessageBoxIcon.Error);
       }
     }
 
