@@ -189,7 +189,7 @@ namespace Brimerel.Vanquish.Sampler.Config
             nud_SIIDelayTime.Tag = siiDelayTimeCfg;
             if (siiDelayTimeCfg != null)
             {
-                nud_SIIDelayTime.Value = Convert.ToDecimal(siiDelayTimeCfg.InnerText);
+                nud_SIIDelayTime.Value = Convert.ToDecimal(siiDelayTimeCfg.InnerText, CultureInfo.InvariantCulture);
             }
             else
             {
@@ -230,7 +230,7 @@ namespace Brimerel.Vanquish.Sampler.Config
 
                 var tempCfg = cfg.GetDeviceParameterNode("MainDevice", "TemperatureControl");
                 cB_TemperatureControl.Tag = tempCfg;
-                cB_TemperatureControl.CheckState = (Boolean.Parse(tempCfg.InnerText)) ? CheckState.Checked : CheckState.Unchecked;
+                cB_TemperatureControl.CheckState = (tempCfg != null && Boolean.Parse(tempCfg.InnerText)) ? CheckState.Checked : CheckState.Unchecked;
 
                 var barcodeCfg = cfg.GetDeviceParameterNode("MainDevice", "BarcodeSupport");
                 cB_BarcodeSupport.Tag = barcodeCfg;
@@ -259,7 +259,7 @@ namespace Brimerel.Vanquish.Sampler.Config
                 {
                     bool hasTempCtrl, hasBarcodeSupport, hasDualInjectionUnits, hasHPGSyncSupport;
                     VAS_ModelIDs modelID;
-                    if (!String.IsNullOrEmpty(UpdateActualConfiguration(cfg.USBAddress, false, out hasTempCtrl, out hasBarcodeSupport, out hasDualInjectionUnits, out hasHPGSyncSupport, out modelID)))
+                    if (m_sendReceive != null && !String.IsNullOrEmpty(UpdateActualConfiguration(cfg.USBAddress, false, out hasTempCtrl, out hasBarcodeSupport, out hasDualInjectionUnits, out hasHPGSyncSupport, out modelID)))
                     {
                         m_ActModelID = modelID;
                         m_bActSupportTempCtrl = hasTempCtrl;
