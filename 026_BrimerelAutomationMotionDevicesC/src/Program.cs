@@ -511,13 +511,11 @@ namespace Brimerel.Automation.Motion.Devices.ChargerMaintenance
                     io.BCRStatus(ref bcrInstalled, ref bcrBusy, ref ignoredErrors);
                     if (!bcrInstalled)
                     {
-                        Console.Error.WriteLine(AssemblyTitle + ": Bar code reader not detected.");
-                        Environment.Exit(2);
+                        throw new InvalidOperationException("Bar code reader not detected.");
                     }
                     if (bcrBusy)
                     {
-                        Console.Error.WriteLine(AssemblyTitle + ": Bar code reader is busy.");
-                        Environment.Exit(2);
+                        throw new InvalidOperationException("Bar code reader is busy.");
                     }
                     // gather the image.
                     io.BCRTakePicture();
@@ -533,7 +531,7 @@ namespace Brimerel.Automation.Motion.Devices.ChargerMaintenance
                     // see how many bytes were stored, and what if anything went wrong.
                     io.BCRImageStatus(ref imgAvail, ref imgLen);
                     if (!imgAvail)
-                        Console.Error.WriteLine(AssemblyTitle + ": Image capture failed.");
+                        throw new InvalidOperationException("No image is available.");
                     
                     // FileMode.Create overwrites an existing file of the same name.
                     using (FileStream stream = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite))
@@ -569,6 +567,24 @@ namespace Brimerel.Automation.Motion.Devices.ChargerMaintenance
             Environment.Exit(0);
         }
 
+        private static int CompareVersionNames(string a, string b)
+        {
+            string[] pa = a.Split('.'), pb = b.Split('.');
+            for (int k = 0; k < Math.Min(pa.Length, pb.Length); k++)
+            {
+                int na, nb, c;
+                if (int.TryParse(pa[k], NumberStyles.None, CultureInfo.InvariantCulture, out na) &&
+                    int.TryParse(pb[k], NumberStyles.None, CultureInfo.InvariantCulture, out nb))
+                    c = na.CompareTo(nb);
+                else
+                    c = string.CompareOrdinal(pa[k], pb[k]);
+                if (c != 0)
+                    return c;
+            }
+            int lc = pa.Length.CompareTo(pb.Length);
+            return (lc != 0) ? lc : string.CompareOrdinal(a, b);
+        }
+
         /// <summary>
         /// Main program
         /// </summary>
@@ -590,9 +606,9 @@ namespace Brimerel.Automation.Motion.Devices.ChargerMaintenance
                     string versionName = configFileInfo.Name.Substring("Charger_".Length);
                     versions.Add(versionName.Substring(0, versionName.Length - ".xml".Length));
                 }
-                // Ordinal order compares character by character, so the last entry, used as the
-                // default version, is the greatest string, not always the greatest number.
-                versions.Sort(StringComparer.Ordinal);
+                // Numeric parts are compared as numbers, so the last entry, used as the
+                // default version, is the greatest version.
+                versions.Sort(CompareVersionNames);
             }
             catch (Exception e)
             {
