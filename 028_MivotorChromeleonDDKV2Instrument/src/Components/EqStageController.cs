@@ -43,8 +43,8 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components {
         }
 
         private void OnAddRemoveButtonClick(object sender, EventArgs e) {
-            // The click decides by whether the stage itself exists, not by its time steps.
-            if (m_EditMethod.Stages.GetStage(SeparationMethodStage.Equilibration) == null) {
+            // The click decides by the first time step of the stage, as the button text does.
+            if (m_EditMethod.Stages.GetFirstTimeStepOfStage(SeparationMethodStage.Equilibration) == null) {
                 AddEqStage();
             }
             else {
@@ -64,9 +64,10 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components {
         }
 
         private void AddEqStage() {
-            // The returned stage is discarded, and the button text is switched directly rather
+            // The stage is created with its first time step, which the button text follows; the
+            // returned time step is discarded, and the button text is switched directly rather
             // than through Update.
-            m_EditMethod.Stages.GetStage(SeparationMethodStage.Equilibration, true);
+            m_EditMethod.Stages.GetFirstTimeStepOfStage(SeparationMethodStage.Equilibration, true);
             m_AddRemoveButton.Text = InternalComponents.Properties.Resources.RemoveEqStageButtonText;
 
             RaiseEqStageChanged();
