@@ -190,6 +190,10 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.GcComponen
 
 			if (computedTimes == null)
 			{
+				if (m_Successor != null)
+				{
+					m_Successor.UpdateSteps();
+				}
 				return;
 			}
 
