@@ -944,14 +944,14 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.GcComponen
 			}
 			double dur = c.Duration();
 			double diff = c.Difference();
-			// No value change within IsoTimeStep gives Duplicate when both steps share one stage
-			// object, and Hold when the stages differ. No change over a longer interval gives
+			// No value change within IsoTimeStep gives Hold when both steps share one stage
+			// object, and Duplicate when the stages differ. No change over a longer interval gives
 			// Hold. Any value change, even over zero time, gives Ramp.
 			if (dur <= m_RampAttributes.IsoTimeStep && diff < MinDifference)
 			{
 				// Stages are compared by reference, since == cannot be overloaded for an interface
 				// type.
-				if (c.StartStage == c.EndStage)
+				if (c.StartStage != c.EndStage)
 				{
 					return TimeStepRelation.Duplicate;
 				}
