@@ -768,7 +768,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
             int propertyIndex = PropertyIndexFromPropertyName(args.Property.Name);
             int colIndex = ColumnIndexFromPropertyIndex(propertyIndex);
             // search the row of the psi and put it in the args object
-            for (int r = 1; r < this.RowCount; ++r)
+            for (int r = 1; r <= this.RowCount; ++r)
             {
                 var psi = GridTable[r][colIndex] as ChannelPropertyItem;
                 if (psi == args.Item)
