@@ -146,28 +146,40 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
         return;
       }
       
+      IPropertyStep attachedStep = null;
       try
       {
         if (m_PropertyStep == null)
         {
           m_PropertyStep = this.DataManager.CreateSymbolStep(m_Property) as IPropertyStep;
           this.DataManager.AttachSymbolStep(m_Time, m_PropertyStep);
+          attachedStep = m_PropertyStep;
         }
         (m_PropertyStep.SymbolValue as INumericSymbolValue).Value = defaultValue;
       }
       catch (FormatException)
       {
-        // On these errors the item drops its step reference and shows an empty cell.
-        m_PropertyStep = null;
+        // On these errors the item drops its step reference and shows an empty cell; a step
+        // attached here is taken out of the method again.
+        DropStep(attachedStep);
       }
       catch (ArgumentNullException)
       {
-        m_PropertyStep = null;
+        DropStep(attachedStep);
       }
       catch (ArgumentOutOfRangeException)
       {
-        m_PropertyStep = null;
+        DropStep(attachedStep);
       }
+    }
+
+    private void DropStep(IPropertyStep attachedStep)
+    {
+      if (attachedStep != null)
+      {
+        attachedStep.Remove();
+      }
+      m_PropertyStep = null;
     }
     
     /// <summary>
@@ -299,6 +311,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
         {
           this.RemoveOddSteps();
           m_PropertyStep.Remove();
+          m_PropertyStep = null;
           return;
         }
         if (m_PropertyStep.Symbol != property)
