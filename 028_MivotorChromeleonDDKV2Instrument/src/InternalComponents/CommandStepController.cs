@@ -90,16 +90,13 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents
 			ICommandStep commandStep = FindCommandStep(m_Command);
 			if(commandStep != null)
 			{
-				if(m_CheckBox != null)
-				{
-					commandStep.Remove();
-				}
+				commandStep.Remove();
 			}
 		}
 
 		private void AddOrRemoveCommandStepBasedOnCheckBoxState()
 		{
-			if(this.m_CheckBox.Checked)
+			if(this.m_CheckBox == null || this.m_CheckBox.Checked)
 			{
 				AddCommandStepIfNotPresent(m_Command);
 			}
@@ -117,7 +114,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents
 
 		/// <summary>
 		/// Looks the command up by path under the parent's symbol. This constructor never assigns
-		/// m_CheckBox, so code that tests it for null does nothing here.
+		/// m_CheckBox, so the step follows the component alone: active adds it, inactive removes it.
 		/// </summary>
 		protected CommandStepController(IEditorComponent parentComponent,
 				Control control, string symbolPath)
@@ -137,6 +134,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents
 				throw new ArgumentNullException("symbolPath");
 			}
 
+			m_EditMethod = parentComponent.EditMethod;
 			m_Control = control;
 
 			m_IconErrorPresenter = new IconErrorPresenter(m_Control, null);
