@@ -320,7 +320,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Gr
 
             foreach (var rampType in m_RampTypeControllerValueDictionary.Keys)
             {
-                supportedRampTypes &= rampType;
+                supportedRampTypes |= rampType;
             }
 
             return supportedRampTypes;
@@ -379,10 +379,10 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Gr
                     var temperatureRampDescription = new GcRampDescription(tempWithRampAttributes, tempCtrl, nominal);
 
                     // Constant, Disabled and UseCurrentSettings are always offered; Ramped is
-                    // offered only when the probe succeeded.
+                    // offered only for the struct form, when the probe succeeded.
                     temperatureRampDescription.AddSupportedRampMode(RampTypes.Constant, GcResources.Text_ConstTemp);
 
-                    if (rampedControlSupported)
+                    if (rampedControlSupported && tempWithRampAttributes != null)
                         temperatureRampDescription.AddSupportedRampMode(RampTypes.Ramped, GcResources.Text_RampedTemp);
 
                     temperatureRampDescription.AddSupportedRampMode(RampTypes.Disabled, GcResources.Text_NotControlled);
@@ -453,7 +453,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Gr
                     // type it is given.
                     flowRampDescription.AddSupportedRampMode(RampTypes.Constant, GcResources.Text_ConstFlow, flowModeOnValue, flowModeOffValue);
 
-                    if (rampedControlSupported)
+                    if (rampedControlSupported && flowWithRampAttributes != null)
                         flowRampDescription.AddSupportedRampMode(RampTypes.Ramped, GcResources.Text_RampedFlow, flowModeOnValue, flowModeOffValue);
 
                     // Disabled and UseCurrentSettings carry no mode values, so selecting them
@@ -528,7 +528,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Gr
 
                     pressureRampDescription.AddSupportedRampMode(RampTypes.Constant, GcResources.Text_ConstPressure, pressureModeOnValue, pressureModeOffValue);
 
-                    if (rampedControlSupported)
+                    if (rampedControlSupported && pressureWithRampAttributes != null)
                         pressureRampDescription.AddSupportedRampMode(RampTypes.Ramped, GcResources.Text_RampedPressure, pressureModeOnValue, pressureModeOffValue);
 
                     pressureRampDescription.AddSupportedRampMode(RampTypes.Disabled, GcResources.Text_NotControlled);
@@ -595,7 +595,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Gr
 
                     velocityRampDescription.AddSupportedRampMode(RampTypes.Constant, GcResources.Text_ConstVelocity, velocityModeOnValue, velocityModeOffValue);
 
-                    if (rampedControlSupported)
+                    if (rampedControlSupported && velocityWithRampAttributes != null)
                         velocityRampDescription.AddSupportedRampMode(RampTypes.Ramped, GcResources.Text_RampedVelocity, velocityModeOnValue, velocityModeOffValue);
 
                     velocityRampDescription.AddSupportedRampMode(RampTypes.Disabled, GcResources.Text_NotControlled);
@@ -1211,6 +1211,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Gr
             var proposedConstantRampStages = other.GetDemandedStagesForConstantNominalSteps();
             if ((m_HashSetStagesOfConstantRampSteps == null && proposedConstantRampStages != null) ||
                 (m_HashSetStagesOfConstantRampSteps != null && proposedConstantRampStages == null))
+                return false;
+
+            if (proposedConstantRampStages != null && proposedConstantRampStages.Count != m_HashSetStagesOfConstantRampSteps.Count)
                 return false;
 
             foreach (var stage in proposedConstantRampStages)
