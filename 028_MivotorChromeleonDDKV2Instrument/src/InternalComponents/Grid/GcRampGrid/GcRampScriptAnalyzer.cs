@@ -23,7 +23,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Gr
         private readonly Dictionary<GcRampDescription, RampTypes> m_RampTypesSelectedByControllerSteps;
 
         /// <summary>
-        /// Active ramp types for which the nominal-step path adds the controller off or
+        /// Active ramp types for which the nominal-step path skips the controller off or
         /// unknown-value warning.
         /// </summary>
         private readonly RampTypes m_IgnoreControllerOffRampTypes;
@@ -275,9 +275,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Gr
                 {
                     firstItem.Key.ActiveRampType = GetActiveRampType(firstItem.Value);
 
-                    // The controller warning is only considered when the active type is Undefined
+                    // The controller warning is not considered when the active type is Undefined
                     // or Disabled.
-                    if (m_IgnoreControllerOffRampTypes.IsFlagInEnumSet(firstItem.Key.ActiveRampType))
+                    if (!m_IgnoreControllerOffRampTypes.IsFlagInEnumSet(firstItem.Key.ActiveRampType))
                     {
                         // ...and also the controller property (zone) step is defined --> show message
                         firstItem.Key.Message = DisplayWarningForControllerSetToOffOrUndefinedValue(firstItem.Key);
@@ -321,7 +321,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Gr
                 {
                     if (rampDescriptions.IsControllerPropertyStepSetToOff())
                     {
-                        return string.Format(CultureInfo.CurrentCulture, GcResources.Warning_ControllerPropertyIsOff, rampDescriptions.ControllerProperty.Name);
+                        return string.Format(CultureInfo.CurrentCulture, GcResources.Warning_ControllerPropertyIsOff, rampDescriptions.ControllerPropertyStep.TimeStep.Stage.Name, rampDescriptions.ControllerProperty.Name, rampDescriptions.ControllerPropertyOnValue);
                     }
                     else if (!rampDescriptions.IsControllerPropertyStepSetToOn())
                     {
