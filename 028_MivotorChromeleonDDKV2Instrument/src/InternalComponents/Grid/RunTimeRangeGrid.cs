@@ -139,6 +139,11 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Gr
 
         public void Init(IEditorComponent parentComponent, IList<RunTimeRange> timeRanges)
         {
+            if (timeRanges != null)
+            {
+                m_RunTimeRanges = timeRanges as List<RunTimeRange> ?? new List<RunTimeRange>(timeRanges);
+            }
+
             base.Init(parentComponent, (ISymbol)null);
 
             // Set the column behaviors for drop down cells.
