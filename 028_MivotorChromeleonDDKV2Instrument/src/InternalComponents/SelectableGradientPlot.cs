@@ -31,6 +31,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents
             // Reduce flickering
             m_CaptionFont = m_LabelPlotName.Font;
             m_BoldCaptionFont = new Font(m_CaptionFont, FontStyle.Bold);
+            BackColor = SystemColors.Control;
         }
 
         /// <summary>
