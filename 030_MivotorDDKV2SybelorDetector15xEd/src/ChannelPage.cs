@@ -203,7 +203,7 @@ namespace Mivotor.DDK.V2.Sybelor.Detector_15x.EditorPlugIn
         private void SetModeProperty()
         {
             // Set the mode depending on the number of active channels (dual or single).
-            if (m_EditorMethod.Mode == EditMode.SingleReport || m_UpdateModeProperty)
+            if ((m_EditorMethod != null && m_EditorMethod.Mode == EditMode.SingleReport) || m_UpdateModeProperty)
             {
                 if (m_ComboBoxMode.Controller.SymbolValue != null)
                 {
@@ -219,7 +219,7 @@ namespace Mivotor.DDK.V2.Sybelor.Detector_15x.EditorPlugIn
         /// </summary>
         private void CreateAutozeroCommand()
         {
-            if (m_EditorMethod.IsDeviceViewSessionOpen)
+            if (m_EditorMethod != null && m_EditorMethod.IsDeviceViewSessionOpen)
             {
                 ISymbol symbol = m_Page.Component.Symbol.Child(SymbolName.Autozero);
                 if (symbol != null)
