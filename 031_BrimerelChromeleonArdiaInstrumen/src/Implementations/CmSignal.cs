@@ -77,7 +77,7 @@ namespace Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Implementations
         public IList<DataPoint> GetData(double fromTimeStamp)
         {
             var points = new List<DataPoint>();
-            if (_signal == null)
+            if (_signal?.Data == null)
             {
                 return points;
             }
