@@ -82,37 +82,46 @@ namespace Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Implementations
             // The timer is paused during the read so ticks do not overlap. Each return below
             // re-enables it.
             _signalTimer.Enabled = false;
-            if (!_instrument.Connected) { _instrument.EnsureInstrumentIsConnected(); }
-
-            // SingleOrDefault throws if more than one signal matches the name case-insensitively.
-            var signalInfo = _instrument.Instrument.Signals
-                .SingleOrDefault(item => item.Name.Equals(_signalName, StringComparison.OrdinalIgnoreCase));
-
-            if (signalInfo is null)
+            try
             {
+                if (!_instrument.Connected) { _instrument.EnsureInstrumentIsConnected(); }
+
+                // SingleOrDefault throws if more than one signal matches the name case-insensitively.
+                var signalInfo = _instrument.Instrument.Signals
+                    .SingleOrDefault(item => item.Name.Equals(_signalName, StringComparison.OrdinalIgnoreCase));
+
+                if (signalInfo is null)
+                {
+                    _signalTimer.Enabled = true;
+                    s_Log.Error($"No signal information was found for the channel {_signalName}");
+                    return;
+                }
+
+                var signal = new CmSignal(signalInfo, _signalName);
+                var dataPoints = _lastTimeStamp is null
+                    ? signal.GetData()
+                    : signal.GetData(_lastTimeStamp.Value);
+
+                if (dataPoints is null || dataPoints.Count == 0)
+                {
+                    signal.Dispose();
+                    _signalTimer.Enabled = true;
+                    return;
+                }
+
+                // The last X is stored before raising. If delivery ended at 12.3, the next tick
+                // returns only points with X above 12.3.
+                _lastTimeStamp = dataPoints.Last().X;
+                NewDataPoints?.Invoke(this, new SignalDataEventArgs(signal.Channel, dataPoints));
+                // Disposing detaches the wrapper's handler from the client signal.
+                signal.Dispose();
                 _signalTimer.Enabled = true;
-                s_Log.Error($"No signal information was found for the channel {_signalName}");
-                return;
             }
-
-            var signal = new CmSignal(signalInfo, _signalName);
-            var dataPoints = _lastTimeStamp is null
-                ? signal.GetData()
-                : signal.GetData(_lastTimeStamp.Value);
-
-            if (dataPoints is null || dataPoints.Count == 0)
+            catch (Exception ex)
             {
+                s_Log.Error($"Reading the signal {_signalName} failed", ex);
                 _signalTimer.Enabled = true;
-                return;
             }
-
-            // The last X is stored before raising. If delivery ended at 12.3, the next tick
-            // returns only points with X above 12.3.
-            _lastTimeStamp = dataPoints.Last().X;
-            NewDataPoints?.Invoke(this, new SignalDataEventArgs(signal.Channel, dataPoints));
-            // Disposing detaches the wrapper's handler from the client signal.
-            signal.Dispose();
-            _signalTimer.Enabled = true;
         }
 
         /// <summary>
