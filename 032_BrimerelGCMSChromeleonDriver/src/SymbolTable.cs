@@ -326,7 +326,7 @@ namespace Brimerel.GCMS.Chromeleon.Driver
             // Bool properties are stored as IIntProperty, so the int value is read and compared
             // with 0.
             int? value = GetProperty<IIntProperty>(name).Value;
-            return (value != 0);
+            return value == null ? (bool?)null : (value.Value != 0);
         }
 
         /// <summary>
