@@ -105,8 +105,8 @@ namespace BrimerelFisher.CommonCore.ElementFormsControls
                 _maxQuantity = DEFAULT_MAX_QTY;
             }
 
-            // A mass outside 0 to 100 is stored as 0.0, so 120.5 becomes 0.0.
-            if ((isotopicMass >= 0) && (isotopicMass <= 100.0))
+            // A negative mass is stored as 0.0.
+            if (isotopicMass >= 0)
             {
                 _isotopicMass = isotopicMass;
             }
