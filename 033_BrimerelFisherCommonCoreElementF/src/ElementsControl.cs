@@ -1,6 +1,7 @@
 namespace BrimerelFisher.CommonCore.ElementFormsControls
 {
     using System;
+    using System.IO;
     using System.Windows.Forms;
     using BrimerelFisher.CommonCore.Element;
     using BrimerelFisher.CommonCore.ElementFormsControls.Properties;
@@ -163,7 +164,14 @@ namespace BrimerelFisher.CommonCore.ElementFormsControls
                 // A file that FromFile cannot turn into elements results in nothing being written.
                 if (custom != null)
                 {
-                    custom.ToFile(@"C:\CustomElementsFile");
+                    try
+                    {
+                        custom.ToFile(@"C:\CustomElementsFile");
+                    }
+                    catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                    {
+                        MessageBox.Show(ex.Message, Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, 0);
+                    }
                 }
             }
         }
