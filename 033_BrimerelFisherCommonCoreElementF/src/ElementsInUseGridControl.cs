@@ -302,7 +302,7 @@ namespace BrimerelFisher.CommonCore.ElementFormsControls
             object obj1 = cell[MaxColumn].Value;
             // Either cell empty shows the message and always returns, since an OK-only box returns
             // OK.
-            if (string.IsNullOrEmpty(obj.ToString()) || string.IsNullOrEmpty(obj1.ToString()))
+            if (string.IsNullOrEmpty(Convert.ToString(obj)) || string.IsNullOrEmpty(Convert.ToString(obj1)))
             {
                 if (MessageBox.Show("Number must be entered", Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, 0) == DialogResult.OK)
                 {
@@ -317,18 +317,20 @@ namespace BrimerelFisher.CommonCore.ElementFormsControls
                 return;
             }
 
-            string stringValueMin = obj as string;
-            string stringValueMax = obj1 as string;
+            string stringValueMin = Convert.ToString(obj);
+            string stringValueMax = Convert.ToString(obj1);
 
-            // A cell value that is not a string, such as an int, reads as 0; text that is not an
-            // integer makes int.Parse throw.
+            // A cell value that is not a string, such as an int, is read as its text; text that is
+            // not an integer makes int.Parse throw.
             int minQuantity = int.Parse(stringValueMin ?? "0");
             int maxQuantity = int.Parse(stringValueMax ?? "0");
             string s = strKey;
             ElementInUse eu;
-            // The label must be in the lookup, since the indexer below throws KeyNotFoundException
-            // otherwise.
-            _lookUp.TryGetValue(s,out eu);
+            // A label that is not in the lookup ends the edit without any update.
+            if (!_lookUp.TryGetValue(s, out eu))
+            {
+                return;
+            }
                
 
             // Each new limit is checked against the other stored limit, not the other edited cell:
