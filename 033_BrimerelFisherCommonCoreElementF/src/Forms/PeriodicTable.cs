@@ -302,14 +302,14 @@ namespace BrimerelFisher.CommonCore.ElementFormsControls.Forms
                     double workingNumber;
                     element = new IsotopeData();
                     element.IsotopeSymbol = listString[0].Value;
-                    workingNumber = Convert.ToDouble(listString[1].Value, CultureInfo.CurrentCulture);
+                    workingNumber = Convert.ToDouble(listString[1].Value, CultureInfo.InvariantCulture);
                     // The nominal position is the mass rounded away from zero; a mass of 34.968
                     // gives position 35 and 12.5 gives 13.
                     element.IsotopePosition = (int)Math.Round(workingNumber, MidpointRounding.AwayFromZero);
                     element.IsotopicMass = workingNumber;
-                    workingNumber = Convert.ToDouble(listString[2].Value, CultureInfo.CurrentCulture);
+                    workingNumber = Convert.ToDouble(listString[2].Value, CultureInfo.InvariantCulture);
                     element.RelativeIntensity = workingNumber;
-                    workingNumber = Convert.ToDouble(listString[3].Value, CultureInfo.CurrentCulture);
+                    workingNumber = Convert.ToDouble(listString[3].Value, CultureInfo.InvariantCulture);
                     element.RingDoubleBond = workingNumber;
                 }
             }
