@@ -560,6 +560,7 @@ namespace BrimerelFisher.CommonCore.ElementFormsControls
                 _dalton = objResolutionControlData.Dalton;
                 _resolvingPower = objResolutionControlData.ResolvingPower;
                 _ppm = objResolutionControlData.PartsPerMillion;
+                _resStyle = objResolutionControlData.ResStyle;
                 MeasureAt = objResolutionControlData.MeasureAt;
             }
         }
