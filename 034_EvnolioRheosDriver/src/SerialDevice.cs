@@ -55,6 +55,7 @@ namespace Evnolio.Rheos.Driver
             // The mutex name is derived from the port id, so every accessor of the same port waits
             // on the same system-wide mutex.
             _deviceAccessMutex = new Mutex(false, CommDeviceDefinitions.GetAccessorMutexName(id));
+            bool mutexAcquired = false;
 
             try
             {
@@ -66,6 +67,7 @@ namespace Evnolio.Rheos.Driver
                     Detach();
                     throw new CommWrapperException(CommWrapperException.AccessTimeout);
                 }
+                mutexAcquired = true;
 
                 // initialize parameters
                 _device.BaudRate = 19200;
@@ -117,6 +119,7 @@ namespace Evnolio.Rheos.Driver
                 // Access is given up once the reply is copied; validation needs only the local
                 // buffer.
                 _deviceAccessMutex.ReleaseMutex();
+                mutexAcquired = false;
 
                 if (!CommDeviceDefinitions.IsConnectionResponseValid(connectionResponse))
                 {
@@ -125,6 +128,7 @@ namespace Evnolio.Rheos.Driver
             }
             catch (CommWrapperException exc)
             {
+                if (mutexAcquired) _deviceAccessMutex.ReleaseMutex();
                 Detach();
                 // Protocol errors and serial timeouts both surface as NotFound, with the original
                 // kept as the inner exception. Any other exception is rethrown unchanged after
@@ -133,11 +137,13 @@ namespace Evnolio.Rheos.Driver
             }
             catch (TimeoutException exc)
             {
+                if (mutexAcquired) _deviceAccessMutex.ReleaseMutex();
                 Detach();
                 throw new CommWrapperException(CommWrapperException.NotFound, exc);
             }
             catch (Exception)
             {
+                if (mutexAcquired) _deviceAccessMutex.ReleaseMutex();
                 Detach();
                 throw;
             }
