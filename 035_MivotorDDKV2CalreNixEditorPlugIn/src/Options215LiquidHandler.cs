@@ -261,7 +261,7 @@ namespace Mivotor.DDK.V2.CalreNix.EditorPlugIn
                 m_TextBoxWashTime.Text = m_WashTime.ToString(CultureInfo.CurrentCulture);
             }
 
-            m_ErrorProvider.Clear();
+            if (washTimeEnabled) WashTime_TextChanged(m_TextBoxWashTime, EventArgs.Empty); else m_ErrorProvider.Clear();
             // Any selection change counts, including those made at page enter.
             m_WashCycleChanged = true;
         }
@@ -295,7 +295,7 @@ namespace Mivotor.DDK.V2.CalreNix.EditorPlugIn
             }
 
             m_ErrorProvider.Clear();
-            m_WashCycleChanged = true;
+            if (m_UpdateScriptAllowed) m_WashCycleChanged = true;
         }
 
         #endregion
