@@ -386,6 +386,9 @@ namespace Brimerel.SamplerCommunication
                     commandQueue.Clear();
                 } // if
 
+                isInBlockOfCommands = false;
+                errorInBlockOfCommands = false;
+
                 TaskDisconnect();
             } // if
 
