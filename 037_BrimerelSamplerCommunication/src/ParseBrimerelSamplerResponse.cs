@@ -13,8 +13,8 @@ namespace Brimerel.SamplerCommunication
         public static int ExtractHexValue(string response, int startIdx, int length, bool signed)
         {
             // Returned unchanged when the string is null, the substring is out of range or the
-            // text is not hex, so a failure reads as -1, not _INVALID_HEX.
-            int value = -1;
+            // text is not hex, so a failure reads as _INVALID_HEX.
+            int value = _INVALID_HEX;
             // Threshold of the sign bit for a field of length hex digits; for length 2 it is 1 <<
             // 7 = 128.
             int pivot = 1 << (4 * length - 1);
