@@ -268,9 +268,9 @@ namespace GalleVan.LC200Series.PELC200Pump
         }
         AddFinalStep();
 
-        // listOfSteps is a copy taken before AddFinalStep, so the hold step added or swapped in
-        // there is not part of this ComputeCurve pass.
-        listOfSteps.ForEach(elem => elem.ComputeCurve());
+        // The steps are read again after AddFinalStep, so the hold step added or swapped in
+        // there is part of this ComputeCurve pass.
+        GetPumpSteps.ForEach(elem => elem.ComputeCurve());
       }
     } // UpdatesCompleted
 
