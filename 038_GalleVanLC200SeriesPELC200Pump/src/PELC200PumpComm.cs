@@ -104,7 +104,13 @@ namespace GalleVan.LC200Series.PELC200Pump
       {
         // Any failure, including no reply line within the 1000 ms read timeout, returns
         // "-timeout-".
-        m_SerialPort.DiscardInBuffer();
+        try
+        {
+          m_SerialPort.DiscardInBuffer();
+        }
+        catch
+        {
+        }
         m_Mutex.ReleaseMutex();
         m_MyDevice.AuditMessage(AuditLevel.InstrumentSystem, "--timeout--");
         return "-timeout-";
