@@ -349,6 +349,8 @@ namespace GalleVan.LC200Series.PELC200Pump
           // Eluents are the TimeTableItem values 0 to 3.
           PELC200MethodStep step = m_StepsWithSameRetentionTime.Find(elem => (int)elem.ItemType == idx);
 
+          tmpStart = step != null ? step.StartValue : 0;
+          tmpTarget = step != null ? step.TargetValue : 0;
           if (step != null)
           {
             if (needMoreAdjustments1)
