@@ -794,32 +794,42 @@ namespace GalleVan.LC200Series.PELC200Pump
                     // Reply layout: [1] status, [2] run time, [3] step time, [4] flow in device
                     // units, [5] onward the eluents, [9] pressure, [10] ready flag. Field [0] is
                     // not read.
-                    m_Status = Convert.ToInt32((String)updates[1], CultureInfo.InvariantCulture);
-                    m_Time = Convert.ToDouble((String)updates[2], CultureInfo.InvariantCulture);
-                    m_StepTime = Convert.ToDouble((String)updates[3], CultureInfo.InvariantCulture);
-                    // The device converts flow and pressure into user units before they are
-                    // stored.
-                    m_CurrentFlow = device.ConvertToUserFlowUnit(Convert.ToDouble(updates[4], CultureInfo.InvariantCulture));
-
-                    for (Int32 index = 5, i = 0; i < m_Eluents.Length; ++i, ++index)
+                    try
                     {
-                        m_Eluents[i] = Convert.ToDouble((String)updates[index], CultureInfo.InvariantCulture);
+                        m_Status = Convert.ToInt32((String)updates[1], CultureInfo.InvariantCulture);
+                        m_Time = Convert.ToDouble((String)updates[2], CultureInfo.InvariantCulture);
+                        m_StepTime = Convert.ToDouble((String)updates[3], CultureInfo.InvariantCulture);
+                        // The device converts flow and pressure into user units before they are
+                        // stored.
+                        m_CurrentFlow = device.ConvertToUserFlowUnit(Convert.ToDouble(updates[4], CultureInfo.InvariantCulture));
+
+                        for (Int32 index = 5, i = 0; i < m_Eluents.Length; ++i, ++index)
+                        {
+                            m_Eluents[i] = Convert.ToDouble((String)updates[index], CultureInfo.InvariantCulture);
+                        }
+
+                        // Pressure is always read from field 9, whatever the number of eluents.
+                        m_Pressure = device.ConvertToUserPressureUnit(Convert.ToDouble(updates[9], CultureInfo.InvariantCulture));
                     }
-
-                    // Pressure is always read from field 9, whatever the number of eluents.
-                    m_Pressure = device.ConvertToUserPressureUnit(Convert.ToDouble(updates[9], CultureInfo.InvariantCulture));
-
-                    // Released before the ready flag is taken, so the two sections are never held
-                    // together.
-                    m_WhMethod.ExitCriticalSection();
+                    finally
+                    {
+                        // Released before the ready flag is taken, so the two sections are never held
+                        // together.
+                        m_WhMethod.ExitCriticalSection();
+                    }
 
                     if (m_WhProperties.EnterCriticalSection(ShortWaitTime))
                     {
                         // Status_RUN07 is used here only for its value 10, the index of the ready
                         // field. The pump counts as ready only when that field is "1".
-                        m_Ready = (Convert.ToInt32((String)updates[PELC200Status.Status_RUN07], CultureInfo.InvariantCulture) == 1);
-
-                        m_WhProperties.ExitCriticalSection();
+                        try
+                        {
+                            m_Ready = (Convert.ToInt32((String)updates[PELC200Status.Status_RUN07], CultureInfo.InvariantCulture) == 1);
+                        }
+                        finally
+                        {
+                            m_WhProperties.ExitCriticalSection();
+                        }
                     }
                     else
                     {
