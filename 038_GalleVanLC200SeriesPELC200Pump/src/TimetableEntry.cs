@@ -44,8 +44,8 @@ namespace GalleVan.LC200Series.PELC200Pump
             m_RetentionTimeInMin = ((IProgramStep)step).Retention.Minutes;
             m_DurationInMin = 0d;
             m_TimeTableItem = item;
-            // A factor of 1 marks a constant entry. GetValueAtTime returns the start value for it.
-            m_InterpolationFactor = 1d;
+            // A factor of 0 marks a constant entry. GetValueAtTime returns the start value for it.
+            m_InterpolationFactor = 0d;
             m_StartValue = 0d;
             m_InitEntry = false;
 
@@ -75,7 +75,7 @@ namespace GalleVan.LC200Series.PELC200Pump
             // UpdateIntitialEntryDuration later gives them a duration and closes them.
             m_RetentionTimeInMin = RetentionTime.InvalidValue;
             m_DurationInMin = 0d;
-            m_InterpolationFactor = 1d;
+            m_InterpolationFactor = 0d;
             m_TimeTableItem = item;
             m_StartValue = initialValue;
             m_InitEntry = true;
@@ -114,7 +114,7 @@ namespace GalleVan.LC200Series.PELC200Pump
             {
                 return m_StartValue;
             }
-            if (m_InterpolationFactor == 1)
+            if (m_InterpolationFactor == 0)
             {
                 return m_StartValue;
             }
