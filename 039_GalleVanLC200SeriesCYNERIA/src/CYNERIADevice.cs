@@ -556,6 +556,7 @@ namespace GalleVan.LC200Series.CYNERIA
             m_R1_Volume.OnSetProperty += OnSetR1Volume;
 
             m_R1_Cycles = m_MyDevice.CreateProperty("R1_MixCycles", Resources.HID_DERIV_MIX, enumFlushCycles);
+            m_R1_Cycles.Writeable = true;
             m_R1_Cycles.OnSetProperty += OnSetR1Cycles;
 
             m_R1_Time = m_MyDevice.CreateProperty("R1_ReactionTime", Resources.HID_DERIV_TIME, timeDRV);
@@ -585,6 +586,7 @@ namespace GalleVan.LC200Series.CYNERIA
             m_R2_Volume.OnSetProperty += OnSetR2Volume;
 
             m_R2_Cycles = m_MyDevice.CreateProperty("R2_MixCycles", Resources.HID_DERIV_MIX, enumFlushCycles);
+            m_R2_Cycles.Writeable = true;
             m_R2_Cycles.OnSetProperty += OnSetR2Cycles;
 
             m_R2_Time = m_MyDevice.CreateProperty("R2_ReactionTime", Resources.HID_DERIV_TIME, timeDRV);
@@ -614,6 +616,7 @@ namespace GalleVan.LC200Series.CYNERIA
             m_R3_Volume.OnSetProperty += OnSetR3Volume;
 
             m_R3_Cycles = m_MyDevice.CreateProperty("R3_MixCycles", Resources.HID_DERIV_MIX, enumFlushCycles);
+            m_R3_Cycles.Writeable = true;
             m_R3_Cycles.OnSetProperty += OnSetR3Cycles;
 
             m_R3_Time = m_MyDevice.CreateProperty("R3_ReactionTime", Resources.HID_DERIV_TIME, timeDRV);
@@ -643,6 +646,7 @@ namespace GalleVan.LC200Series.CYNERIA
             m_R4_Volume.OnSetProperty += OnSetR4Volume;
 
             m_R4_Cycles = m_MyDevice.CreateProperty("R4_MixCycles", Resources.HID_DERIV_MIX, enumFlushCycles);
+            m_R4_Cycles.Writeable = true;
             m_R4_Cycles.OnSetProperty += OnSetR4Cycles;
 
             m_R4_Time = m_MyDevice.CreateProperty("R4_ReactionTime", Resources.HID_DERIV_TIME, timeDRV);
@@ -672,6 +676,7 @@ namespace GalleVan.LC200Series.CYNERIA
             m_R5_Volume.OnSetProperty += OnSetR5Volume;
 
             m_R5_Cycles = m_MyDevice.CreateProperty("R5_MixCycles", Resources.HID_DERIV_MIX, enumFlushCycles);
+            m_R5_Cycles.Writeable = true;
             m_R5_Cycles.OnSetProperty += OnSetR5Cycles;
 
             m_R5_Time = m_MyDevice.CreateProperty("R5_ReactionTime", Resources.HID_DERIV_TIME, timeDRV);
