@@ -83,6 +83,13 @@ namespace GalleVan.LC200Series.CYNERIA
 
         void IDriver.Connect()
         {
+            if (m_MyDevice == null)
+            {
+                // Init created no device, so the driver must be reconfigured before it can connect.
+                m_DDK.AuditMessage(AuditLevel.Error, Properties.Resources.ERR_RECONFIGURE);
+                m_DDK.Disconnect();
+                return;
+            }
             try
             {
                 // Opening the port can throw IOException; the device's OnConnect is reached only
