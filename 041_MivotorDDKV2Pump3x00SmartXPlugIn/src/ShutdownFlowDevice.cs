@@ -62,8 +62,8 @@ namespace Mivotor.DDK.V2.Pump3x00.SmartXPlugIn
             ShutdownSettings = plugIn.SmartShutdown.Settings;
             StandbySettings = plugIn.SmartStandby.Settings;
 
-            ShutdownDeviceNode = ShutdownSettings.RegisterDevice(DeviceCategory.Startup, symbol);
-            StandbyDeviceNode = StandbySettings.RegisterDevice(DeviceCategory.Startup, symbol);
+            ShutdownDeviceNode = ShutdownSettings.RegisterDevice(DeviceCategory.Pump, symbol);
+            StandbyDeviceNode = StandbySettings.RegisterDevice(DeviceCategory.Pump, symbol);
 
             // The components are built on the nodes registered above, so registration must come
             // first.
