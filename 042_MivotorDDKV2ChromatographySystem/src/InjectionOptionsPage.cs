@@ -588,7 +588,7 @@ namespace Mivotor.DDK.V2.ChromatographySystem.EditorPlugIn
             m_RadioButtonAS40.Checked = true;
 
             // The stored parameter is seconds, so "150" becomes 2.5 min and is shown as "2.500".
-            var preInjectionTime_Minutes = double.Parse(preInjectionTime_Seconds) / m_SecondsPerMinute;
+            var preInjectionTime_Minutes = double.Parse(preInjectionTime_Seconds, CultureInfo.InvariantCulture) / m_SecondsPerMinute;
             m_TextBoxPreInjectionTime.Text = PropertySettings.GetDisplayText(preInjectionTime_Minutes);
 
             // Everything up to the first dot is dropped. A name without a dot is kept whole,
@@ -844,6 +844,8 @@ namespace Mivotor.DDK.V2.ChromatographySystem.EditorPlugIn
         private ISymbolStep GetSymbolStepFromStage(string symbolName, SeparationMethodStage stage, bool checkFullPath)
         {
             var timeStep = m_EditMethod.Stages.GetFirstTimeStepOfStage(stage, false);
+            if (timeStep == null)
+                return null;
             foreach (ISymbolStep symbolStep in timeStep.SymbolSteps)
             {
                 // With checkFullPath, any path containing the text matches. Otherwise the symbol
