@@ -231,7 +231,8 @@ namespace Mivotor.DDK.V2.TCC100.EditorPlugIn
                 box.StepController.EditorComponent.Enabled = systemPressureControlsShallBeEnabled;
             }
 
-            bool activeColumnSymbolValueIsValid = m_PropertyStepComboBoxActiveColumn.Controller.SymbolValue.ValidationState.Success;
+            Mivotor.Chromeleon.DDK.V2.Symbols.ISymbolValue activeColumnSymbolValue = m_PropertyStepComboBoxActiveColumn.Controller.SymbolValue;
+            bool activeColumnSymbolValueIsValid = activeColumnSymbolValue != null && activeColumnSymbolValue.ValidationState.Success;
 
             bool atLeastOnePressureControlIsVisible = false;
             if (controlShallBeEnabled && activeColumnSymbolValueIsValid)
@@ -254,7 +255,10 @@ namespace Mivotor.DDK.V2.TCC100.EditorPlugIn
 
             // Shown when no column box matched, or when the active column is NotUsed or fails
             // validation.
-            m_disabledFallbackComboBox.Visible = !atLeastOnePressureControlIsVisible;
+            if (m_disabledFallbackComboBox != null)
+            {
+                m_disabledFallbackComboBox.Visible = !atLeastOnePressureControlIsVisible;
+            }
         }
 
         /// <summary>
