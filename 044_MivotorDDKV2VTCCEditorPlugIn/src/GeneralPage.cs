@@ -481,8 +481,9 @@ namespace Mivotor.DDK.V2.VTCC.EditorPlugIn
       if (nTargetInputField == TemperatureControl.InputFields.None)
         return;
 
-      // With nothing focused, the search starts from the first designer control of the group.
-      TemperatureControl focusedControl = GetFocusedTemperatureControl(bPreheater) ?? (bPreheater ? m_tcontrolPrehA : m_tcontrolCC);
+      // With nothing focused, the search starts from the first control of the group; without
+      // preheaters, preheater keys search the chamber order.
+      TemperatureControl focusedControl = GetFocusedTemperatureControl(bPreheater) ?? (bPreheater && m_PreheaterDevices.Count > 0 ? m_PreheaterDevices[0].AssignedControl : m_tcontrolCC);
 
       var activated = false;
       if (focusedControl.FocusedField != nTargetInputField)
@@ -683,7 +684,7 @@ namespace Mivotor.DDK.V2.VTCC.EditorPlugIn
           if (phInfo.AssignedControl.NominalTemperature.HasValue)
           {
             var ccInfo = m_CompDevices.FirstOrDefault(ci => ci.ModuleIndex == phInfo.ModuleIndex);
-            if (!ccInfo.AssignedControl.NominalTemperature.HasValue)
+            if (ccInfo == null || !ccInfo.AssignedControl.NominalTemperature.HasValue)
               return true;
             if (phInfo.AssignedControl.TemperatureUnLinked(ccInfo.AssignedControl.NominalTemperature.Value))
               return true;
