@@ -25,6 +25,10 @@ namespace Mivotor.DDK.V2.VTCC.EditorPlugIn.MethodTransfer
     /// control off.
     /// </summary>
     private double? m_ChamberTemperature;
+    /// <summary>
+    /// True when the method uses valves but the target offers none.
+    /// </summary>
+    private bool m_NoValvesWarning;
 
     /// <summary>
     /// Required designer variable.
@@ -258,6 +262,7 @@ namespace Mivotor.DDK.V2.VTCC.EditorPlugIn.MethodTransfer
       if (upperValveDevice == null && lowerValveDevice == null)
       {
         m_Page.Messages.AddMessage(AuditLevel.Warning, Resources.TranslationWarningNoValves);
+        m_NoValvesWarning = true;
         m_PanelValves.Visible = false;
         return;
       }
@@ -356,6 +361,8 @@ namespace Mivotor.DDK.V2.VTCC.EditorPlugIn.MethodTransfer
         // duplicate actions or messages.
         m_Page.StoredActions.RemoveAll();
         m_Page.Messages.Clear();
+        if (m_NoValvesWarning)
+          m_Page.Messages.AddMessage(AuditLevel.Warning, Resources.TranslationWarningNoValves);
         CollectActionsAndMessages();
       }
     }
