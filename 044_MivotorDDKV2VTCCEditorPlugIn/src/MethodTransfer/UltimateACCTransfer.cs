@@ -45,7 +45,7 @@ namespace Mivotor.DDK.V2.VTCC.EditorPlugIn.MethodTransfer
                 GetSourceMainDevice(queryArgs.SourceDevice).Children.FirstOrDefault(d => d.Child("EquilibrationTime") != null) as IDevice;
             // Only the first child carrying EquilibrationTime counts, and its path must match
             // exactly.
-            if (queryArgs.SourceDevice.Path.Equals(bufferTray.Path, StringComparison.InvariantCulture))
+            if (bufferTray != null && queryArgs.SourceDevice.Path.Equals(bufferTray.Path, StringComparison.InvariantCulture))
             {
                 queryArgs.MatchLevel = ModuleMatchLevel.Full;
                 queryArgs.DefaultTargetDevicePath = MainDevice.Path;
@@ -118,7 +118,7 @@ namespace Mivotor.DDK.V2.VTCC.EditorPlugIn.MethodTransfer
                         }
                 }
             }
-            else if (args.SourceSymbol.Parent.Type == SymbolType.Boolean)
+            else if (args.SourceSymbol.Parent.Type == SymbolType.Struct)
             {
                 // This block and the Signal block below are independent checks. Both test the
                 // parent's name, so at most one of them assigns a path.
