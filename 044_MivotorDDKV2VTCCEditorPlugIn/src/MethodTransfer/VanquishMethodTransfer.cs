@@ -225,8 +225,12 @@ namespace Mivotor.DDK.V2.VTCC.EditorPlugIn.MethodTransfer
                 return false;
             }
 
-            // Relies on the sub-device name beginning with its parent's name. The suffix is then
+            // Only a sub-device name beginning with its parent's name is mapped. The suffix is then
             // reattached to the target parent's name.
+            if (!queryArgs.SourceDevice.Name.StartsWith(deviceNameOfSourceParent, StringComparison.InvariantCulture))
+            {
+                return false;
+            }
             string sourceParentSuffix = queryArgs.SourceDevice.Name.Substring(deviceNameOfSourceParent.Length);
 
             var translateTargetSub = FindDeviceByName(translateTargetParent.Name + sourceParentSuffix, translateTargetParent);
