@@ -995,7 +995,7 @@ namespace Mivotor.DDK.V2.VTCC.EditorPlugIn
             }
             // set fan speed enabled from mode
             bool fanSpeedEnabled = false;
-            INumericSymbolValue chamberModeValue = m_ComboBoxMode.Controller.SymbolValue as INumericSymbolValue;
+            INumericSymbolValue chamberModeValue = m_ComboBoxMode.Controller == null ? null : m_ComboBoxMode.Controller.SymbolValue as INumericSymbolValue;
             if (chamberModeValue != null)
             {
                 fanSpeedEnabled = !chamberModeValue.Value.HasValue || (chamberModeValue.Value.Value > 0);
