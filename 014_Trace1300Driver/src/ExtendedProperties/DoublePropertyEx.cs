@@ -74,7 +74,7 @@ namespace Trace1300.Driver.ExtendedProperties
                 return;
             }
 
-            var doubleValue = step as IDoublePropertyValue;
+            var doubleValue = step.Value as IDoublePropertyValue;
             if (doubleValue == null || !doubleValue.Value.HasValue)
             {
                 return;
