@@ -193,7 +193,7 @@ namespace Trace1300.Driver.Modules
     /// </summary>
     public bool Connect()
     {
-      if (FlowModule.Connect())
+      if (FlowModule != null && FlowModule.Connect())
       {
         if (Controller != null)
         {
@@ -223,7 +223,7 @@ namespace Trace1300.Driver.Modules
     }
     public bool Disconnect()
     {
-      return FlowModule.Disconnect();
+      return FlowModule != null && FlowModule.Disconnect();
     }
     public void ExecuteRunTimeChecks(IRunContext runContext)
     {
