@@ -83,6 +83,19 @@ namespace Trace1300.Driver.Tests
         }
 
         [Fact]
+        public void ATransferLineShowsItsOwnNotReadyCause()
+        {
+            using (GcSimulator gc = new GcSimulator(0, Session.ParameterFile))
+            using (Session s = new Session(Session.LanConfiguration(gc.Port)))
+            {
+                byte[] status = gc[0x7F, 0x53];
+                status[6] = 0xFE; // aux temperature 1 (the transfer line) not ready; the valve oven heaters stay ready
+                gc[0x7F, 0x53] = status;
+                Assert.True(Session.WaitFor(() => ((StringProperty)s.Ddk.Find("TransferLine.NotReadyCause")).Value == "Aux. module 1 temperature"));
+            }
+        }
+
+        [Fact]
         public void CoolDownIsSentToTheGc()
         {
             using (GcSimulator gc = new GcSimulator(0, Session.ParameterFile))
