@@ -107,7 +107,7 @@ namespace Trace1300.Driver.MethodParameters
     {
         internal Config_MakeupGasType(Defines.Location loc): base(
             loc,
-            GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Main_RunTime)
+            GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_MakeupGasType)
         {
         }
     }
@@ -115,7 +115,7 @@ namespace Trace1300.Driver.MethodParameters
     [Serializable]
     internal class Config_AuxMakeupGasType : MakeupGasTypeParam
     {
-        internal Config_AuxMakeupGasType(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.FID_Gas1_FL_RDY_DELAY) {}
+        internal Config_AuxMakeupGasType(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_AuxMakeupGasType) {}
     }
 
     [Serializable]
@@ -136,7 +136,7 @@ namespace Trace1300.Driver.MethodParameters
     [Serializable]
     internal class Config_GDIGas1GasType : GdiGasTypeParam
     {
-        internal Config_GDIGas1GasType(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.FPD_ACT_CELL_TEMP_OFS) { }
+        internal Config_GDIGas1GasType(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_GDIGas1GasType) { }
     }
 
     /// <summary>
@@ -148,7 +148,7 @@ namespace Trace1300.Driver.MethodParameters
     [Serializable]
     internal class Config_GDIGas2GasType : GdiGasTypeParam
     {
-        internal Config_GDIGas2GasType(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.SSL_ManifoldTemperatureAct) { }
+        internal Config_GDIGas2GasType(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_GDIGas2GasType) { }
     }
 
     [Serializable]
@@ -164,7 +164,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class Config_GDIGas3FullScale : FlowParam { internal Config_GDIGas3FullScale(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.GDI_G3_FULL_SCALE, PhysUnitEnum.ml_min) { } }
 
     [Serializable]
-    internal class Config_GDIAdcFullScale : AdcFullScaleParam { internal Config_GDIAdcFullScale(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.FID_Gas1_FL_RDY_THRSH) { } }
+    internal class Config_GDIAdcFullScale : AdcFullScaleParam { internal Config_GDIAdcFullScale(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_GDIAdcFullScale) { } }
 
     /// <summary>
     /// The unit is fixed to degrees Celsius, not supplied by the caller.
@@ -175,7 +175,7 @@ namespace Trace1300.Driver.MethodParameters
     [Serializable]
     internal class Config_AuxGDIGas1GasType : GdiGasTypeParam
     {
-        internal Config_AuxGDIGas1GasType(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.GDI_G1_GAS_TYPE) { }
+        internal Config_AuxGDIGas1GasType(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_AuxGDIGas1GasType) { }
     }
 
     [Serializable]
@@ -184,7 +184,7 @@ namespace Trace1300.Driver.MethodParameters
     [Serializable]
     internal class Config_AuxGDIGas2GasType : GdiGasTypeParam
     {
-        internal Config_AuxGDIGas2GasType(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.FID_Gas1_ACT_FLOW_OFS_LIM) { }
+        internal Config_AuxGDIGas2GasType(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_AuxGDIGas2GasType) { }
     }
 
     [Serializable]
@@ -193,7 +193,7 @@ namespace Trace1300.Driver.MethodParameters
     [Serializable]
     internal class Config_AuxGDIGas3GasType : GdiGasTypeParam
     {
-        internal Config_AuxGDIGas3GasType(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.ECD_Gas1_GAS_TYPE_LIM) { }
+        internal Config_AuxGDIGas3GasType(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_AuxGDIGas3GasType) { }
     }
 
     [Serializable]
@@ -214,7 +214,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class Config_PressureUnits : PressureUnitsParam
     {
         internal Config_PressureUnits()
-            : base(GroupID.Config_MainFront, ParamID.FID_Gas2_FL_SETP_LIM) { }
+            : base(GroupID.Config_MainFront, ParamID.Config_PressureUnits) { }
     }
 
     [Serializable]
@@ -251,7 +251,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class Config_ManufactureDate : DateTextParam
     {
         internal Config_ManufactureDate()
-            : base(GroupID.Config_MainFront, ParamID.FID_Gas3_FlowSet) { }
+            : base(GroupID.Config_MainFront, ParamID.Config_ManufactureDate) { }
     }
 
     [Serializable]
@@ -278,38 +278,38 @@ namespace Trace1300.Driver.MethodParameters
     internal class Config_RemoteStartSignal : EdgeSignalParam
     {
         internal Config_RemoteStartSignal()
-            : base(GroupID.Config_MainFront, ParamID.FID_Gas2_FL_RDY_DELAY) { }
+            : base(GroupID.Config_MainFront, ParamID.Config_RemoteStartSignal) { }
     }
 
     [Serializable]
     internal class Config_InhibitReadySignal : LevelSignalParam
     {
         internal Config_InhibitReadySignal()
-            : base(GroupID.Config_MainFront, ParamID.FID_Gas2_FL_RDY_DELAY_LIM) { }
+            : base(GroupID.Config_MainFront, ParamID.Config_InhibitReadySignal) { }
     }
 
     [Serializable]
     internal class Config_EndRunSignal : EdgeSignalParam
     {
-        internal Config_EndRunSignal() : base(GroupID.Config_MainFront, ParamID.EXTV_SPEC_VALVE3_ONOFF) { }
+        internal Config_EndRunSignal() : base(GroupID.Config_MainFront, ParamID.Config_EndRunSignal) { }
     }
 
     [Serializable]
     internal class Config_StartRunSignal : EdgeSignalParam
     {
-        internal Config_StartRunSignal() : base(GroupID.Config_MainFront, ParamID.EXTV_SPEC_VALVE4_ONOFF) { }
+        internal Config_StartRunSignal() : base(GroupID.Config_MainFront, ParamID.Config_StartRunSignal) { }
     }
 
     [Serializable]
     internal class Config_GCReadyOutSignal : LevelSignalParam
     {
-        internal Config_GCReadyOutSignal() : base(GroupID.Config_MainFront, ParamID.EXTV_SPEC_VALVE5_ONOFF) { }
+        internal Config_GCReadyOutSignal() : base(GroupID.Config_MainFront, ParamID.Config_GCReadyOutSignal) { }
     }
 
     [Serializable]
     internal class Config_PrepRunOutSignal : LevelSignalParam
     {
-        internal Config_PrepRunOutSignal() : base(GroupID.Config_MainFront, ParamID.EXTV_SPEC_VALVE6_ONOFF) { }
+        internal Config_PrepRunOutSignal() : base(GroupID.Config_MainFront, ParamID.Config_PrepRunOutSignal) { }
     }
     #endregion
     
@@ -381,15 +381,15 @@ namespace Trace1300.Driver.MethodParameters
             {
                 case ColumnType.Aux1A:
                 case ColumnType.Aux2A:
-                    return ParamID.FID_Gas3_FL_RDY_DELAY_LIM;
+                    return ParamID.Config_AuxCarrierColumnPos1;
                 case ColumnType.Aux1B:
                 case ColumnType.Aux2B:
-                    return ParamID.InletMethod_PTV_CleanBackflushEnable;
+                    return ParamID.Config_AuxCarrierColumnPos2;
                 case ColumnType.Aux1C:
                 case ColumnType.Aux2C:
-                    return ParamID.FID_Gas3_ACT_FLOW_OFS;
+                    return ParamID.Config_AuxCarrierColumnPos3;
                 default:
-                    return ParamID.FID_Gas3_FL_RDY_DELAY_LIM;
+                    return ParamID.Config_AuxCarrierColumnPos1;
             }
         }
     }
