@@ -244,7 +244,7 @@ namespace Trace1300.Driver.MethodParameters
 			: base(loc
 					,DetectorGroupIdHelper.GetFrontRightGroupId(loc,GroupID.ECD_Front)
 					,DetectorGroupIdHelper.GetBackLeftGroupId(loc,GroupID.ECD_Back)
-					,(ParamID)0x03)
+					,ParamID.ECD_SerialNumber)
 		{
 		}
 	}
@@ -256,7 +256,7 @@ namespace Trace1300.Driver.MethodParameters
 			: base(loc
 					,DetectorGroupIdHelper.GetFrontRightGroupId(loc,GroupID.ECD_Front)
 					,DetectorGroupIdHelper.GetBackLeftGroupId(loc,GroupID.ECD_Back)
-					,(ParamID)0x05)
+					,ParamID.ECD_FirmwareVersion)
 		{
 		}
 	}
@@ -271,7 +271,7 @@ namespace Trace1300.Driver.MethodParameters
 			: base(loc
 					,DetectorGroupIdHelper.GetFrontRightGroupId(loc,GroupID.ECD_Front)
 					,DetectorGroupIdHelper.GetBackLeftGroupId(loc,GroupID.ECD_Back)
-					,(ParamID)0x13)
+					,ParamID.ECD_TemperatureOn)
 		{
 		}
 	}
@@ -391,7 +391,7 @@ namespace Trace1300.Driver.MethodParameters
 			: base(loc
 					, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.NPD_Front)
 					, DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.NPD_Back)
-					, (ParamID)0x03)
+					, ParamID.NPD_SerialNumber)
 		{
 		}
 	}
@@ -403,7 +403,7 @@ namespace Trace1300.Driver.MethodParameters
 			: base(loc
 					, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.NPD_Front)
 					, DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.NPD_Back)
-					, (ParamID)0x05)
+					, ParamID.NPD_FirmwareVersion)
 		{
 		}
 	}
@@ -415,7 +415,7 @@ namespace Trace1300.Driver.MethodParameters
 			: base(loc
 					, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.NPD_Front)
 					, DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.NPD_Back)
-					, (ParamID)0x13)
+					, ParamID.NPD_TemperatureOn)
 		{
 		}
 	}
@@ -623,7 +623,7 @@ namespace Trace1300.Driver.MethodParameters
 			: base(loc
 					,DetectorGroupIdHelper.GetFrontRightGroupId(loc,GroupID.TCD_Front)
 					,DetectorGroupIdHelper.GetBackLeftGroupId(loc,GroupID.TCD_Back)
-					,(ParamID)0x03)
+					,ParamID.TCD_SerialNumber)
 		{
 		}
 	}
@@ -635,7 +635,7 @@ namespace Trace1300.Driver.MethodParameters
 			: base(loc
 					,DetectorGroupIdHelper.GetFrontRightGroupId(loc,GroupID.TCD_Front)
 					,DetectorGroupIdHelper.GetBackLeftGroupId(loc,GroupID.TCD_Back)
-					,(ParamID)0x05)
+					,ParamID.TCD_FirmwareVersion)
 		{
 		}
 	}
@@ -647,7 +647,7 @@ namespace Trace1300.Driver.MethodParameters
 			: base(loc
 					,DetectorGroupIdHelper.GetFrontRightGroupId(loc,GroupID.TCD_Front)
 					,DetectorGroupIdHelper.GetBackLeftGroupId(loc,GroupID.TCD_Back)
-					,(ParamID)0x13)
+					,ParamID.TCD_TemperatureOn)
 		{
 		}
 	}
@@ -771,7 +771,7 @@ namespace Trace1300.Driver.MethodParameters
 			: base(loc
 					,DetectorGroupIdHelper.GetFrontRightGroupId(loc,GroupID.TCD_Front)
 					,DetectorGroupIdHelper.GetBackLeftGroupId(loc,GroupID.TCD_Back)
-					,(ParamID)0x68)
+					,ParamID.TCD_FilamentStatus)
 		{
 		}
 	}

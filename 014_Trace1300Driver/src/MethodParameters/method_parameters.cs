@@ -56,7 +56,7 @@ namespace Trace1300.Driver.MethodParameters
     {
         /// <summary>Initializes a new instance of the <see cref="InletMethod_PTV_CleanBackflushEnable"/> class.</summary>
         internal InletMethod_PTV_CleanBackflushEnable(Location loc)
-            : base(loc, (GroupID)0x80, (GroupID)0x81, (ParamID)0x85)
+            : base(loc, (GroupID)0x80, (GroupID)0x81, ParamID.InletMethod_PTV_CleanBackflushEnable)
         {
         }
     }
@@ -69,7 +69,7 @@ namespace Trace1300.Driver.MethodParameters
     {
         /// <summary>Initializes a new instance of the <see cref="InletMethod_PTV_PostCycleTemperatureMode"/> class.</summary>
         internal InletMethod_PTV_PostCycleTemperatureMode(Location loc)
-            : base(loc, (GroupID)0x80, (GroupID)0x81, (ParamID)0x90)
+            : base(loc, (GroupID)0x80, (GroupID)0x81, ParamID.InletMethod_PTV_PostCycleTemperatureMode)
         {
         }
     }
@@ -82,7 +82,7 @@ namespace Trace1300.Driver.MethodParameters
     {
         /// <summary>Initializes a new instance of the <see cref="InletMethod_SSL_HeConserveModeEnable"/> class.</summary>
         internal InletMethod_SSL_HeConserveModeEnable(Location loc)
-            : base(loc, (GroupID)0x80, (GroupID)0x81, (ParamID)0x98)
+            : base(loc, (GroupID)0x80, (GroupID)0x81, ParamID.InletMethod_SSL_HeConserveModeEnable)
         {
         }
     }
@@ -139,7 +139,7 @@ namespace Trace1300.Driver.MethodParameters
         /// <summary>Initializes a new instance of the <see cref="DetMethod_TemperatureOn"/> class.</summary>
         internal DetMethod_TemperatureOn(Location loc)
             : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.DetMethod_Front),
-                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), (ParamID)2)
+                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), ParamID.DetMethod_TemperatureOn)
         {
         }
     }
@@ -167,7 +167,7 @@ namespace Trace1300.Driver.MethodParameters
         /// <summary>Initializes a new instance of the <see cref="DetMethod_HydrogenFlowOn"/> class.</summary>
         internal DetMethod_HydrogenFlowOn(Location loc)
             : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.DetMethod_Front),
-                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), (ParamID)0x11)
+                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), ParamID.DetMethod_HydrogenFlowOn)
         {
         }
     }
@@ -195,7 +195,7 @@ namespace Trace1300.Driver.MethodParameters
         /// <summary>Initializes a new instance of the <see cref="DetMethod_AirFlowOn"/> class.</summary>
         internal DetMethod_AirFlowOn(Location loc)
             : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.DetMethod_Front),
-                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), (ParamID)0x13)
+                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), ParamID.DetMethod_AirFlowOn)
         {
         }
     }
@@ -223,7 +223,7 @@ namespace Trace1300.Driver.MethodParameters
         /// <summary>Initializes a new instance of the <see cref="DetMethod_MakeupFlowOn"/> class.</summary>
         internal DetMethod_MakeupFlowOn(Location loc)
             : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.DetMethod_Front),
-                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), (ParamID)0x15)
+                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), ParamID.DetMethod_MakeupFlowOn)
         {
         }
     }
@@ -277,7 +277,7 @@ namespace Trace1300.Driver.MethodParameters
         /// <summary>Initializes a new instance of the <see cref="DetMethod_DigitalFilterSelect"/> class.</summary>
         internal DetMethod_DigitalFilterSelect(Location loc)
             : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.DetMethod_Front),
-                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), (ParamID)0x20)
+                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), ParamID.DetMethod_DigitalFilterSelect)
         {
         }
     }
@@ -291,7 +291,7 @@ namespace Trace1300.Driver.MethodParameters
         /// <summary>Initializes a new instance of the <see cref="DetMethod_AutoZeroOn"/> class.</summary>
         internal DetMethod_AutoZeroOn(Location loc)
             : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.DetMethod_Front),
-                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), (ParamID)0x21)
+                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), ParamID.DetMethod_AutoZeroOn)
         {
         }
     }
@@ -319,7 +319,7 @@ namespace Trace1300.Driver.MethodParameters
         /// <summary>Initializes a new instance of the <see cref="DetMethod_FID_FlameOn"/> class.</summary>
         internal DetMethod_FID_FlameOn(Location loc)
             : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.DetMethod_Front),
-                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), (ParamID)0x30)
+                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), ParamID.DetMethod_FID_FlameOn)
         {
         }
     }
@@ -348,7 +348,7 @@ namespace Trace1300.Driver.MethodParameters
         /// <summary>Initializes a new instance of the <see cref="DetMethod_FID_FlameOutRetryOn"/> class.</summary>
         internal DetMethod_FID_FlameOutRetryOn(Location loc)
             : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.DetMethod_Front),
-                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), (ParamID)0x32)
+                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), ParamID.DetMethod_FID_FlameOutRetryOn)
         {
         }
     }
@@ -433,7 +433,7 @@ namespace Trace1300.Driver.MethodParameters
         /// <summary>Initializes a new instance of the <see cref="DetMethod_NPD_SourceCurrentSet"/> class.</summary>
         internal DetMethod_NPD_SourceCurrentSet(Location loc, PhysUnitEnum unit)
             : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.DetMethod_Front),
-                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), ((ParamID)0x50), Size, DP,
+                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), (ParamID.DetMethod_NPD_SourceCurrentSet), Size, DP,
                         unit, PhysUnitEnum.Ampere)
         {
         }
@@ -448,7 +448,7 @@ namespace Trace1300.Driver.MethodParameters
         /// <summary>Initializes a new instance of the <see cref="DetMethod_NPD_SourceCurrentOn"/> class.</summary>
         internal DetMethod_NPD_SourceCurrentOn(Location loc)
             : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.DetMethod_Front),
-                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), (ParamID)0x51)
+                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), ParamID.DetMethod_NPD_SourceCurrentOn)
         {
         }
     }
@@ -477,7 +477,7 @@ namespace Trace1300.Driver.MethodParameters
         /// <summary>Initializes a new instance of the <see cref="DetMethod_NPD_SourceSaverOn"/> class.</summary>
         internal DetMethod_NPD_SourceSaverOn(Location loc)
             : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.DetMethod_Front),
-                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), (ParamID)0x58)
+                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), ParamID.DetMethod_NPD_SourceSaverOn)
         {
         }
     }
@@ -505,7 +505,7 @@ namespace Trace1300.Driver.MethodParameters
         /// <summary>Initializes a new instance of the <see cref="DetMethod_TCD_FilamentPowerOn"/> class.</summary>
         internal DetMethod_TCD_FilamentPowerOn(Location loc)
             : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.DetMethod_Front),
-                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), (ParamID)0x61)
+                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), ParamID.DetMethod_TCD_FilamentPowerOn)
         {
         }
     }
@@ -533,7 +533,7 @@ namespace Trace1300.Driver.MethodParameters
         /// <summary>Initializes a new instance of the <see cref="DetMethod_FPD_FlameOn"/> class.</summary>
         internal DetMethod_FPD_FlameOn(Location loc)
             : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.DetMethod_Front),
-                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), (ParamID)0x70)
+                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), ParamID.DetMethod_FPD_FlameOn)
         {
         }
     }
@@ -605,7 +605,7 @@ namespace Trace1300.Driver.MethodParameters
         /// <summary>Initializes a new instance of the <see cref="DetMethod_FPD_LevelLowResCompatOn"/> class.</summary>
         internal DetMethod_FPD_LevelLowResCompatOn(Location loc)
             : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.DetMethod_Front),
-                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), (ParamID)0x75)
+                        DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.DetMethod_Back), ParamID.DetMethod_FPD_LevelLowResCompatOn)
         {
         }
     }
@@ -637,7 +637,7 @@ namespace Trace1300.Driver.MethodParameters
     {
         /// <summary>Initializes a new instance of the <see cref="OvenMethod_TemperatureOn"/> class.</summary>
         internal OvenMethod_TemperatureOn()
-            : base((GroupID)0x84, (ParamID)2)
+            : base((GroupID)0x84, ParamID.OvenMethod_TemperatureOn)
         {
         }
 
@@ -813,7 +813,7 @@ namespace Trace1300.Driver.MethodParameters
     {
         /// <summary>Initializes a new instance of the <see cref="OvenMethod_PostRunTemperatureOn"/> class.</summary>
         internal OvenMethod_PostRunTemperatureOn()
-            : base((GroupID)0x84, (ParamID)0x11)
+            : base((GroupID)0x84, ParamID.OvenMethod_PostRunTemperatureOn)
         {
         }
 
