@@ -11,7 +11,7 @@ namespace Trace1300.Driver.MethodParameters
         /// Length-prefixed text; 65 is the byte count handed to the base.
         /// </summary>
         internal Column_Description(ColumnType colType)
-            : base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.FID_ManifoldTemperatureAct), 65)
+            : base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.Column_Description), 65)
         {
         }
     }

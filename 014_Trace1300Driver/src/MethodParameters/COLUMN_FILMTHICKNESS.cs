@@ -15,7 +15,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         public Column_FilmThickness(ColumnType colType, PhysUnitEnum unit)
             :
-                base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.Main_DigIOStatus) , sizeof(ushort), 8, unit)
+                base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.Column_FilmThickness) , sizeof(ushort), 8, unit)
         {
         }
 

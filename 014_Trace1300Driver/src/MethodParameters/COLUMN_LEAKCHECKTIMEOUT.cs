@@ -10,7 +10,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class Column_LeakCheckTimeout : TimeParam
     {
         public Column_LeakCheckTimeout(ColumnType colType, PhysUnitEnum unit)
-			: base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.Main_AlarmCode), unit)
+			: base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.Column_LeakCheckTimeout), unit)
         {
         }
 

@@ -15,7 +15,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         public Column_Length(ColumnType colType, PhysUnitEnum unit)
             :
-                base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.FID_Status), sizeof(ushort), 2, unit)
+                base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.Column_Length), sizeof(ushort), 2, unit)
         {
         }
 

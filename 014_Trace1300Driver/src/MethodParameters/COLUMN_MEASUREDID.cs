@@ -15,7 +15,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         public Column_MeasuredID(ColumnType colType, PhysUnitEnum unit)
             :
-                base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.FID_SerialNumber) , sizeof(ushort), 6, unit)
+                base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.Column_MeasuredID) , sizeof(ushort), 6, unit)
         {
         }
 

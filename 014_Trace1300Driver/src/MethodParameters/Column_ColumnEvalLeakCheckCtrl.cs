@@ -20,7 +20,7 @@ namespace Trace1300.Driver.MethodParameters
 		}
 
 		public Column_ColumnEvalLeakCheckCtrl(ColumnType colType)
-			: base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.FID_MSK_THRSH))
+			: base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.Column_ColumnEvalLeakCheckCtrl))
         {
         }
     }

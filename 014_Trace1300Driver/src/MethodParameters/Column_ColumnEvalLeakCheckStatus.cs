@@ -13,7 +13,7 @@ namespace Trace1300.Driver.MethodParameters
 		/// column type.
 		/// </summary>
 		internal Column_ColumnEvalLeakCheckStatus(ColumnType colType)
-			: base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.FID_MSK_THRSH_LIM))
+			: base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.Column_ColumnEvalLeakCheckStatus))
         {
         }
     }

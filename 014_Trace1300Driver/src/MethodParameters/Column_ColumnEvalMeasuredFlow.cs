@@ -13,7 +13,7 @@ namespace Trace1300.Driver.MethodParameters
 		/// A flow value in the given unit, kept in the group and slot that the column type selects.
 		/// </summary>
 		public Column_ColumnEvalMeasuredFlow(ColumnType colType, PhysUnitEnum unit)
-			: base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.FID_RDY_THRSH), unit)
+			: base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.Column_ColumnEvalMeasuredFlow), unit)
         {
         }
 		public Column_ColumnEvalMeasuredFlow(ColumnType colType, PhysUnitEnum unit, double value)

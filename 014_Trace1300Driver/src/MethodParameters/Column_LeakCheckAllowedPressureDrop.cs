@@ -14,7 +14,7 @@ namespace Trace1300.Driver.MethodParameters
         /// selects.
         /// </summary>
         public Column_LeakCheckAllowedPressureDrop(ColumnType colType, PhysUnitEnum unit)
-			: base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.Main_BootloaderPort), unit)
+			: base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.Column_LeakCheckAllowedPressureDrop), unit)
         {
         }
 

@@ -14,7 +14,7 @@ namespace Trace1300.Driver.MethodParameters
         /// type.
         /// </summary>
         public Column_LeakCheckPressureSet(ColumnType colType, PhysUnitEnum unit)
-			: base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.FID_ACT_TEMP_OFS), unit)
+			: base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.Column_LeakCheckPressureSet), unit)
         {
         }
 

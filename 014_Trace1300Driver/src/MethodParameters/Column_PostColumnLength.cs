@@ -14,7 +14,7 @@ namespace Trace1300.Driver.MethodParameters
         /// on the column type.
         /// </summary>
         public Column_PostColumnLength(ColumnType colType, PhysUnitEnum unit)
-			: base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.InletMethod_PurgeFlowSet), sizeof(ushort), 2, unit)
+			: base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.Column_PostColumnLength), sizeof(ushort), 2, unit)
         {
         }
 

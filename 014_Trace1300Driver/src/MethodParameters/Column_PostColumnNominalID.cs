@@ -14,7 +14,7 @@ namespace Trace1300.Driver.MethodParameters
         /// the column type.
         /// </summary>
         public Column_PostColumnNominalID(ColumnType colType, PhysUnitEnum unit)
-			: base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.Main_IPAddress), sizeof(ushort), 6, unit)
+			: base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.Column_PostColumnNominalID), sizeof(ushort), 6, unit)
         {
         }
 

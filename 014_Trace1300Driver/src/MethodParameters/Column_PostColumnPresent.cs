@@ -12,7 +12,7 @@ namespace Trace1300.Driver.MethodParameters
         /// type.
         /// </summary>
         public Column_PostColumnPresent(ColumnType colType)
-            : base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.SSL_K_VALUE))
+            : base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.Column_PostColumnPresent))
         {
         }
 

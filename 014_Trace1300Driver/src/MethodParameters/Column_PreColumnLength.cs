@@ -14,7 +14,7 @@ namespace Trace1300.Driver.MethodParameters
         /// on the column type.
         /// </summary>
         public Column_PreColumnLength(ColumnType colType, PhysUnitEnum unit)
-			: base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.Main_Date), sizeof(ushort), 2, unit)
+			: base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.Column_PreColumnLength), sizeof(ushort), 2, unit)
         {
         }
 

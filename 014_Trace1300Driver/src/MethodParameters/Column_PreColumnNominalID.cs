@@ -14,7 +14,7 @@ namespace Trace1300.Driver.MethodParameters
         /// the column type.
         /// </summary>
         public Column_PreColumnNominalID(ColumnType colType, PhysUnitEnum unit)
-			: base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.Main_MACAddress), sizeof(ushort), 6, unit)
+			: base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.Column_PreColumnNominalID), sizeof(ushort), 6, unit)
         {
         }
 

@@ -11,7 +11,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class Column_PreColumnPresent : EnumerationParam<NotInstalledPresent>
     {
         public Column_PreColumnPresent(ColumnType colType)
-            : base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.Main_GCState))
+            : base(ColumnParam.GetGroupID(colType), ColumnParam.GetParamID(colType, ParamID.Column_PreColumnPresent))
         {
         }
 

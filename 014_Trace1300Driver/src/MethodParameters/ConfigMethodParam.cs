@@ -522,7 +522,7 @@ namespace Trace1300.Driver.MethodParameters
         public Column_NominalID(ColumnType colType, PhysUnitEnum unit)
             : base(
                 ColumnParam.GetGroupID(colType),
-                ColumnParam.GetParamID(colType, ParamID.Oven_DeviceType), 2, 6,
+                ColumnParam.GetParamID(colType, ParamID.Column_NominalID), 2, 6,
                 unit)
         {
         }

@@ -16,7 +16,7 @@ namespace Trace1300.Driver.MethodParameters
         /// Constructor
         /// </summary>
         internal FPD_FlameOn( Location loc )
-            : base( loc, DetectorGroupIdHelper.GetFrontRightGroupId( loc, GroupID.FPD_Front ), DetectorGroupIdHelper.GetBackLeftGroupId( loc, GroupID.FPD_Back ), ParamID.FID_FlameOn )
+            : base( loc, DetectorGroupIdHelper.GetFrontRightGroupId( loc, GroupID.FPD_Front ), DetectorGroupIdHelper.GetBackLeftGroupId( loc, GroupID.FPD_Back ), ParamID.FPD_FlameOn )
         {
         }
     }

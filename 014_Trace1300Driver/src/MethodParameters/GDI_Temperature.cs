@@ -18,7 +18,7 @@ namespace Trace1300.Driver.MethodParameters
             : base(loc,
                     DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.GDI_Front),
                     DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.GDI_Back),
-                    ParamID.FPD_BASE_TemperatureOn)
+                    ParamID.GDI_TemperatureOn)
         {
         }
     }
@@ -68,7 +68,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal GDI_TemperatureAct(Location loc, PhysUnitEnum unit)
-            : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.GDI_Front), DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.GDI_Back), ParamID.FPD_BASE_TemperatureAct, unit )
+            : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.GDI_Front), DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.GDI_Back), ParamID.GDI_TemperatureAct, unit )
         {
         }
     }

@@ -18,7 +18,7 @@ namespace Trace1300.Driver.MethodParameters
             : base(loc,
                     DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.PDD_Front),
                     DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.PDD_Back),
-                    ParamID.FPD_BASE_TemperatureOn)
+                    ParamID.PDD_TemperatureOn)
         {
         }
     }
@@ -51,7 +51,7 @@ namespace Trace1300.Driver.MethodParameters
         /// </summary>
         /// <param name="loc">Location (used in GCU)</param>
         internal PDD_TemperatureAct(Location loc, PhysUnitEnum unit)
-            : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.PDD_Front), DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.PDD_Back), ParamID.FPD_BASE_TemperatureAct, unit)
+            : base(loc, DetectorGroupIdHelper.GetFrontRightGroupId(loc, GroupID.PDD_Front), DetectorGroupIdHelper.GetBackLeftGroupId(loc, GroupID.PDD_Back), ParamID.PDD_TemperatureAct, unit)
         {
         }
     }

@@ -9,7 +9,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class PTV_ColumnFlowOn : OnOffParam
     {
         internal PTV_ColumnFlowOn(GcUtils.Defines.Location loc)
-            : base(loc, Trace1300.Driver.Utils.GroupID.PTV_Front, Trace1300.Driver.Utils.GroupID.PTV_Back, Trace1300.Driver.Utils.ParamID.SSL_ColumnFlowOn)
+            : base(loc, Trace1300.Driver.Utils.GroupID.PTV_Front, Trace1300.Driver.Utils.GroupID.PTV_Back, Trace1300.Driver.Utils.ParamID.PTV_ColumnFlowOn)
         {
         }
     }

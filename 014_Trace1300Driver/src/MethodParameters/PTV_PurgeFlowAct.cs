@@ -9,7 +9,7 @@ namespace Trace1300.Driver.MethodParameters
     internal class PTV_PurgeFlowAct : FlowParam
     {
         internal PTV_PurgeFlowAct(GcUtils.Defines.Location loc, CmHelpers.UnitConversion.PhysUnitEnum unit)
-            : base(loc, Trace1300.Driver.Utils.GroupID.PTV_Front, Trace1300.Driver.Utils.GroupID.PTV_Back, Trace1300.Driver.Utils.ParamID.SSL_PurgeFlowAct, unit)
+            : base(loc, Trace1300.Driver.Utils.GroupID.PTV_Front, Trace1300.Driver.Utils.GroupID.PTV_Back, Trace1300.Driver.Utils.ParamID.PTV_PurgeFlowAct, unit)
         {
         }
     }
