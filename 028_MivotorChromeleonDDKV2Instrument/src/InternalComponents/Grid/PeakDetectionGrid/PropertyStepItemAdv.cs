@@ -403,6 +403,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Gr
             {
                 RemoveOddSteps();
                 m_PropertyStep.Remove();
+                m_PropertyStep = null;
                 return; // this item will be removed.
             }
 
