@@ -45,6 +45,27 @@ namespace ComponentsTests
         }
 
         [Fact]
+        public void GcRampEditor_MiddleRowPastTheMaximumTime_LeavesNoStepsOfTheRowsAfterIt()
+        {
+            using (var editor = new Editor().Page(2))
+            {
+                ComboBox mode = editor.Find<ComboBox>("m_SelectedGradientComboBox");
+                mode.SelectedIndex = mode.Items.Cast<object>().Select(o => o.ToString()).ToList().IndexOf("Ramped Temp.");
+                Editor.Idle();
+                editor.Ui("2,3 60");
+                editor.Ui("3,2 x");
+                editor.Ui("3,2 10");
+                editor.Ui("3,3 150");
+                editor.Ui("4,2 x");
+                editor.Ui("4,2 10");
+                editor.Ui("4,3 200");
+                Assert.Contains("14.000 min  GC.Temperature.Nominal = 200.0", editor.Method);
+                editor.Ui("3,4 995");   // a 9 min ramp and a 995 min hold end past the 999 min maximum
+                Assert.DoesNotContain("GC.Temperature.Nominal = 200.0", editor.Method);
+            }
+        }
+
+        [Fact]
         public void GcOvenPage_ConstantMode_WritesTheNominalTemperature()
         {
             using (var editor = new Editor().Page(2))
