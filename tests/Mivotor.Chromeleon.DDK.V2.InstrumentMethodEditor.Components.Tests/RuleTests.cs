@@ -1,6 +1,10 @@
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor;
+using Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.GcComponents;
+using Mivotor.Chromeleon.DDK.V2.Symbols;
+using Mivotor.Chromeleon.DDK.V2.Symbols.Client;
 using Xunit;
 
 namespace ComponentsTests
@@ -45,6 +49,27 @@ namespace ComponentsTests
                 mode.SelectedIndex = 3;
                 Editor.Idle();
                 Assert.Contains("grid error:", editor.Ui("2,3 500"));
+            }
+        }
+
+        [Fact]
+        public void GcRamp_RampedStepsWithTheTemperatureControlOff_WarnBesideTheModeList()
+        {
+            using (var editor = new Editor(EditMode.NEW_METHODSETUP_EDITMODE).Page(2))
+            {
+                ComboBox mode = editor.Find<ComboBox>("m_SelectedGradientComboBox");
+                mode.SelectedIndex = mode.Items.Cast<object>().Select(o => o.ToString()).ToList().IndexOf("Ramped Temp.");
+                Editor.Idle();
+                editor.Ui("2,3 60");
+                editor.Ui("3,2 x");
+                editor.Ui("3,2 10");
+                editor.Ui("3,3 150");
+                IPropertyStep tempCtrl = editor.Session.Method.Stages.GetAllTimeSteps().SelectMany(t => t.SymbolSteps).OfType<IPropertyStep>().Single(s => s.Symbol.Name == "TempCtrl");
+                ((INumericSymbolValue)tempCtrl.SymbolValue).Value = 0;
+                editor.Page(3).Page(2);
+                var warnings = (ErrorProvider)typeof(GcRampComponent).GetField("m_WarningProvider", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(((GcOvenPage)editor.Session.CurrentPage.Control).RampComponent);
+                Assert.Equal("Stage Initial: the instrument's TempCtrl property is not set to '1'. Please make sure this is the intended behaviour.",
+                    warnings.GetError(editor.Find<ComboBox>("m_SelectedGradientComboBox")));
             }
         }
 
