@@ -396,10 +396,10 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
                 IStringProperty type = (detectorDevice.Child("Type") as IStringProperty);
                 // Only these four detector types get a timed-events page. The comparison is exact
                 // and case-sensitive.
-                if (type.Value.Equals("FID") ||
+                if (type != null && (type.Value.Equals("FID") ||
                     type.Value.Equals("TSD") ||
                     type.Value.Equals("TCD") ||
-                    type.Value.Equals("ECD"))
+                    type.Value.Equals("ECD")))
                 {
                     // The cast throws InvalidCastException if the channel object does not also
                     // implement IDevice.
