@@ -167,9 +167,13 @@ public class ServiceTests
         service.NewdriverInstanceConfigured("New", "one", ToolTipIcon.Info, NotifyIconClickAction.LaunchConfiguration);
         service.NewdriverInstanceConfigured("New", "two", ToolTipIcon.Error, NotifyIconClickAction.Close);
         var tray = new Tray { FailNext = true };
-        typeof(WcfHardwareMonitoring).GetField("_subscriber", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(service, tray);
+        var subscriber = typeof(WcfHardwareMonitoring).GetField("_subscriber", BindingFlags.NonPublic | BindingFlags.Instance);
+        subscriber.SetValue(service, tray);
         service.CheckMessageToBeSend();
         Assert.Empty(tray.Notices);
+        service.CheckMessageToBeSend();
+        Assert.Empty(tray.Notices); // the failed subscriber is dropped: "two" waits for the next subscription
+        subscriber.SetValue(service, tray);
         service.CheckMessageToBeSend();
         Assert.Equal(new[] { "Error two Close" }, tray.Notices);
 
