@@ -80,6 +80,17 @@ namespace CyvoraEditorTests
         }
 
         [Fact]
+        public void OvenAndInletPages_WithoutACryoSwitch_StillOpen()
+        {
+            EditorSession session = Open(dropped: ".Cryo "); // the oven's and the middle inlet's switch
+            Page oven = Wizard(session, p => p.Control is GCGeneralPage);
+            session.Enter(oven);
+            ((ISymbolBoundControl)Field(oven, "GC.CryoThreshold")).EnterText("30");
+            Assert.Equal("30", Initial(session, "GC.CryoThreshold"));
+            session.Enter(PageOf<MasterInletPage>(session, "MiddleInlet"));
+        }
+
+        [Fact]
         public void FluidicSetup_ShowsOnlyThePagesOfUsedDevices()
         {
             EditorSession session = Open();
@@ -158,6 +169,16 @@ namespace CyvoraEditorTests
             Assert.Contains("GC.FID.AcqOff", Steps(session, SeparationMethodStage.TimeTable));
             Find<CheckBox>(fid, "checkBoDetectorActive").Checked = false;
             Assert.DoesNotContain("GC.FID.Autozero", Steps(session, SeparationMethodStage.TimeTable));
+        }
+
+        [Fact]
+        public void DetectorPage_OfAChannelWithoutAType_CanBeUsed()
+        {
+            EditorSession session = Open(dropped: "GC.TCD.Type ");
+            Page tcd = session.Pages.Where(p => p.Key.StartsWith("Wizard") && p.Value.Control is DetectorPage).ElementAt(1).Value; // the TCD's page comes second
+            session.Enter(tcd);
+            Find<CheckBox>(tcd, "checkBoDetectorActive").Checked = true;
+            Assert.Contains("GC.TCD.Autozero", Steps(session, SeparationMethodStage.TimeTable));
         }
 
         [Fact]
