@@ -452,9 +452,9 @@ namespace Mivotor.DDK.V2.Cyvora.EditorPlugIn
 
             SimpleNumericPropertyControl controlCryoTimeout = AdvancedControlFactory.CreateSimpleNumericPropertyControl(this.m_Device, MasterInletPage.PropertiesInlet.CryoTimeout, InletLabels.CryoTimeout);
             SimpleNumericPropertyControl controlCryoThreshold = AdvancedControlFactory.CreateSimpleNumericPropertyControl(this.m_Device, MasterInletPage.PropertiesInlet.CryoThreshold, InletLabels.CryoThreshold);
-            // Timeout and threshold become dependents of the cryo checkbox only when a threshold
-            // control could be created.
-            if (controlCryoThreshold != null)
+            // Timeout and threshold become dependents of the cryo checkbox only when both cryo and
+            // threshold controls could be created.
+            if (controlCryo != null && controlCryoThreshold != null)
             {
                 controlCryo.AddControl(controlCryoTimeout);
                 controlCryo.AddControl(controlCryoThreshold);
