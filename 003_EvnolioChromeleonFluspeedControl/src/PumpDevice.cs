@@ -302,7 +302,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
                             }
                             catch (CommWrapperException exception)
                             {
-                                // #128587 ALL: Exception thrown when pump's DcIsolationMode is set to 'MULTI'
+                                // Exception thrown when pump's DcIsolationMode is set to 'MULTI'
                                 Device.AuditMessage(AuditLevel.Debug, exception.Message);
                             }
                             try
@@ -314,7 +314,7 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
                             }
                             catch (CommWrapperException exception)
                             {
-                                // #128587 ALL: Exception thrown when pump's DcIsolationMode is set to 'MULTI'
+                                // Exception thrown when pump's DcIsolationMode is set to 'MULTI'
                                 Device.AuditMessage(AuditLevel.Debug, exception.Message);
                             }
                             break;
