@@ -52,7 +52,7 @@ public class ReportContractsTests
         var group = new ReportInjectionChannels(Inj, 4);
         Assert.Equal(4, group.DefaultSortOrderIndex);
         Assert.Null(Assert.Single(group.Channels));
-        Assert.Throws<NullReferenceException>(() => group.ChannelNames.ToList());
+        Assert.Null(Assert.Single(group.ChannelNames));
     }
 
     [Fact]
