@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 using LC200UVDetectorSim;
 using TestSupport;
 using Xunit;
@@ -40,6 +41,35 @@ namespace GalleVan.LC200Series.DRAMETO.Tests
             finally
             {
                 File.Delete(recording);
+            }
+        }
+
+        /// <summary>The detector stand-in, but answering the status query with a reply whose first field is no number.</summary>
+        static void GarbledStatus(Stream port)
+        {
+            UVDetector detector = new UVDetector();
+            StreamReader reader = new StreamReader(port, Encoding.ASCII);
+            for (string line; (line = reader.ReadLine()) != null; )
+            {
+                string command = line.Trim('\r', '\0', ' ');
+                if (command.Length == 0)
+                    continue;
+                byte[] reply = Encoding.ASCII.GetBytes((command == "e" ? "a,99,0.05,254,20.0,0.05,0.25,0.0020,B" : detector.Answer(command)) + "\n\r");
+                port.Write(reply, 0, reply.Length);
+                port.Flush();
+            }
+        }
+
+        [Fact]
+        public void SerialGarbledStatusDisconnectsWithoutCrash()
+        {
+            using (PtyPair pty = new PtyPair(GarbledStatus))
+            {
+                string config = Path.Combine(pty.Folder, "config.xml");
+                File.WriteAllText(config, Session.DefaultConfiguration.Replace(">COM1<", ">" + pty.Port + "<").Replace("\"Demo Mode\">1", "\"Demo Mode\">0"));
+                string output = Host(config, "wait 2\nquit\n");
+                Assert.Contains("ModelNo = LC200 UV Detector", output);
+                Assert.Contains("Device was disconnected due to an error.", output);
             }
         }
 
