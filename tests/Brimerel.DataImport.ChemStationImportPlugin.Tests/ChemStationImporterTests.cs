@@ -92,6 +92,22 @@ public class ChemStationImporterTests : IDisposable
     }
 
     [Fact]
+    public void SequenceFoldersOfTheSameNameInTwoPlacesGiveTwoTasks()
+    {
+        string labs = Root + "-labs", lab1 = Path.Combine(labs, "Lab1"), lab2 = Path.Combine(labs, "Lab2");
+        CsTestFileWriter.WriteSampleSet(lab1);
+        CsTestFileWriter.WriteSampleSet(lab2);
+        var other = new Uri("chromeleon://localhost/Other");
+        var tasks = plugin.PluginSpecificFolderHandling(new List<FolderNodeInfo>
+            { new FolderNodeInfo { Source = new DirectoryInfo(lab1), Destination = destination },
+              new FolderNodeInfo { Source = new DirectoryInfo(lab2), Destination = other } }, info);
+        var seq1 = tasks.Where(t => t.Name == "Seq1").ToList();
+        Assert.Equal(new[] { destination, other }, seq1.Select(t => t.Destination));
+        Assert.All(seq1[0].Sources, s => Assert.StartsWith(lab1 + Path.DirectorySeparatorChar, s));
+        Assert.All(seq1[1].Sources, s => Assert.StartsWith(lab2 + Path.DirectorySeparatorChar, s));
+    }
+
+    [Fact]
     public void SingleChannelFileGivesOneCommittedInjection()
     {
         var seq = (ISequence)Import(null, "Seq1/STD1.D/DAD1A.ch");
