@@ -143,6 +143,15 @@ public class ChemStationImporterTests : IDisposable
     }
 
     [Fact]
+    public void MethodFoundInASubfolderBelongsToTheSequence()
+    {
+        var seq = (ISequence)Import(P("Seq1"), "Seq1/STD1.D/DAD1A.ch", "Seq1/ZSAMP.D/DAD1A.ch");
+        var method = seq.ProcessingMethods.Single();
+        Assert.Equal("ISO", method.Name);
+        Assert.All(seq.Injections, i => Assert.Same(method, i.ProcessingMethod));
+    }
+
+    [Fact]
     public void MethodDetectionSettingsAndComponentsAreMapped()
     {
         var method = (ProcessingMethod)Import(null, "Seq1/ISO.M/DAMETHOD.REG");
@@ -186,6 +195,7 @@ public class ChemStationImporterTests : IDisposable
         Assert.Equal(new[] { "Caffeine", "Caffeine - 2", "Caffeine - 3", "Theobromine" }, lib.Spectra.Select(s => s.Name));
         Assert.Equal(new double[] { 190, 192, 194, 196, 198 }, lib.Spectra.First().Points.Select(p => p.X));
         Assert.Equal(1.4, ((LibrarySpectrum)lib.Spectra.First()).CreationData.RetentionTime);
+        Assert.Equal("Min", ((LibrarySpectrum)lib.Spectra.First()).CreationData.TimeUnit);
     }
 
     [Fact]
