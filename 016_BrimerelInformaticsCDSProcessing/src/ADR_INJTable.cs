@@ -45,7 +45,7 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
                 default:    // Header Ignored
                     break;
                 case "sam_type":
-                    // Enum fields are parsed with Convert.ToInt32, so empty or non-numeric text
+                    // Most enum fields are parsed with Convert.ToInt32, so empty or non-numeric text
                     // throws. A number that is not defined in the enum is stored without a check.
                     this.sam_type = (GlobalSampleType)System.Convert.ToInt32(fieldValue);
                     break;
@@ -56,7 +56,7 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
                     this.inj_vol = StringConverter.SetDoubleValue(fieldValue);
                     break;
                 case "rf_update_mode":
-                    this.rf_update_mode = (ResponseFactorUpdateMode)System.Convert.ToInt32(fieldValue);
+                    this.rf_update_mode = (ResponseFactorUpdateMode)StringConverter.SetIntValue(fieldValue);
                     break;
                 case "sam_conc":
                     this.sam_conc = StringConverter.SetDoubleValue(fieldValue);
@@ -85,7 +85,7 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
                 case "brack_type":
                     // The stored bracket type uses a different enum, so it is translated first and
                     // then kept in std_pattern_type.
-                    AtlasStandardPatternType brackType = (AtlasStandardPatternType)System.Convert.ToInt32(fieldValue);
+                    AtlasStandardPatternType brackType = (AtlasStandardPatternType)StringConverter.SetIntValue(fieldValue);
                     this.std_pattern_type = CheckBracketType(brackType);
                     break;
                 case "chrom_label":
@@ -144,7 +144,7 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
                     this.inj_no = StringConverter.SetIntValue(fieldValue);
                     break;
                 case "rt_update_mode":
-                    this.rt_update_mode = (RTUpdateModeType)Convert.ToInt32(fieldValue);
+                    this.rt_update_mode = (RTUpdateModeType)StringConverter.SetIntValue(fieldValue);
                     break;
                 case "blank_di":
                     this.blank_di = fieldValue;
