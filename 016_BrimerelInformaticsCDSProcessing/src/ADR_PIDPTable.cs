@@ -71,7 +71,7 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
 				case "upper_limit":
 					this.upper_limit = StringConverter.SetDoubleValue(fieldValue); break;
 				case "rt_update_mode":
-					this.rt_update_mode = (RTUpdateModeType)System.Convert.ToInt32(fieldValue); break;
+					this.rt_update_mode = (RTUpdateModeType)StringConverter.SetIntValue(fieldValue); break;
 				case "rt_update_count":
 					this.rt_update_count = StringConverter.SetIntValue(fieldValue); break;
 				case "rel_to_pk":
