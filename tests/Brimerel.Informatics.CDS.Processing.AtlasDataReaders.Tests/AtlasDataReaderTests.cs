@@ -122,6 +122,17 @@ public class AtlasDataReaderTests : IDisposable
     }
 
     [Fact]
+    public void SampleRowsWithEmptyModeColumnsStillLoad()
+    {
+        Table("184614918_1_1_1", Row("sam_name=Std", "rf_update_mode=", "rt_update_mode=", "brack_type="), Row("sam_name=B", "brack_type=3"));
+        var r = OpenReader();
+        var vsam = ((ADR_VSAMTable)r.GetSpecificRS(AtlasDataReader.CFS_VSAM_TABLE, 1, 1, 1)).GetArray();
+        Assert.Equal(new[] { "Std", "B" }, vsam.Select(x => x.sam_name));
+        Assert.Equal(StandardPatternType.NEAR_ROOF, vsam[1].std_pattern_type);
+        r.Close();
+    }
+
+    [Fact]
     public void NavigationReportsBofAndEof()
     {
         var r = OpenReader();
