@@ -205,18 +205,17 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
                 csvRow += cal_base.ToString() + ",";
                 csvRow += "\"" + coeff_eq + "\",";
                 csvRow += num_coeffs.ToString() + ",";
-                // Coefficients are written highest first, coeff6 down to coeff0, in the current
-                // culture's number format. A NaN from a failed read is written with that culture's
-                // NaN symbol.
-                csvRow += coeff6.ToString() + ",";
-                csvRow += coeff5.ToString() + ",";
-                csvRow += coeff4.ToString() + ",";
-                csvRow += coeff3.ToString() + ",";
-                csvRow += coeff2.ToString() + ",";
-                csvRow += coeff1.ToString() + ",";
-                csvRow += coeff0.ToString() + ",";
-                csvRow += coeff_of_det.ToString() + ",";
-                csvRow += std_error.ToString() + ",";
+                // Coefficients are written highest first, coeff6 down to coeff0, in the invariant
+                // culture's number format. A NaN from a failed read is written as "NaN".
+                csvRow += coeff6.ToString(CultureInfo.InvariantCulture) + ",";
+                csvRow += coeff5.ToString(CultureInfo.InvariantCulture) + ",";
+                csvRow += coeff4.ToString(CultureInfo.InvariantCulture) + ",";
+                csvRow += coeff3.ToString(CultureInfo.InvariantCulture) + ",";
+                csvRow += coeff2.ToString(CultureInfo.InvariantCulture) + ",";
+                csvRow += coeff1.ToString(CultureInfo.InvariantCulture) + ",";
+                csvRow += coeff0.ToString(CultureInfo.InvariantCulture) + ",";
+                csvRow += coeff_of_det.ToString(CultureInfo.InvariantCulture) + ",";
+                csvRow += std_error.ToString(CultureInfo.InvariantCulture) + ",";
                 strmWrite.WriteLine(csvRow);
             }
             catch (Exception ex)
@@ -579,7 +578,7 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
                 csvRow += base_channel.ToString() + ",";
                 csvRow += "\"" + channel_name + "\",";
                 csvRow += "\"" + device_ident + "\",";
-                csvRow += acq_rate.ToString() + ",";
+                csvRow += acq_rate.ToString(CultureInfo.InvariantCulture) + ",";
                 csvRow += inlet_id.ToString() + ",";
                 strmWrite.WriteLine(csvRow);
             }
