@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using System.Xml;
 using System.Collections;
 using System.Collections.Generic;
@@ -131,16 +132,16 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
 				strOut += this.win_type.ToString() + ",";
 				// Enum fields are written by name, while reading expects their numbers.
 				strOut += this.pk_id_mode.ToString() + ",";
-				strOut += this.pk_max_x.ToString() + ",";
-				strOut += this.loc_win_plus.ToString() + ",";
-				strOut += this.loc_win_minus.ToString() + ",";
-				strOut += this.lower_limit.ToString() + ",";
-				strOut += this.upper_limit.ToString() + ",";
+				strOut += this.pk_max_x.ToString(CultureInfo.InvariantCulture) + ",";
+				strOut += this.loc_win_plus.ToString(CultureInfo.InvariantCulture) + ",";
+				strOut += this.loc_win_minus.ToString(CultureInfo.InvariantCulture) + ",";
+				strOut += this.lower_limit.ToString(CultureInfo.InvariantCulture) + ",";
+				strOut += this.upper_limit.ToString(CultureInfo.InvariantCulture) + ",";
 				strOut += this.rt_update_mode.ToString() + ",";
 				strOut += this.rt_update_count.ToString() + ",";
 				strOut += this.rel_to_pk.ToString() + ",";
-				strOut += this.rel_to_value.ToString() + ",";
-				strOut += this.ret_value.ToString() + ",";
+				strOut += this.rel_to_value.ToString(CultureInfo.InvariantCulture) + ",";
+				strOut += this.ret_value.ToString(CultureInfo.InvariantCulture) + ",";
 				strOut += this.channel_no.ToString() + ",";
 				strmWrite.WriteLine(strOut);
 			}
