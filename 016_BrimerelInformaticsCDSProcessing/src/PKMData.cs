@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Globalization;
 using System.Xml;
 
 using Brimerel.Informatics.CDS.Processing.CDSDataDefinitions;
@@ -73,7 +74,7 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
                 }
                 // The name is wrapped in double quotes so a comma inside it stays in one column.
                 writeStr = "\"" + pk_name + "\",";
-                writeStr += pk_max_x.ToString();
+                writeStr += pk_max_x.ToString(CultureInfo.InvariantCulture);
                 strmWrite.WriteLine(writeStr);
             }
             catch (Exception ex)
