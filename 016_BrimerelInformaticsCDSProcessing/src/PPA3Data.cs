@@ -8,6 +8,7 @@ using Brimerel.Informatics.CDS.Processing.CDSMathsUtilities;
 using System;
 using System.Collections;
 using System.IO;
+using System.Globalization;
 using System.Xml;
 
 
@@ -102,10 +103,10 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
 
 				// Column order must match the header above.
 				line  = act.ToString()+",";
-				line += start_x.ToString()+",";
-				line += start_y.ToString()+",";
-				line += end_x.ToString()+",";
-				line += end_y.ToString()+",";
+				line += start_x.ToString(CultureInfo.InvariantCulture)+",";
+				line += start_y.ToString(CultureInfo.InvariantCulture)+",";
+				line += end_x.ToString(CultureInfo.InvariantCulture)+",";
+				line += end_y.ToString(CultureInfo.InvariantCulture)+",";
 				line += snap_to_data.ToString()+",";
 				line += status +",";
 				line += data_source.ToString();
