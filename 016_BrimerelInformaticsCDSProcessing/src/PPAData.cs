@@ -6,6 +6,7 @@ using Brimerel.Informatics.CDS.Processing.CDSDataDefinitions;
 using System;
 using System.Collections;
 using System.IO;
+using System.Globalization;
 using System.Xml;
 
 namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
@@ -135,8 +136,8 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
 				}
 
 				// Values come from the ppaData argument, not from this instance.
-				line  = ppaData.start_x.ToString()+",";
-				line += ppaData.end_x.ToString()+",";
+				line  = ppaData.start_x.ToString(CultureInfo.InvariantCulture)+",";
+				line += ppaData.end_x.ToString(CultureInfo.InvariantCulture)+",";
 				strmWrite.WriteLine(line);
 			}
 			catch(Exception ex)
