@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using System.Globalization;
 using System.Collections.Generic;
 using Brimerel.Informatics.CDS.Processing.CDSMathsUtilities;
 using Brimerel.Informatics.CDS.Processing.CDSDataDefinitions;
@@ -80,12 +81,12 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
                     strmWrite.WriteLine(line);
                     retVal = false;
                 }
-                // Order must match the header above. Numbers and enum names are formatted with the
-                // current culture.
-                line = this.tie_time.ToString() + ",";
+                // Order must match the header above. Doubles are formatted with the invariant
+                // culture, enum names and integers with the current culture.
+                line = this.tie_time.ToString(CultureInfo.InvariantCulture) + ",";
                 line += this.tie_event.ToString() + ",";
                 line += this.tie_state.ToString() + ",";
-                line += this.tie_value.ToString() + ",";
+                line += this.tie_value.ToString(CultureInfo.InvariantCulture) + ",";
                 line += this.channel_no.ToString();
 
                 strmWrite.WriteLine(line);
