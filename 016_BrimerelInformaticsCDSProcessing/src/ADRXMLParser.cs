@@ -797,14 +797,14 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
                 // string.ToString(IFormatProvider) returns the string itself. If a field is null,
                 // this line throws; the catch below swallows the exception and no row line is
                 // written, though the header may already have been.
-                csvRow.AppendFormat("\"{0}\",", UserId.ToString(CultureInfo.InvariantCulture));
-                csvRow.AppendFormat("\"{0}\",", UserName.ToString(CultureInfo.InvariantCulture));
-                csvRow.AppendFormat("\"{0}\",", Computer.ToString(CultureInfo.InvariantCulture));
-                csvRow.AppendFormat("\"{0}\",", EventId.ToString(CultureInfo.InvariantCulture));
-                csvRow.AppendFormat("\"{0}\",", AppId.ToString(CultureInfo.InvariantCulture));
-                csvRow.AppendFormat("\"{0}\",", Response.ToString(CultureInfo.InvariantCulture));
-                csvRow.AppendFormat("\"{0}\",", Error.ToString(CultureInfo.InvariantCulture));
-                csvRow.AppendFormat("\"{0}\"", Context.ToString(CultureInfo.InvariantCulture));
+                csvRow.AppendFormat("\"{0}\",", UserId.ToString(CultureInfo.InvariantCulture).Replace("\"", "\"\""));
+                csvRow.AppendFormat("\"{0}\",", UserName.ToString(CultureInfo.InvariantCulture).Replace("\"", "\"\""));
+                csvRow.AppendFormat("\"{0}\",", Computer.ToString(CultureInfo.InvariantCulture).Replace("\"", "\"\""));
+                csvRow.AppendFormat("\"{0}\",", EventId.ToString(CultureInfo.InvariantCulture).Replace("\"", "\"\""));
+                csvRow.AppendFormat("\"{0}\",", AppId.ToString(CultureInfo.InvariantCulture).Replace("\"", "\"\""));
+                csvRow.AppendFormat("\"{0}\",", Response.ToString(CultureInfo.InvariantCulture).Replace("\"", "\"\""));
+                csvRow.AppendFormat("\"{0}\",", Error.ToString(CultureInfo.InvariantCulture).Replace("\"", "\"\""));
+                csvRow.AppendFormat("\"{0}\"", Context.ToString(CultureInfo.InvariantCulture).Replace("\"", "\"\""));
                 strmWrite.WriteLine(csvRow.ToString());
             }
             catch (Exception ex)
