@@ -66,12 +66,12 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
                 sb.Clear();
 
                 //sample line
-                sb.AppendFormat("\"{0}\",", this.Authreason);
+                sb.AppendFormat("\"{0}\",", this.Authreason?.Replace("\"", "\"\""));
                 // Gives 12-hour time with AM/PM and the UTC offset, then day, full month name and
                 // year. Month name and AM/PM come from the current culture.
                 sb.AppendFormat("\"{0}\",", String.Format("{0:hh:mm tt zzz dd MMMM yyyy}", this.AuthDate));
-                sb.AppendFormat("\"{0}\",", this.UserName);
-                sb.AppendFormat("\"{0}\",", this.UserID);
+                sb.AppendFormat("\"{0}\",", this.UserName?.Replace("\"", "\"\""));
+                sb.AppendFormat("\"{0}\",", this.UserID?.Replace("\"", "\"\""));
 
                 strmWrite.WriteLine(sb.ToString());
             }
