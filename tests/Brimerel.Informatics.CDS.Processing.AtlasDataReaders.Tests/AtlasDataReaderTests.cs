@@ -198,6 +198,29 @@ public class AtlasDataReaderTests : IDisposable
     }
 
     [Fact]
+    public void CsvDumpAfterCloseKeepsPointDecimalsUnderACommaCulture()
+    {
+        var before = Thread.CurrentThread.CurrentCulture;
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            var r = OpenReader();
+            var row = ((ADR_PKTable)r.GetSpecificRS(AtlasDataReader.CFS_PK_TABLE, 1, 1, 1)).GetArray().Cast<PKData>().First();
+            r.Close();
+            using (var w = new StreamWriter(new MemoryStream(), Encoding.UTF8))
+            {
+                row.WriteValues(w, true);
+                w.Flush();
+                w.BaseStream.Position = 0;
+                var lines = new StreamReader(w.BaseStream).ReadToEnd().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+                Assert.Equal(lines[0].Split(',').Length, lines[1].Split(',').Length);
+                Assert.Contains(",1523.5,", lines[1]);
+            }
+        }
+        finally { Thread.CurrentThread.CurrentCulture = before; }
+    }
+
+    [Fact]
     public void RawPointsAndInstrumentComeFromTheWorkbook()
     {
         var r = OpenReader();
