@@ -23,9 +23,9 @@ namespace Trace1300EditorTests
     public class Trace1300EditorTests
     {
         // The editor as the Host's `editor TRACE1300Series` starts it, on the symbols file the part ships.
-        static EditorSession Open()
+        static EditorSession Open(string file = null)
         {
-            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "symbols", "TRACE1300Series.symbols");
+            file = file ?? ShippedSymbols;
             var factory = new SymbolFactory();
             var table = (ISymbolTable)factory.GetSymbol(SymbolFileLoader.Load(file));
             var session = new EditorSession(new Trace1300PlugIn(), "TRACE1300Series", table.Child("GC"), table, EditMode.Method);
@@ -33,6 +33,8 @@ namespace Trace1300EditorTests
             session.Start();
             return session;
         }
+
+        static readonly string ShippedSymbols = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "symbols", "TRACE1300Series.symbols");
 
         static Page Wizard<T>(EditorSession session, string symbol = null) =>
             session.Pages.Where(p => p.Key.StartsWith("Wizard")).Select(p => p.Value)
@@ -151,6 +153,22 @@ namespace Trace1300EditorTests
         }
     
         [Fact]
+        public void ColumnConfiguration_AColumnWithoutGeometryGetsNoBox_AndTheOthersKeepTheirs()
+        {
+            // A second column that names none of Description, Length, NominalID or FilmThickness.
+            string symbols = Path.GetTempFileName();
+            File.WriteAllLines(symbols, File.ReadAllLines(ShippedSymbols).Concat(new[] {
+                "device      GC.BackColumn", "numeric     GC.BackColumn.ColumnType          values=1:Back digits=0 value=1 readonly" }));
+            EditorSession session = Open(symbols);
+            File.Delete(symbols);
+            Page columns = Wizard<ColumnConfigurationPage>(session);
+            session.Enter(columns);
+            Assert.Single(columns.Control.Controls.Find("chkValidateColumn", true));
+            Enter(columns, "GC.FrontColumn.Length", "30");
+            Assert.Equal("30.00", Initial(session, "GC.FrontColumn.Length"));
+        }
+
+        [Fact]
         public void RetentionTimeAlignment_NewFlowFromMeasuredAlkanes()
         {
             using (var tool = new RetentionTimeAlignmentTool())
@@ -163,6 +181,21 @@ namespace Trace1300EditorTests
                 Assert.True(tool.CalculatedFlow > before, tool.CalculatedFlow + " <= " + before);
                 // A time out of range is refused.
                 Assert.False(Type(tool, "textBoxMeasuredRetentionTimeNC9", "-2"));
+            }
+        }
+
+        [Fact]
+        public void RetentionTimeAlignment_ColumnGeometryIsTakenInTheUnitsShown()
+        {
+            using (var tool = new RetentionTimeAlignmentTool())
+            {
+                double before = tool.CalculatedFlow;
+                // 0.025 mm is the number the default 0.25 mm is kept as internally (in cm).
+                Assert.True(Type(tool, "textBoxColumnDiameter", "0.025"));
+                Assert.NotEqual(before, tool.CalculatedFlow);
+                // Leaving a box unchanged keeps its value.
+                Assert.True(Type(tool, "textBoxColumnLength", "30.000"));
+                Assert.Equal("30.000", tool.Controls.Find("textBoxColumnLength", true).Single().Text);
             }
         }
 
