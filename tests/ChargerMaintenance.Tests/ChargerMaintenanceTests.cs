@@ -25,6 +25,19 @@ namespace ChargerMaintenance.Tests
         }
 
         [Fact]
+        public void ListVersionsOrdersTheirPartsAsNumbers()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "cm-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(dir, "ChargerMaintenance.Assets"));
+            foreach (string version in new[] { "2.9", "2.10" })
+                File.WriteAllText(Path.Combine(dir, "ChargerMaintenance.Assets", "Charger_" + version + ".xml"), "");
+            ChargerRig.Result r = ChargerRig.Start(dir, "listVersions");
+            Directory.Delete(dir, true);
+            Assert.Equal(0, r.Code);
+            Assert.Equal(new[] { "2.9", "2.10" }, r.Out.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries));
+        }
+
+        [Fact]
         public void VersionCheckAndUpgradeWithProgress()
         {
             using (ChargerRig rig = new ChargerRig())
@@ -134,6 +147,8 @@ namespace ChargerMaintenance.Tests
                 ChargerRig.Result r = rig.Run("capturen", n);
                 Assert.Equal(2, r.Code);
                 Assert.Contains("Bar code reader not detected.", r.Err);
+                // The failed capture still puts the mover link back.
+                Assert.Equal(0, rig.Sim.Mover.Settings["moverLinkMode"]);
                 File.Delete(n);
                 File.Delete(w);
             }
