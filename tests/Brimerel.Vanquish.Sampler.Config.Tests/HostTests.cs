@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using TestSupport;
 using Xunit;
 
@@ -18,10 +20,10 @@ namespace Brimerel.Vanquish.Sampler.Config.Tests
             .Replace("\"Address\"><", "\"Address\">VAS-0815<").Replace("\"CarouselRacksForCharger\">1", "\"CarouselRacksForCharger\">2");
 
         /// <summary>Runs the Host with the firmware files Sampler_2.10.fw, Sampler_2.20.fw and Charger_1.3.fw.</summary>
-        static string Host(string input, Func<string, string> edit = null, string options = "") =>
+        static string Host(string input, Func<string, string> edit = null, string options = "", params string[] environment) =>
             HostProcess.Config("Brimerel.Vanquish.Autosampler", edit == null ? Sample : edit(Sample), input,
                 "--instruments=HPLC1,HPLC2 \"--ports=DualPump\\StrokeSyncLeft,DualPump\\StrokeSyncRight\" " + options,
-                new[] { "Sampler_2.10.fw", "Sampler_2.20.fw", "Charger_1.3.fw" }, "VANQUISH_FIRMWARE_FOLDER", null);
+                new[] { "Sampler_2.10.fw", "Sampler_2.20.fw", "Charger_1.3.fw" }, new[] { "VANQUISH_FIRMWARE_FOLDER", null }.Concat(environment).ToArray());
 
         [Fact]
         public void TheWizardTakesTheMakeUpOfTheSamplerAtTheUsbAddress()
@@ -76,6 +78,24 @@ namespace Brimerel.Vanquish.Sampler.Config.Tests
             Assert.Contains("\t\tUsed for Response Relays:\n\t\t\tResponse Relay 1: InjectOut\n\t\tUsed for Response Inputs:\n\t\t\tResponse Input 2: Input_2\n", output);
             Assert.Contains("\t\tRight connected to Pump: DualPump\\StrokeSyncRight\n", output);
             Assert.Contains("\t\tTemperature control - Enabled\n", output);
+        }
+
+        [Fact]
+        public void ADialogWithoutATemperatureControlEntryOpensAndWritesNone()
+        {
+            string output = Host("tab taPa_Options\nshow\nclick buOK\n", xml => Configured(xml).Replace("<Parameter name=\"TemperatureControl\">False</Parameter>", ""));
+            Assert.Contains("cB_TemperatureControl: [ ]", output);
+            Assert.Contains("Dialog accepted.", output);
+            Assert.DoesNotContain("\"TemperatureControl\">", output);
+        }
+
+        [Fact]
+        public void AFractionalSiiDelayIsReadAsStoredUnderACommaCulture()
+        {
+            string output = Host("click buOK\n", xml => Regex.Replace(Configured(xml).Replace("\"SIIDelay\">10<", "\"SIIDelay\">12.5<"),
+                "(<Device name=\"Charger\">.*?<Parameter name=\"Enabled\">)False", "$1True", RegexOptions.Singleline), "", "LANG", "de_DE.UTF-8");
+            Assert.Contains("Dialog accepted.", output);
+            Assert.Contains("<Parameter name=\"SIIDelay\">12.5</Parameter>", output);
         }
 
         [Fact]
