@@ -131,7 +131,7 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
                 helpSupport.TopicId = HelpTopicId.ColumnConfigurationPage; 
             }
             _mPage = page;
-            //IT 16761 - EditorComponent is invalid (null or something else)
+            //EditorComponent is invalid (null or something else)
             //during the Initialize method call of the page. Keep a reference
             //to it for later use
             _mEditorComp = page.Component;
