@@ -403,12 +403,12 @@ namespace Mivotor.DDK.V2.Trace1300.EditorPlugIn
 
         public string PageChildSymbolValue
         {
-            get { return (string)null; }
+            get { return null; }
         }
 
         public string PageFilter
         {
-            get { return (string)null; }
+            get { return null; }
         }
 
         #endregion
