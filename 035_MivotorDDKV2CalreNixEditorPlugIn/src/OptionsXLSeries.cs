@@ -153,8 +153,8 @@ namespace Mivotor.DDK.V2.CalreNix.EditorPlugIn
         m_WashCycleChanged = false;
       }
 
-      // Setting Text raises WashTime_TextChanged when the text differs, and a valid value there
-      // sets m_WashCycleChanged again.
+      // Setting Text raises WashTime_TextChanged when the text differs; a valid value there sets
+      // m_WashCycleChanged only while script updates are allowed, so not for a loaded method.
       m_TextBoxWashTime.Text = m_WashTime.ToString( CultureInfo.CurrentCulture );
       // With MaxWashTime 2.5 this shows "[0.0..2.5 min]", using the localized unit name: the wash time is in minutes.
       m_RangeLabelWashTime.Text = string.Format( "[{0:f1}..{1:f1} {2}]", 0, m_Method.MaxWashTime, PhysicalUnits.GetLocalizedName( PhysicalUnits.Unit.Minute ) );
@@ -259,7 +259,7 @@ namespace Mivotor.DDK.V2.CalreNix.EditorPlugIn
       if( bWashTimeEnabled )
         m_TextBoxWashTime.Text = m_WashTime.ToString( CultureInfo.CurrentCulture );
 
-      m_ErrorProvider.Clear();
+      if( bWashTimeEnabled ) WashTime_TextChanged( m_TextBoxWashTime, EventArgs.Empty ); else m_ErrorProvider.Clear();
       m_WashCycleChanged = true;
     }
 
@@ -294,7 +294,7 @@ namespace Mivotor.DDK.V2.CalreNix.EditorPlugIn
       }
 
       m_ErrorProvider.Clear();
-      m_WashCycleChanged = true;
+      if( m_UpdateScriptAllowed ) m_WashCycleChanged = true;
     }
 
     private bool InjectModeCondition_TotalLoop( double value )
