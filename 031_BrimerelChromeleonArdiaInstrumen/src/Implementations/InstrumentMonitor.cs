@@ -167,7 +167,8 @@ namespace Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Implementations
             if (!_instrument.Connected)
             {
                 _sequenceTimer.Enabled = false;
-                _instrument.EnsureInstrumentIsConnected();
+                try { _instrument.EnsureInstrumentIsConnected(); }
+                catch (Exception ex) { s_Log.Error("Reconnecting the instrument failed", ex); }
             }
 
             if (!_instrument.Connected)
