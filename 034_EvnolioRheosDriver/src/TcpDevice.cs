@@ -107,9 +107,11 @@ namespace Evnolio.Rheos.Driver
             }
             catch (Exception ex)
             {
-                // Clearing the flag stops the finally block from calling ReleaseMutex on the
-                // closed handle. A mutex timeout raised above also ends up here and reaches the
-                // caller as DeviceNotAvailable, with the original exception inside.
+                // A held mutex is released before its handle is closed; clearing the flag then
+                // stops the finally block from calling ReleaseMutex on the closed handle. A mutex
+                // timeout raised above also ends up here and reaches the caller as
+                // DeviceNotAvailable, with the original exception inside.
+                if (releaseMutex) deviceAccessMutexTmp.ReleaseMutex();
                 releaseMutex = false;
                 deviceAccessMutexTmp.Close();
                 throw new CommWrapperException(CommWrapperErrorCode.DeviceNotAvailable, ex);
