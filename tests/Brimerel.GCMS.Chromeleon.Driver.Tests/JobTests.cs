@@ -99,6 +99,17 @@ namespace Brimerel.GCMS.Chromeleon.Driver.Tests
         }
 
         [Fact]
+        public void BeforeTheInstrumentAnswers_ReadyIsUnknownAndStartRunIsRefused()
+        {
+            Ddk fresh = new Ddk();
+            new ExampleDriver().Init(fresh);
+            RunContext context = new RunContext { IsSample = true };
+            context.ProgramSteps.Add(new CommandStep(0, (Command)fresh.Find("GCMS.StartRun"), Args("duration", 1.0)));
+            Assert.Equal(1, fresh.Preflight(context));
+            Assert.Contains(fresh.AuditTrail, l => l.Contains("not ready"));
+        }
+
+        [Fact]
         public void PropertyWritesAndRampsReachTheSendMethods()
         {
             Assert.True(ddk.SetManual(Find<Property>("GCMS.Vacuum"), 1));
