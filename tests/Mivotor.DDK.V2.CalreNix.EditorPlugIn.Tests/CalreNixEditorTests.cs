@@ -203,6 +203,37 @@ namespace CalreNixEditorTests
         }
 
         [Fact]
+        public void OutOfRangeWashTime_StillFailsAfterSwitchingTheCycleAwayAndBack()
+        {
+            foreach (string id in new[] { XL, L215 })
+            {
+                EditorSession session = Open(id);
+                WashCycle(session, 2, 7.ToString());
+                WashCycle(session, 1);
+                WashCycle(session, 2);
+                Assert.Equal(new[] { "Options: The value is out of range." }, session.Validate(PageEventContext.PressedOk));
+            }
+        }
+
+        [Fact]
+        public void StoredWashAfterInject_LeavingThePageUntouched_KeepsTheMethod()
+        {
+            foreach (string device in new[] { "XLSampler", "LiquidHandler" })
+            {
+                EditorSession session = Open(device == "XLSampler" ? XL : L215, PageEventContext.Method, m =>
+                {
+                    Add(m, SeparationMethodStage.Preinjection, 0, device + ".Home");
+                    // No Home after NeedleUp, as a pre-wash stores it.
+                    Add(m, SeparationMethodStage.InjectionCycle, 3.5, device + ".Wash");
+                    Add(m, SeparationMethodStage.InjectionCycle, 3.5, device + ".NeedleUp");
+                });
+                string stored = Steps(session, SeparationMethodStage.InjectionCycle);
+                Leave(session);
+                Assert.Equal(stored, Steps(session, SeparationMethodStage.InjectionCycle));
+            }
+        }
+
+        [Fact]
         public void StoredWashBeforeInject_WithTheClosingWait_IsRead()
         {
             EditorSession session = Open(L215, PageEventContext.Method, m =>
