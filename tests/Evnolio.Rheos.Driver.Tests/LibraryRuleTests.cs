@@ -1,3 +1,5 @@
+using System;
+using System.Threading;
 using Xunit;
 
 namespace Evnolio.Rheos.Driver.Tests
@@ -33,6 +35,24 @@ namespace Evnolio.Rheos.Driver.Tests
             Assert.Equal("The pump is locked: this setting is protected.", new CommWrapperException(CommWrapperException.Locked).Message);
             Assert.Equal("Gradient | Paused", new Status(StatusCode.Gradient | StatusCode.Paused).ToString());
             Assert.Equal("High pressure error", new Error(ErrorCode.HighPressureError).ToString());
+        }
+
+        [Fact]
+        public void A_serial_port_that_fails_to_open_leaves_its_access_free_for_others()
+        {
+            string port = "/tmp/p034-none-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string name = (string)typeof(CommWrapper).Assembly.GetType("Evnolio.Rheos.Driver.CommDeviceDefinitions")
+                .GetMethod("GetAccessorMutexName").Invoke(null, new object[] { port });
+            using (Mutex access = new Mutex(false, name))
+            {
+                CommWrapper wrapper = new CommWrapper { CommType = new CommType(CommTypeCode.Serial), Id = port };
+                Assert.ThrowsAny<Exception>(() => wrapper.Attach());
+                bool free = false;
+                Thread other = new Thread(() => { free = access.WaitOne(0); if (free) access.ReleaseMutex(); });
+                other.Start();
+                other.Join();
+                Assert.True(free);
+            }
         }
 
         [Fact]
