@@ -91,6 +91,27 @@ public class ElementFormsControlsTests
     }
 
     [Fact]
+    public void ElementsInUseGridEditOfOneLimitKeepsTheOther()
+    {
+        var grid = new ElementsInUseGridControl();
+        var collection = new CollectionElementsInUse();
+        collection.AddElement(new ElementInUse(32, "S", 1, 2, 31.97, 0));
+        grid.Initialize(collection);
+        using (var form = new Form())
+        {
+            form.Controls.Add(grid);
+            form.Show();
+            var rows = (DataGridView)Find(grid, c => c is DataGridView);
+            rows.CurrentCell = rows.Rows[0].Cells[2];
+            rows.CurrentCell.Value = "4";
+            typeof(ElementsInUseGridControl).GetMethod("dataViewElementsInUse_CellEndEdit", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(grid, new object[] { rows, new DataGridViewCellEventArgs(2, 0) });
+        }
+        var only = Assert.Single(grid.CollectGetData());
+        Assert.Equal((1, 4), (only.MinQuantity, only.MaxQuantity));
+    }
+
+    [Fact]
     public void PeriodicTableColoursByIsotopeCountAndAddsSelectedIsotopes()
     {
         var table = new PeriodicTable();
