@@ -132,6 +132,29 @@ public class ElementFormsControlsTests
     }
 
     [Fact]
+    public void PeriodicTableReadsItsIsotopeMassesUnderACommaDecimalCulture()
+    {
+        var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            using (var table = new PeriodicTable())
+            {
+                System.Collections.ObjectModel.Collection<ElementInUse> added = null;
+                table.EventAddToList = list => added = list;
+                table.Show();
+                ((Button)Find(table, c => c is Button && c.Text == "Cl")).PerformClick();
+                ((Button)Find(table, c => c.Text == "Add to list")).PerformClick();
+                Assert.Contains(34.968853, added.Select(e => e.IsotopicMass));
+            }
+        }
+        finally
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
     public void ResolutionControlKeepsStyleAndValley()
     {
         var control = new ResolutionControl();
