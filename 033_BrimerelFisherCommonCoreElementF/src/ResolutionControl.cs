@@ -206,8 +206,8 @@ namespace BrimerelFisher.CommonCore.ElementFormsControls
             // Each value must lie within its box's Minimum and Maximum, or setting Value throws
             // ArgumentOutOfRangeException. The dalton box has a minimum of 0.00001 (five decimal
             // places). Resolving power takes 10 to 1000000 and ppm takes 1 to 1000000.
-            daltonsNumericUpDown.Value = Convert.ToDecimal(Convert.ToDouble(_resolutionControlData.Dalton));
-            resolvingPowerNumericUpDown1.Value = Convert.ToDecimal(Convert.ToDouble(_resolutionControlData.ResolvingPower));
+            daltonsNumericUpDown.Value = Convert.ToDecimal(_resolutionControlData.Dalton);
+            resolvingPowerNumericUpDown1.Value = Convert.ToDecimal(_resolutionControlData.ResolvingPower);
             ppmNumericUpDown.Value = Convert.ToDecimal(_resolutionControlData.PartsPerMillion);
 
             // Checking a button here also enables its numeric box through that button's
