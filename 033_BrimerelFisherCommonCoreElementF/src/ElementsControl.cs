@@ -102,16 +102,15 @@ namespace BrimerelFisher.CommonCore.ElementFormsControls
             ElementsControlData elementData = new ElementsControlData();
             // Only the displayed text of the chosen entry is carried. The index is not kept.
             elementData.Reference = this.comboReference.Text;         
-            ElementsControlData elementsControlData = elementData;
                       
             if (this.m_ElementDeleg != null)
             {
                 // Subscribers get a separate copy, so changes they make do not reach the object
                 // returned to the caller.
-                this.Element(new ElementsControlData(elementsControlData));
+                this.Element(new ElementsControlData(elementData));
             }
 
-            return elementsControlData;
+            return elementData;
         }
 
         /// <summary>
