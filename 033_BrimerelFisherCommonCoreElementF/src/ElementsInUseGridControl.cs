@@ -220,16 +220,15 @@ namespace BrimerelFisher.CommonCore.ElementFormsControls
                 // Only the current row is removed, found by its label, even when more rows are
                 // selected.
                 string key = dataViewElementsInUse.Rows[dataViewElementsInUse.CurrentRow.Index].Cells[IsotopeColumn].Value as string;
-                string s = key;
                 string message = Resources.DeleteSelIsotope + key + " ?";
                 if (MessageBox.Show(message, Resources.Error, MessageBoxButtons.OKCancel, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, 0) == DialogResult.OK)
                 {
                     if (dataViewElementsInUse.CurrentRow != null)
                     {
                         dataViewElementsInUse.Rows.Remove(dataViewElementsInUse.CurrentRow);
-                        if (!string.IsNullOrEmpty(s))
+                        if (!string.IsNullOrEmpty(key))
                         {
-                            _lookUp.Remove(s);
+                            _lookUp.Remove(key);
                         }
                     }
                 }
@@ -322,12 +321,11 @@ namespace BrimerelFisher.CommonCore.ElementFormsControls
 
             // A cell value that is not a string, such as an int, is read as its text; text that is
             // not an integer makes int.Parse throw.
-            int minQuantity = int.Parse(stringValueMin ?? "0");
-            int maxQuantity = int.Parse(stringValueMax ?? "0");
-            string s = strKey;
+            int minQuantity = int.Parse(stringValueMin);
+            int maxQuantity = int.Parse(stringValueMax);
             ElementInUse eu;
             // A label that is not in the lookup ends the edit without any update.
-            if (!_lookUp.TryGetValue(s, out eu))
+            if (!_lookUp.TryGetValue(strKey, out eu))
             {
                 return;
             }
@@ -336,13 +334,13 @@ namespace BrimerelFisher.CommonCore.ElementFormsControls
             // Each new limit is checked against the other stored limit, not the other edited cell:
             // with stored limits 2 to 10, a new maximum of 1 is refused. A refusal returns before
             // any update, so the stored object keeps its old limits.
-            if (minQuantity > _lookUp[s].MaxQuantity)
+            if (minQuantity > _lookUp[strKey].MaxQuantity)
             {
                 MessageBox.Show(Resources.MinIsMoreThanMax, Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, 0);
                 return;
             }
 
-            if (maxQuantity < _lookUp[s].MinQuantity)
+            if (maxQuantity < _lookUp[strKey].MinQuantity)
             {
                 MessageBox.Show(Resources.MaxIsLessThanMin, Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, 0);
                 return;
@@ -351,12 +349,12 @@ namespace BrimerelFisher.CommonCore.ElementFormsControls
             // eu and the indexer refer to the same object; only changed limits are written.
             if (eu.MinQuantity != minQuantity)
             {
-                _lookUp[s].MinQuantity = minQuantity;
+                _lookUp[strKey].MinQuantity = minQuantity;
             }
 
             if (eu.MaxQuantity != maxQuantity)
             {
-                _lookUp[s].MaxQuantity = maxQuantity;
+                _lookUp[strKey].MaxQuantity = maxQuantity;
             }
         }
 
