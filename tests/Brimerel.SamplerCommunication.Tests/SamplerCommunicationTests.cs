@@ -112,12 +112,12 @@ namespace Brimerel.SamplerCommunication.Tests
         [InlineData("10FFEC", 2, 4, true, -20)]
         [InlineData("10FFEC", 2, 4, false, 65516)]
         [InlineData("107FFF", 2, 4, true, 32767)]
-        [InlineData("10ZZEC", 2, 4, true, -1)]
-        [InlineData("10FF", 2, 4, false, -1)]
+        [InlineData("10ZZEC", 2, 4, true, ParseBrimerelSamplerResponse._INVALID_HEX)]
+        [InlineData("10FF", 2, 4, false, ParseBrimerelSamplerResponse._INVALID_HEX)]
         public void HexReplies(string response, int start, int length, bool signed, int expected)
         {
             Assert.Equal(expected, ParseBrimerelSamplerResponse.ExtractHexValue(response, start, length, signed));
-            Assert.Equal(expected != -1, ParseBrimerelSamplerResponse.IsHexValue(response, start, length));
+            Assert.Equal(expected != ParseBrimerelSamplerResponse._INVALID_HEX, ParseBrimerelSamplerResponse.IsHexValue(response, start, length));
         }
 
         [Fact]
