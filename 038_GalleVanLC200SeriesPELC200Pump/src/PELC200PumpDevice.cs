@@ -929,12 +929,18 @@ namespace GalleVan.LC200Series.PELC200Pump
                 return GetDemoStatus(pumpMethod);
             string[] substrings = m_MyDriver.Comm.SendCmd("e").Split(DelimiterChars); // query conditions
             // A valid status reply has exactly 11 comma-separated fields, the first being 0. Any
-            // other reply counts as a communication failure in the worker loop.
-            if ((substrings.Length != 11) || (Convert.ToInt32(substrings[0]) != 0))
-                return false;
+            // other reply, or a field that is not a number, counts as a communication failure in
+            // the worker loop.
+            try
+            {
+                if ((substrings.Length != 11) || (Convert.ToInt32(substrings[0]) != 0))
+                    return false;
 
-            // update the conditions and its members
-            m_Status.UpdateStatus(substrings, this);
+                // update the conditions and its members
+                m_Status.UpdateStatus(substrings, this);
+            }
+            catch (FormatException) { return false; }
+            catch (OverflowException) { return false; }
             return true;
         }
 
