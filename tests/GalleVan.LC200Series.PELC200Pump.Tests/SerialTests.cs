@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text;
 using System.Threading;
 using LC200PumpSim;
 using TestSupport;
@@ -57,6 +58,47 @@ namespace GalleVan.LC200Series.PELC200Pump.Tests
             Has(output, "=====> [j]");
             Has(output, "%B = 60 %");
             Has(output, "Disconnected.");
+        }
+
+        [Fact]
+        public void AStatusReplyWithAFieldThatIsNoNumberIsSkipped()
+        {
+            PumpSimulator pump = new PumpSimulator();
+            int garbled = 0;
+            using (PtyPair pty = new PtyPair(port =>
+            {
+                StreamReader reader = new StreamReader(port, Encoding.ASCII);
+                for (string command; (command = reader.ReadLine()) != null; )
+                {
+                    string reply = pump.Answer(command.Trim());
+                    // Two status replies with a pressure field that is no number.
+                    if (command.Trim() == "e" && Interlocked.Decrement(ref garbled) >= 0)
+                        reply = reply.Substring(0, reply.LastIndexOf(',', reply.LastIndexOf(',') - 1)) + ",8O0,1";
+                    byte[] bytes = Encoding.ASCII.GetBytes(reply + "\n");
+                    port.Write(bytes, 0, bytes.Length);
+                    port.Flush();
+                }
+            }))
+            {
+                string config = Path.Combine(pty.Folder, "pump.xml");
+                File.WriteAllText(config, Session.DefaultConfiguration.Replace(">true<", ">false<").Replace(">COM1<", ">" + pty.Port + "<")
+                    .Replace(">Quarternary<", ">Binary<"));
+                string output = HostProcess.Driver("Mivotor.GalleVan.LC200.Pump", config, w =>
+                {
+                    w.WriteLine("Pump.Flow.Nominal = 1.0");
+                    w.WriteLine("wait 3");
+                    Thread.Sleep(3000);
+                    Interlocked.Exchange(ref garbled, 2);
+                    w.WriteLine("wait 1");
+                    w.WriteLine("Pump.Flow.Nominal = 0.5");
+                    w.WriteLine("wait 3");
+                    w.WriteLine("get Pump.Pressure");
+                    w.WriteLine("quit");
+                });
+                // 800 psi per ml/min of water: 0.5 ml/min reads 27.6 bar.
+                Has(output, "Pump.Pressure {Value = 27.6 bar");
+                Has(output, "Disconnected.");
+            }
         }
 
         [Fact]
