@@ -61,6 +61,16 @@ namespace GalleVan.LC200Series.PELC200Pump.Tests
         }
 
         [Fact]
+        public void TargetsAbove100AreTakenFromTheNextEluentsAndTheirStartsStay()
+        {
+            string output = Host("Quarternary", "Pump.Flow.Nominal = 1.0", "wait 3", "sequence start", "program sample",
+                "0 Pump.%B = ramp 10 60 0.1", "0 Pump.%C = ramp 0 60 0.1", "0 broadcast INJECT", "0 broadcast RUN", "end", "quit");
+            // The starts reach 100 with A at 90; the targets add up to 120, so A drops to 0 and B gives up 20.
+            Has(output, "=====> [A,0.0,1.00,90.0,10.0,0.0,0.0,10]");
+            Has(output, "=====> [A,0.1,1.00,0.0,40.0,60.0,0.0,10]");
+        }
+
+        [Fact]
         public void AStatusReplyWithAFieldThatIsNoNumberIsSkipped()
         {
             PumpSimulator pump = new PumpSimulator();
