@@ -50,6 +50,17 @@ namespace GalleVan.LC200Series.CYNERIA.Tests
         }
 
         [Fact]
+        public void ConnectWithoutALoopSizeAsksToBeDisconnected()
+        {
+            string noLoop = string.Join("\n", Session.DefaultConfiguration.Split('\n').Where(l => !l.Contains("LoopSize") && !l.Contains(">100<")));
+            using (Session s = new Session(noLoop, connect: false))
+            {
+                s.Driver.Connect();
+                Assert.True(s.Ddk.DisconnectRequested);
+            }
+        }
+
+        [Fact]
         public void DevicePropertiesAreCheckedAndKept()
         {
             using (Session s = new Session())
