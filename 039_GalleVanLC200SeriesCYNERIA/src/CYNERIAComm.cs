@@ -81,7 +81,13 @@ namespace GalleVan.LC200Series.CYNERIA
             {
                 // Drops any partial reply so that the next command does not read stale bytes as
                 // its answer.
-                m_SerialPort.DiscardInBuffer();
+                try
+                {
+                    m_SerialPort.DiscardInBuffer();
+                }
+                catch
+                {
+                }
                 m_Mutex.ReleaseMutex();
                 return String.Empty;
             }
