@@ -71,6 +71,15 @@ namespace GalleVan.LC200Series.PELC200Pump.Tests
         }
 
         [Fact]
+        public void ARampOfOnePercentPerMinuteIsInterpolated()
+        {
+            string output = Host("Quarternary", "Pump.Flow.Nominal = 1.0", "wait 3", "sequence start", "program sample",
+                "0 Pump.%B = ramp 10 10.25 0.25", "0 broadcast INJECT", "0 broadcast RUN", "0.125 Pump.%C = 5", "end", "quit");
+            // Halfway through the ramp, at 0.125 min, %B has reached 10.125.
+            Has(output, ",1.00,84.9,10.1,5.0,0.0,10]");
+        }
+
+        [Fact]
         public void AStatusReplyWithAFieldThatIsNoNumberIsSkipped()
         {
             PumpSimulator pump = new PumpSimulator();
