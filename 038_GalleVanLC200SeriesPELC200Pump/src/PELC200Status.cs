@@ -796,16 +796,16 @@ namespace GalleVan.LC200Series.PELC200Pump
                     // not read.
                     try
                     {
-                        m_Status = Convert.ToInt32((String)updates[1], CultureInfo.InvariantCulture);
-                        m_Time = Convert.ToDouble((String)updates[2], CultureInfo.InvariantCulture);
-                        m_StepTime = Convert.ToDouble((String)updates[3], CultureInfo.InvariantCulture);
+                        m_Status = Convert.ToInt32(updates[1], CultureInfo.InvariantCulture);
+                        m_Time = Convert.ToDouble(updates[2], CultureInfo.InvariantCulture);
+                        m_StepTime = Convert.ToDouble(updates[3], CultureInfo.InvariantCulture);
                         // The device converts flow and pressure into user units before they are
                         // stored.
                         m_CurrentFlow = device.ConvertToUserFlowUnit(Convert.ToDouble(updates[4], CultureInfo.InvariantCulture));
 
                         for (Int32 index = 5, i = 0; i < m_Eluents.Length; ++i, ++index)
                         {
-                            m_Eluents[i] = Convert.ToDouble((String)updates[index], CultureInfo.InvariantCulture);
+                            m_Eluents[i] = Convert.ToDouble(updates[index], CultureInfo.InvariantCulture);
                         }
 
                         // Pressure is always read from field 9, whatever the number of eluents.
@@ -824,7 +824,7 @@ namespace GalleVan.LC200Series.PELC200Pump
                         // field. The pump counts as ready only when that field is "1".
                         try
                         {
-                            m_Ready = (Convert.ToInt32((String)updates[PELC200Status.Status_RUN07], CultureInfo.InvariantCulture) == 1);
+                            m_Ready = (Convert.ToInt32(updates[PELC200Status.Status_RUN07], CultureInfo.InvariantCulture) == 1);
                         }
                         finally
                         {
