@@ -1311,7 +1311,7 @@ namespace GalleVan.LC200Series.PELC200Pump
                         // copy the critical values
                         localMinimum = m_PressureMinimum;
                         localMaximum = m_PressureMaximum;
-                        oldPumpMethod = m_PumpMethodJustForDemoMode ?? null;
+                        oldPumpMethod = m_PumpMethodJustForDemoMode;
 
                         m_Wh.ExitCriticalSection();
                     }
@@ -1508,7 +1508,7 @@ namespace GalleVan.LC200Series.PELC200Pump
             TimeTable table = CreateTimeTable(rc);
             method.TimeTable = table;
 
-            double maxRuntime = PELC200Method.MaxRuntimeInMin; ;
+            double maxRuntime = PELC200Method.MaxRuntimeInMin;
 
             // Unlike CreateTimeTable, this loop does not check ProgramSteps for null.
             foreach (IProgramStep programStep in rc.ProgramSteps)
