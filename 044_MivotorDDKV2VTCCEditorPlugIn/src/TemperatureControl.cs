@@ -985,7 +985,7 @@ namespace Mivotor.DDK.V2.VTCC.EditorPlugIn
         {
             // get the temp control state
             bool checkBoxChecked = false;
-            INumericSymbolValue tempCtrlValue = m_TempControlCheckBox.Controller.SymbolValue as INumericSymbolValue;
+            INumericSymbolValue tempCtrlValue = m_TempControlCheckBox.Controller == null ? null : m_TempControlCheckBox.Controller.SymbolValue as INumericSymbolValue;
             if (tempCtrlValue != null)
             {
                 // A null TempCtrl counts as on, and a null mode counts as fan-enabled, so fan
