@@ -36,11 +36,11 @@ namespace VtccEditorTests
         }
 
         // The transfer wizard as the Host's `transfer <source> Brimerel.Vanquish.TCC <source file> <target file>` runs it.
-        static TransferSession Transfer(string sourceId, string sourceFile, Func<string, string> editSource = null)
+        static TransferSession Transfer(string sourceId, string sourceFile, Func<string, string> editSource = null, Func<string, string> editTarget = null)
         {
             ISymbolTable source = Table(new SymbolFactory(), sourceFile, editSource);
             var factory = new SymbolFactory();
-            ISymbolTable target = Table(factory, Target);
+            ISymbolTable target = Table(factory, Target, editTarget);
             var session = new TransferSession(new PlugIn(), sourceId, source.Children.OfType<IDevice>().First(), source,
                 "Brimerel.Vanquish.TCC", (IDevice)target.Child("ColumnComp"), target);
             session.Target.Method.ChromeleonTypes.WrapSymbol = factory.GetSymbol;
@@ -188,6 +188,25 @@ namespace VtccEditorTests
         }
 
         [Fact]
+        public void TargetWithoutValves_KeepsTheNoValvesWarningAfterNext()
+        {
+            TransferSession transfer = Transfer("TCC-3000", "TCC-3000.symbols", null, l => l.Contains("Valve.") || l.Contains("Valve ") ? "" : l);
+            transfer.QueryTargetDevices();
+            Control page = transfer.CreateDevicePage();
+            Assert.True(page.Visible);   // the pre-heater choice is shown
+            Find<RadioButton>(page, "m_radRightPhChamberTemp").Checked = true;
+            Assert.Null(transfer.Next());
+            Assert.Contains("Warning: Column & Switching Valve not found.", transfer.Messages.Select(m => m.Key + ": " + m.Value));
+        }
+
+        [Fact]
+        public void AccSourceWithoutAnEquilibrationDevice_StillMapsItsOvenModule()
+        {
+            TransferSession transfer = Transfer("ACC-3000", "TCC-ACC-modules.symbols", l => l.Contains(" TCC") || l.Contains("EquilibrationTime") ? "" : l);
+            Assert.Contains("ACC.Oven -> ColumnComp.ChamberUnit", transfer.QueryTargetDevices().Select(t => t.SourceDevice.Path + " -> " + t.DefaultTargetDevicePath));
+        }
+
+        [Fact]
         public void ColumnTemperatureOutsideAColumnsLimits_ShowsTheWarning()
         {
             EditorSession session = Open();
@@ -197,6 +216,19 @@ namespace VtccEditorTests
             Assert.True(warning.Visible);
             Field(page, "ColumnChamber.Temperature.Nominal").EnterText("50");
             Assert.False(warning.Visible);
+        }
+
+        [Fact]
+        public void PreheaterAccessKey_WithOnlyARightPreheaterThatIsOff_ReturnsWithoutFocusing()
+        {
+            EditorSession session = Open(l => l.Contains("PreheaterLeft") ? "" : l);
+            Page page = Enter(session, "Wizard: General");
+            var chamber = Find<TemperatureControl>(page.Control, "m_tcontrolCC");
+            var handler = page.Control.GetType().GetMethod("TempControlPreviewKeyDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            // Alt+P while the chamber has the focus: the pre-heater's temperature field, which is off.
+            var keyPress = System.Threading.Tasks.Task.Run(() => handler.Invoke(page.Control, new object[] { chamber, new PreviewKeyDownEventArgs(Keys.Alt | Keys.P) }));
+            Assert.True(keyPress.Wait(10000), "the access key did not return");
+            Assert.Equal(TemperatureControl.InputFields.None, Find<TemperatureControl>(page.Control, "m_tcontrolPrehB").FocusedField);
         }
 
         [Fact]
