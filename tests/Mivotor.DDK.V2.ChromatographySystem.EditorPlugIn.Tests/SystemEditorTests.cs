@@ -171,6 +171,24 @@ namespace SystemEditorTests
             Assert.Equal("Inject now", Find<TextBox>(page, "m_TextBoxMessage").Text);
         }
 
+        [Fact]
+        public void InjectionOptions_PreInjectionTimeReadBackInACommaDecimalCulture()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                EditorSession session = Open(EditMode.Edit);
+                Page page = Enter(session, IO);
+                Find<TextBox>(page, "m_TextBoxPreInjectionTime").Text = "1,5";
+                Enter(session, DA);
+                Assert.EndsWith(" DC.MSValve.Close Duration=90.0", Steps(session, SeparationMethodStage.MethodEndEquilibration).Single());
+                page = Enter(session, IO);
+                Assert.Equal("1,500", Find<TextBox>(page, "m_TextBoxPreInjectionTime").Text);
+            }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
+        }
+
         // --- rules and error paths ---
 
         [Fact]
