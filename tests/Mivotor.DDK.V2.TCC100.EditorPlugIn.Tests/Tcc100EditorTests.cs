@@ -149,6 +149,16 @@ namespace Tcc100EditorTests
         }
 
         [Fact]
+        public void ValveWithoutColumnIds_ActiveColumnCanBeChanged()
+        {
+            EditorSession session = Open(l => !l.Contains("SystemPressure"));
+            Page page = Show(session, "Wizard: Parameters");
+            // The column panel is disabled here; the value changes as a loaded method changes it.
+            Field(page, "ActiveColumn").EnterText("ColumnB");
+            Assert.Equal("ColumnB", Initial(session, "ActiveColumn"));
+        }
+
+        [Fact]
         public void InactiveColumn_IsNotCheckedAgainstTheWhitelist()
         {
             EditorSession session = Open();
