@@ -361,7 +361,7 @@ namespace Mivotor.DDK.V2.VTCC.EditorPlugIn.MethodTransfer
 
         /// <summary>
         /// Client-only symbols are dropped first. Properties of the main device, of its column
-        /// devices and of Boolean-typed temperature parents are then renamed, redirected or
+        /// devices and of struct-typed temperature parents are then renamed, redirected or
         /// dropped. Unmatched symbols keep the path already in args.
         /// </summary>
         internal void TranslateSymbol(TranslateSymbolEventArgs args)
@@ -451,7 +451,7 @@ namespace Mivotor.DDK.V2.VTCC.EditorPlugIn.MethodTransfer
                     }
                 }
             }
-            else if (args.SourceSymbol.Parent.Type == SymbolType.Boolean)
+            else if (args.SourceSymbol.Parent.Type == SymbolType.Struct)
             {
                 // Match limits of main column compartment tempererature
                 if (args.SourceSymbol.Parent.Name.Equals("Temperature", StringComparison.InvariantCulture))
