@@ -264,12 +264,12 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 				// fields stay enabled unless an excitation scan is chosen. A delta scan enables
 				// both.
 				m_EnableExController = new EnableController( m_Page.Component, m_ScanModeController );
-				m_EnableExController.EnableCondition = SacnModeCondition_NotEm;
+				m_EnableExController.EnableCondition = ScanModeCondition_NotEm;
 				m_EnableExController.ControlledItems.AddRange( new Control[] {
 					m_textScanStartExWavelength, m_textScanEndExWavelength
 				} );
 				m_EnableEmController = new EnableController( m_Page.Component, m_ScanModeController );
-				m_EnableEmController.EnableCondition = SacnModeCondition_NotEx;
+				m_EnableEmController.EnableCondition = ScanModeCondition_NotEx;
 				m_EnableEmController.ControlledItems.AddRange( new Control[] {
 					m_textScanStartEmWavelength, m_textScanEndEmWavelength
 				} );
@@ -328,14 +328,14 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 		/// </summary>
 		/// <param name="value">Current ScanMode value</param>
 		/// <returns>true if not an emission scan</returns>
-		private bool SacnModeCondition_NotEm( double value ) => value != SCAN_T_EMISSION;
+		private bool ScanModeCondition_NotEm( double value ) => value != SCAN_T_EMISSION;
 
 		/// <summary>
 		/// Checks if the scan mode is not an excitation scan
 		/// </summary>
 		/// <param name="value">Current ScanMode value</param>
 		/// <returns>true if not an excitation scan</returns>
-		private bool SacnModeCondition_NotEx( double value ) => value != SCAN_T_EXCITATION;
+		private bool ScanModeCondition_NotEx( double value ) => value != SCAN_T_EXCITATION;
 
 		/// <summary>
 		/// Number of activated channels
