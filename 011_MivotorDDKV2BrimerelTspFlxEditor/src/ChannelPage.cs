@@ -509,7 +509,6 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 				double? scanLengthEx = null;
 				double? scanLengthEm = null;
 				double? lengthDiff;
-				double zero;
 
 				// Check Excitation Scan first
 				if ( scanMode != null && scanMode.Value != SCAN_T_EMISSION )
@@ -544,9 +543,8 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 						// For example, a start of 250 and an end of 300 give a length of 50, which
 						// passes. A start of 250 and an end of 296 give 46, and 46 % 10 = 6 fails.
 						lengthDiff = scanLengthEx % SCAN_LEN_INC;
-						zero = 0;
 
-						if ( lengthDiff != zero )
+						if ( lengthDiff != 0 )
 						{
 							e.Fail( Properties.Resources.ExLength );
 							return;
@@ -579,9 +577,8 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 					{
 						scanLengthEm = scanEndEm.Value - scanStartEm.Value;
 						lengthDiff = scanLengthEm % SCAN_LEN_INC;
-						zero = 0;
 
-						if ( lengthDiff != zero )
+						if ( lengthDiff != 0 )
 						{
 							e.Fail( Properties.Resources.EmLength );
 							return;
