@@ -18,7 +18,7 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 	public class ChannelPage : UserControl, IInitPage
 	{
 		// These arrays are the constant scan mode values
-		private static readonly double[] ScanModeValues = new double[] { 0, 1, 2 };
+		private static readonly double[] ScanModeValues = new double[] { SCAN_T_EXCITATION, SCAN_T_EMISSION, SCAN_T_DELTA };
 		/// <summary>
 		/// The step size drop-down offers exactly these values, whatever the symbol's data type
 		/// allows.
@@ -515,13 +515,13 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 				{
 					// The double modulo also rejects fractions. For example, 251 % 2 gives 1 and
 					// 250.5 % 2 gives 0.5, so both fail.
-					if ( scanStartEx != null && scanStartEx.Value % 2 != 0 )
+					if ( scanStartEx != null && scanStartEx.Value % SCAN_WL_INC != 0 )
 					{
 						e.Fail( Properties.Resources.ExStartNotEven );
 						return;
 					}
 
-					if ( scanEndEx != null && scanEndEx.Value % 2 != 0 )
+					if ( scanEndEx != null && scanEndEx.Value % SCAN_WL_INC != 0 )
 					{
 						e.Fail( Properties.Resources.ExEndNotEven );
 						return;
@@ -555,13 +555,13 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 				// Check Emission scan after Excitation scan
 				if ( scanMode != null && scanMode.Value != SCAN_T_EXCITATION )
 				{
-					if ( scanStartEm != null && scanStartEm.Value % 2 != 0 )
+					if ( scanStartEm != null && scanStartEm.Value % SCAN_WL_INC != 0 )
 					{
 						e.Fail( Properties.Resources.EmStartNotEven );
 						return;
 					}
 
-					if ( scanEndEm != null && scanEndEm.Value % 2 != 0 )
+					if ( scanEndEm != null && scanEndEm.Value % SCAN_WL_INC != 0 )
 					{
 						e.Fail( Properties.Resources.EmEndNotEven );
 						return;
