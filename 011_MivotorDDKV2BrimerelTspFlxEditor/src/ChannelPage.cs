@@ -147,13 +147,13 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 			m_PropertiesToEdit = new List<ChannelGridColumnInfo>();
 			// Columns will be created of different types (IProperty, INumericProperty) depending on the mapped symbol setup in the driver file.
 			// In this case we just want to allow user to enter ExWavelength to.
-			m_PropertiesToEdit.Add( new ChannelGridColumnInfo( "ExWavelength", Properties.Resources.PropertyNameExWavelength, true ) );
+			m_PropertiesToEdit.Add( new ChannelGridColumnInfo( SymbolName.ExWavelength, Properties.Resources.PropertyNameExWavelength, true ) );
 			// User also entering EmWavelength           
-			m_PropertiesToEdit.Add( new ChannelGridColumnInfo( "EmWavelength", Properties.Resources.PropertyNameEmWavelength, true ) );
+			m_PropertiesToEdit.Add( new ChannelGridColumnInfo( SymbolName.EmWavelength, Properties.Resources.PropertyNameEmWavelength, true ) );
 			// User also entering Response
-			m_PropertiesToEdit.Add( new ChannelGridColumnInfo( "Response", Properties.Resources.PropertyNameResponse, true ) );
+			m_PropertiesToEdit.Add( new ChannelGridColumnInfo( SymbolName.Response, Properties.Resources.PropertyNameResponse, true ) );
 			// And Autozero
-			m_PropertiesToEdit.Add( new ChannelGridColumnInfo( "AutozeroOnWlChange", Properties.Resources.PropertyNameAutozeroOnWvlChange, false ) );
+			m_PropertiesToEdit.Add( new ChannelGridColumnInfo( SymbolName.AutozeroOnWlChange, Properties.Resources.PropertyNameAutozeroOnWvlChange, false ) );
 			// The channel descriptions bound to the editor control
 			IList<IChannelDescription> channelDescriptions = new List<IChannelDescription>( m_Detector.Channels );
 			m_ChannelGridControl.Init( m_Page.Component, channelDescriptions, m_PropertiesToEdit );
@@ -175,7 +175,7 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 		public void InitControls()
 		{
 			// Init the LampFlashRate ComboBox. This configuration is driver independent and hasnt been added in the DT.
-			INumericProperty p_lampFlashRate = m_Page.Component.Symbol.Child( "LampFlashRate" ) as INumericProperty;
+			INumericProperty p_lampFlashRate = m_Page.Component.Symbol.Child( SymbolName.LampFlashRate ) as INumericProperty;
 			// We want to react if the symbol is not available in the driver file. 
 			if ( p_lampFlashRate == null )
 			{
@@ -208,7 +208,7 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 
 			// Only visibility is handled here. The text box is bound to NumberOfScans through its
 			// SymbolPath.
-			if ( !( m_Page.Component.Symbol.Child( "NumberOfScans" ) is INumericProperty ) )
+			if ( !( m_Page.Component.Symbol.Child( SymbolName.NumberOfScans ) is INumericProperty ) )
 			{
 				m_labelNumberOfScans.Visible = false;
 				m_textNumberOfScans.Visible = false;
@@ -216,7 +216,7 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 			}
 
 			// PMT Voltage
-			INumericProperty cP_pmt = m_Page.Component.Symbol.Child( "PmtVoltage" ) as INumericProperty;
+			INumericProperty cP_pmt = m_Page.Component.Symbol.Child( SymbolName.PmtVoltage ) as INumericProperty;
 			if ( cP_pmt == null )
 			{
 				m_labelPmtVoltage.Visible = false;
@@ -237,7 +237,7 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 			}
 
 			// Scan Mode setup
-			INumericProperty cP_ScanMode = m_Page.Component.Symbol.Child( "ScanMode" ) as INumericProperty;
+			INumericProperty cP_ScanMode = m_Page.Component.Symbol.Child( SymbolName.ScanMode ) as INumericProperty;
 			if ( cP_ScanMode == null )
 			{
 				m_SeparatorScanSettings.Visible = false;
@@ -276,25 +276,25 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 			}
 
 			// Scan Start/End Ex/Em Wavelengths setup
-			if ( ! ( m_Page.Component.Symbol.Child( "ScanStartExWavelength" ) is INumericProperty ) )
+			if ( ! ( m_Page.Component.Symbol.Child( SymbolName.ScanStartExWavelength ) is INumericProperty ) )
 			{
 				m_labelScanStartExWavelength.Visible = false;
 				m_textScanStartExWavelength.Visible = false;
 				m_rangeScanStartExWavelength.Visible = false;
 			}
-			if ( ! ( m_Page.Component.Symbol.Child( "ScanEndExWavelength" ) is INumericProperty ) )
+			if ( ! ( m_Page.Component.Symbol.Child( SymbolName.ScanEndExWavelength ) is INumericProperty ) )
 			{
 				m_labelScanEndExWavelength.Visible = false;
 				m_textScanEndExWavelength.Visible = false;
 				m_rangeScanEndExWavelength.Visible = false;
 			}
-			if ( ! ( m_Page.Component.Symbol.Child( "ScanStartEmWavelength" ) is INumericProperty ) )
+			if ( ! ( m_Page.Component.Symbol.Child( SymbolName.ScanStartEmWavelength ) is INumericProperty ) )
 			{
 				m_labelScanStartEmWavelength.Visible = false;
 				m_textScanStartEmWavelength.Visible = false;
 				m_rangeScanStartEmWavelength.Visible = false;
 			}
-			if ( ! ( m_Page.Component.Symbol.Child( "ScanEndEmWavelength" ) is INumericProperty ) )
+			if ( ! ( m_Page.Component.Symbol.Child( SymbolName.ScanEndEmWavelength ) is INumericProperty ) )
 			{
 				m_labelScanEndEmWavelength.Visible = false;
 				m_textScanEndEmWavelength.Visible = false;
@@ -302,7 +302,7 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 			}
 
 			// ScanStepSize setup
-			INumericProperty cP_ScanStepSize = m_Page.Component.Symbol.Child( "ScanStepSize" ) as INumericProperty;
+			INumericProperty cP_ScanStepSize = m_Page.Component.Symbol.Child( SymbolName.ScanStepSize ) as INumericProperty;
 			if ( cP_ScanStepSize == null )
 			{
 				m_labelScanStepSize.Visible = false;
@@ -413,8 +413,8 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 				if ( m_ChannelGridControl.ChannelsEditors[i].Activated )
 				{
 					// Grab the symbols from the grid and cast them into something usable.
-					Ddk.INumericSymbolValue exWavelengthSymbol = m_ChannelGridControl.GetSymbolValue( "ExWavelength", i ) as Ddk.INumericSymbolValue;
-					Ddk.INumericSymbolValue emWavelengthSymbol = m_ChannelGridControl.GetSymbolValue( "EmWavelength", i ) as Ddk.INumericSymbolValue;
+					Ddk.INumericSymbolValue exWavelengthSymbol = m_ChannelGridControl.GetSymbolValue( SymbolName.ExWavelength, i ) as Ddk.INumericSymbolValue;
+					Ddk.INumericSymbolValue emWavelengthSymbol = m_ChannelGridControl.GetSymbolValue( SymbolName.EmWavelength, i ) as Ddk.INumericSymbolValue;
 					// If either column value is not numeric, the excitation/emission order check
 					// is skipped for this channel.
 					if ( exWavelengthSymbol != null && emWavelengthSymbol != null )
@@ -498,7 +498,7 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 			}
 
 			// These scan rules are applied only for this driver ID; other drivers skip them.
-			if ( m_driverID == "FL3000" )
+			if ( m_driverID == DriverId.TspFl3000 )
 			{
 				// Additioal validation of the Scan Mode requirements
 				double? scanMode = m_ScanModeController.ValueAsDouble;
@@ -635,7 +635,7 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 			// Without an open device view session, the method is left unchanged.
 			if ( m_EditorMethod.IsDeviceViewSessionOpen )
 			{
-				ISymbol command = parentSymbol.Child( "ScanAutozero" );
+				ISymbol command = parentSymbol.Child( SymbolName.ScanAutozero );
 				if ( command != null )
 				{
 					ISymbolStep step = m_EditorMethod.CreateStep( command, m_Page.Component );
@@ -655,7 +655,7 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 		{
 			if ( m_EditorMethod.IsDeviceViewSessionOpen )
 			{
-				ISymbol command = parentSymbol.Child( "ScanAutozero" );
+				ISymbol command = parentSymbol.Child( SymbolName.ScanAutozero );
 				// This passes false and tolerates a null stage, so removal works whether or not
 				// the stage exists.
 				ITimeStep autozeroStage = m_EditorMethod.Stages.GetFirstTimeStepOfStage( SeparationMethodStage.AutozeroRequest, false );
