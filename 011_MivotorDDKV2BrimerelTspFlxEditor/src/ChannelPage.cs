@@ -175,9 +175,9 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 		public void InitControls()
 		{
 			// Init the LampFlashRate ComboBox. This configuration is driver independent and hasnt been added in the DT.
-			INumericProperty p_lampFlashRate = m_Page.Component.Symbol.Child( SymbolName.LampFlashRate ) as INumericProperty;
+			INumericProperty lampFlashRateProperty = m_Page.Component.Symbol.Child( SymbolName.LampFlashRate ) as INumericProperty;
 			// We want to react if the symbol is not available in the driver file. 
-			if ( p_lampFlashRate == null )
+			if ( lampFlashRateProperty == null )
 			{
 				// Switch off the controls since this driver file doesnt support lampflash.
 				m_labelLampFlashRate.Visible = false;
@@ -188,7 +188,7 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 			{
 				// The controller will recognize the ComboBox and setup all management required for that control. The DropDownList style
 				// will even add the empty option needed for that control type.
-				new PropertyStepTextController( m_Page.Component, m_cboxLampFlashRate, p_lampFlashRate );
+				new PropertyStepTextController( m_Page.Component, m_cboxLampFlashRate, lampFlashRateProperty );
 
 				// Finally we setup the values displayed in that drop-down list from the valid range. We will add an empty
 				// line in the combo box since that is desired behaviour for that control.
@@ -198,7 +198,7 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 					// filled list is kept. Clearing first puts the empty entry at index 0.
 					m_cboxLampFlashRate.Items.Clear();
 					m_cboxLampFlashRate.Items.Add( string.Empty );
-					ITypeNumeric dataType = p_lampFlashRate.DataType;
+					ITypeNumeric dataType = lampFlashRateProperty.DataType;
 					// The options are the data type's discrete values, formatted with the default
 					// numeric format.
 					foreach ( Ddk.IDiscreteValue<double> value in dataType.DiscreteValues )
@@ -216,8 +216,8 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 			}
 
 			// PMT Voltage
-			INumericProperty cP_pmt = m_Page.Component.Symbol.Child( SymbolName.PmtVoltage ) as INumericProperty;
-			if ( cP_pmt == null )
+			INumericProperty pmtVoltageProperty = m_Page.Component.Symbol.Child( SymbolName.PmtVoltage ) as INumericProperty;
+			if ( pmtVoltageProperty == null )
 			{
 				m_labelPmtVoltage.Visible = false;
 				m_cboxPmtVoltage.Visible = false;
@@ -225,20 +225,20 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 			}
 			else
 			{
-				new PropertyStepTextController( m_Page.Component, m_cboxPmtVoltage, cP_pmt );
+				new PropertyStepTextController( m_Page.Component, m_cboxPmtVoltage, pmtVoltageProperty );
 				if ( m_cboxPmtVoltage.Items.Count <= 1 )
 				{
 					m_cboxPmtVoltage.Items.Clear();
 					m_cboxPmtVoltage.Items.Add( string.Empty );
-					ITypeNumeric dataType = cP_pmt.DataType;
+					ITypeNumeric dataType = pmtVoltageProperty.DataType;
 					foreach ( Ddk.IDiscreteValue<double> value in dataType.DiscreteValues )
 						m_cboxPmtVoltage.Items.Add( dataType.ToString( value.Value, Ddk.NumericFormatInfo.DefaultFormat ) );
 				}
 			}
 
 			// Scan Mode setup
-			INumericProperty cP_ScanMode = m_Page.Component.Symbol.Child( SymbolName.ScanMode ) as INumericProperty;
-			if ( cP_ScanMode == null )
+			INumericProperty scanModeProperty = m_Page.Component.Symbol.Child( SymbolName.ScanMode ) as INumericProperty;
+			if ( scanModeProperty == null )
 			{
 				m_SeparatorScanSettings.Visible = false;
 				m_labelScanMode.Visible = false;
@@ -249,12 +249,12 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 			{
 				// The controller is kept because both enable controllers and the FL3000 validation
 				// read the scan mode from it.
-				m_ScanModeController = new PropertyStepTextController( m_Page.Component, m_cboxScanMode, cP_ScanMode );
+				m_ScanModeController = new PropertyStepTextController( m_Page.Component, m_cboxScanMode, scanModeProperty );
 				if ( m_cboxScanMode.Items.Count <= 1 )
 				{
 					m_cboxScanMode.Items.Clear();
 					m_cboxScanMode.Items.Add( string.Empty );
-					ITypeNumeric dataType = cP_ScanMode.DataType;
+					ITypeNumeric dataType = scanModeProperty.DataType;
 					// The entries come from the fixed ScanModeValues, not from the data type's
 					// discrete values.
 					foreach ( double value in ScanModeValues )
@@ -302,8 +302,8 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 			}
 
 			// ScanStepSize setup
-			INumericProperty cP_ScanStepSize = m_Page.Component.Symbol.Child( SymbolName.ScanStepSize ) as INumericProperty;
-			if ( cP_ScanStepSize == null )
+			INumericProperty scanStepSizeProperty = m_Page.Component.Symbol.Child( SymbolName.ScanStepSize ) as INumericProperty;
+			if ( scanStepSizeProperty == null )
 			{
 				m_labelScanStepSize.Visible = false;
 				m_cboxScanStepSize.Visible = false;
@@ -311,12 +311,12 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 			}
 			else
 			{
-				new PropertyStepTextController( m_Page.Component, m_cboxScanStepSize, cP_ScanStepSize );
+				new PropertyStepTextController( m_Page.Component, m_cboxScanStepSize, scanStepSizeProperty );
 				if ( m_cboxScanStepSize.Items.Count <= 1 )
 				{
 					m_cboxScanStepSize.Items.Clear();
 					m_cboxScanStepSize.Items.Add( string.Empty );
-					ITypeNumeric dataType = cP_ScanStepSize.DataType;
+					ITypeNumeric dataType = scanStepSizeProperty.DataType;
 					foreach ( double value in ScanStepSizeValues )
 						m_cboxScanStepSize.Items.Add( dataType.ToString( value, Ddk.NumericFormatInfo.DefaultFormat ) );
 				}
