@@ -642,10 +642,10 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 					// Inserting at index 0 makes the scan autozero the first step of the stage. If
 					// a step with the same path already exists, nothing is inserted, so repeated
 					// validation does not duplicate it.
-					ITimeStep autozeroStage = m_EditorMethod.Stages.GetFirstTimeStepOfStage( SeparationMethodStage.AutozeroRequest, true );
-					if ( FindStepInStage( command.Path, autozeroStage ) == null )
+					ITimeStep autozeroTimeStep = m_EditorMethod.Stages.GetFirstTimeStepOfStage( SeparationMethodStage.AutozeroRequest, true );
+					if ( FindStepInTimeStep( command.Path, autozeroTimeStep ) == null )
 					{
-						autozeroStage.SymbolSteps.Insert( 0, step );
+						autozeroTimeStep.SymbolSteps.Insert( 0, step );
 					}
 				}
 			}
@@ -658,12 +658,12 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 				ISymbol command = parentSymbol.Child( SymbolName.ScanAutozero );
 				// This passes false and tolerates a null stage, so removal works whether or not
 				// the stage exists.
-				ITimeStep autozeroStage = m_EditorMethod.Stages.GetFirstTimeStepOfStage( SeparationMethodStage.AutozeroRequest, false );
-				if ( autozeroStage != null )
+				ITimeStep autozeroTimeStep = m_EditorMethod.Stages.GetFirstTimeStepOfStage( SeparationMethodStage.AutozeroRequest, false );
+				if ( autozeroTimeStep != null )
 				{
 					if ( command != null )
 					{
-						ISymbolStep step = FindStepInStage( command.Path, autozeroStage );
+						ISymbolStep step = FindStepInTimeStep( command.Path, autozeroTimeStep );
 						if ( step != null )
 						{
 							step.Remove();
@@ -674,16 +674,16 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 		}
 
 		/// <summary>
-		/// This matches by symbol path and returns the first match. An empty path or a null stage
+		/// This matches by symbol path and returns the first match. An empty path or a null time step
 		/// returns null.
 		/// </summary>
-		private static ISymbolStep FindStepInStage( string path, ITimeStep stage )
+		private static ISymbolStep FindStepInTimeStep( string path, ITimeStep timeStep )
 		{
-			if ( string.IsNullOrEmpty( path ) || stage == null )
+			if ( string.IsNullOrEmpty( path ) || timeStep == null )
 			{
 				return null;
 			}
-			foreach ( ISymbolStep step in stage.SymbolSteps )
+			foreach ( ISymbolStep step in timeStep.SymbolSteps )
 			{
 				if ( step.Symbol.Path == path )
 				{
@@ -707,16 +707,16 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 			// Steps are collected first and removed afterwards, so the SymbolSteps collection is
 			// not changed while it is being enumerated.
 			List<ISymbolStep> stepsToBeRemoved = new List<ISymbolStep>();
-			ITimeStepCollection stages = m_EditorMethod.Stages.GetStage( SeparationMethodStage.TimeTable, false )?.TimeSteps;
-			if ( stages == null || stages.Count == 0 )
+			ITimeStepCollection timeSteps = m_EditorMethod.Stages.GetStage( SeparationMethodStage.TimeTable, false )?.TimeSteps;
+			if ( timeSteps == null || timeSteps.Count == 0 )
 			{
 				return 0;
 			}
-			foreach ( ITimeStep stage in stages )
+			foreach ( ITimeStep timeStep in timeSteps )
 			{
-				if ( stage != null )
+				if ( timeStep != null )
 				{
-					foreach ( ISymbolStep step in stage.SymbolSteps )
+					foreach ( ISymbolStep step in timeStep.SymbolSteps )
 					{
 						for ( int i = 0; i < m_PropertiesToEdit.Count; i++ )
 						{
