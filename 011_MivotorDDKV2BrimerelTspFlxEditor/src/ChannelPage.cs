@@ -731,12 +731,12 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
 				}
 			}
 			// The count is taken before the steps are removed.
-			int retVal = stepsToBeRemoved.Count;
+			int removedCount = stepsToBeRemoved.Count;
 			foreach ( ISymbolStep step in stepsToBeRemoved )
 			{
 				step.Remove();
 			}
-			return retVal;
+			return removedCount;
 		}
 
 		#endregion

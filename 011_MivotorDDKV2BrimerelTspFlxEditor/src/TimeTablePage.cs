@@ -105,20 +105,20 @@ namespace Mivotor.DDK.V2.Brimerel.TspFlx.EditorPlugIn
          */
         foreach (var val in symbolValues)
         {
-          INumericSymbolValue nSymVal = val as INumericSymbolValue;
-          if (null != nSymVal)
+          INumericSymbolValue numericValue = val as INumericSymbolValue;
+          if (null != numericValue)
           {
             // Reading a value can throw; the exception's message becomes the validation failure.
             try
             {
-              if (nSymVal.Symbol.Name == SymbolName.ExWavelength)
+              if (numericValue.Symbol.Name == SymbolName.ExWavelength)
               {
-                ex = nSymVal.Value;
+                ex = numericValue.Value;
               }
 
-              if (nSymVal.Symbol.Name == SymbolName.EmWavelength)
+              if (numericValue.Symbol.Name == SymbolName.EmWavelength)
               {
-                em = nSymVal.Value;
+                em = numericValue.Value;
               }
             }
             catch (FormatException exc)
