@@ -14,7 +14,7 @@ namespace Mivotor.DDK.V2.Chromeleon.Driver.Vici.UEA.Editor
         private IEditorPlugIn mEditorPlugIn;
         private IEditMethod mEditMethod;
         private IPage mPage;
-        private bool IsTwoPositionMode;
+        private bool mIsTwoPositionMode;
         private const string PositionSymbolName = "Position";
         private const string ToggleSymbolName = "Toggle";
 
@@ -188,15 +188,15 @@ namespace Mivotor.DDK.V2.Chromeleon.Driver.Vici.UEA.Editor
             // Two-position mode is inferred from the device symbol having a Toggle child. This
             // flag decides which settings group is visible, so only one of the two groups is ever
             // shown.
-            IsTwoPositionMode = mEditorPlugIn.Symbol.Child(ToggleSymbolName) != null;
+            mIsTwoPositionMode = mEditorPlugIn.Symbol.Child(ToggleSymbolName) != null;
 
-            mMultipositionModeSettingsGroupbox.Visible = !IsTwoPositionMode;
-            mTwoPositionsModeSettingsGroupBox.Visible = IsTwoPositionMode;
+            mMultipositionModeSettingsGroupbox.Visible = !mIsTwoPositionMode;
+            mTwoPositionsModeSettingsGroupBox.Visible = mIsTwoPositionMode;
             // The as cast gives null when the Position child is not an IProperty.
-            IProperty mPosPropertyDesc = mEditorPlugIn.Symbol.Child(PositionSymbolName) as IProperty;
+            IProperty positionProperty = mEditorPlugIn.Symbol.Child(PositionSymbolName) as IProperty;
 
             mValveTimeGridControl.Init(mPage.Component, new TimeGridColumnInfo[] {
-                new TimeGridColumnInfo() { Property = mPosPropertyDesc, DisplayName =  Resources.ColHeaderPosition }});
+                new TimeGridColumnInfo() { Property = positionProperty, DisplayName =  Resources.ColHeaderPosition }});
 
             (page as IPageHelpSupport).TopicId = HelpTopicId.Vici_ValveUeaPageControl;
         }
