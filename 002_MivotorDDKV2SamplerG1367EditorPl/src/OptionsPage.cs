@@ -121,18 +121,18 @@ namespace Mivotor.DDK.V2.SamplerG1367.EditorPlugIn
             }
 
             // Get the Inject command
-            var sampleCommand =
+            var injectCommand =
                 m_Page.Component.Symbol.Child("Inject") as Chromeleon.DDK.V2.Symbols.Client.ICommand;
 
             // Create the inject command step.
-            var sampleCommandStep = m_Page.Component.EditMethod.CreateStep(
-                sampleCommand, m_Page.Component);
+            var injectCommandStep = m_Page.Component.EditMethod.CreateStep(
+                injectCommand, m_Page.Component);
 
             // Add the command step
             var stage = m_Page.Component.EditMethod.Stages.GetStage(
                 InjectCommandStage, true);
             // Add the step to the first time step of the stage
-            stage.TimeSteps[0].SymbolSteps.Add(sampleCommandStep);
+            stage.TimeSteps[0].SymbolSteps.Add(injectCommandStep);
         }
 
         #endregion
