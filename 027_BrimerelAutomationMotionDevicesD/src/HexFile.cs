@@ -170,7 +170,7 @@ namespace Brimerel.Automation.Motion.Devices.DalveRo
 		        writer.Write(":");
 		        PutHexByte(writer, ref checkSum, 2);
 		        PutHexWord(writer, ref checkSum, 0);
-		        PutHexByte(writer, ref checkSum, 4);
+		        PutHexByte(writer, ref checkSum, (byte)RecordType.LinearAddress);
 		        PutHexWord(writer, ref checkSum, (ushort)(address >> 16));
 		        PutHexByte(writer, ref checkSum, (byte)(-checkSum));
 		        writer.WriteLine();

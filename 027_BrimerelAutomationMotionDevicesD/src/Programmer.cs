@@ -239,7 +239,7 @@ namespace Brimerel.Automation.Motion.Devices.DalveRo
 		        uint fileSum;
 		        loader.MemoryCheck(len, out fileSum);
 
-		        uint checkSum = 0xFFFFFFFF;
+		        uint checkSum = CRC32_Initial_State;
 		        for (uint i=0; i<len; ++i)
 				{
 		            byte b;
@@ -254,7 +254,7 @@ namespace Brimerel.Automation.Motion.Devices.DalveRo
 		            CRC32(ref checkSum, b);
 		            ++fladd;
 				}
-		        checkSum ^= 0xFFFFFFFF;
+		        checkSum ^= CRC32_FinalXOR;
 
 		        if (checkSum != fileSum)
 				{

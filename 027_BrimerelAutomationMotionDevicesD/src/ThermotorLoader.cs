@@ -553,7 +553,7 @@ namespace Brimerel.Automation.Motion.Devices.DalveRo
 		        i=0;
 		        HandleResultCode(resultBuf[i++]);
 		        // All 32 bytes are copied back. Programmer reads only the first len of them.
-		        data = new byte[32];
+		        data = new byte[ByteArrayLength];
 		        Array.Copy(
 		            resultBuf, i,
 		            data, 0,
