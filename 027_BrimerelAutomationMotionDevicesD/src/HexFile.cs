@@ -228,7 +228,7 @@ namespace Brimerel.Automation.Motion.Devices.DalveRo
 
 		                checkSum = 0;
 		                writer.Write(":");
-		                PutHexByte(writer, ref checkSum, (byte)i);
+		                PutHexByte(writer, ref checkSum, i);
 		                // Only the low 16 bits go into the record. The high half comes from the
 		                // linear address record.
 		                PutHexWord(writer, ref checkSum, (ushort)address);

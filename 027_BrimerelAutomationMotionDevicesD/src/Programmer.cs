@@ -202,7 +202,7 @@ namespace Brimerel.Automation.Motion.Devices.DalveRo
 			{
 		        if (((checksum ^ b) & 1) != 0)
 				{
-		            checksum = (checksum >> 1) ^ unchecked((uint)(0xEDB88320));
+		            checksum = (checksum >> 1) ^ 0xEDB88320;
 				}
 		        else
 				{
