@@ -56,14 +56,14 @@ namespace Brimerel.Automation.Motion.Devices.DalveRo
 		        uint address = r.StartAddress + page * r.AddressesPerWord * r.PageSize;
 		        // Continuing that example with 4 bytes per file word, the image offset is 0x1180 /
 		        // 2 * 4 = 0x2300.
-		        uint fadd = (address / r.AddressesPerWord * r.BytesPerFileWord);
+		        uint fileAddress = (address / r.AddressesPerWord * r.BytesPerFileWord);
 		        uint byteCount = (uint)r.PageSize * (uint)r.BytesPerFileWord;
 
 		        // does page contain anything that needs programming?
 		        bool programNeeded = false;
 		        // A page whose defined bytes all equal the erased pattern is skipped entirely: no
 		        // seek, no write and no flush.
-		        for (uint j=fadd; j<fadd+byteCount; ++j)
+		        for (uint j=fileAddress; j<fileAddress+byteCount; ++j)
 				{
 		            if (memory.IsDefined(j) && memory[j] != eraseVector[j%eraseVector.Length])
 					{
@@ -87,17 +87,17 @@ namespace Brimerel.Automation.Motion.Devices.DalveRo
 		                byte[] wBuf = new byte[ThermotorLoader.ByteArrayLength];
 		                for (uint i=0; i<len; ++i)
 						{
-		                    if (memory.IsDefined(fadd))
+		                    if (memory.IsDefined(fileAddress))
 							{
-		                        wBuf[i] = memory[fadd];
+		                        wBuf[i] = memory[fileAddress];
 							}
 		                    else
 							{
 		                        // Gaps in the image inside a page are written as the erased
 		                        // pattern, so the whole page is sent.
-		                        wBuf[i] = eraseVector[fadd%eraseVector.Length];
+		                        wBuf[i] = eraseVector[fileAddress%eraseVector.Length];
 							}
-		                    ++fadd;
+		                    ++fileAddress;
 						}
 
 		                loader.MemoryWrite(len, wBuf);
@@ -126,7 +126,7 @@ namespace Brimerel.Automation.Motion.Devices.DalveRo
 		{
 		    loader.MemorySeek(r.StartAddress);
 
-		    uint fladd = r.StartAddress / r.AddressesPerWord * r.BytesPerFileWord;
+		    uint fileAddress = r.StartAddress / r.AddressesPerWord * r.BytesPerFileWord;
 		    // For example, 64 words per page, 16 pages and 4 bytes per word give 4096 bytes, read
 		    // as 128 chunks of 32.
 		    uint byteCount = (uint)r.PageSize * (uint)r.NumberOfPages * r.BytesPerFileWord;
@@ -140,8 +140,8 @@ namespace Brimerel.Automation.Motion.Devices.DalveRo
 
 		        for (uint i=0; i<len; ++i)
 				{
-		            memory[fladd] = rBuf[i];
-		            ++fladd;
+		            memory[fileAddress] = rBuf[i];
+		            ++fileAddress;
 				}
 
 		        byteCount -= len;
@@ -161,7 +161,7 @@ namespace Brimerel.Automation.Motion.Devices.DalveRo
 		{
 		    loader.MemorySeek(r.StartAddress);
 
-		    uint fladd = r.StartAddress / r.AddressesPerWord * r.BytesPerFileWord;
+		    uint fileAddress = r.StartAddress / r.AddressesPerWord * r.BytesPerFileWord;
 		    uint byteCount = (uint)r.PageSize * (uint)r.NumberOfPages * r.BytesPerFileWord;
 
 		    while (byteCount != 0)
@@ -173,14 +173,14 @@ namespace Brimerel.Automation.Motion.Devices.DalveRo
 
 		        for (uint i=0; i<len; ++i)
 				{
-		            if (memory.IsDefined(fladd)  &&  rBuf[i] != memory[fladd])
+		            if (memory.IsDefined(fileAddress)  &&  rBuf[i] != memory[fileAddress])
 					{
 		                // For example, image offset 0x2304 with 2 addresses and 4 bytes per word
 		                // gives 0x1182.
-		                failAddress = (fladd * r.AddressesPerWord / r.BytesPerFileWord);
+		                failAddress = (fileAddress * r.AddressesPerWord / r.BytesPerFileWord);
 		                return false;
 					}
-		            ++fladd;
+		            ++fileAddress;
 				}
 
 		        byteCount -= len;
@@ -228,7 +228,7 @@ namespace Brimerel.Automation.Motion.Devices.DalveRo
 
 		    loader.MemorySeek(r.StartAddress);
 
-		    uint fladd = r.StartAddress / r.AddressesPerWord * r.BytesPerFileWord;
+		    uint fileAddress = r.StartAddress / r.AddressesPerWord * r.BytesPerFileWord;
 		    uint byteCount = (uint)r.PageSize * (uint)r.NumberOfPages * r.BytesPerFileWord;
 
 		    while (byteCount != 0)
@@ -243,22 +243,22 @@ namespace Brimerel.Automation.Motion.Devices.DalveRo
 		        for (uint i=0; i<len; ++i)
 				{
 		            byte b;
-		            if (memory.IsDefined(fladd))
+		            if (memory.IsDefined(fileAddress))
 					{
-		                b = memory[fladd];
+		                b = memory[fileAddress];
 					}
 		            else
 					{
-		                b = eraseVector[fladd%eraseVector.Length];
+		                b = eraseVector[fileAddress%eraseVector.Length];
 					}
 		            CRC32(ref checkSum, b);
-		            ++fladd;
+		            ++fileAddress;
 				}
 		        checkSum ^= CRC32_FinalXOR;
 
 		        if (checkSum != fileSum)
 				{
-		            failAddress = ((fladd-len) * r.AddressesPerWord / r.BytesPerFileWord);
+		            failAddress = ((fileAddress-len) * r.AddressesPerWord / r.BytesPerFileWord);
 		            return false;
 				}
 
