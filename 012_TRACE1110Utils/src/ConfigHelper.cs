@@ -106,11 +106,11 @@ namespace TRACE1110Utils
             try
             {
                 //Step 1: Get config string from xml file
-                var xmlIndexerPath = GetPathOfXmlFromDriverDirectory(@"CustomConfiguration.xml");
+                var customConfigurationPath = GetPathOfXmlFromDriverDirectory(@"CustomConfiguration.xml");
                 string xml;
-                if (!string.IsNullOrEmpty(xmlIndexerPath) && File.Exists(xmlIndexerPath))
+                if (!string.IsNullOrEmpty(customConfigurationPath) && File.Exists(customConfigurationPath))
                 {
-                    xml = File.ReadAllText(xmlIndexerPath);
+                    xml = File.ReadAllText(customConfigurationPath);
                 }
                 else
                 {

@@ -629,16 +629,16 @@ namespace TRACE1110Utils
                     }
                     else
                     {
-                        foreach (TRACE1110AuxTemperatureConfig auxConfing in expectedTempConfigs)
+                        foreach (TRACE1110AuxTemperatureConfig auxConfig in expectedTempConfigs)
                         {
                             // Matches any installed entry by Index and heater type, whether or not
                             // it is used. Each expected heater that has no match adds its own
                             // error, and the loop goes on.
-                            if (gcConfig.InstalledAuxTempConfigs.Find(elem => elem.Index == auxConfing.Index && elem.AuxHeaterType == auxConfing.AuxHeaterType) == null)
+                            if (gcConfig.InstalledAuxTempConfigs.Find(elem => elem.Index == auxConfig.Index && elem.AuxHeaterType == auxConfig.AuxHeaterType) == null)
                             {
                                 // Index is shown one-based, so the heater at Index 0 is reported
                                 // as 1.
-                                messages.Add(new KeyValuePair<AuditLevel, string>(AuditLevel.Error, string.Format(ConfigCompareMessages.ERR_AuxTemperatureModuleTypeDoNotMatch, GetLocalizedHeaterType(auxConfing.AuxHeaterType), auxConfing.Index + 1)));
+                                messages.Add(new KeyValuePair<AuditLevel, string>(AuditLevel.Error, string.Format(ConfigCompareMessages.ERR_AuxTemperatureModuleTypeDoNotMatch, GetLocalizedHeaterType(auxConfig.AuxHeaterType), auxConfig.Index + 1)));
                                 isMatching = false;
                             }
                         }
