@@ -4,6 +4,7 @@ namespace Brimerel.TriPlus300HS.Configuration
     using System.Windows.Forms;
     using System.Globalization;
     using Brimerel.TriPlus300HS.Configuration.Properties;
+    using Brimerel.TriPlus300HS.Configuration.Utilities;
     using Brimerel.Drivers.Libraries;
     using Mivotor.Chromeleon.DDK;
 
@@ -153,7 +154,7 @@ namespace Brimerel.TriPlus300HS.Configuration
             {
                 // A failure reported by the device has already shown its own message, so the user
                 // may see two boxes.
-                if (!GetSetConfigurationFromDevice("SendConfiguration"))
+                if (!GetSetConfigurationFromDevice(SendReceiveRequestConstants.SendConfiguration))
                 {
                     ShowMessageBox(Resources.SendConfigurationFailed, MessageBoxIcon.Error);
                 }
@@ -187,7 +188,7 @@ namespace Brimerel.TriPlus300HS.Configuration
             {
                 // Only success is reported here; a failed request relies on the device message, if
                 // any.
-                if (GetSetConfigurationFromDevice("RequestConfiguration"))
+                if (GetSetConfigurationFromDevice(SendReceiveRequestConstants.RequestConfiguration))
                 {
                     ShowMessageBox(Resources.GetConfigWasSuccessful, MessageBoxIcon.Information);
                 }
@@ -213,7 +214,7 @@ namespace Brimerel.TriPlus300HS.Configuration
         private bool GetSetConfigurationFromDevice(string requestIdentifier)
         {
             SendReceiveRequest request = new SendReceiveRequest(requestIdentifier);
-            request.Arguments.Add("ConfigurationArgument", m_Configuration.SerializeToXml());
+            request.Arguments.Add(SendReceiveRequestConstants.ConfigurationArgument, m_Configuration.SerializeToXml());
 
             // Send and receive
             string response;
@@ -227,18 +228,18 @@ namespace Brimerel.TriPlus300HS.Configuration
 
                 // bool.Parse accepts only "True" or "False" (any case) and throws on anything
                 // else.
-                if (bool.Parse(request.Arguments["SendReceiveResult"]))
+                if (bool.Parse(request.Arguments[SendReceiveRequestConstants.SendReceiveResult]))
                 {
                     // A reply carrying a configuration replaces the current one and refreshes the
                     // controls, for both sending and requesting.
-                    if (request.Arguments.ContainsKey("ConfigurationArgument"))
+                    if (request.Arguments.ContainsKey(SendReceiveRequestConstants.ConfigurationArgument))
                     {
-                        m_Configuration.DeserializeFromXml(request.Arguments["ConfigurationArgument"]);
+                        m_Configuration.DeserializeFromXml(request.Arguments[SendReceiveRequestConstants.ConfigurationArgument]);
                         LoadFromParameters();
                     }
                     return true;
                 }
-                ShowMessageBox(request.Arguments["SendReceiveErrorMessage"], MessageBoxIcon.Error);
+                ShowMessageBox(request.Arguments[SendReceiveRequestConstants.SendReceiveErrorMessage], MessageBoxIcon.Error);
             }
             // Also reached on a null or empty response, which shows no message.
             return false;
