@@ -138,7 +138,7 @@ namespace GalleVan.LC200Series.PELC200DADConfig
     {
       get
       {
-        StringBuilder ConfigurationReport = new StringBuilder();
+        StringBuilder report = new StringBuilder();
 
         //General Parameter
         XmlNode driverNode = m_ConfigurationNode.SelectSingleNode("Driver");
@@ -148,7 +148,7 @@ namespace GalleVan.LC200Series.PELC200DADConfig
         String deviceNameParameterXPath = "Parameter[@name=\"Device Name\"]";
         XmlNode deviceNameNode = deviceNameDeviceNode.SelectSingleNode( deviceNameParameterXPath );
 
-        ConfigurationReport.AppendFormat( "\t" + Resources.MSG_PEDAD_REP_DEVICE_NAME_F + "\r\n", deviceNameNode.InnerText);
+        report.AppendFormat( "\t" + Resources.MSG_PEDAD_REP_DEVICE_NAME_F + "\r\n", deviceNameNode.InnerText);
       
         XmlNode demoModeNode = driverNode.SelectSingleNode("Parameter[@name=\"Demo Mode\"]");
         XmlNode demoFileNode = driverNode.SelectSingleNode("Parameter[@name=\"Demo Filename\"]");
@@ -163,17 +163,17 @@ namespace GalleVan.LC200Series.PELC200DADConfig
           switch ( demoMode )
           {
             case 0:
-              ConfigurationReport.AppendLine("\t" + Resources.MSG_PEDAD_REP_DEMO_OFF);
-              ConfigurationReport.AppendFormat( "\t" + Resources.MSG_PEDAD_REP_WRITE_DEMO_FILE_F + "\r\n", Resources.MSG_PEDAD_REP_NOT_USED);
+              report.AppendLine("\t" + Resources.MSG_PEDAD_REP_DEMO_OFF);
+              report.AppendFormat( "\t" + Resources.MSG_PEDAD_REP_WRITE_DEMO_FILE_F + "\r\n", Resources.MSG_PEDAD_REP_NOT_USED);
               break;
             case 1:
-              ConfigurationReport.AppendLine("\t" + Resources.MSG_PEDAD_REP_DEMO_ON);
-              ConfigurationReport.AppendFormat( "\t" + Resources.MSG_PEDAD_REP_WRITE_DEMO_FILE_F + "\r\n", demoFileNode.InnerText);
+              report.AppendLine("\t" + Resources.MSG_PEDAD_REP_DEMO_ON);
+              report.AppendFormat( "\t" + Resources.MSG_PEDAD_REP_WRITE_DEMO_FILE_F + "\r\n", demoFileNode.InnerText);
               break;
             case 2:
               // Mode 2 uses the same "off" line as mode 0 but names the file being written.
-              ConfigurationReport.AppendLine("\t" + Resources.MSG_PEDAD_REP_DEMO_OFF);
-              ConfigurationReport.AppendFormat( "\t" + Resources.MSG_PEDAD_REP_WRITE_DEMO_FILE_F + "\r\n", demoFileNode.InnerText);
+              report.AppendLine("\t" + Resources.MSG_PEDAD_REP_DEMO_OFF);
+              report.AppendFormat( "\t" + Resources.MSG_PEDAD_REP_WRITE_DEMO_FILE_F + "\r\n", demoFileNode.InnerText);
               break;
           }
 
@@ -188,7 +188,7 @@ namespace GalleVan.LC200Series.PELC200DADConfig
 
             if ( comPortNode != null )
             {
-              ConfigurationReport.AppendFormat( "\t" + Resources.MSG_PEDAD_COM_PORT_F +  "\r\n", comPortNode.InnerText);
+              report.AppendFormat( "\t" + Resources.MSG_PEDAD_COM_PORT_F +  "\r\n", comPortNode.InnerText);
             }
           }
         }
@@ -202,7 +202,7 @@ namespace GalleVan.LC200Series.PELC200DADConfig
           string channelNodeXPath = string.Format("Driver/Channels/Channel[@name=\"SingleChannel{0:d}\"]", channelIndex + 1);
           XmlNode channelNode = m_ConfigurationNode.SelectSingleNode(channelNodeXPath);
 
-          ConfigurationReport.AppendFormat( "\t" + Resources.MSG_PEDAD_REP_CHANNEL_IDX_F + "\r\n", channelIndex + 1);
+          report.AppendFormat( "\t" + Resources.MSG_PEDAD_REP_CHANNEL_IDX_F + "\r\n", channelIndex + 1);
 
           XmlNode channelUsedNode = channelNode.SelectSingleNode("Parameter[@name=\"Used\"]");
           if ( channelUsedNode != null )
@@ -217,36 +217,36 @@ namespace GalleVan.LC200Series.PELC200DADConfig
               XmlNode channelDeviceNameNode = channelNode.SelectSingleNode("Parameter[@name=\"Device Name\"]");
               if (channelDeviceNameNode != null)
               {
-                ConfigurationReport.AppendFormat( "\t\t" + Resources.MSG_PEDAD_REP_DEVICE_NAME_F + "\r\n", channelDeviceNameNode.InnerText);
+                report.AppendFormat( "\t\t" + Resources.MSG_PEDAD_REP_DEVICE_NAME_F + "\r\n", channelDeviceNameNode.InnerText);
               }
 
               XmlNode channelUnitNode = channelNode.SelectSingleNode("Parameter[@name=\"Unit\"]");
               if (channelUnitNode != null)
               {
-                ConfigurationReport.AppendFormat( "\t\t" + Resources.MSG_PEDAD_REP_UNIT_F + "\r\n", channelUnitNode.InnerText);
+                report.AppendFormat( "\t\t" + Resources.MSG_PEDAD_REP_UNIT_F + "\r\n", channelUnitNode.InnerText);
               }
 
               XmlNode factorNode = channelNode.SelectSingleNode("Parameter[@name=\"Factor\"]");
               if (factorNode != null)
               {
-                ConfigurationReport.AppendFormat( "\t\t" + Resources.MSG_PEDAD_REP_FACTOR_F + "\r\n", factorNode.InnerText);
+                report.AppendFormat( "\t\t" + Resources.MSG_PEDAD_REP_FACTOR_F + "\r\n", factorNode.InnerText);
               }
 
               XmlNode offsetNode = channelNode.SelectSingleNode("Parameter[@name=\"Offset\"]");
               if (offsetNode != null)
               {
-                ConfigurationReport.AppendFormat("\t\t" + Resources.MSG_PEDAD_REP_OFFSET_F + "\r\n", offsetNode.InnerText);
+                report.AppendFormat("\t\t" + Resources.MSG_PEDAD_REP_OFFSET_F + "\r\n", offsetNode.InnerText);
               }
             }
           }
 
           if ( !channelUsed )
           {
-            ConfigurationReport.AppendLine( "\t\t" + Resources.MSG_PEDAD_REP_NOT_USED );
+            report.AppendLine( "\t\t" + Resources.MSG_PEDAD_REP_NOT_USED );
           }
         }
 
-        return ConfigurationReport.ToString();
+        return report.ToString();
       }
     }
 
@@ -696,7 +696,7 @@ namespace GalleVan.LC200Series.PELC200DADConfig
 
     /// <summary>
     /// Column 2 is Name in the grid order Index, Use, Name, Unit, Factor, Offset, and only rows 0
-    /// and 1 exist. Despite its name, validDeviceName becomes true when an error was recorded, and
+    /// and 1 exist. deviceNameError becomes true when an error was recorded, and
     /// the grid's error text is cleared only when the edited name passes both checks.
     /// </summary>
     private void dataGridViewSignals_CellValueChanged(object sender, DataGridViewCellEventArgs e)
@@ -710,13 +710,13 @@ namespace GalleVan.LC200Series.PELC200DADConfig
       {
         string deviceName = m_SignalData.Rows[e.RowIndex]["Name"].ToString();
 
-        bool validDeviceName = false;
+        bool deviceNameError = false;
         // check whether the device name is valid
         string errorMessage;
         if (!IsValidDeviceName(deviceName, out errorMessage))
         {
           errorProviderGeneralPage.SetError(this.dataGridViewSignals, errorMessage);
-          validDeviceName = true;
+          deviceNameError = true;
         }
         else // Whether the device names are valid
         {
@@ -731,13 +731,13 @@ namespace GalleVan.LC200Series.PELC200DADConfig
               if (string.Compare(deviceName, otherDeviceName, true) == 0)
               {
                 errorProviderGeneralPage.SetError(this.dataGridViewSignals, Resources.PEDAD_CFG_DUPLICATE_DEVICE_NAMES);
-                validDeviceName = true;
+                deviceNameError = true;
               }
             }
           }
         }
         // Device name is valid
-        if (!validDeviceName)
+        if (!deviceNameError)
         {
           errorProviderGeneralPage.SetError(this.dataGridViewSignals, "");
         }
