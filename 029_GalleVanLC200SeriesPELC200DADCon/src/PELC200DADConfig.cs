@@ -262,8 +262,7 @@ namespace GalleVan.LC200Series.PELC200DADConfig
       /*################# GeneralPage(Start) ################## */
       string fileNames = null;
 
-      string command = "GetDemoFiles";
-      m_sendReceive.SendReceive(command, out fileNames);
+      m_sendReceive.SendReceive("GetDemoFiles", out fileNames);
 
       // A reply starting with '@' is not taken as a file list. Names are separated by ';', and
       // empty entries such as one after a trailing ';' are skipped below.
@@ -506,36 +505,31 @@ namespace GalleVan.LC200Series.PELC200DADConfig
           XmlNode tempNode = currentChannelNode.SelectSingleNode( "Parameter[@name=\"Factor\"]" );
           if ( tempNode != null )
           {
-            double tempDouble = (double) row["Factor"];
-            tempNode.InnerText = tempDouble.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            tempNode.InnerText = ((double) row["Factor"]).ToString(System.Globalization.CultureInfo.InvariantCulture);
           }
           
           tempNode = currentChannelNode.SelectSingleNode( "Parameter[@name=\"Offset\"]" );
           if ( tempNode != null )
           {
-            double tempDouble = (double) row["Offset"];
-            tempNode.InnerText = tempDouble.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            tempNode.InnerText = ((double) row["Offset"]).ToString(System.Globalization.CultureInfo.InvariantCulture);
           }
 
           tempNode = currentChannelNode.SelectSingleNode( "Parameter[@name=\"Unit\"]" );
           if ( tempNode != null )
           {
-            string tempString = (string) row["Unit"];
-            tempNode.InnerText = tempString;
+            tempNode.InnerText = (string) row["Unit"];
           }
 
           tempNode = currentChannelNode.SelectSingleNode( "Parameter[@name=\"Device Name\"]" );
           if ( tempNode != null )
           {
-            string tempString = (string)row["Name"];
-            tempNode.InnerText = tempString;
+            tempNode.InnerText = (string)row["Name"];
           }
           
           tempNode = currentChannelNode.SelectSingleNode( "Parameter[@name=\"Used\"]" );
           if ( tempNode != null )
           {
-            bool tempBool = (bool) row["Use"];
-            tempNode.InnerText = tempBool.ToString();
+            tempNode.InnerText = ((bool) row["Use"]).ToString();
           }
         }
 
