@@ -117,7 +117,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.GcComponen
             // three numeric descriptions to be present.
             hrow = new HeaderItem[ColumnCount];
             hrow[0] = new HeaderItem(Resources.IndexColumnCaption);
-            hrow[1] = new HeaderItem(GcResources.ColumnHeaderRetentionTime);
+            hrow[TimeColumn] = new HeaderItem(GcResources.ColumnHeaderRetentionTime);
             if (m_UserDefinedColumnHeaders != null)
             {
                 int headerIndex = NoOfFixedColumns;

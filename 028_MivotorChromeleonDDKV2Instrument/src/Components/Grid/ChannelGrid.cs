@@ -414,9 +414,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
             item = headerRow;
 
             item[0] = new HeaderItem(Resources.IndexColumnCaption);
-            item[1] = new HeaderItem(Resources.ChannelColumnCaption);
+            item[ChannelColumn] = new HeaderItem(Resources.ChannelColumnCaption);
 
-            ChannelActivationItem.SetColumnStyle(this, ColStyles[1]);
+            ChannelActivationItem.SetColumnStyle(this, ColStyles[ChannelColumn]);
 
             // The time headers use the first editor's commands for every row. With no editors
             // these header slots stay null.
@@ -559,7 +559,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
         {
             // Column 1 is the activation column. Pastes into other columns go through the base
             // handler.
-            if (e.ColIndex == 1) // user tried to paste into a editor column
+            if (e.ColIndex == ChannelColumn) // user tried to paste into a editor column
             {
                 e.Cancel = true;
                 return;
@@ -659,7 +659,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
         private void FillRow(IVirtualItem[] row, double time, IChannelEditor channelEditor)
         {
             // do activation
-            row[1] = new ChannelActivationItem(channelEditor);
+            row[ChannelColumn] = new ChannelActivationItem(channelEditor);
 
             // do acqon/acqoff
             row[AcquisitionOnColumn] = new AcquisitionItem(channelEditor, channelEditor.AcquisitionOnEditor);

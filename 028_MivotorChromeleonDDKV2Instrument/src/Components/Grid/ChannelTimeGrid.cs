@@ -242,12 +242,12 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
 			// and 4.
 			headerRow[0] = new HeaderItem(Resources.IndexColumnCaption);
 			headerRow[m_TimeColumn] = new HeaderItem(GetTimeColumnHeaderDisplayName());
-			headerRow[2] = new HeaderItem(Resources.ChannelColumnCaption);
+			headerRow[ChannelColumn] = new HeaderItem(Resources.ChannelColumnCaption);
 
 			TimeItem.SetColumnStyle(ColStyles[m_TimeColumn]);
 			// The channel choices come from the cached activation state as it stands when the
 			// table is built.
-			ChannelSelectionItem.SetColumnStyle(ColStyles[2], GetActivatedChannels());
+			ChannelSelectionItem.SetColumnStyle(ColStyles[ChannelColumn], GetActivatedChannels());
 
 			for (var i = 0; i < m_PropertyInfos.Count; i++)
 			{

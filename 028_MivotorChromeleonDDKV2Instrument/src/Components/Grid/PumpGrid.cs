@@ -741,7 +741,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
             if (this.RowCount < 1)
                 return GridRangeInfo.Empty;
             else
-                return GridRangeInfo.Cell(1, 1);
+                return GridRangeInfo.Cell(1, TimeColumn);
         }
 
         protected override void Dispose(bool disposing)

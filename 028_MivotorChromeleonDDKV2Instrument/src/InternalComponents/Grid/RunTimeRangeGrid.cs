@@ -173,11 +173,11 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Gr
         {
             IVirtualItem[] titleRow = new HeaderItem[ColumnCount];
             titleRow[0] = new HeaderItem(Resources.IndexColumnCaption);
-            titleRow[1] = new HeaderItem(Resources.StartTimeHeader);
-            titleRow[2] = new HeaderItem(Resources.EndTimeHeader);
+            titleRow[StartTimeColumn] = new HeaderItem(Resources.StartTimeHeader);
+            titleRow[EndTimeColumn] = new HeaderItem(Resources.EndTimeHeader);
             if (m_showFlush)
             {
-                titleRow[3] = new HeaderItem(Resources.FlushHeader);
+                titleRow[FlushColumn] = new HeaderItem(Resources.FlushHeader);
             }
 
             GridTable.Add(titleRow);
@@ -464,13 +464,13 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Gr
             {
                 // Marks only the two touching values: the end time of the first row and the start
                 // time of the second.
-                RunTimeItem runTimeItem = GridTable[rowIndex1][2] as RunTimeItem;
+                RunTimeItem runTimeItem = GridTable[rowIndex1][EndTimeColumn] as RunTimeItem;
                 if (runTimeItem != null)
                 {
                     m_ExtendedErrorItems.Add(runTimeItem);
                 }
 
-                runTimeItem = GridTable[rowIndex2][1] as RunTimeItem;
+                runTimeItem = GridTable[rowIndex2][StartTimeColumn] as RunTimeItem;
                 if (runTimeItem != null)
                 {
                     m_ExtendedErrorItems.Add(runTimeItem);
