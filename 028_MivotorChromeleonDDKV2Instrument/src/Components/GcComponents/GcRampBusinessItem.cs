@@ -197,20 +197,20 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.GcComponen
 				return;
 			}
 
-			if (computedTimes[0] != null)
+			if (computedTimes[RampTimeStampIndex] != null)
 			{
-				CreateStep(computedTimes[0].Value, true);
+				CreateStep(computedTimes[RampTimeStampIndex].Value, true);
 			}
-			if (computedTimes[1] != null)
+			if (computedTimes[HoldTimeStampIndex] != null)
 			{
 				// the initial item block needs special treatment
 				if (m_GradientItems.InitialStep)
 				{
-					CreateStepOverInject(computedTimes[1].Value);
+					CreateStepOverInject(computedTimes[HoldTimeStampIndex].Value);
 				}
 				else
 				{
-					CreateStep(computedTimes[1].Value, false);
+					CreateStep(computedTimes[HoldTimeStampIndex].Value, false);
 				}
 			}
 
