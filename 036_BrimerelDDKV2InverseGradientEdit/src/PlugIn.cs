@@ -16,10 +16,10 @@ namespace Brimerel.DDK.V2.InverseGradient.EditorPlugIn
         public void Initialize(IEditorPlugIn plugIn)
         {
             var editorContext = plugIn as IEditorPlugInExtensions;
-            var ddkContext = editorContext.PlugInData;
+            var plugInData = editorContext.PlugInData;
             // The page receives this object as is and reads it during its Initialize.
-            this.m_InverseContext =
-                editorContext.PlugInData.TryGetObject<IInverseGradient>(ddkContext.KnownKeys.InverseGradient);
+            this.m_InverseGradientModel =
+                editorContext.PlugInData.TryGetObject<IInverseGradient>(plugInData.KnownKeys.InverseGradient);
 
             this.m_DeviceModel = plugIn.DeviceModels.Add(plugIn.Symbol, Resources.InverseGradientWorkflow);
             this.m_DeviceModel.DeviceName = Resources.DeviceViewName;
@@ -30,7 +30,7 @@ namespace Brimerel.DDK.V2.InverseGradient.EditorPlugIn
                 this.m_DeviceModel.DeviceType = Resources.DualGradientPageCaption;
             }
 
-            var stepPageControl = new DualGradientPage(this.m_InverseContext);
+            var stepPageControl = new DualGradientPage(this.m_InverseGradientModel);
             var stepPage = this.m_DeviceModel.CreatePage(
                 stepPageControl,
                 Resources.DualGradientPageCaption, plugIn.Symbol);
@@ -43,6 +43,6 @@ namespace Brimerel.DDK.V2.InverseGradient.EditorPlugIn
         }
 
         private IDeviceModel m_DeviceModel;
-        private IInverseGradient m_InverseContext;
+        private IInverseGradient m_InverseGradientModel;
     }
 }
