@@ -22,7 +22,7 @@ namespace Mivotor.DDK.V2.ICS4500.EditorPlugIn
         /// with PumpDeviceName 'Pump_1'. The EG and power supply paths below follow the same rule.
         /// </summary>
         static private readonly string m_SuppressorsXPath = "//Device[Property[@Name='ModelNo' and @Value='Integrion-SRS'] and Property[@Name='PumpDeviceName' and @Value='{0}']]";
-        static private readonly string m_CurrentSymbolname = "CurrentSet";
+        static private readonly string m_CurrentSymbolName = "CurrentSet";
         static private readonly string m_VoltageSymbolName = "VoltageSet";
         static private readonly string m_PowerModeSymbolName = "PowerMode";
         static private readonly string m_EluentGeneratorXPath = "//Device[Property[@Name='ModelNo' and @Value='Integrion-EG'] and Property[@Name='PumpDeviceName' and @Value='{0}']]";
@@ -86,8 +86,8 @@ namespace Mivotor.DDK.V2.ICS4500.EditorPlugIn
 
             // get the suppresion options
 
-            string strCellXPath = string.Format(m_SuppressorsXPath, plugIn.Symbol.Name);
-            var suppressorSymbols = plugIn.Symbol.SelectSymbols(strCellXPath);
+            string strSuppressorsXPath = string.Format(m_SuppressorsXPath, plugIn.Symbol.Name);
+            var suppressorSymbols = plugIn.Symbol.SelectSymbols(strSuppressorsXPath);
             if (suppressorSymbols.Count > 0)
             {
                 IDeviceModel deviceModel = plugIn.DeviceModels.Add(plugIn.Symbol, Resources.suppressor);
@@ -114,7 +114,7 @@ namespace Mivotor.DDK.V2.ICS4500.EditorPlugIn
                         deviceModel.WizardPages.Add(powerModePage, WizardPageOrder.Suppressor);
                     }
 
-                    var page = deviceModel.CreatePage(new SuppressorOptionsPage(string.Empty, isCurrentMode ? m_VoltageSymbolName : m_CurrentSymbolname, true), Resources.SuppressorPageName, suppressorSymbol);
+                    var page = deviceModel.CreatePage(new SuppressorOptionsPage(string.Empty, isCurrentMode ? m_VoltageSymbolName : m_CurrentSymbolName, true), Resources.SuppressorPageName, suppressorSymbol);
                     editorDeviceView.Pages.Add(page);
                     deviceModel.WizardPages.Add(page, WizardPageOrder.Suppressor);
                 }
@@ -197,15 +197,15 @@ namespace Mivotor.DDK.V2.ICS4500.EditorPlugIn
         /// </summary>
         private static IEluentGeneratorDescription CreateEluentGeneratorDescription(IEditorPlugIn plugIn, IDevice egSymbol)
         {
-            IPumpSubsystem ps = plugIn.System.PumpSubsystem;
+            IPumpSubsystem pumpSubsystem = plugIn.System.PumpSubsystem;
 
             INumericProperty curveSymbol = egSymbol.Child("Curve") as INumericProperty;
             // The curve property is wrapped into the gradient, which the description then carries.
-            ICurveProperty curve = ps.CreateCurveProperty(curveSymbol);
+            ICurveProperty curve = pumpSubsystem.CreateCurveProperty(curveSymbol);
 
-            IGradientProperty gradient = ps.CreateGradientProperty(egSymbol.Child("Concentration") as INumericProperty, curve);
-            IEluentGeneratorDescription description = ps.CreateEluentGeneratorDescription(egSymbol, gradient);
-            ps.EluentGenerators.Add(description);
+            IGradientProperty gradient = pumpSubsystem.CreateGradientProperty(egSymbol.Child("Concentration") as INumericProperty, curve);
+            IEluentGeneratorDescription description = pumpSubsystem.CreateEluentGeneratorDescription(egSymbol, gradient);
+            pumpSubsystem.EluentGenerators.Add(description);
             return description;
         }
     }
