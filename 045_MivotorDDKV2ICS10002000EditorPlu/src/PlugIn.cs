@@ -68,21 +68,21 @@ namespace Mivotor.DDK.V2.ICS1000_2000.EditorPlugIn
 
             if (plugIn.Symbol.Children["AuxPowerSupply"] != null)
             {
-                IDeviceModel auxiliaryDetector = plugIn.DeviceModels.Add(plugIn.Symbol, Resources.auxiliary_power_supply);
+                IDeviceModel auxiliaryDevice = plugIn.DeviceModels.Add(plugIn.Symbol, Resources.auxiliary_power_supply);
                 // The type text is captured before DeviceName is overwritten. Type "T" and name
                 // "N" give "T: N".
-                m_DeviceType = string.Format(CultureInfo.InvariantCulture, "{0}: {1}", auxiliaryDetector.DeviceType, auxiliaryDetector.DeviceName);
-                auxiliaryDetector.DeviceName = Resources.PowerSupplyDsiplayName;
-                auxiliaryDetector.DeviceType = m_DeviceType;
+                m_DeviceType = string.Format(CultureInfo.InvariantCulture, "{0}: {1}", auxiliaryDevice.DeviceType, auxiliaryDevice.DeviceName);
+                auxiliaryDevice.DeviceName = Resources.PowerSupplyDsiplayName;
+                auxiliaryDevice.DeviceType = m_DeviceType;
 
                 AuxiliaryPage auxiliaryPage = new AuxiliaryPage();
-                IPage auxiliaryCreatedPage = auxiliaryDetector.CreatePage(auxiliaryPage, Resources.PageNameAuxiliary, plugIn.Symbol);
+                IPage auxiliaryCreatedPage = auxiliaryDevice.CreatePage(auxiliaryPage, Resources.PageNameAuxiliary, plugIn.Symbol);
 
                 // A page is registered in views and wizards only when CreatePage returns one.
                 if (auxiliaryCreatedPage != null)
                 {
-                    auxiliaryDetector.WizardPages.Add(auxiliaryCreatedPage, WizardPageOrder.Auxiliary);
-                    IEditorDeviceView editorDeviceView = auxiliaryDetector.EditorDeviceViews.Add(EditorViewOrder.ECDConductivity);
+                    auxiliaryDevice.WizardPages.Add(auxiliaryCreatedPage, WizardPageOrder.Auxiliary);
+                    IEditorDeviceView editorDeviceView = auxiliaryDevice.EditorDeviceViews.Add(EditorViewOrder.ECDConductivity);
                     editorDeviceView.Pages.Add(auxiliaryCreatedPage);
                 }
             }
@@ -177,24 +177,24 @@ namespace Mivotor.DDK.V2.ICS1000_2000.EditorPlugIn
                     if (egSymbol == null)
                         return;
 
-                    IEluentGeneratorDescription curveDescription = CreateEluentGeneratorDescription(plugIn, egSymbol);
+                    IEluentGeneratorDescription egDescription = CreateEluentGeneratorDescription(plugIn, egSymbol);
 
                     // create the concentration gradient page
-                    ConcentrationGradientPage concentrationGradientPage = new ConcentrationGradientPage(curveDescription);
+                    ConcentrationGradientPage concentrationGradientPage = new ConcentrationGradientPage(egDescription);
                     IPage concentrationGradientCreatedPage = egDevice.CreatePage(concentrationGradientPage,
                         string.Format(CultureInfo.CurrentCulture, "{0} Concentration Gradient", egSymbol.Name),
                         egSymbol);
 
-                    // create the current concentration pageCreator
-                    EgcPage pageCreator = new EgcPage(
+                    // create the current concentration page
+                    EgcPage egcPage = new EgcPage(
                         concentrationGradientCreatedPage,
                         concentrationGradientPage,
                         // only write curve / current on the first page once
                         insertOrder == 0 ? plugIn.Symbol : null,
-                        curveDescription
+                        egDescription
                     );
 
-                    IPage egcCreatedPage = egDevice.CreatePage(pageCreator,
+                    IPage egcCreatedPage = egDevice.CreatePage(egcPage,
                         string.Format(CultureInfo.CurrentCulture, "{0} Concentration", egSymbol.Name),
                         egSymbol);
 
@@ -227,14 +227,14 @@ namespace Mivotor.DDK.V2.ICS1000_2000.EditorPlugIn
                 curveProperty
             );
 
-            IEluentGeneratorDescription curveDescription = pumpSubsystem.CreateEluentGeneratorDescription(
+            IEluentGeneratorDescription egDescription = pumpSubsystem.CreateEluentGeneratorDescription(
                 egSymbol,
                 gradientProperty
             );
 
-            pumpSubsystem.EluentGenerators.Add(curveDescription);
+            pumpSubsystem.EluentGenerators.Add(egDescription);
 
-            return curveDescription;
+            return egDescription;
         }
 
         private const string SymbolPrefix = "Suppressor_";
