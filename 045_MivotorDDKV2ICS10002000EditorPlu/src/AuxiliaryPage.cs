@@ -217,7 +217,7 @@ namespace Mivotor.DDK.V2.ICS1000_2000.EditorPlugIn
               // Mode is put in front of an existing Current step so it comes before the current
               // setting in the time step. A negative index means there is no Current step, and the
               // mode is appended.
-              int index = DDKHelper.GetStepInStageIndex(m_Page.Component.Symbol.Child(SymbolName.AuxPowerSupply).Path + ".Current", TimeStep);
+              int index = DDKHelper.GetStepInStageIndex(m_Page.Component.Symbol.Child(SymbolName.AuxPowerSupply).Path + "." + SymbolName.Current, TimeStep);
               if (index >= 0)
               {
                 // insert mode before current, if available
