@@ -104,7 +104,7 @@ namespace Mivotor.DDK.V2.ICS4500.EditorPlugIn
                     // given the VoltageSet symbol name; any other value (or no PowerMode) passes CurrentSet.
                     bool isCurrentMode = ((suppressorSymbol.Child(m_PowerModeSymbolName) as INumericProperty)?.Value == 0);
 
-                    INumericProperty powerModeSymbol = suppressorSymbol.Child("PowerMode") as INumericProperty;
+                    INumericProperty powerModeSymbol = suppressorSymbol.Child(m_PowerModeSymbolName) as INumericProperty;
                     
                     // The power mode page is offered only when the symbol exists and is writable.
                     // It goes into the wizard only, not the editor view.
