@@ -156,17 +156,17 @@ namespace Mivotor.DDK.V2.ICS1000_2000.EditorPlugIn
       {
         // Only the first time step of the Setup stage is searched, so a mode set in a later step
         // is not shown.
-        var TimeStep = m_EditMethod.Stages.GetFirstTimeStepOfStage(SeparationMethodStage.Setup, false);
+        var timeStep = m_EditMethod.Stages.GetFirstTimeStepOfStage(SeparationMethodStage.Setup, false);
 
         // Get the Aux power supply symbol
-        var AuxPowerSupply = m_Page.Component.Symbol.Child(SymbolName.AuxPowerSupply) as IStruct;
-        if (AuxPowerSupply != null)
+        var auxPowerSupply = m_Page.Component.Symbol.Child(SymbolName.AuxPowerSupply) as IStruct;
+        if (auxPowerSupply != null)
         {
-          var SupplyMode = AuxPowerSupply.Child(SymbolName.Mode) as INumericProperty;
-          if (SupplyMode != null)
+          var supplyMode = auxPowerSupply.Child(SymbolName.Mode) as INumericProperty;
+          if (supplyMode != null)
           {
             // Get the nesesarry step for the stages
-            var supplyModeStep = DDKHelper.FindStepInStage(SupplyMode.Path, TimeStep) as IPropertyStep;
+            var supplyModeStep = DDKHelper.FindStepInStage(supplyMode.Path, timeStep) as IPropertyStep;
 
             // Get the supply mode value. If mode is ON, set radio button appropriately
             if (supplyModeStep != null && supplyModeStep.SymbolValue.BindingValue == m_OnState)
@@ -194,38 +194,38 @@ namespace Mivotor.DDK.V2.ICS1000_2000.EditorPlugIn
       try
       {
         // Get Stage
-        var TimeStep = m_EditMethod.Stages.GetFirstTimeStepOfStage(SeparationMethodStage.Setup, true);
+        var timeStep = m_EditMethod.Stages.GetFirstTimeStepOfStage(SeparationMethodStage.Setup, true);
 
         // Get the Aux power supply symbol
-        var AuxPowerSupply = m_Page.Component.Symbol.Child(SymbolName.AuxPowerSupply) as IStruct;
+        var auxPowerSupply = m_Page.Component.Symbol.Child(SymbolName.AuxPowerSupply) as IStruct;
 
-        if (AuxPowerSupply != null)
+        if (auxPowerSupply != null)
         {
           // Get the Mode symbol
-          var SupplyMode = AuxPowerSupply.Child(SymbolName.Mode) as INumericProperty;
-          if (SupplyMode != null)
+          var supplyMode = auxPowerSupply.Child(SymbolName.Mode) as INumericProperty;
+          if (supplyMode != null)
           {
             // If no mode step exists one is created; otherwise the existing step's value is
             // overwritten, so repeated writes add no further mode steps.
-            var supplyModeStep = DDKHelper.FindStepInStage(SupplyMode.Path, TimeStep) as IPropertyStep;
+            var supplyModeStep = DDKHelper.FindStepInStage(supplyMode.Path, timeStep) as IPropertyStep;
 
             // If mode not yet set:
             if (supplyModeStep == null)	// create it.
             {
-              var Step = m_Page.Component.CreateStep(SupplyMode) as IPropertyStep;
-              Step.SymbolValue.BindingValue = m_RadioButtonModeOn.Checked ? m_OnState : m_OffState;
+              var newModeStep = m_Page.Component.CreateStep(supplyMode) as IPropertyStep;
+              newModeStep.SymbolValue.BindingValue = m_RadioButtonModeOn.Checked ? m_OnState : m_OffState;
               // Mode is put in front of an existing Current step so it comes before the current
               // setting in the time step. A negative index means there is no Current step, and the
               // mode is appended.
-              int index = DDKHelper.GetStepInStageIndex(m_Page.Component.Symbol.Child(SymbolName.AuxPowerSupply).Path + "." + SymbolName.Current, TimeStep);
+              int index = DDKHelper.GetStepInStageIndex(m_Page.Component.Symbol.Child(SymbolName.AuxPowerSupply).Path + "." + SymbolName.Current, timeStep);
               if (index >= 0)
               {
                 // insert mode before current, if available
-                TimeStep.SymbolSteps.Insert(index, Step);
+                timeStep.SymbolSteps.Insert(index, newModeStep);
               }
               else                // add anywhere, if no current available
               {
-                TimeStep.SymbolSteps.Add(Step);
+                timeStep.SymbolSteps.Add(newModeStep);
               }
             }
             else
