@@ -702,9 +702,9 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.InternalComponents.Gc
             {
                 m_SelectedGradientComboBox.SelectedItem = null;
                 string warningMessage;
-                var ramppDescriptionToSet = m_BusinessLogic.GetInitialRampDescription(false, out warningMessage);
-                SetSelectedComboBoxItem(ramppDescriptionToSet);
-                ChangeToActiveGradientType(ramppDescriptionToSet, RampTypes.Undefined);
+                var rampDescriptionToSet = m_BusinessLogic.GetInitialRampDescription(false, out warningMessage);
+                SetSelectedComboBoxItem(rampDescriptionToSet);
+                ChangeToActiveGradientType(rampDescriptionToSet, RampTypes.Undefined);
             }
 
             return true;
