@@ -137,8 +137,6 @@ namespace Mivotor.DDK.V2.ICS4500.EditorPlugIn
             if (egSymbols.Count > 0)
             {
                 IEditorDeviceView editorDeviceView = egDeviceModel.EditorDeviceViews.Add(EditorViewOrder.EluentGenerator);
-                
-                int counter = 0;
 
                 foreach (ISymbol egSymbol in egSymbols)
                 {
@@ -164,7 +162,6 @@ namespace Mivotor.DDK.V2.ICS4500.EditorPlugIn
 
                         egDeviceModel.WizardPages.Add(concentrationGradientEditorPage, WizardPageOrder.EluentGenerator);
                         editorDeviceView.Pages.Add(concentrationGradientEditorPage);
-                        counter++;
                     }
                 }
             }
