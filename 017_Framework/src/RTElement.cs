@@ -26,7 +26,7 @@ namespace Framework
 		/// <param name="elementHierarchy">The element hierarchy.</param>
         public virtual RTElement Activate(RTEvent evt, List<RTElement> elementHierarchy)
         {
-            // The base does nothing and returns null, which ExceuteTransition treats as nothing to
+            // The base does nothing and returns null, which ExecuteTransition treats as nothing to
             // enter.
             return null;
         }
@@ -88,7 +88,7 @@ namespace Framework
 		/// </returns>
 		public virtual bool IsAncestorOf(List<RTElement> elementHierarchy)
 		{
-		    // True when this element lies on the given ancestor chain. ExceuteTransition uses this
+		    // True when this element lies on the given ancestor chain. ExecuteTransition uses this
 		    // to find the lowest container shared by source and target.
 		    bool isAncestor = false;
             if (elementHierarchy != null)

@@ -290,7 +290,7 @@ namespace Framework
                 // Every returned transition runs in order, for example one per orthogonal region.
                 foreach (RTTransition transition in transitions)
                 {
-                    ExceuteTransition(evt, transition);
+                    ExecuteTransition(evt, transition);
                 }
             }
             else if (evt != null && evt.Type is RTTransition.BaseEventType
@@ -450,7 +450,7 @@ namespace Framework
 		/// <returns>
 		/// True for exec success otherwise false.
 		/// </returns>
-		private bool ExceuteTransition(RTEvent evt, RTTransition transition)
+		private bool ExecuteTransition(RTEvent evt, RTTransition transition)
 		{
 			bool result = false;
 
