@@ -519,17 +519,17 @@ namespace Framework
                 {
                     hierarchy.RemoveRange(index, hierarchy.Count - index);
                 }
-                RTElement target1 = aRTRegion.Activate(evt, hierarchy);
-                if (target1 != null)
+                RTElement activatedElement = aRTRegion.Activate(evt, hierarchy);
+                if (activatedElement != null)
                 {
                     // Only the top element on the path is entered here; a composite then enters
                     // its regions' current states in turn. Its do actions run right after.
-                    target1.Enter(evt, transition);
+                    activatedElement.Enter(evt, transition);
 
-                    RTCommonState target2 = target1 as RTCommonState;
-                    if (target2 != null)
+                    RTCommonState activatedState = activatedElement as RTCommonState;
+                    if (activatedState != null)
                     {
-                        target2.DoAction(evt, transition);
+                        activatedState.DoAction(evt, transition);
                     }
                     result = true;
                 }
