@@ -259,8 +259,8 @@ namespace Mivotor.DDK.V2.ASAP.SmartXPlugIn
 		/// These values are written to the DispSpeed, WashSpeed and WasteSpeed properties: 33
 		/// before priming and washing, 4 after.
 		/// </summary>
-		const double PreWashTime = 33.0;
-		const double PostWashTime = 4.0;
+		const double PreWashSpeed = 33.0;
+		const double PostWashSpeed = 4.0;
 
 		public WashTask(
 			ISymbol deviceSymbol,
@@ -322,7 +322,7 @@ namespace Mivotor.DDK.V2.ASAP.SmartXPlugIn
 				p = DeviceSymbol.Child("DispSpeed") as INumericProperty;
 				if (p != null)
 				{
-					m.AddPropertyStep(tStep, p, PreWashTime);
+					m.AddPropertyStep(tStep, p, PreWashSpeed);
 				}
 			}
 
@@ -330,7 +330,7 @@ namespace Mivotor.DDK.V2.ASAP.SmartXPlugIn
 			p = DeviceSymbol.Child("WashSpeed") as INumericProperty;
 			if (p != null)
 			{
-				m.AddPropertyStep(tStep, p, PreWashTime);
+				m.AddPropertyStep(tStep, p, PreWashSpeed);
 			}
 
 			// Priming and washing each wait on this condition, e.g. "Sampler.Ready", so the next
@@ -342,7 +342,7 @@ namespace Mivotor.DDK.V2.ASAP.SmartXPlugIn
 				p = DeviceSymbol.Child("WasteSpeed") as INumericProperty;
 				if (p != null)
 				{
-					m.AddPropertyStep(tStep, p, PreWashTime);
+					m.AddPropertyStep(tStep, p, PreWashSpeed);
 				}
 
 				// Prime Syringe
@@ -377,7 +377,7 @@ namespace Mivotor.DDK.V2.ASAP.SmartXPlugIn
 			p = DeviceSymbol.Child("WashSpeed") as INumericProperty;
 			if (p != null)
 			{
-				m.AddPropertyStep(tStep, p, PostWashTime);
+				m.AddPropertyStep(tStep, p, PostWashSpeed);
 			}
 
 			if (SyringeEnabler())
@@ -386,7 +386,7 @@ namespace Mivotor.DDK.V2.ASAP.SmartXPlugIn
 				p = DeviceSymbol.Child("WasteSpeed") as INumericProperty;
 				if (p != null)
 				{
-					m.AddPropertyStep(tStep, p, PostWashTime);
+					m.AddPropertyStep(tStep, p, PostWashSpeed);
 				}
 			}
 			m.AddCommandStep(tStep, ((ISymbol)m.SymbolTable).Child("Delay") as ICommand, "2");
