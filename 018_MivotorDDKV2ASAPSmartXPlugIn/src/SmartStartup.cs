@@ -22,7 +22,7 @@ namespace Mivotor.DDK.V2.ASAP.SmartXPlugIn
 		private ISmartXCategoryNode m_SyringeCategory;
 		private ISmartXCategoryNode m_WashCategory;
 		private INumericProperty m_Property;
-		private ISmartXPropertyNode m_TemperatureActualNode;
+		private ISmartXPropertyNode m_TemperatureNominalNode;
 		private ISmartXPropertyNode m_TemperatureLowerLimitNode;
 		private ISmartXPropertyNode m_TemperatureUpperLimitNode;
 		private ISmartXPropertyNode m_ReadyTempDeltaNode;
@@ -134,12 +134,12 @@ namespace Mivotor.DDK.V2.ASAP.SmartXPlugIn
 					() => DeviceNode.CanCreateSteps && m_TemperatureCategory.Selected),
 					DeviceCategory.Autosampler);
 
-				m_TemperatureActualNode = Settings.CreatePropertyNode(m_Property, Resources.SettingTemperatureNominal);
+				m_TemperatureNominalNode = Settings.CreatePropertyNode(m_Property, Resources.SettingTemperatureNominal);
 				// The nominal temperature comes from the method value, while the limits and the
 				// syringe number use the online value.
-				m_TemperatureActualNode.UseMethodValue = true;
-				DeviceNode.Children.Add(m_TemperatureActualNode);
-				Tasks.Add(new SimplePropertyTask(m_TemperatureActualNode, SmartStartupStage.RestoreMethodStages.ToString()), DeviceCategory.Autosampler);
+				m_TemperatureNominalNode.UseMethodValue = true;
+				DeviceNode.Children.Add(m_TemperatureNominalNode);
+				Tasks.Add(new SimplePropertyTask(m_TemperatureNominalNode, SmartStartupStage.RestoreMethodStages.ToString()), DeviceCategory.Autosampler);
 
 				m_Property = DeviceSymbol.Child("Temperature.LowerLimit") as INumericProperty;
 				m_TemperatureLowerLimitNode = Settings.CreatePropertyNode(m_Property, Resources.SettingTemperatureLowerLimit);
@@ -168,7 +168,7 @@ namespace Mivotor.DDK.V2.ASAP.SmartXPlugIn
 		/// </summary>
 		private void OnNodeSelectedChanged(object sender, EventArgs e)
 		{
-			m_TemperatureActualNode.Enabled = m_TemperatureCategory.Selected;
+			m_TemperatureNominalNode.Enabled = m_TemperatureCategory.Selected;
 			m_TemperatureLowerLimitNode.Enabled = m_TemperatureCategory.Selected;
 			m_TemperatureUpperLimitNode.Enabled = m_TemperatureCategory.Selected;
 			m_ReadyTempDeltaNode.Enabled = m_TemperatureCategory.Selected;
