@@ -440,10 +440,10 @@ namespace GalleVan.LC200Series.DRAMETO
         }
 
         //
-        private bool CheckIntPropertyAssignment(IPropertyValue Value, out int property_Temp, int flag)
+        private bool CheckIntPropertyAssignment(IPropertyValue Value, out int assignedValue, int flag)
         {
             // get data
-            property_Temp = 0;
+            assignedValue = 0;
             IIntPropertyValue intValue = Value as IIntPropertyValue;
 
             // Property already assigned?
@@ -460,15 +460,15 @@ namespace GalleVan.LC200Series.DRAMETO
                 return false;
 
             // Update information
-            property_Temp = intValue.Value.Value;
+            assignedValue = intValue.Value.Value;
             return true;
         }
 
         //
-        private bool CheckDoublePropertyAssignment(IPropertyValue Value, out double property_Temp, int flag)
+        private bool CheckDoublePropertyAssignment(IPropertyValue Value, out double assignedValue, int flag)
         {
             // get data
-            property_Temp = 0.0;
+            assignedValue = 0.0;
             IDoublePropertyValue doubleValue = Value as IDoublePropertyValue;
 
             // Property already assigned?
@@ -485,15 +485,15 @@ namespace GalleVan.LC200Series.DRAMETO
                 return false;
 
             // Update information
-            property_Temp = doubleValue.Value.Value;
+            assignedValue = doubleValue.Value.Value;
             return true;
         }
 
         //
-        private bool CheckIntPropertyRetention(IPropertyValue Value, out int property_Temp, int flag, double currentRetentionTime, ref double? lastRetentionTime)
+        private bool CheckIntPropertyRetention(IPropertyValue Value, out int assignedValue, int flag, double currentRetentionTime, ref double? lastRetentionTime)
         {
             // get data
-            property_Temp = 0;
+            assignedValue = 0;
             IIntPropertyValue intValue = Value as IIntPropertyValue;
 
             // Property already assigned?
@@ -504,7 +504,7 @@ namespace GalleVan.LC200Series.DRAMETO
                 return false;
 
             // Update information
-            property_Temp = intValue.Value.Value;
+            assignedValue = intValue.Value.Value;
             return true;
         }
         //
@@ -554,22 +554,22 @@ namespace GalleVan.LC200Series.DRAMETO
                     // Wavelength      
                     if (assignment.Property == this.m_UVChannel.m_WavelengthProperty)
                     {
-                        int property_Temp;
+                        int assignedValue;
                         if (dataAcquisitionPossible == false)
-                            this.CheckIntPropertyRetention(assignment.Value, out  property_Temp, WavelengthFlag, retentionTime.Value, ref lastRetentionTime);
+                            this.CheckIntPropertyRetention(assignment.Value, out  assignedValue, WavelengthFlag, retentionTime.Value, ref lastRetentionTime);
                         // else ignore during manual editing of wavelength
                     }
                     // Datarate
                     else if (assignment.Property == this.m_UVChannel.m_DataRateProperty)
                     {
-                        double property_Temp;
-                        this.CheckDoublePropertyAssignment(assignment.Value, out  property_Temp, DataRateFlag);
+                        double assignedValue;
+                        this.CheckDoublePropertyAssignment(assignment.Value, out  assignedValue, DataRateFlag);
                     }
                     // Peak Width
                     else if (assignment.Property == this.m_UVChannel.m_PeakWidthProperty)
                     {
-                        double property_Temp;
-                        this.CheckDoublePropertyAssignment(assignment.Value, out  property_Temp, PeakWidthFlag);
+                        double assignedValue;
+                        this.CheckDoublePropertyAssignment(assignment.Value, out  assignedValue, PeakWidthFlag);
                     }
                 }
             }
@@ -599,46 +599,46 @@ namespace GalleVan.LC200Series.DRAMETO
                     // Wavelength      
                     if (assignment.Property == this.m_UVChannel.m_WavelengthProperty)
                     {
-                        int property_Temp;
+                        int assignedValue;
                         if (dataAcquisitionPossible == false)
-                            if (this.CheckIntPropertyRetention(assignment.Value, out  property_Temp, WavelengthFlag, retentionTime.Value, ref lastRetentionTime))
-                                m_Wavelength = property_Temp;
+                            if (this.CheckIntPropertyRetention(assignment.Value, out  assignedValue, WavelengthFlag, retentionTime.Value, ref lastRetentionTime))
+                                m_Wavelength = assignedValue;
                         // else ignore during manual editing of wavelength
                     }
                     // Datarate
                     else if (assignment.Property == this.m_UVChannel.m_DataRateProperty)
                     {
-                        double property_Temp;
+                        double assignedValue;
                         // CheckDoublePropertyAssignment returns false for a repeated property, so
                         // the first data rate or peak width in the program wins. Wavelength goes
                         // through CheckIntPropertyRetention, which ignores repeats, so the last
                         // wavelength wins.
-                        if (this.CheckDoublePropertyAssignment(assignment.Value, out  property_Temp, DataRateFlag))
+                        if (this.CheckDoublePropertyAssignment(assignment.Value, out  assignedValue, DataRateFlag))
                         {
                             // via OnSetProperty DataRate already checked (wrong but possible values) 
                             // and reduced to next following legal value
 #pragma warning disable 6246
-                            this.m_UVChannel.CheckValidValues(m_UVChannel.m_DataRateProperty, property_Temp);
+                            this.m_UVChannel.CheckValidValues(m_UVChannel.m_DataRateProperty, assignedValue);
 #pragma warning restore 6246          
                             ITypeDouble iType = m_UVChannel.m_DataRateProperty.ValueType as ITypeDouble;
                             // Snaps the method value to a legal data rate from the property's type
                             // before it is stored for the next d command.
-                            m_DataRate = m_UVChannel.NextValidValue(property_Temp, iType.LegalValues);
+                            m_DataRate = m_UVChannel.NextValidValue(assignedValue, iType.LegalValues);
                         }
                     }
                     // Peak Width
                     else if (assignment.Property == this.m_UVChannel.m_PeakWidthProperty)
                     {
-                        double property_Temp;
-                        if (this.CheckDoublePropertyAssignment(assignment.Value, out  property_Temp, PeakWidthFlag))
+                        double assignedValue;
+                        if (this.CheckDoublePropertyAssignment(assignment.Value, out  assignedValue, PeakWidthFlag))
                         {
                             // via OnSetProperty PeakWidth already checked (wrong but possible values) 
                             // and reduced to next following legal value
 #pragma warning disable 6246
-                            this.m_UVChannel.CheckValidValues(m_UVChannel.m_PeakWidthProperty, property_Temp);
+                            this.m_UVChannel.CheckValidValues(m_UVChannel.m_PeakWidthProperty, assignedValue);
 #pragma warning restore 6246
                             ITypeDouble iType = m_UVChannel.m_PeakWidthProperty.ValueType as ITypeDouble;
-                            m_PeakWidth = m_UVChannel.NextValidValue(property_Temp, iType.LegalValues);
+                            m_PeakWidth = m_UVChannel.NextValidValue(assignedValue, iType.LegalValues);
                         }
                     }
                 }
