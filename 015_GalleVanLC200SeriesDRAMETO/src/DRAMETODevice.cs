@@ -526,7 +526,7 @@ namespace GalleVan.LC200Series.DRAMETO
 
             // In a manual run, wavelength assignments are skipped, so they neither set the flag
             // nor count as repeats.
-            bool dataAcquisitionPossible = args.RunContext.IsManual;       
+            bool isManualRun = args.RunContext.IsManual;       
             double? retentionTime = null;
             double? lastRetentionTime = null;
 
@@ -555,7 +555,7 @@ namespace GalleVan.LC200Series.DRAMETO
                     if (assignment.Property == this.m_UVChannel.m_WavelengthProperty)
                     {
                         int assignedValue;
-                        if (dataAcquisitionPossible == false)
+                        if (isManualRun == false)
                             this.CheckIntPropertyRetention(assignment.Value, out  assignedValue, WavelengthFlag, retentionTime.Value, ref lastRetentionTime);
                         // else ignore during manual editing of wavelength
                     }
@@ -581,7 +581,7 @@ namespace GalleVan.LC200Series.DRAMETO
             if (!m_Connected)
                 return;
 
-            bool dataAcquisitionPossible = args.RunContext.IsManual;       
+            bool isManualRun = args.RunContext.IsManual;       
             double? retentionTime = null;
             double? lastRetentionTime = null;
 
@@ -600,7 +600,7 @@ namespace GalleVan.LC200Series.DRAMETO
                     if (assignment.Property == this.m_UVChannel.m_WavelengthProperty)
                     {
                         int assignedValue;
-                        if (dataAcquisitionPossible == false)
+                        if (isManualRun == false)
                             if (this.CheckIntPropertyRetention(assignment.Value, out  assignedValue, WavelengthFlag, retentionTime.Value, ref lastRetentionTime))
                                 m_Wavelength = assignedValue;
                         // else ignore during manual editing of wavelength
