@@ -240,11 +240,11 @@ namespace GalleVan.LC200Series.DRAMETO
             // Mode 1 is demo; 0 and every other value use the serial port.
             switch (m_DemoMode)
             {
-                case 0:
+                case DemoMode.NoDemo:
                     // Connect normal comm
                     m_UVComm = new DRAMETOCommCOM(m_UVDriver.m_COMPort, m_MyDevice, m_ConfigSamplesPerBuffer, this);
                     break;
-                case 1:
+                case DemoMode.Demo:
                     // Connect demo
                     m_UVComm = new DRAMETOCommDemo("", m_MyDevice, m_ConfigSamplesPerBuffer, this);
                     break;
@@ -344,7 +344,7 @@ namespace GalleVan.LC200Series.DRAMETO
             if (m_UVComm != null)
             {
                 // The demo data stream is closed before the port in any mode other than 0.
-                if (m_UVDriver.m_DemoMode != 0)
+                if (m_UVDriver.m_DemoMode != DemoMode.NoDemo)
                     m_UVComm.CloseDemoDataStream();
                 m_UVComm.CloseComm();
                 m_UVComm = null;
