@@ -937,7 +937,7 @@ namespace GalleVan.LC200Series.DRAMETO
 
             // In record mode the tag and count go to the file ahead of the values. This matches
             // the order SendBuffer reads: tag, count, then that many values.
-            if (m_UVDevice.m_UVDriver.m_DemoMode == (int)DemoMode.Record)
+            if (m_UVDevice.m_UVDriver.m_DemoMode == DemoMode.Record)
             {
                 if (m_UVDevice.m_DataAcquisition)
                 {
@@ -1002,7 +1002,7 @@ namespace GalleVan.LC200Series.DRAMETO
                 
                 // Values are recorded only while acquiring, and only after they have gone to the
                 // channel.
-                if (m_UVDevice.m_UVDriver.m_DemoMode == (int)DemoMode.Record)
+                if (m_UVDevice.m_UVDriver.m_DemoMode == DemoMode.Record)
                 {
                     try
                     {
