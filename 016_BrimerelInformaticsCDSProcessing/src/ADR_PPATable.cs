@@ -65,26 +65,26 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
 			// Arguments are positional, so their order must follow the cfs_ss_data constructor;
 			// body_id fills two positions, the eleventh and the last.
 			cfs_ss_data ssData = new cfs_ss_data(
-				(StatsToCalculateFlags)current.stats_to_calc,
-				(double)current.max_fit_lo,
-				(double)current.width_fit_lo,
-				(double)current.width_fit_hi,
-				(double)current.tail_factor_lo,
-				(double)current.tail_factor_hi,
-				(double)current.moment_hi,
-				(double)current.tail_factor_pos,
-				(double)current.asymm_ratio_pos,
-				(double)current.void_vol_time,
-				(SystemSuitabilityType)current.body_id,
-				(SystemSuitabilityVoidVolumeTime)current.vv_time_type,
-				(double)current.res_ratio_const,
-				(double)current.col_eff_const,
-				(SystemSuitabilityWidthType)current.width_type,
-				(double)current.col_length,
+				current.stats_to_calc,
+				current.max_fit_lo,
+				current.width_fit_lo,
+				current.width_fit_hi,
+				current.tail_factor_lo,
+				current.tail_factor_hi,
+				current.moment_hi,
+				current.tail_factor_pos,
+				current.asymm_ratio_pos,
+				current.void_vol_time,
+				current.body_id,
+				current.vv_time_type,
+				current.res_ratio_const,
+				current.col_eff_const,
+				current.width_type,
+				current.col_length,
 				current.default_tick,
-				(SystemSuitabilityResolutionPeakType)current.res_pk_type,
+				current.res_pk_type,
 				true,
-				(SystemSuitabilityType)current.body_id);
+				current.body_id);
 			return ssData;
 		}
 
