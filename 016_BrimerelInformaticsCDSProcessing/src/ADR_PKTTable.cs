@@ -48,9 +48,9 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
 				for(int i = 0 ; i < nodeCount ; i++) 
 				{
 					// A new object per node keeps rows from sharing field values.
-					PKTData mpd = new PKTData(); 
-					mpd.ReadValues(RowNodes[i]);
-					this.Rows.Add( mpd );
+					PKTData row = new PKTData(); 
+					row.ReadValues(RowNodes[i]);
+					this.Rows.Add( row );
 				}
 			}
 		} // protected override void CallPopulateArray() 

@@ -49,12 +49,12 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
 			{
 				for(int i = 0 ; i < nodeCount ; i++) 
 				{
-					PPA3Data mpd = new PPA3Data(); 
+					PPA3Data row = new PPA3Data(); 
 					// Must be set before ReadValues, because the status and data_source cases
 					// consult it while the fields are read.
-					mpd.isSnapshot = _isSnapshot;
-					mpd.ReadValues(RowNodes[i]);
-					this.Rows.Add( mpd );
+					row.isSnapshot = _isSnapshot;
+					row.ReadValues(RowNodes[i]);
+					this.Rows.Add( row );
 				}
 			}
 		} // protected override void CallPopulateArray() 

@@ -44,9 +44,9 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
 				for(int i = 0 ; i < nodeCount ; i++) 
 				{
 					// Fields absent from a row node keep the defaults of a new PPAData.
-					PPAData mpd = new PPAData(); 
-					mpd.ReadValues(RowNodes[i]);
-					this.Rows.Add( mpd );
+					PPAData row = new PPAData(); 
+					row.ReadValues(RowNodes[i]);
+					this.Rows.Add( row );
 				}
 			}
 		} // protected override void CallPopulateArray() 

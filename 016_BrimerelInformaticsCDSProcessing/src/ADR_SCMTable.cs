@@ -48,9 +48,9 @@ namespace Brimerel.Informatics.CDS.Processing.AtlasDataReaders
 			{
 				for(int i = 0 ; i < nodeCount ; i++) 
 				{
-					SCMData mpd = new SCMData(); 
-					mpd.ReadValues(RowNodes[i]);
-					this.Rows.Add( mpd );
+					SCMData row = new SCMData(); 
+					row.ReadValues(RowNodes[i]);
+					this.Rows.Add( row );
 				}
 			}
 		} // protected override void CallPopulateArray() 
