@@ -446,14 +446,14 @@ namespace Brimerel.DataImport.ChemStationImportPlugin
                     // until the formatted name is free.
                     if (library.Spectra.TryGetValue(csLibSpectrum.Name, out oSpectrum))
                     {
-                        int num = 2;
-                        var text = string.Format(Resources.ResolveDuplicateSpectrumName, csLibSpectrum.Name, num);
-                        while (library.Spectra.TryGetValue(text, out oSpectrum))
+                        int counter = 2;
+                        var candidateName = string.Format(Resources.ResolveDuplicateSpectrumName, csLibSpectrum.Name, counter);
+                        while (library.Spectra.TryGetValue(candidateName, out oSpectrum))
                         {
-                            text = string.Format(Resources.ResolveDuplicateSpectrumName, csLibSpectrum.Name, ++num);
+                            candidateName = string.Format(Resources.ResolveDuplicateSpectrumName, csLibSpectrum.Name, ++counter);
                         }
 
-                        librarySpectrum.Name = text;
+                        librarySpectrum.Name = candidateName;
                         library.Spectra.Add(librarySpectrum);
                     }
                     else
