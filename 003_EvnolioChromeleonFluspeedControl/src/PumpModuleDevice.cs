@@ -1313,32 +1313,12 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
             // value lets the first code-12 failure still be logged.
             int lastCode = 5;   // This is a fictus error code we use to prevent the log from growing too fast and taking all the GBs.
 
-            // Get the to-be-polled variables.
+            // Get the to-be-polled variables. The first cycle reads every priority, since no
+            // reading is stamped yet, and the initial reading stays pending until a cycle succeeds.
             var current = new HardwareStatus { InitialReading = true };
             HardwareStatus previous = null;
             DateTime dateStampB = DateTime.MinValue;
             DateTime dateStampC = DateTime.MinValue;
-            try
-            {
-                GetPriorityAData(ref current);
-                GetPriorityBData(ref current);
-                dateStampB = DateTime.Now;
-                GetPriorityCData(ref current);
-                dateStampC = DateTime.Now;
-
-                // Update all variables.
-                previous = (HardwareStatus)current.Clone();
-                UpdateProperties(current, previous);
-                // After the first update this is cleared, so later cycles write a symbol only when its
-                // hardware value changes.
-                current.InitialReading = false;
-            }
-            catch (Exception x)
-            {
-                // The loop below repeats all reads and keeps the initial reading pending.
-                Device.AuditMessage(AuditLevel.Warning, x.Message);
-                count++;
-            }
 
             // The loop
             while (!_threadBreak)
@@ -1370,6 +1350,8 @@ namespace Evnolio.Chromeleon.Fluspeed.Control
                     // cycle is compared against the last good state.
                     previous = (HardwareStatus)current.Clone();
                     count = 0;
+                    // After the first update this is cleared, so later cycles write a symbol only
+                    // when its hardware value changes.
                     current.InitialReading = false;
                 }
                 catch(Exception x)
