@@ -718,12 +718,6 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.Grid
         {
             // The default gradient is created once per grid instance, and only when a separation
             // method is being edited.
-            if (!m_CreateDefaultGradient)
-            {
-                base.OnPageEnter();
-                return;
-            }
-
             var method = GetMethod();
             if (m_CreateDefaultGradient &&
                 !m_DefaultGradientCreated && 
