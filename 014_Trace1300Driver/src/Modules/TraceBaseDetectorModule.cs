@@ -194,7 +194,15 @@ namespace Trace1300.Driver.Modules
             // 250 ms gives about 150 points per packet; 100 Hz polled every 1000 ms gives about
             // 100.
             interval = dcr.HasValue && dcr.Value >= dcrThreshold ? 250 : 1000; // milliseconds
-            m_PeriodicDataRequest = UseInt64Interface
+            m_PeriodicDataRequest = CreatePeriodicDataRequest(interval);
+        }
+
+        /// <summary>
+        /// The periodic data request asks for 64-bit data when the detector uses that interface.
+        /// </summary>
+        private ITimedRequest CreatePeriodicDataRequest(int interval)
+        {
+            return UseInt64Interface
                 ? Driver.CreateAndAddGetDataExRequest(Location, OnGetData, interval) as ITimedRequest
                 : Driver.CreateAndAddGetDataRequest(Location, OnGetData, interval) as ITimedRequest;
         }
@@ -1318,9 +1326,7 @@ namespace Trace1300.Driver.Modules
                 {
                     m_PeriodicDataRequest.Cancel();
                 }
-                m_PeriodicDataRequest = UseInt64Interface
-                    ? Driver.CreateAndAddGetDataExRequest(Location, OnGetData, interval) as ITimedRequest
-                    : Driver.CreateAndAddGetDataRequest(Location, OnGetData, interval) as ITimedRequest;
+                m_PeriodicDataRequest = CreatePeriodicDataRequest(interval);
             }
         }
 
