@@ -985,7 +985,7 @@ namespace Mivotor.DDK.V2.VTCC.EditorPlugIn
         {
             // get the temp control state
             bool checkBoxChecked = false;
-            INumericSymbolValue tempCtrlValue = m_TempControlCheckBox.Controller == null ? null : m_TempControlCheckBox.Controller.SymbolValue as INumericSymbolValue;
+            INumericSymbolValue tempCtrlValue = m_TempControlCheckBox.Controller?.SymbolValue as INumericSymbolValue;
             if (tempCtrlValue != null)
             {
                 // A null TempCtrl counts as on, and a null mode counts as fan-enabled, so fan
@@ -995,7 +995,7 @@ namespace Mivotor.DDK.V2.VTCC.EditorPlugIn
             }
             // set fan speed enabled from mode
             bool fanSpeedEnabled = false;
-            INumericSymbolValue chamberModeValue = m_ComboBoxMode.Controller == null ? null : m_ComboBoxMode.Controller.SymbolValue as INumericSymbolValue;
+            INumericSymbolValue chamberModeValue = m_ComboBoxMode.Controller?.SymbolValue as INumericSymbolValue;
             if (chamberModeValue != null)
             {
                 fanSpeedEnabled = !chamberModeValue.Value.HasValue || (chamberModeValue.Value.Value > 0);
