@@ -236,7 +236,8 @@ namespace Trace1300.Driver.Modules
         public override bool GetMethodParameters(List<IParam> methodParameters, TraceRunContext rc)
         {
             // After the base call, every entry matching the pulse delay's group, parameter and
-            // location is removed, not only extra copies. The base result is returned unchanged.
+            // location but one is removed, so it is downloaded once. The base result is
+            // returned unchanged.
             bool result = base.GetMethodParameters(methodParameters, rc);
 
             //as soon, as there are any params, and the pulse delay is not set to readonly
@@ -250,7 +251,7 @@ namespace Trace1300.Driver.Modules
 
                 if (repeatedParams != null && repeatedParams.Count > 0)
                 {
-                    foreach (var param in repeatedParams)
+                    foreach (var param in repeatedParams.Skip(1))
                     {
                         // Removal runs over the separate FindAll result, so methodParameters is
                         // not modified while it is being enumerated. Each pass removes the first
