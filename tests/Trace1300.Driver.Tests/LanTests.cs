@@ -124,6 +124,29 @@ namespace Trace1300.Driver.Tests
         }
 
         [Fact]
+        public void AnEcdPulseDelayInTheProgramIsDownloaded()
+        {
+            using (GcSimulator gc = new GcSimulator(0, Session.ParameterFile))
+            {
+                gc[0x7F, 0x59] = new byte[] { 0, 0, 0x20, 0x23, 0x04, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0 }; // ECD front instead of FID
+                gc[0x7F, 0x09] = new byte[] { 0, 0, 0x20, 0x23, 0x04, 0, 0, 0, 0, 0 };
+                string ecd = "<ReferenceCurrent LowerLimit=\"0\" UpperLimit=\"2\" Digits=\"1\" DeviceUnit=\"nA\" UserDefinedUnit=\"nA\" />" +
+                    "<NegativePulseAmplitude LowerLimit=\"0\" UpperLimit=\"50\" Digits=\"0\" DeviceUnit=\"Volt\" UserDefinedUnit=\"Volt\" />" +
+                    "<NegativePulseWidth LowerLimit=\"0\" UpperLimit=\"100\" Digits=\"1\" DeviceUnit=\"usec\" UserDefinedUnit=\"usec\" /></ECDConfig>";
+                string xml = System.Text.RegularExpressions.Regex.Replace(Session.LanConfiguration(gc.Port), "<IgnitionThreshold[^>]*/>\\s*</FIDConfig>", ecd)
+                    .Replace("FIDConfig ModuleName=\"FID\"", "ECDConfig ModuleName=\"ECD\"").Replace("\"FID\"", "\"ECD\"").Replace(">FID<", ">ECD<");
+                using (Session s = new Session(xml))
+                {
+                    RunContext context = s.SampleProgram(0.05, s.At(0, "GC.TempCtrl", "On"), s.At(0, "ECD.PulseWidth", "2"), s.At(0, "ECD.PulseDelay", "7"));
+                    Assert.Equal(0, s.Ddk.Preflight(context));
+                    s.Ddk.Run(context);
+                    Assert.Equal(new byte[] { 20 }, gc[0x82, 0x41]);
+                    Assert.Equal(new byte[] { 70 }, gc[0x82, 0x43]);
+                }
+            }
+        }
+
+        [Fact]
         public void RecordModeWritesTheDataToADemoFile()
         {
             string dir = Path.GetDirectoryName(typeof(Trace1300.Driver.Driver).Assembly.Location);
