@@ -203,10 +203,10 @@ namespace Trace1300.Driver.MethodParameters
     internal class Config_AuxGDIAdcFullScale : AdcFullScaleParam { internal Config_AuxGDIAdcFullScale(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_AuxGDIAdcFullScale) { } }
 
     /// <summary>
-    /// The unit is fixed to degrees Fahrenheit, not supplied by the caller.
+    /// The unit is fixed to degrees Celsius, not supplied by the caller.
     /// </summary>
     [Serializable]
-    internal class Config_AuxGDIMaxTemp : TemperatureParam { internal Config_AuxGDIMaxTemp(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_AuxGDIMaxTemp, PhysUnitEnum.Fahrenheit) { } }
+    internal class Config_AuxGDIMaxTemp : TemperatureParam { internal Config_AuxGDIMaxTemp(Defines.Location loc) : base(loc, GroupID.Config_MainFront, GroupID.Config_Back, ParamID.Config_AuxGDIMaxTemp, PhysUnitEnum.Celsius) { } }
     #endregion
 
     #region ConfigSystem
