@@ -1443,10 +1443,10 @@ namespace Trace1300.Driver.Utils
                         // The rate is scaled by 100 like Temperature. The label is the per-minute
                         // rate unit set below.
                         oldValueText = (UnitConversionEx.PhysUnitConvert(
-                            PhysUnitEnum.Celsius, PhysUnitEnum.Fahrenheit,
+                            PhysUnitEnum.Celsius_per_min, PhysUnitEnum.Fahrenheit_per_min,
                             (double)(oldValue / 100.0))).ToString(CultureInfo.InvariantCulture);
                         newValueText = (UnitConversionEx.PhysUnitConvert(
-                            PhysUnitEnum.Celsius, PhysUnitEnum.Fahrenheit,
+                            PhysUnitEnum.Celsius_per_min, PhysUnitEnum.Fahrenheit_per_min,
                             (double)(newValue / 100.0))).ToString(CultureInfo.InvariantCulture);
                         unit = UnitConversionEx.PhysUnitName(PhysUnitEnum.Fahrenheit_per_min);
                         break;
