@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Mivotor.Chromeleon.DDK;
 using Mivotor.Chromeleon.DDK.InProcess;
 using Mivotor.Chromeleon.Symbols;
@@ -104,6 +105,18 @@ namespace Trace1300.Driver.Tests
                 s.Preflight(s.At(0, "FID.Flame", "On"));
                 Assert.True(s.Audited("GC.FID.Flame = 1 needs GC.FID.H2FlowCtrl = On."));
             }
+        }
+
+        [Fact]
+        public void ARunLogOvenRateIsConvertedAsARate()
+        {
+            Type codes = typeof(Trace1300.Driver.Driver).Assembly.GetType("Trace1300.Driver.Utils.RunLogCodes");
+            object entry = Activator.CreateInstance(codes.GetNestedType("RunLogEntry", BindingFlags.NonPublic));
+            foreach (var field in new[] { Tuple.Create("RunLogCode", 33921u), Tuple.Create("PrevVal", 1000u), Tuple.Create("NewVal", 2000u) })
+                entry.GetType().GetField(field.Item1, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(entry, field.Item2);
+            string text = (string)codes.GetMethod("Message").Invoke(null, new[] { entry });
+            Assert.Contains("OVEN Ramp #00 Rate changed from 18 ", text); // 10 °C/min
+            Assert.Contains(" to 36 ", text);
         }
 
         [Fact]
