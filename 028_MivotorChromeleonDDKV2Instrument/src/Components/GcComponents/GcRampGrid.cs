@@ -680,7 +680,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.GcComponen
                 if (DataValid && TryCompleteEditing())
                 {
                     // This removes the clicked row itself, not the selection.
-                    if (m_ContextMenuRowIndex != -1 && m_ContextMenuRowIndex < GridTable.Count)
+                    if (m_ContextMenuRowIndex != -1 && GetRowsToRemove(GridRangeInfo.Row(m_ContextMenuRowIndex)).Any())
                     {
                         AllowModificationOfScript();
                         IVirtualItem[] selectedRowToRemove = GridTable[m_ContextMenuRowIndex];
