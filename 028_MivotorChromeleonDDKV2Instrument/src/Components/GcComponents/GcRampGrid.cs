@@ -649,7 +649,7 @@ namespace Mivotor.Chromeleon.DDK.V2.InstrumentMethodEditor.Components.GcComponen
         {
             try
             {
-                if (m_ContextMenuRowIndex != -1)
+                if (m_ContextMenuRowIndex > OffsetOfRowsForInsertAndDelete && m_ContextMenuRowIndex < RowCount)
                 {
                     if (m_ListOfBusinessItemCollection != null &&
                         m_ListOfBusinessItemCollection.Count < m_MaxNumberOfRamps)
