@@ -104,8 +104,8 @@ namespace Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Implementations
             }
 
             Instrument = instrument;
-            // The watcher registration and the injection handlers below are made only here.
-            // Disconnect removes them and Connect does not restore them.
+            // The watcher registration and the injection handlers below are made here.
+            // Disconnect removes them and Connect restores them.
             Instrument.SymbolValueWatchers.Add(this);
 
             // Connected needs every flag in these demands to be fulfilled. While connected with
@@ -159,6 +159,12 @@ namespace Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Implementations
             // ConnectionFailed.
             Instrument.ConnectAsync(m_ConnectionToken);
             Instrument.EventLog.ListChanged += OnEventLogListChanged;
+            if (!Instrument.SymbolValueWatchers.Contains(this))
+            {
+                Instrument.SymbolValueWatchers.Add(this);
+                Instrument.InjectionStarted += InstrumentOnInjectionStarted;
+                Instrument.InjectionEnded += InstrumentOnInjectionEnded;
+            }
         }
 
         /// <summary>
