@@ -53,6 +53,14 @@ public class ConnectorTests
         Assert.Equal(2, system.LC1.ConnectAttempts);
         lc1.Disconnect();
         Assert.True(lc1.Disconnected);
+        lc1.EnsureInstrumentIsConnected();
+        var started = new List<Uri>();
+        lc1.OnInjectionStarted += (s, e) => started.Add(e.InjectionUrl);
+        var watched = new List<string>();
+        lc1.AddSymbolValueWatcher(new Watcher(r => watched.Add(r("UV.Wavelength"))));
+        system.LC1.StartInjection(system.Blank.Url);
+        system.LC1.SetOnlineValue("UV.Wavelength", "280");
+        Assert.Equal((system.Blank.Url, "280"), (started.Single(), watched.Single()));
         Assert.IsType<ArgumentNullException>(Assert.Throws<TargetInvocationException>(() => SimulatedDataSystem.Wrap(null)).InnerException);
     }
 
