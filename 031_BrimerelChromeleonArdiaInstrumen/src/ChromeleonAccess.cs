@@ -21,17 +21,13 @@ namespace Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector
         private const string s_CmUserService = "ChromeleonUserServer";
         private const string s_CmLicenseService = "ChromeleonLicenseServer";
         private static readonly ILog m_Log;
+        private bool m_Disposed;
 
         public static string ChromeleonBinPath { get; private set; }
 
-        /// <summary>
-        /// The resolver is hooked here, so it is in place before any instance loads the
-        /// implementation and its Chromeleon assemblies.
-        /// </summary>
         static ChromeleonAccess()
         {
             m_Log = LogManager.GetLogger("Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector");
-            AppDomain.CurrentDomain.AssemblyResolve += OnAssemblyResolve;
         }
 
         /// <summary>
@@ -39,6 +35,9 @@ namespace Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector
         /// </summary>
         public ChromeleonAccess(string chromeleonBinPath = null)
         {
+            // Each instance hooks the resolver before it loads the implementation and its
+            // Chromeleon assemblies, and unhooks its own hook once, so other instances keep theirs.
+            AppDomain.CurrentDomain.AssemblyResolve += OnAssemblyResolve;
             if (EnsureCmServicesRunning())
             {
                 var ct = LoadChromeleonImplementation(chromeleonBinPath);
@@ -163,12 +162,15 @@ namespace Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector
 
         public void Dispose()
         {
-            // The resolver is removed both here and in the finalizer. Removing it twice does
-            // nothing.
+            // The resolver hook of this instance is removed here or, without Dispose, in the
+            // finalizer.
             lock (this)
             {
                 SafeInvoke(() => ChromeleonImplementation?.Dispose());
-                AppDomain.CurrentDomain.AssemblyResolve -= OnAssemblyResolve;
+                if (!m_Disposed)
+                    AppDomain.CurrentDomain.AssemblyResolve -= OnAssemblyResolve;
+                m_Disposed = true;
+                GC.SuppressFinalize(this);
             }
         }
 
