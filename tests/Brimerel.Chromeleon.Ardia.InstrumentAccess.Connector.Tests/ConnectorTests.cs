@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Threading;
 using ArdiaConnectorExample;
 using Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector;
@@ -39,6 +40,23 @@ public class ConnectorTests
         var type = typeof(ChromeleonAccess).Assembly.GetType("Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Implementations.ChromeleonAccessImplementation");
         var e = Assert.Throws<TargetInvocationException>(() => Activator.CreateInstance(type, true));
         Assert.IsType<LicenseException>(e.InnerException);
+    }
+
+    [Fact]
+    public void AssembliesInTheBinFolderStillLoadWhenAnotherAccessIsDisposed()
+    {
+        string name = "ResolverProbe" + Guid.NewGuid().ToString("N"), dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), name)).FullName;
+        var builder = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName(name), AssemblyBuilderAccess.Save, dir);
+        builder.DefineDynamicModule(name, name + ".dll");
+        builder.Save(name + ".dll");
+        typeof(ChromeleonAccess).GetProperty(nameof(ChromeleonAccess.ChromeleonBinPath)).SetValue(null, dir);
+        new ChromeleonAccess(dir).Dispose();
+        using (new ChromeleonAccess(dir))
+        {
+            new ChromeleonAccess(dir).Dispose();
+            Assert.Equal(name, Assembly.Load(name).GetName().Name);
+        }
+        typeof(ChromeleonAccess).GetProperty(nameof(ChromeleonAccess.ChromeleonBinPath)).SetValue(null, null);
     }
 
     [Fact]
