@@ -158,7 +158,7 @@ namespace Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Implementations
             }
 
             // The access object is constructed on a worker thread, and this thread blocks until
-            // its InitializationComplete event fires. The wait has no timeout.
+            // its InitializationComplete event fires, the worker fails or 60 s have passed.
             var completionSource = new TaskCompletionSource<bool>();
 
             var initializationCompleteHandler = new EventHandler((sender, args) =>
@@ -173,9 +173,9 @@ namespace Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Implementations
                     m_InstrumentAccess = new Mivotor.Chromeleon.Instruments.Client.InstrumentAccess(m_DiscoveryAccess);
 
                     m_InstrumentAccess.InitializationComplete += initializationCompleteHandler;
-                });
+                }).ContinueWith(t => completionSource.TrySetException(t.Exception.InnerExceptions), TaskContinuationOptions.OnlyOnFaulted);
 
-                completionSource.Task.Wait();
+                completionSource.Task.Wait(60000);
             }
             catch (Exception e)
             {
