@@ -27,6 +27,11 @@ namespace Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Implementations
         /// next read of LocalInstruments rebuilds it under m_LocalInstrumentsLock.
         /// </summary>
         private IList<ICmInstrument> m_LocalInstruments;
+
+        /// <summary>
+        /// All instruments as of the last list change, so that a deleted one can still be named.
+        /// </summary>
+        private IInstrument[] m_KnownInstruments;
         private readonly object m_LocalInstrumentsLock = new object();
         private readonly object lockObject = new object();
         private static readonly ILog m_Log = LogManager.GetLogger("Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector");
@@ -41,6 +46,7 @@ namespace Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Implementations
 
             Initialize();
 
+            m_KnownInstruments = m_InstrumentAccess.Instruments.ToArray();
             m_InstrumentAccess.Instruments.ListChanged += OnInstrumentListChanged;
 
             m_Log.Info("Initialized ChromeleonAccessImplementation");
@@ -233,6 +239,8 @@ namespace Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Implementations
             {
                 m_LocalInstruments = null;
             }
+            var knownInstruments = m_KnownInstruments;
+            m_KnownInstruments = m_InstrumentAccess.Instruments.ToArray();
 
             switch (e.ListChangedType)
             {
@@ -249,7 +257,7 @@ namespace Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Implementations
                     break;
 
                 case ListChangedType.ItemDeleted:
-                    var delInstrument = m_InstrumentAccess.Instruments.ElementAtOrDefault(e.NewIndex);
+                    var delInstrument = knownInstruments?.ElementAtOrDefault(e.NewIndex);
                     if (delInstrument != null && UriHelper.IsHostLocal(delInstrument.ApplicationUri))
                     {
                         m_Log.Info("Deleted instrument '" + delInstrument.Name + "'");
