@@ -24,9 +24,6 @@ namespace Mivotor.DDK.V2.SamplerG1367.EditorPlugIn {
         // Position of the device view in the editor
         private const EditorViewOrder DeviceViewOrder = (EditorViewOrder)768;
 
-        // Edit mode in which the plug-in keeps its enabled state and visibility
-        private const EditMode UnchangedEditMode = (EditMode)0;
-
         /// <summary>
         /// Both are assigned in Initialize before UpdateEnablePlugIn first runs, and that method
         /// reads both.
@@ -109,12 +106,6 @@ namespace Mivotor.DDK.V2.SamplerG1367.EditorPlugIn {
         /// Enables the component and shows the page only if the injector is selected.
         /// </summary>
         private void UpdateEnablePlugIn() {
-            // In edit mode 0, the enabled state and visibility are left as they are, both on the
-            // first call and on every later selection change.
-            if (m_DeviceModel.Component.EditMethod.Mode == UnchangedEditMode) {
-                return;
-            }
-
             // Enabled and Visible take the same flag, so a deselected sampler is both disabled and
             // hidden.
             m_DeviceModel.Component.Enabled = InjectorDevice.Selected;
