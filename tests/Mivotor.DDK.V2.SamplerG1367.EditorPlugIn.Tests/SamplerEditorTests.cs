@@ -114,12 +114,14 @@ namespace SamplerEditorTests
         // --- rules and error paths ---
 
         [Fact]
-        public void InEditModeZero_TheSelectionLeavesPageAndComponentAlone()
+        public void InEditModeZero_TheSelectionAlsoHidesAndDisablesTheSampler()
         {
             EditorSession session = Open((EditMode)0);
             SelectInjector(session, -1);
-            Assert.True(session.Pages[0].Value.Visible);
-            Assert.True(session.Pages[0].Value.DeviceModel.Component.Enabled);
+            Assert.False(session.Pages[0].Value.Visible);
+            Assert.False(session.Pages[0].Value.DeviceModel.Component.Enabled);
+            session.Finish();
+            Assert.Equal(0, Injects(session));
         }
 
         [Fact]
