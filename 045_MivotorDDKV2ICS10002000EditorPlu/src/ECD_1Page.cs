@@ -83,15 +83,14 @@ namespace Mivotor.DDK.V2.ICS1000_2000.EditorPlugIn
         }
 
         /// <summary>
-        /// In Method mode, leaving the page commits autozero. In Wizard mode it only writes the
-        /// channel scripts, because autozero waits for the wizard finish.
+        /// Leaving the page writes the channel scripts. In Method mode it also commits autozero;
+        /// in Wizard mode autozero waits for the wizard finish.
         /// </summary>
         private void OnPageLeave(object sender, EventArgs e)
         {
             if (m_EditMethod.Mode == EditMode.Method)
                 CommitAutozero();
-            else
-                m_ChannelControl.WriteScripts();
+            m_ChannelControl.WriteScripts();
         }
 
         private void OnPageEnter(object sender, EventArgs e)
