@@ -80,16 +80,13 @@ namespace Mivotor.DDK.V2.ICS1000_2000.EditorPlugIn
     /// <param name="e"></param>
     private void OnPageLeave(object sender, EventArgs e)
     {
-      // Single method commits autozero on every leave. Template mode only writes channel scripts
-      // here and leaves autozero to wizard finish.
+      // Every leave writes the channel scripts. Single method also commits autozero here;
+      // template mode leaves autozero to wizard finish.
       if (m_EditMethod.Mode == EditMode.SingleMethod)
       {
         CommitAutozero();
       }
-      else
-      {
-        m_ChannelControl.WriteScripts();
-      }
+      m_ChannelControl.WriteScripts();
     }
 
     /// <summary>
