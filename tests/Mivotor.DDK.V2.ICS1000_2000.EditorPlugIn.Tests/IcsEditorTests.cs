@@ -119,6 +119,19 @@ namespace IcsEditorTests
             Assert.Empty(Steps(session, SeparationMethodStage.Prepare));
         }
 
+        [Theory]
+        [InlineData("ICS-2100", EditMode.Method)]
+        [InlineData("ICS-1100", EditMode.SingleMethod)]
+        public void Ecd_EditedMethod_LeavingThePageWritesTheChannels(string driverId, EditMode mode)
+        {
+            EditorSession session = Open(driverId, mode);
+            Page page = PageNamed(session, "Wizard: ECD");
+            session.Enter(page);
+            Named<CheckBox>(page, "m_Channel_ECD_Total").Checked = true;
+            session.Enter(session.Pages[0].Value);
+            Assert.Equal(new[] { "ICS.ECD_Total.AcqOn" }, Steps(session, SeparationMethodStage.TimeTable));
+        }
+
         [Fact]
         public void Ecd_DeselectedDetector_HidesThePageAndWritesNothing()
         {
