@@ -424,7 +424,7 @@ namespace Evnolio.Rheos.Driver {
             } else if (index < 0 || index > HostParameterCount - 1) {
                 throw new CommWrapperException(CommWrapperError.BadInputValue, Resources.ErrorHostParameterIndexOutOfRange);
             }
-            return GetSystemUInt16Param((ushort) (ToSystemParameterOffset(SystemParameter.HostParameterBlock) + index));
+            return GetSystemUInt16Param((ushort) (ToSystemParameterOffset(SystemParameter.HostParameterBlock) + index * 2));
         }
         
         public void SetHostParameter(int index, ushort param) {
@@ -433,7 +433,7 @@ namespace Evnolio.Rheos.Driver {
             } else if (index < 0 || index > HostParameterCount - 1) {
                 throw new CommWrapperException(CommWrapperError.BadInputValue, Resources.ErrorHostParameterIndexOutOfRange);
             }
-            SetSystemUInt16Param((ushort) (ToSystemParameterOffset(SystemParameter.HostParameterBlock) + index), param);
+            SetSystemUInt16Param((ushort) (ToSystemParameterOffset(SystemParameter.HostParameterBlock) + index * 2), param);
         }
         #endregion
 
