@@ -228,7 +228,9 @@ namespace Evnolio.Rheos.Driver.Tests
                 Assert.EndsWith("still locked", rig.Do("unlock 1 2 3 4"));
                 Assert.EndsWith(": unlocked", rig.Do("unlock"));
                 rig.Do("call LowLevelCommWrapper.SetHostParameter 3 77");
+                rig.Do("call LowLevelCommWrapper.SetHostParameter 4 88"); // its neighbour keeps its own two bytes
                 Assert.Equal("LowLevelCommWrapper.GetHostParameter: 77", rig.Do("call LowLevelCommWrapper.GetHostParameter 3"));
+                Assert.Equal("LowLevelCommWrapper.GetHostParameter: 88", rig.Do("call LowLevelCommWrapper.GetHostParameter 4"));
                 Assert.StartsWith("error 11: The value is out of range. Description: The host parameter index is out of range.", rig.Do("call LowLevelCommWrapper.GetHostParameter 128"));
                 rig.Do("call LowLevelCommWrapper.SetSystemInt32Param 600 -123456");
                 Assert.Equal("LowLevelCommWrapper.GetSystemInt32Param: -123456", rig.Do("call LowLevelCommWrapper.GetSystemInt32Param 600"));
