@@ -935,25 +935,6 @@ namespace GalleVan.LC200Series.DRAMETO
             // through every wait, so the whole reply shares one budget set in ReadSerialData.
             int numBytes    = (numDataVals * 4) + 2;    // add 2 bytes for the suffix
 
-            // In record mode the tag and count go to the file ahead of the values. This matches
-            // the order SendBuffer reads: tag, count, then that many values.
-            if (m_UVDevice.m_UVDriver.m_DemoMode == DemoMode.Record)
-            {
-                if (m_UVDevice.m_DataAcquisition)
-                {
-                    try
-                    {
-                        m_BinWriter.Write(timeTag);
-                        m_BinWriter.Write(numDataVals);
-                    }
-                    catch
-                    {
-                        // fail quietly
-                        m_MyDevice.AuditMessage(AuditLevel.Error, Resources.ERR_DemoFileWrite);
-                    }
-                }
-            }
-
             // count the data buffer
             if (WaitForData(ref timeout, numBytes) < numBytes)
             {
@@ -1000,12 +981,14 @@ namespace GalleVan.LC200Series.DRAMETO
                 // Send the data to the signal server...
                 m_UVDevice.m_UVChannel.Channel.UpdateData(0, data);
                 
-                // Values are recorded only while acquiring, and only after they have gone to the
-                // channel.
+                // A whole block is recorded only while acquiring, and only after it has gone to
+                // the channel: tag, count, then the values, the order SendBuffer reads.
                 if (m_UVDevice.m_UVDriver.m_DemoMode == DemoMode.Record)
                 {
                     try
                     {
+                        m_BinWriter.Write(timeTag);
+                        m_BinWriter.Write(numDataVals);
                         for (int i = 0; i < numDataVals; i++)
                         {
                             m_BinWriter.Write(data[i]);
