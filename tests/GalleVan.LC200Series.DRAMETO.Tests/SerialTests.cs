@@ -44,6 +44,59 @@ namespace GalleVan.LC200Series.DRAMETO.Tests
             }
         }
 
+        /// <summary>The detector stand-in, but at the second status query after data on it sends a whole data block and then one whose suffix is broken.</summary>
+        static void BrokenBlock(Stream port)
+        {
+            UVDetector detector = new UVDetector();
+            StreamReader reader = new StreamReader(port, Encoding.ASCII);
+            int polls = -1;
+            for (string line; (line = reader.ReadLine()) != null; )
+            {
+                string command = line.Trim('\r', '\0', ' ');
+                if (command.Length == 0)
+                    continue;
+                if (command == "v")
+                    polls = 0;
+                if (command == "e" && polls >= 0 && ++polls == 2)
+                {
+                    byte[] good = UVDetector.Block(0, new[] { 5000, 5000 }), broken = UVDetector.Block(2, new[] { 5000, 5000 });
+                    broken[broken.Length - 1] = 0;
+                    port.Write(good, 0, good.Length);
+                    port.Write(broken, 0, broken.Length);
+                }
+                byte[] reply = Encoding.ASCII.GetBytes((command == "v" || command == "V" ? "0" : detector.Answer(command)) + "\n\r");
+                port.Write(reply, 0, reply.Length);
+                port.Flush();
+            }
+        }
+
+        [Fact]
+        public void SerialRecordKeepsOnlyWholeBlocks()
+        {
+            string name = "TestBroken" + Process.GetCurrentProcess().Id;
+            string recording = HostProcess.Bin(name + ".DRAMETO");
+            try
+            {
+                using (PtyPair pty = new PtyPair(BrokenBlock))
+                {
+                    string config = Path.Combine(pty.Folder, "record.xml");
+                    File.WriteAllText(config, Session.DefaultConfiguration.Replace(">COM1<", ">" + pty.Port + "<").Replace(">Demo<", ">" + name + "<").Replace("\"Demo Mode\">1", "\"Demo Mode\">2"));
+                    Assert.Contains("Device was disconnected due to an error.", Host(config, "wait 1\nUV_VIS.AcqOn\nwait 3\nquit\n"));
+                }
+                // The header, then the whole block as tag, count and its two values (1000 each, in 1e-5 AU).
+                using (BinaryReader file = new BinaryReader(File.OpenRead(recording)))
+                {
+                    file.ReadBytes(8);
+                    Assert.Equal(new[] { 0, 2, 1000, 1000 }, new[] { file.ReadInt32(), file.ReadInt32(), file.ReadInt32(), file.ReadInt32() });
+                    Assert.Equal(file.BaseStream.Length, file.BaseStream.Position);
+                }
+            }
+            finally
+            {
+                File.Delete(recording);
+            }
+        }
+
         /// <summary>The detector stand-in, but answering the status query with a reply whose first field is no number.</summary>
         static void GarbledStatus(Stream port)
         {
