@@ -62,8 +62,8 @@ namespace GalleVan.LC200Series.PELC200Pump
         {
             if (step != null)
             {
-                m_TimeTable.Add(new TimetableEntry(step, item));
                 UpdateInitialEntry(item, step.Retention.Minutes);
+                m_TimeTable.Add(new TimetableEntry(step, item));
             }
         }
 
@@ -87,8 +87,8 @@ namespace GalleVan.LC200Series.PELC200Pump
 
         private void UpdateInitialEntry(TimeTableItem item, double retentionTimeNextStep)
         {
-            // Find returns only the first open initial entry. Once closed it is no longer found,
-            // so only the first step added for an item changes it.
+            // Find returns the item's open entry: its initial entry, or the assignment added after
+            // it. Once closed it is no longer found, so the next step added for the item closes it.
             var initEntry = m_TimeTable.Find(elem => elem.Item == item && elem.IsInitialEntry);
             if (initEntry != null)
             {
@@ -112,7 +112,7 @@ namespace GalleVan.LC200Series.PELC200Pump
                         return new Double?[] { currEntry.GetValueAtTime(rtInMin), currEntry.GetValueAtTime(rtInMin + duration) };
                     }
                 }
-                // If no entry in time table (initial case) is available, try to get the initial entry
+                // If no entry in time table (initial case) is available, try to get the open entry
                 var initEntry = m_TimeTable.Find(elem => elem.Item == item && elem.IsInitialEntry);
                 if (initEntry != null)
                 {

@@ -47,7 +47,8 @@ namespace GalleVan.LC200Series.PELC200Pump
             // A factor of 0 marks a constant entry. GetValueAtTime returns the start value for it.
             m_InterpolationFactor = 0d;
             m_StartValue = 0d;
-            m_InitEntry = false;
+            // The value holds on: like an initial entry, it stays open until the next step for its item.
+            m_InitEntry = true;
 
             var val = step.Value as IDoublePropertyValue;
             if(val != null)
