@@ -80,6 +80,15 @@ namespace GalleVan.LC200Series.PELC200Pump.Tests
         }
 
         [Fact]
+        public void AnAssignedValueHoldsUntilItsItemIsSetAgain()
+        {
+            string output = Host("Quarternary", "Pump.Flow.Nominal = 1.0", "wait 3", "sequence start", "program sample",
+                "0 Pump.%B = 20", "0 broadcast INJECT", "0 broadcast RUN", "0.1 Pump.%C = 5", "end", "quit");
+            // %B, set to 20 at 0 min, is still 20 at 0.1 min, when %C is set.
+            Has(output, ",1.00,75.0,20.0,5.0,0.0,");
+        }
+
+        [Fact]
         public void AStatusReplyWithAFieldThatIsNoNumberIsSkipped()
         {
             PumpSimulator pump = new PumpSimulator();
