@@ -74,7 +74,7 @@ namespace ComponentsTests
         }
 
         [Fact]
-        public void GcRamp_RemoveFromTheContextMenu_TakesOutOnlyARampRow()
+        public void GcRamp_ContextMenu_InsertsAndRemovesOnlyAtRampRows()
         {
             using (var editor = new Editor().Page(2))
             {
@@ -85,37 +85,19 @@ namespace ComponentsTests
                 editor.Ui("3,2 x");
                 editor.Ui("3,2 10");
                 editor.Ui("3,3 150");
-                editor.Ui("select 3");   // a ramp row is selected, so the menu offers Remove
-                Control grid = editor.Find<Control>("m_Grid");
-                foreach (int clicked in new[] { 0, 1, 2, 4 })   // header, StopRun row, first row, new-row line
-                    FromContextMenu(grid, "OnRemoveRow", clicked);
-                string shown = editor.Show();
-                Assert.True(shown.Contains("| 1 | 20.000 | StopRun |") && shown.Contains("| 2 | 0.000 | 0.0 | 60.0 |") && shown.Contains("| 4 |  | New Row |"), shown);
-                FromContextMenu(grid, "OnRemoveRow", 3);
-                Assert.DoesNotContain("GC.Temperature.Nominal = 150.0", editor.Method);
-            }
-        }
-
-        [Fact]
-        public void GcRamp_InsertFromTheContextMenu_KeepsTheHeaderAndStageRowsInPlace()
-        {
-            using (var editor = new Editor().Page(2))
-            {
-                ComboBox mode = editor.Find<ComboBox>("m_SelectedGradientComboBox");
-                mode.SelectedIndex = mode.Items.Cast<object>().Select(o => o.ToString()).ToList().IndexOf("Ramped Temp.");
-                Editor.Idle();
-                editor.Ui("2,3 60");
-                editor.Ui("3,2 x");
-                editor.Ui("3,2 10");
-                editor.Ui("3,3 150");
-                editor.Ui("select 3");   // a ramp row is selected, so the menu offers Insert
+                editor.Ui("select 3");   // a ramp row is selected, so the menu offers Insert and Remove
                 Control grid = editor.Find<Control>("m_Grid");
                 foreach (int clicked in new[] { 0, 1, 2, 5 })   // header, StopRun row, first row, PostRun row
                     FromContextMenu(grid, "OnInsertNewRow", clicked);
+                foreach (int clicked in new[] { 0, 1, 2, 4, 5 })   // the same and the new-row line
+                    FromContextMenu(grid, "OnRemoveRow", clicked);
                 string shown = editor.Show();
-                Assert.True(shown.Contains("| 1 | 20.000 | StopRun |") && shown.Contains("| 3 | 9.000 | 10.0 | 150.0 |") && shown.Contains("| 4 |  | New Row |") && shown.Contains("| 5 | 20.000 | PostRun |"), shown);
+                Assert.True(shown.Contains("| 1 | 20.000 | StopRun |") && shown.Contains("| 2 | 0.000 | 0.0 | 60.0 |") && shown.Contains("| 3 | 9.000 | 10.0 | 150.0 |")
+                    && shown.Contains("| 4 |  | New Row |") && shown.Contains("| 5 | 20.000 | PostRun |"), shown);
                 FromContextMenu(grid, "OnInsertNewRow", 3);
                 Assert.Contains("| 4 | 9.000 | 10.0 | 150.0 |", editor.Show());
+                FromContextMenu(grid, "OnRemoveRow", 4);
+                Assert.DoesNotContain("GC.Temperature.Nominal = 150.0", editor.Method);
             }
         }
 
