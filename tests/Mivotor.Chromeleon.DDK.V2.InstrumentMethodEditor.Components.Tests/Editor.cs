@@ -41,6 +41,15 @@ namespace ComponentsTests
             return this;
         }
 
+        /// <summary>Chooses the ramp page's mode by its text, as the Host's `set m_SelectedGradientComboBox = text` does.</summary>
+        public Editor Mode(string text)
+        {
+            ComboBox mode = Find<ComboBox>("m_SelectedGradientComboBox");
+            mode.SelectedIndex = mode.Items.Cast<object>().Select(o => o.ToString()).ToList().IndexOf(text);
+            Idle();
+            return this;
+        }
+
         /// <summary>What the Host's `ui = text` does on the shown page.</summary>
         public string Ui(string text)
         {

@@ -33,11 +33,8 @@ namespace ComponentsTests
         [Fact]
         public void GcRamp_ColumnHeaders_CarryTheUnitsOfTheRampedProperty()
         {
-            using (var editor = new Editor().Page(2))
+            using (var editor = new Editor().Page(2).Mode("Ramped Temp."))
             {
-                ComboBox mode = editor.Find<ComboBox>("m_SelectedGradientComboBox");
-                mode.SelectedIndex = mode.Items.Cast<object>().Select(o => o.ToString()).ToList().IndexOf("Ramped Temp.");
-                Editor.Idle();
                 string header = editor.Show().Split('\n').First(l => l.Contains("Retention Time"));
                 Assert.Contains("Ramp (°C - min", header);
                 Assert.Contains("Target Value (°C)", header);

@@ -27,11 +27,8 @@ namespace ComponentsTests
         [Fact]
         public void GcRampEditor_RampedMode_RowsBecomeNominalSteps()
         {
-            using (var editor = new Editor().Page(2))
+            using (var editor = new Editor().Page(2).Mode("Ramped Temp."))
             {
-                ComboBox mode = editor.Find<ComboBox>("m_SelectedGradientComboBox");
-                mode.SelectedIndex = mode.Items.Cast<object>().Select(o => o.ToString()).ToList().IndexOf("Ramped Temp.");
-                Editor.Idle();
                 editor.Ui("2,3 60");
                 editor.Ui("2,4 2");
                 editor.Ui("3,2 x");   // typing into the new-row line adds a ramp row (rate, target, hold at their defaults)
@@ -47,11 +44,8 @@ namespace ComponentsTests
         [Fact]
         public void GcRampEditor_MiddleRowPastTheMaximumTime_LeavesNoStepsOfTheRowsAfterIt()
         {
-            using (var editor = new Editor().Page(2))
+            using (var editor = new Editor().Page(2).Mode("Ramped Temp."))
             {
-                ComboBox mode = editor.Find<ComboBox>("m_SelectedGradientComboBox");
-                mode.SelectedIndex = mode.Items.Cast<object>().Select(o => o.ToString()).ToList().IndexOf("Ramped Temp.");
-                Editor.Idle();
                 editor.Ui("2,3 60");
                 editor.Ui("3,2 x");
                 editor.Ui("3,2 10");

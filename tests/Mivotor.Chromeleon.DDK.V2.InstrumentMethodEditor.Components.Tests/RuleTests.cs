@@ -55,11 +55,8 @@ namespace ComponentsTests
         [Fact]
         public void GcRamp_RampedStepsWithTheTemperatureControlOff_WarnBesideTheModeList()
         {
-            using (var editor = new Editor(EditMode.NEW_METHODSETUP_EDITMODE).Page(2))
+            using (var editor = new Editor(EditMode.NEW_METHODSETUP_EDITMODE).Page(2).Mode("Ramped Temp."))
             {
-                ComboBox mode = editor.Find<ComboBox>("m_SelectedGradientComboBox");
-                mode.SelectedIndex = mode.Items.Cast<object>().Select(o => o.ToString()).ToList().IndexOf("Ramped Temp.");
-                Editor.Idle();
                 editor.Ui("2,3 60");
                 editor.Ui("3,2 x");
                 editor.Ui("3,2 10");
@@ -76,11 +73,8 @@ namespace ComponentsTests
         [Fact]
         public void GcRamp_ContextMenu_InsertsAndRemovesOnlyAtRampRows()
         {
-            using (var editor = new Editor().Page(2))
+            using (var editor = new Editor().Page(2).Mode("Ramped Temp."))
             {
-                ComboBox mode = editor.Find<ComboBox>("m_SelectedGradientComboBox");
-                mode.SelectedIndex = mode.Items.Cast<object>().Select(o => o.ToString()).ToList().IndexOf("Ramped Temp.");
-                Editor.Idle();
                 editor.Ui("2,3 60");
                 editor.Ui("3,2 x");
                 editor.Ui("3,2 10");
