@@ -65,26 +65,13 @@ namespace Trace1300.Driver.Tests
                 Assert.True(answer.Success);
                 Assert.Equal(GcUtils.Defines.InletType.PTV, answer.Config.InstalledInletConfigs.Single(i => i.Location == GcUtils.Defines.Location.Back).Type);
                 answer.Config.InstalledInletConfigs[0].UsedGasType = GcUtils.Defines.GasType.GasType_NITROGEN;
+                GcUtils.ConfigurationHelper.PropertyConfig limit = new GcUtils.ConfigurationHelper.PropertyConfig { UpperLimit = 350 };
+                answer.Config.InstalledDetectorConfigs.Add(new Trace1300Utils.GDIConfig { Type = GcUtils.Defines.DetectorType.GDI, Location = GcUtils.Defines.Location.AuxRight, IsUsed = true,
+                    TemperatureConfig = limit, FuelFlowConfig = limit, UtilFlowConfig = limit, MakeUpFlowConfig = limit });
                 ((IDriverSendReceive)s.Driver).OnSendReceive(s.Ddk, helper.Serialize(new Trace1300Utils.SendReceiveRequest { RequestType = Trace1300Utils.SendReceiveRequestType.SendConfigToGc, Config = answer.Config }), out reply);
                 Assert.True(helper.Deserialize(reply).Success);
                 Assert.Equal(new byte[] { 3 }, gc[0x86, 0x20]);
-            }
-        }
-        [Fact]
-        public void TheConfigurationDialogSendsAnAuxGdiMaximumTemperatureInCelsius()
-        {
-            using (GcSimulator gc = new GcSimulator(0, Session.ParameterFile))
-            using (Session s = new Session(Session.LanConfiguration(gc.Port), connect: false))
-            {
-                Trace1300Utils.SendReceiveHelper helper = new Trace1300Utils.SendReceiveHelper();
-                Trace1300Utils.Trace1300Config config = new Trace1300Utils.ConfigHelper().ExtractConfiguration(Session.LanConfiguration(gc.Port));
-                GcUtils.ConfigurationHelper.PropertyConfig limit = new GcUtils.ConfigurationHelper.PropertyConfig { UpperLimit = 350 };
-                config.InstalledDetectorConfigs.Add(new Trace1300Utils.GDIConfig { Type = GcUtils.Defines.DetectorType.GDI, Location = GcUtils.Defines.Location.AuxRight, IsUsed = true,
-                    TemperatureConfig = limit, FuelFlowConfig = limit, UtilFlowConfig = limit, MakeUpFlowConfig = limit });
-                string reply;
-                ((IDriverSendReceive)s.Driver).OnSendReceive(s.Ddk, helper.Serialize(new Trace1300Utils.SendReceiveRequest { RequestType = Trace1300Utils.SendReceiveRequestType.SendConfigToGc, Config = config }), out reply);
-                Assert.True(helper.Deserialize(reply).Success);
-                Assert.Equal(new byte[] { 0x00, 0x88, 0xB8 }, gc[0x86, 0x4F]); // 350.00 °C
+                Assert.Equal(new byte[] { 0x00, 0x88, 0xB8 }, gc[0x86, 0x4F]); // the aux GDI's 350.00 °C
             }
         }
 
