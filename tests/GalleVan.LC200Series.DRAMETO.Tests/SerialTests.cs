@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
@@ -44,17 +45,28 @@ namespace GalleVan.LC200Series.DRAMETO.Tests
             }
         }
 
-        /// <summary>The detector stand-in, but at the second status query after data on it sends a whole data block and then one whose suffix is broken.</summary>
-        static void BrokenBlock(Stream port)
+        /// <summary>Reads LF-ended commands from the port until it ends and answers each with answer(command), LF CR.</summary>
+        static void Serve(Stream port, Func<string, string> answer)
         {
-            UVDetector detector = new UVDetector();
             StreamReader reader = new StreamReader(port, Encoding.ASCII);
-            int polls = -1;
             for (string line; (line = reader.ReadLine()) != null; )
             {
                 string command = line.Trim('\r', '\0', ' ');
                 if (command.Length == 0)
                     continue;
+                byte[] reply = Encoding.ASCII.GetBytes(answer(command) + "\n\r");
+                port.Write(reply, 0, reply.Length);
+                port.Flush();
+            }
+        }
+
+        /// <summary>The detector stand-in, but at the second status query after data on it sends a whole data block and then one whose suffix is broken.</summary>
+        static void BrokenBlock(Stream port)
+        {
+            UVDetector detector = new UVDetector();
+            int polls = -1;
+            Serve(port, command =>
+            {
                 if (command == "v")
                     polls = 0;
                 if (command == "e" && polls >= 0 && ++polls == 2)
@@ -64,10 +76,8 @@ namespace GalleVan.LC200Series.DRAMETO.Tests
                     port.Write(good, 0, good.Length);
                     port.Write(broken, 0, broken.Length);
                 }
-                byte[] reply = Encoding.ASCII.GetBytes((command == "v" || command == "V" ? "0" : detector.Answer(command)) + "\n\r");
-                port.Write(reply, 0, reply.Length);
-                port.Flush();
-            }
+                return command == "v" || command == "V" ? "0" : detector.Answer(command);
+            });
         }
 
         [Fact]
@@ -101,16 +111,7 @@ namespace GalleVan.LC200Series.DRAMETO.Tests
         static void GarbledStatus(Stream port)
         {
             UVDetector detector = new UVDetector();
-            StreamReader reader = new StreamReader(port, Encoding.ASCII);
-            for (string line; (line = reader.ReadLine()) != null; )
-            {
-                string command = line.Trim('\r', '\0', ' ');
-                if (command.Length == 0)
-                    continue;
-                byte[] reply = Encoding.ASCII.GetBytes((command == "e" ? "a,99,0.05,254,20.0,0.05,0.25,0.0020,B" : detector.Answer(command)) + "\n\r");
-                port.Write(reply, 0, reply.Length);
-                port.Flush();
-            }
+            Serve(port, command => command == "e" ? "a,99,0.05,254,20.0,0.05,0.25,0.0020,B" : detector.Answer(command));
         }
 
         [Fact]
