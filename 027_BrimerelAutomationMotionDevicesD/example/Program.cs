@@ -131,7 +131,6 @@ namespace ThermotorLoaderExample
                 case "read":
                 {
                     string file = next();
-                    using (File.Create(file)) { }
                     Programmer.Read(loader, new Collection<string>(), file);
                     Console.WriteLine("read {0}: {1} lines", file, File.ReadAllLines(file).Length);
                     break;

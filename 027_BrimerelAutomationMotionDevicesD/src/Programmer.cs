@@ -382,9 +382,7 @@ namespace Brimerel.Automation.Motion.Devices.DalveRo
 		{
 		    MemoryImage memory = Read(loader, exclusions);
 
-		    // FileMode.Truncate requires the file to exist already. A missing file throws
-		    // FileNotFoundException, but only after the device has been read.
-		    using (FileStream outputfile = new FileStream(hexFileName, FileMode.Truncate, FileAccess.Write))
+		    using (FileStream outputfile = new FileStream(hexFileName, FileMode.Create, FileAccess.Write))
 			{
 		        HexFile.WriteHexFile(outputfile, memory);
 			}

@@ -140,6 +140,11 @@ namespace Brimerel.Automation.Motion.Devices.DalveRo.Tests
             Assert.Equal(0xFF, back[0x10]);
             Assert.Equal(3, back[0x1E002]);
             Assert.Equal(0, back[0x1E003]);
+            // Read to a hex file that does not exist yet creates it.
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".hex");
+            Programmer.Read(loader, None, file);
+            Programmer.Verify(loader, None, file, true);
+            File.Delete(file);
         }
 
         [Fact]
