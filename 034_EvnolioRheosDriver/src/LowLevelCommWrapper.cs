@@ -703,6 +703,18 @@ namespace Evnolio.Rheos.Driver {
                     } else {
                         return 94;
                     }
+                case SystemParameter.IndexPosition:
+                    if (!_isNpg) {
+                        throw new CommWrapperException(CommWrapperError.UnknownSystemParameter);
+                    } else {
+                        return 96;
+                    }
+                case SystemParameter.MaxMotorCurrent:
+                    if (!_isNpg) {
+                        return 878;
+                    } else {
+                        return 878;
+                    }
                 case SystemParameter.MaxPositionError:
                     if (!_isNpg) {
                         return 50;

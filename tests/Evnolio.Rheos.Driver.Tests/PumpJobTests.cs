@@ -232,6 +232,10 @@ namespace Evnolio.Rheos.Driver.Tests
                 Assert.Equal("LowLevelCommWrapper.GetHostParameter: 77", rig.Do("call LowLevelCommWrapper.GetHostParameter 3"));
                 Assert.Equal("LowLevelCommWrapper.GetHostParameter: 88", rig.Do("call LowLevelCommWrapper.GetHostParameter 4"));
                 Assert.StartsWith("error 11: The value is out of range. Description: The host parameter index is out of range.", rig.Do("call LowLevelCommWrapper.GetHostParameter 128"));
+                rig.Do("set LowLevelCommWrapper.CamIndexPosition 12.5");
+                Assert.Equal("12.5", rig.Get("LowLevelCommWrapper.CamIndexPosition"));
+                rig.Do("set LowLevelCommWrapper.MaxMotorCurrent 1234");
+                Assert.Equal("1234", rig.Get("LowLevelCommWrapper.MaxMotorCurrent"));
                 rig.Do("call LowLevelCommWrapper.SetSystemInt32Param 600 -123456");
                 Assert.Equal("LowLevelCommWrapper.GetSystemInt32Param: -123456", rig.Do("call LowLevelCommWrapper.GetSystemInt32Param 600"));
                 Assert.StartsWith("error 11:", rig.Do("set LowLevelCommWrapper.MixOffset 20"));

@@ -24,7 +24,7 @@ namespace RheosPumpSim
         // Parameter memory offsets (the NPG/XRS layout that LowLevelCommWrapper addresses).
         const int EePressureFactor = 112, EeMaxPressure = 114, EeSensorConfig = 124, EeConfig = 200,
             EePumpType = 202, EePurgeOn = 218, EePurgeOff = 220, EeHomePosition = 98,
-            EePumpingTime = 862, EeTotalUptime = 866, EeStrokeCount = 870, EePowerUp = 874, EePowerDown = 876;
+            EePumpingTime = 862, EeTotalUptime = 866, EeStrokeCount = 870, EePowerUp = 874, EePowerDown = 876, EeMaxMotorCurrent = 878;
         const int SvMaxFlow = 2, SvMinFlow = 3, SvPurgeValve = 11;
         const double StrokeVolume = 100.0; // flow units per stroke
         static readonly double[] SolventCompressibility = { 46, 95, 110, 80 };
@@ -73,7 +73,7 @@ namespace RheosPumpSim
         double purgeEnd, standbyChange = -1, vacuum = 1000, degasserOnTime;
         ushort purgeFlow = 10000, pca = 10000, ccf = 10000, angleG = 18000, angleP = 9000;
         uint purgeTime = 60;
-        double strokeFraction, pumpingFraction, uptimeFraction, operatingTime, standbyTime, powerOnTime, motorCurrentMax;
+        double strokeFraction, pumpingFraction, uptimeFraction, operatingTime, standbyTime, powerOnTime;
         uint auxBaud = 9600;
 
         /// <summary>Which controller the pump reports: "xrs" (NPG/XRS board) or "ii" (older board).</summary>
@@ -403,8 +403,8 @@ namespace RheosPumpSim
                         return Done;
                     }
                 case "?CU": r = U16((ushort)MotorCurrent()); return Done;
-                case "?MC": r = U32((uint)motorCurrentMax); return Done;
-                case "MC": motorCurrentMax = 0; return Done;
+                case "?MC": r = U32(GetU32(ee, EeMaxMotorCurrent)); return Done;
+                case "MC": SetU32(ee, EeMaxMotorCurrent, 0); return Done;
 
                 // status
                 case "?TI": r = U32((uint)(runTime * 1000)); return Done;
@@ -705,7 +705,7 @@ namespace RheosPumpSim
                 warning = false;
                 pressure = PressureInternal(0);
             }
-            motorCurrentMax = Math.Max(motorCurrentMax, MotorCurrent());
+            SetU32(ee, EeMaxMotorCurrent, Math.Max(GetU32(ee, EeMaxMotorCurrent), (uint)MotorCurrent()));
             pressureSamples.Add(new KeyValuePair<double, double>(now, pressure));
             flowSamples.Add(new KeyValuePair<double, double>(now, flow));
             pressureSamples.RemoveAll(s => s.Key < now - 600);
