@@ -110,6 +110,7 @@ namespace ArdiaConnectorExample
                 Console.WriteLine($"  signal {info.Name}: default={info.IsDefault} diagnostics={info.IsDiagnostics} x {info.XAxisMin}..{info.XAxisMax} {info.XAxisUnit}, y {info.YAxisMin}..{info.YAxisMax} {info.YAxisUnit}");
 
             Console.WriteLine("live monitoring:");
+            Console.WriteLine("  with no sequence running: " + lc1.GetInstrumentMonitor().GetType().Name);
             instrument.SetOnlineValue("System.Injection.Sequence", system.Stability.Name);
             var monitor = lc1.GetInstrumentMonitor();
             monitor.NewDataPoints += (s, e) => Console.WriteLine($"  NewDataPoints {e.Channel}: {e.DataPoints.Count} points, {e.DataPoints.First().X:F2}..{e.DataPoints.Last().X:F2} min");

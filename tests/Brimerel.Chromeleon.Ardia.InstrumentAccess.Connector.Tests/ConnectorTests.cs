@@ -149,6 +149,7 @@ public class ConnectorTests
     public void MonitoringDeliversNewPointsWhileAnInjectionRuns()
     {
         var (system, lc1) = Connected();
+        lc1.GetInstrumentMonitor().Dispose(); // no sequence runs yet
         system.LC1.SetOnlineValue("System.Injection.Sequence", system.Stability.Name);
         var monitor = lc1.GetInstrumentMonitor();
         var points = new List<double>();

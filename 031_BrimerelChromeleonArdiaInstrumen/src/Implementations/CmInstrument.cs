@@ -442,9 +442,10 @@ namespace Brimerel.Chromeleon.Ardia.InstrumentAccess.Connector.Implementations
             if (string.IsNullOrEmpty(signalName))
             {
                 //Getting default signal from the running sequence
-                var sequence = GetQueuedSequences().Single(s => s.Name == SequenceName);
+                // With no running sequence in the queue, the monitor gets a null signal name.
+                var sequence = GetQueuedSequences().FirstOrDefault(s => s.Name == SequenceName);
 
-                signalName = GetDefaultChannel(sequence.Url);
+                signalName = sequence == null ? null : GetDefaultChannel(sequence.Url);
             }
 
             // Replaces any earlier monitor without stopping it. The injection handlers only start
